@@ -1,0 +1,14 @@
+namespace SelsaRo.U8.OrderCenter.RefCtrl
+{
+    /// <summary>
+    /// 数据来源，DB：是从U8数据源直接获取，API：通过接口获取
+    /// </summary>
+    public enum DataSourceFrom
+    {
+        /// <summary>
+        /// Values are explicit, so stored or serialized numbers keep their meaning.
+        /// </summary>
+        DB=0,
+        API=1
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+using SelsaRo.U8.OrderCenter.Portal;
+using SelsaRo.U8.OrderCenter.VoucherControl.Common;
+using Newtonsoft.Json;
+namespace SelsaRo.U8.OrderCenter.Portal
+{
+    public partial class FrmExpressTrack : DevExpress.XtraEditors.XtraForm
+    {
+  
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace SelsaRo.U8.OrderCenter.Portal.Model
+{
+    /// <summary>
+    /// The wrapper's list lives under holdReason.
+    /// </summary>
+    public class HoldReasonRoot
+    {
+        public List<Reason> holdReason { get; set; }
+    }
+}

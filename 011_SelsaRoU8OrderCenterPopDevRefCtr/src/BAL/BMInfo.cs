@@ -1,0 +1,9 @@
+namespace SelsaRo.U8.OrderCenter.PopDevRefCtrl.BAL
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class BMInfo
+    {
+    }
+}

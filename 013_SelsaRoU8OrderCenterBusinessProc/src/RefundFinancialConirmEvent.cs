@@ -1,0 +1,64 @@
+namespace SelsaRo.U8.OrderCenter.BusinessProcess
+{
+    /// <summary>
+    /// 售退财务完结事件
+    /// </summary>
+    public class RefundFinancialConirmEvent : IEvent
+    {
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        /// <param name="objParam"></param>
+        /// <param name="isSysRequest"></param>
+        public RefundFinancialConirmEvent(ObjParam objParam, bool isSysRequest)
+        {
+            this._objParam = objParam;
+            this._isSysRequest = isSysRequest;
+        }
+
+        private ObjParam _objParam;
+        /// <summary>
+        /// trade数据实体
+        /// </summary>
+        public ObjParam ObjParam
+        {
+            get { return _objParam; }
+            set { _objParam = value; }
+        }
+
+        private bool _isSysRequest;
+        /// <summary>
+        /// 是否系统调用
+        /// </summary>
+        public bool IsSysRequest
+        {
+            get { return _isSysRequest; }
+            set { _isSysRequest = value; }
+        }
+
+        private bool _eventSuccessd = false;
+        /// <summary>
+        /// 事件执行是否成功
+        /// </summary>
+        public bool EventSuccessd
+        {
+            get
+            {
+                return _eventSuccessd;
+            }
+            set
+            {
+                _eventSuccessd = value;
+            }
+        }
+
+        public void DoEvent()
+        {
+            RefundFinancialConirmBP refundMergeConfirmBP = new RefundFinancialConirmBP();
+            refundMergeConfirmBP.IsSysRequest = IsSysRequest;
+            refundMergeConfirmBP.ObjParam = this.ObjParam;
+            // The BP result is discarded here, so EventSuccessd always stays false for this event.
+            refundMergeConfirmBP.Do();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using SelsaRo.U8.Framework.BpAction.Listener;
+
+namespace SelsaRo.U8.OrderCenter.BusinessProcess
+{
+    public class TradeUnEffectiveListener : IListener
+    {
+		#region IListener 成员
+
+		/// <summary>
+		/// Both success and failure end here with no action.
+		/// </summary>
+		public void ActionCompleted( IEvent e )
+		{
+			if ( e.EventSuccessd )
+			{
+				return;
+			}
+		}
+
+		#endregion
+	}
+}
