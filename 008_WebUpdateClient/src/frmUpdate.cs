@@ -131,7 +131,7 @@ namespace WebUpdateClient
                 if (count > 0)
                 {
                     string type = CommonFunction.GetRequesType();
-                    Application.Exit();
+                    Application.Run(new frmUpdate());
                 }
                 else
                 {
@@ -278,7 +278,7 @@ namespace WebUpdateClient
         {
             string arch = null;
             string sys = System.Environment.GetFolderPath(System.Environment.SpecialFolder.System);
-            string temp = sys.Substring(0, sys.LastIndexOf(@"\")) + @"\SysWOW64";
+            string temp = sys.Substring(0, sys.LastIndexOf(@"\") + 1) + @"SysWOW64";
 
             if (File.Exists(sys + @"\cmd.exe") && File.Exists(temp + @"\cmd.exe") && File.Exists(temp + @"\msiexec.exe"))
             {

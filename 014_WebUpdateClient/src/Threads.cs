@@ -353,7 +353,7 @@ namespace WebUpdateClient
             string m = System.Environment.GetFolderPath(Environment.SpecialFolder.System);
             //     C:\Windows
             //  SysWOW64 文件夹. 获取  C:\WINDOWS\SysWOW64;
-            string p = (m.Substring(0, m.LastIndexOf("\\"))) + "\\SysWOW64";
+            string p = (m.Substring(0, m.LastIndexOf("\\") + 1)) + "SysWOW64";
             if (System.IO.File.Exists(m + "\\cmd.exe") && System.IO.File.Exists(p + "\\cmd.exe") && System.IO.File.Exists(p + "\\msiexec.exe"))
             {
                 n = "64";  //64操作系统   
