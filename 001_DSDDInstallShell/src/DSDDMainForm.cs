@@ -845,10 +845,10 @@ namespace DSDDInstallShell
                 case "PICTUREBOXCLOSE":
                     // Hover images are loaded from files beside the executable, not from
                     // resources, so those png files must ship with it.
-                    pictureBoxClose.BackgroundImage = Image.FromFile(strAppPath + @"\" + "close_green.png");
+                    pictureBoxClose.BackgroundImage = Image.FromFile(System.IO.Path.Combine(strAppPath, "close_green.png"));
                     break;
                 case "PICTUREBOXMIN":
-                    pictureBoxMin.BackgroundImage = Image.FromFile(strAppPath + @"\" + "min_green.png");
+                    pictureBoxMin.BackgroundImage = Image.FromFile(System.IO.Path.Combine(strAppPath, "min_green.png"));
                     break;
             }
         }
@@ -860,10 +860,10 @@ namespace DSDDInstallShell
             switch (temp.Name.Trim().ToUpper())
             {
                 case "PICTUREBOXCLOSE":
-                    pictureBoxClose.BackgroundImage = Image.FromFile(strAppPath + @"\" + "close_red.png");
+                    pictureBoxClose.BackgroundImage = Image.FromFile(System.IO.Path.Combine(strAppPath, "close_red.png"));
                     break;
                 case "PICTUREBOXMIN":
-                    pictureBoxMin.BackgroundImage = Image.FromFile(strAppPath + @"\" + "min_ungreen.png");
+                    pictureBoxMin.BackgroundImage = Image.FromFile(System.IO.Path.Combine(strAppPath, "min_ungreen.png"));
                     break;
             }
         }

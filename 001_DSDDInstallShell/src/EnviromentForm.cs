@@ -63,14 +63,14 @@ namespace DSDDInstallShell
             string currentPath = Application.ExecutablePath;
             // The success and failed icons are loaded from the folder that holds the executable.
             // If a file is missing, Image.FromFile throws.
-            currentPath = currentPath.Substring(0, currentPath.LastIndexOf("\\"));
+            currentPath = System.IO.Path.GetDirectoryName(currentPath);
             switch (type)
             {
                 case 1:
-                    pictureBox.Image = Image.FromFile(currentPath + "\\success.ico");
+                    pictureBox.Image = Image.FromFile(System.IO.Path.Combine(currentPath, "success.ico"));
                     break;
                 case 0:
-                    pictureBox.Image = Image.FromFile(currentPath + "\\failed.ico");
+                    pictureBox.Image = Image.FromFile(System.IO.Path.Combine(currentPath, "failed.ico"));
                     break;
                 default:
                     pictureBox.Image = null;
@@ -167,7 +167,7 @@ namespace DSDDInstallShell
         }
         private void linkLabelNetFrameWork_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            string  u8installPath = this.GetU8softpath();
+            string  u8installPath = GetU8softpath();
             // Automatic install is offered only when the host's install path is known and the
             // runtime installer exists under its 3rdPrograms folder. Otherwise the user is told to
             // install it by hand.
@@ -195,7 +195,7 @@ namespace DSDDInstallShell
         /// <summary>
         /// 获取正在被安装的U8的安装目录
         /// </summary>
-        public string GetU8softpath()
+        public static string GetU8softpath()
         {
             string softInstallPath = "";
             Microsoft.Win32.RegistryKey rk = null;
@@ -204,7 +204,7 @@ namespace DSDDInstallShell
                 // On a 64-bit system the host's 32-bit registry entries live under Wow6432Node, so
                 // the key path depends on Detect3264. If the key is missing or unreadable, the
                 // empty string is returned.
-                if (this.Detect3264() == "32")
+                if (Detect3264() == "32")
                 {
                     rk = Microsoft.Win32.Registry.LocalMachine;
                     rk = rk.OpenSubKey(@"SOFTWARE\Selsaro\WF\V8.700\Install\CurrentInstPath", true);
@@ -221,7 +221,7 @@ namespace DSDDInstallShell
             }
             try
             {
-                if (this.Detect3264() == "64")
+                if (Detect3264() == "64")
                 {
                     rk = Microsoft.Win32.Registry.LocalMachine;
                     rk = rk.OpenSubKey(@"SOFTWARE\Wow6432Node\Selsaro\WF\V8.700\Install\CurrentInstPath", true);
@@ -240,13 +240,13 @@ namespace DSDDInstallShell
         /// <summary>
         /// 检查当前操作系统所使用的CPU为64为或32位
         /// </summary>
-        public string Detect3264()
+        public static string Detect3264()
         {
             string cpu = null;
             string winPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.System);//获取系统目录的物理路径
             // SysWOW64 is derived as a sibling of the system folder. For example,
             // C:\Windows\System32 gives C:\Windows\SysWOW64.
-            string winPath64 = winPath.Substring(0, winPath.LastIndexOf(@"\")) + @"\SysWOW64";//获取64位系统的SysWOW64目录的物理路径
+            string winPath64 = winPath.Substring(0, winPath.LastIndexOf(@"\") + 1) + @"SysWOW64";//获取64位系统的SysWOW64目录的物理路径
             //CPU为64位的判断  
             if (System.IO.File.Exists(winPath + @"\cmd.exe") && System.IO.File.Exists(winPath64 + @"\cmd.exe")
             && System.IO.File.Exists(winPath64 + @"\msiexec.exe"))
@@ -299,7 +299,7 @@ namespace DSDDInstallShell
             // Retry re-enters this method and then runs the long progress animation.
             if (this.isRemove)
             {
-                string u8installPath = this.GetU8softpath();
+                string u8installPath = GetU8softpath();
                 string netdll = u8installPath + @"\3rdPrograms\microsoft_dot_net_framework_v452_cn_win-x86-x64.exe";
                 #region 安装 .NET Framework 4.5.2
                 if (u8installPath != "" && System.IO.File.Exists(netdll))

@@ -3,10 +3,8 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using System.DirectoryServices;
 using System.IO;
 using System.Data.SqlClient;
-using Microsoft.Web.Administration;
 using System.Security.Principal;
 using System.Runtime.InteropServices;
 
@@ -553,10 +551,10 @@ namespace DSDDInstallShell
             path = textBoxInputPath.Text;
             try
             {
-                // The first three characters, for example "D:\", are compared with DriveInfo.Name.
-                // A path shorter than three characters throws, and the method then returns with
+                // The path's root, for example "D:\" (or "/" on Linux), is compared with
+                // DriveInfo.Name. A path with no root gives "", and the method then returns with
                 // diskSpace at 0.
-                DriveName = path.Substring(0, 3);//截取当前路径的盘符  
+                DriveName = Path.GetPathRoot(path);//截取当前路径的盘符  
             }
             catch (Exception)
             {

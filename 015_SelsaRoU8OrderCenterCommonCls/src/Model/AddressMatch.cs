@@ -1,6 +1,4 @@
-using SelsaRo.U8.OrderCenter.Portal;
-
-namespace SelsaRo.U8.OrderCenter.Portal.Model
+namespace SelsaRo.U8.OrderCenter.CommonCls.Model
 {
     /// <summary>
     /// Address fields are lower-case so they bind directly by name when deserialized. Each name

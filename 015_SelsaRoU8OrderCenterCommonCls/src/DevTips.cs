@@ -1,7 +1,7 @@
 using DevExpress.XtraEditors;
 using System;
 using System.Windows.Forms;
-namespace SelsaRo.U8.OrderCenter.Portal
+namespace SelsaRo.U8.OrderCenter.CommonCls
 {
     /// <summary>
     /// 软件消息对话框集中类
@@ -11,14 +11,21 @@ namespace SelsaRo.U8.OrderCenter.Portal
         /// <summary>
         /// 消息显示对话框类型 
         /// </summary>
-        public enum MsgType { OK, Warning, Question, Exception, YesNoCancel, YesNo };
+        public enum MsgType { OK, Warning, Question, Exception, YesNoCancel, YesNo,
+            //各模块沿用的别名：提示归OK，警告归Warning，错误归Exception，询问归Question
+            Info = OK, INFO = OK, info = OK, Information = OK, information = OK, Msg_Info = OK, Tips = OK, Tip = OK, tips = OK, 提示 = OK,
+            Hints = OK, mtHint = OK, Msg_Prompt = OK, Msg_Right = OK, MSG = OK, mtMessageBox = OK, Show = OK, Default = OK,
+            warning = Warning, Warn = Warning, WARN = Warning, warnning = Warning, 警告 = Warning, Msg_Warn = Warning, AttentionMsg = Warning,
+            Error = Exception, error = Exception, ERROR = Exception, ERR = Exception, Err = Exception, 错误 = Exception,
+            MsgError = Exception, Msg_Error = Exception, mtError = Exception,
+            QUERY = Question, YESNO = YesNo };
 
         /// <summary>
         /// Maps each message type to its default caption and forwards to the caption overload.
         /// Exception shows the error dialog and always reports OK, because the error box has only
         /// an OK button. An unknown value shows nothing and returns Cancel.
         /// </summary>
-        public static DialogResult ShowMsg(string msg, MsgType msgType)
+        public static DialogResult ShowMsg(string msg, MsgType msgType = MsgType.OK)
         {
             switch (msgType)
             {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SelsaRo.U8.OrderCenter.Portal.Model
+namespace SelsaRo.U8.OrderCenter.CommonCls.Model
 {
     /// <summary>
     /// The wrapper's list lives under holdReason.

@@ -1,4 +1,4 @@
-namespace SelsaRo.U8.OrderCenter.Portal.Model
+namespace SelsaRo.U8.OrderCenter.CommonCls.Model
 {
     /// <summary>
     /// A single hold reason, holding only its text.

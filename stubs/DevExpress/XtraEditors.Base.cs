@@ -1,0 +1,227 @@
+// Stand-in for the DevExpress WinForms controls of namespace DevExpress.XtraEditors (forms, user controls,
+// labels, buttons, panels, split container, message box), written on System.Windows.Forms.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.Utils;
+
+namespace DevExpress.XtraEditors
+{
+    public enum FormBorderEffect { Default, None, Shadow, Glow }
+    public enum LabelAutoSizeMode { Default, None, Horizontal, Vertical }
+    public enum LineLocation { Default, Left, Top, Right, Bottom, Center }
+    public enum SplitFixedPanel { None, Panel1, Panel2 }
+    public enum SplitPanelVisibility { Both, Panel1, Panel2 }
+    public enum SplitCollapsePanel { None, Panel1, Panel2 }
+
+    /// <summary>样式控制器（LayoutControl 等），设计器里赋给控件的 StyleController。</summary>
+    public interface IStyleController
+    {
+    }
+
+    public class XtraForm : Form
+    {
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public FormBorderEffect FormBorderEffect { get; set; }
+    }
+
+    public class XtraUserControl : UserControl
+    {
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+    }
+
+    /// <summary>XtraMessageBox 转给 MessageBox。</summary>
+    public static class XtraMessageBox
+    {
+        public static DialogResult Show(string text) { return MessageBox.Show(text); }
+        public static DialogResult Show(string text, string caption) { return MessageBox.Show(text, caption); }
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { return MessageBox.Show(text, caption, buttons, icon); }
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton def) { return MessageBox.Show(text, caption, buttons, icon, def); }
+        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { return MessageBox.Show(owner, text, caption, buttons, icon); }
+    }
+
+    /// <summary>控件基类；此处只有 LabelControl 由它派生（故以 Label 为底），SuperTip 以 ToolTip 显示。</summary>
+    public class BaseControl : Label
+    {
+        ToolTip toolTip;
+        SuperToolTip superTip;
+        public SuperToolTip SuperTip
+        {
+            get { return superTip; }
+            set
+            {
+                superTip = value;
+                if (toolTip == null) toolTip = new ToolTip();
+                toolTip.SetToolTip(this, value == null ? null : value.Text);
+            }
+        }
+    }
+
+    public class LabelControl : BaseControl
+    {
+        public LabelControl() { AutoSize = true; }
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public AppearanceObject AppearanceHovered { get; } = new AppearanceObject();
+        public AppearanceObject AppearancePressed { get; } = new AppearanceObject();
+        public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
+        public LabelAutoSizeMode AutoSizeMode
+        {
+            get { return autoSizeMode; }
+            set { autoSizeMode = value; AutoSize = value != LabelAutoSizeMode.None; }
+        }
+        LabelAutoSizeMode autoSizeMode;
+        public new DevExpress.XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
+        public LineLocation LineLocation { get; set; }
+        public IStyleController StyleController { get; set; }
+    }
+
+    public class SimpleButton : Button
+    {
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public AppearanceObject AppearanceHovered { get; } = new AppearanceObject();
+        public AppearanceObject AppearancePressed { get; } = new AppearanceObject();
+        public IStyleController StyleController { get; set; }
+    }
+
+    public class PanelControl : Panel, ISupportInitialize
+    {
+        DevExpress.XtraEditors.Controls.BorderStyles borderStyle;
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public new DevExpress.XtraEditors.Controls.BorderStyles BorderStyle
+        {
+            get { return borderStyle; }
+            set { borderStyle = value; base.BorderStyle = value == DevExpress.XtraEditors.Controls.BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle; }
+        }
+        public bool UseDisabledStatePainter { get; set; } = true;
+        public void BeginInit() { }
+        public void EndInit() { }
+    }
+
+    /// <summary>带标题的面板：标题画在顶部，子控件排在标题下方。</summary>
+    public class GroupControl : PanelControl
+    {
+        const int CaptionHeight = 20;
+        public GroupControl() { base.Padding = new Padding(2, CaptionHeight + 2, 2, 2); }
+        protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); Invalidate(); }
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            Rectangle cap = new Rectangle(0, 0, Width - 1, CaptionHeight);
+            e.Graphics.FillRectangle(SystemBrushes.ControlLight, cap);
+            e.Graphics.DrawRectangle(SystemPens.ControlDark, 0, 0, Width - 1, Height - 1);
+            TextRenderer.DrawText(e.Graphics, Text, Font, cap, ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+        }
+    }
+
+    public class SplitGroupPanelCollapsedEventArgs : EventArgs
+    {
+        public SplitGroupPanelCollapsedEventArgs(bool collapsed) { Collapsed = collapsed; }
+        public bool Collapsed { get; }
+    }
+    public delegate void SplitGroupPanelCollapsedEventHandler(object sender, SplitGroupPanelCollapsedEventArgs e);
+
+    /// <summary>分割容器的一侧面板。</summary>
+    public class SplitGroupPanel : Panel
+    {
+        internal SplitGroupPanel(SplitContainerControl owner) { Owner = owner; }
+        internal SplitContainerControl Owner { get; }
+        int minSize = 10;
+        public int MinSize { get { return minSize; } set { minSize = value; Owner.PerformLayout(); } }
+    }
+
+    /// <summary>两块面板 + 可拖动的分隔条；可收起一侧（Collapsed）或只显示一侧（PanelVisibility）。</summary>
+    public class SplitContainerControl : Control, ISupportInitialize
+    {
+        const int SplitterSize = 6;
+        int position = 100;
+        bool horizontal = true, collapsed, dragging;
+        SplitPanelVisibility panelVisibility;
+
+        public SplitContainerControl()
+        {
+            Cursor = Cursors.VSplit;
+            Panel1 = new SplitGroupPanel(this);
+            Panel2 = new SplitGroupPanel(this);
+            Controls.Add(Panel1);
+            Controls.Add(Panel2);
+        }
+        public SplitGroupPanel Panel1 { get; }
+        public SplitGroupPanel Panel2 { get; }
+        public SplitFixedPanel FixedPanel { get; set; } = SplitFixedPanel.Panel1;
+        public SplitCollapsePanel CollapsePanel { get; set; }
+        public event SplitGroupPanelCollapsedEventHandler SplitGroupPanelCollapsed;
+
+        /// <summary>true：左右排列；false：上下排列。</summary>
+        public bool Horizontal
+        {
+            get { return horizontal; }
+            set { horizontal = value; Cursor = value ? Cursors.VSplit : Cursors.HSplit; PerformLayout(); }
+        }
+        /// <summary>固定面板（FixedPanel 为 Panel2 时是 Panel2，否则 Panel1）的宽/高。</summary>
+        public int SplitterPosition
+        {
+            get { return position; }
+            set { position = value; PerformLayout(); }
+        }
+        public bool Collapsed
+        {
+            get { return collapsed; }
+            set
+            {
+                if (collapsed == value) return;
+                collapsed = value;
+                PerformLayout();
+                SplitGroupPanelCollapsed?.Invoke(this, new SplitGroupPanelCollapsedEventArgs(value));
+            }
+        }
+        public SplitPanelVisibility PanelVisibility
+        {
+            get { return panelVisibility; }
+            set { panelVisibility = value; PerformLayout(); }
+        }
+        public void BeginInit() { }
+        public void EndInit() { }
+
+        int Extent { get { return horizontal ? ClientSize.Width : ClientSize.Height; } }
+
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            base.OnLayout(levent);
+            bool show1 = panelVisibility != SplitPanelVisibility.Panel2 && !(collapsed && CollapsePanel == SplitCollapsePanel.Panel1);
+            bool show2 = panelVisibility != SplitPanelVisibility.Panel1 && !(collapsed && CollapsePanel == SplitCollapsePanel.Panel2);
+            Panel1.Visible = show1;
+            Panel2.Visible = show2;
+            int total = Extent;
+            if (!show1 || !show2)
+            {
+                (show1 ? Panel1 : Panel2).Bounds = ClientRectangle;
+                return;
+            }
+            int size1 = FixedPanel == SplitFixedPanel.Panel2 ? total - SplitterSize - position : position;
+            size1 = Math.Max(Panel1.MinSize, Math.Min(size1, total - SplitterSize - Panel2.MinSize));
+            size1 = Math.Max(0, Math.Min(size1, total - SplitterSize));
+            int start2 = size1 + SplitterSize, size2 = Math.Max(0, total - start2);
+            if (horizontal)
+            {
+                Panel1.Bounds = new Rectangle(0, 0, size1, ClientSize.Height);
+                Panel2.Bounds = new Rectangle(start2, 0, size2, ClientSize.Height);
+            }
+            else
+            {
+                Panel1.Bounds = new Rectangle(0, 0, ClientSize.Width, size1);
+                Panel2.Bounds = new Rectangle(0, start2, ClientSize.Width, size2);
+            }
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e) { base.OnMouseDown(e); dragging = e.Button == MouseButtons.Left; }
+        protected override void OnMouseUp(MouseEventArgs e) { base.OnMouseUp(e); dragging = false; }
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            if (!dragging) return;
+            int at = horizontal ? e.X : e.Y;
+            SplitterPosition = FixedPanel == SplitFixedPanel.Panel2 ? Extent - SplitterSize - at : at;
+        }
+    }
+}
