@@ -1,9 +1,4 @@
 using System;
-using SelsaRo.U8.Framework;
-using SelsaRo.U8.Framework.BusinessDomain;
-using SelsaRo.U8.Framework.Services;
-using SelsaRo.U8.Framework.ServiceComponent;
-using SelsaRo.U8.EB.Websites.Domain;
 using SelsaRo.U8.EB.BusinessDB;
 using SelsaRo.U8.EB.SwitchCenter.ServiceClient;
 using System.Xml;

@@ -5,8 +5,6 @@ using System.Runtime.InteropServices;
 using System.Xml;
 using SelsaRo.U8.EB.BusinessDB;
 using SelsaRo.U8.EB.SwitchCenter.ServiceClient;
-using SelsaRo.U8.EB.Websites.Domain;
-using SelsaRo.U8.Framework.BusinessDomain;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess
 {

@@ -6,8 +6,6 @@ using System.Globalization;
 using SelsaRo.U8.EB.BusinessDB;
 using System.Data;
 using System.Data.SqlClient;
-using SelsaRo.U8.Framework;
-using SelsaRo.U8.Framework.BaseBiz;
 using SelsaRo.U8.Framework.Login.UI;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess

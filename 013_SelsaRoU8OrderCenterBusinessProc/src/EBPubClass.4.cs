@@ -8,11 +8,8 @@ using System.Transactions;
 using System.Xml.Serialization;
 using System.Data.Linq;
 using SelsaRo.U8.Framework.LoginContext;
-using Loginproxy = SelsaRo.U8.Framework.LoginContext.Proxy;
 using SelsaRo.U8.Framework.Login.UI;
-using SelsaRo.U8.Framework.Login.UI.Proxy;
 using SelsaRo.U8.EB.BusinessDB;
-using SelsaRo.U8.U8MISForEBImpl;
 
 
 

@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
-using SelsaRo.U8.Framework.Login.UI;
 using U8Login;
 using ADODB;
 using SelsaRo.U8.EB.BusinessDB;
-using SelsaRo.U8.Framework.BusinessDomain.BusinessEntity;
-using SelsaRo.U8.Framework.ProductInfo;
 using System.Data;
 using System.Runtime.InteropServices;
 using System.Transactions;
-using UFIDA.U8.EB.Common;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess
 {

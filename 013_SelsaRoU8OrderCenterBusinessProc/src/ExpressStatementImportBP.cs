@@ -9,7 +9,6 @@ using System;
 using SelsaRo.U8.EB.BusinessDB;
 using System.Linq;
 using ADODB;
-using SelsaRo.U8.Framework.BusinessDomain;
 using SelsaRo.U8.EB.SwitchCenter.ServiceClient;
 using MSXML2;
 

@@ -1,5 +1,3 @@
-using SelsaRo.U8.Framework.Login.Domain;
-using SelsaRo.U8.Framework.Login;
 
  
 

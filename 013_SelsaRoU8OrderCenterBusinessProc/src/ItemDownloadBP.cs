@@ -11,7 +11,6 @@ using SelsaRo.U8.EB.BusinessDB;
 using SelsaRo.U8.EB.SwitchCenter.ServiceClient;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using EBCOM = SelsaRo.U8.EB.SwitchCenter.ServiceClient.Interop;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess
 {

@@ -124,12 +124,12 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
         public LoginInfo LoginInfo
         {
             get { return loginInfo; }
-            set { loginInfo = value; }
+            // 登录凭证随登录信息一起传入
+            set { loginInfo = value; user_Token = value == null ? null : value.Context.token; }
         }
 
         public string User_Token
         {
-            // Read-only. The class offers no way to assign user_Token.
             get { return user_Token; }
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Data;
-using SelsaRo.U8.Framework.Login;
 using U8Login;
 using SelsaRo.U8.EB.BusinessDB;
 using System.Data.SqlClient;

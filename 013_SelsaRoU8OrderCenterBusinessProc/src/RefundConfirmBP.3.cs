@@ -9,9 +9,6 @@ using U8Login;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess {
     public partial class RefundConfirmBP    {
-        private ObjParam _objParam;
-        public ObjParam ObjParam { get; set; }
-
         /// <summary>
         /// 审核
         /// </summary>

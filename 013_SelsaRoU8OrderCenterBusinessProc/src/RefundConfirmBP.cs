@@ -1,21 +1,8 @@
 using System.Data.Linq;
 using System.Data.SqlClient;
 
-using SelsaRo.U8.Framework.Services;
-using SelsaRo.U8.Framework.BaseUI;
-using SelsaRo.U8.Framework.CommonUI;
-using SelsaRo.U8.Framework.Common;
 
-using SelsaRo.U8.OrderCenter.BusinessEntity;
-using SelsaRo.U8.OrderCenter.BusinessProcess.Common;
 
-using SelsaRo.U8.BILLComponent_EB.Client;
-using SelsaRo.U8.U8ECMProduct.ECM.Client;
-using SelsaRo.U8.Framework.ProfileService.Client;
-using SelsaRo.U8.U8ECMProduct.DM.Client;
-using SelsaRo.U8.U8ECMProduct.PM.Client;
-using AutoPrompt;
-using SelsaRo.U8.Framework.Login;
 namespace SelsaRo.U8.OrderCenter.BusinessProcess
 {
     public partial class RefundConfirmBP

@@ -7,9 +7,7 @@ using System.Security.Cryptography;
 using SelsaRo.U8.EB.BusinessDB;
 using SelsaRo.U8.EB.SwitchCenter.ServiceClient;
 using System.Collections.Generic;
-using SelsaRo.U8.EB.BP4U8.BusinessDB;
 using System.Linq;
-using SelsaRo.Backup.BusinessDB;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess
 {

@@ -1,7 +1,5 @@
 using System;
 using SelsaRo.U8.EB.BusinessDB;
-using SelsaRo.U8.EB.BusinessEntity;
-using SelsaRo.U8.EB.BusinessDao;
 using System.Xml;
 using SelsaRo.U8.EB.SwitchCenter.ServiceClient;
 

@@ -9,11 +9,9 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Xml;
 using SelsaRo.U8.EB.BusinessDB;
-using SelsaRo.U8.Framework.Login;
 using SelsaRo.U8.EB.SwitchCenter.ServiceClient;
 using System.Collections.Generic;
 using System.IO;
-using EBCOM = SelsaRo.U8.EB.SwitchCenter.ServiceClient.Interop;
 using System.Linq;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess

@@ -5,7 +5,6 @@ using System.Text;
 using MSXML2;
 using System.Data.SqlClient;
 using System.Xml;
-using U8Login;
 using SelsaRo.U8.Framework.LoginContext;
 using System.Runtime.InteropServices;
 using SelsaRo.U8.Framework.Login.UI;

@@ -9,7 +9,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Xml;
 using SelsaRo.U8.EB.BusinessDB;
-using SelsaRo.U8.Framework.Login;
 using SelsaRo.U8.EB.SwitchCenter.ServiceClient;
 using System.Collections.Generic;
 using System.Linq;

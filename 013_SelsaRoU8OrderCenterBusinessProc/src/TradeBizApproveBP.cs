@@ -1,31 +1,21 @@
 using System;
-using SelsaRo.U8.EB.BaseClass;
-using SelsaRo.U8.Framework.Login;
 using System.Data.Common;
 using System.IO.Compression;
 using System.EnterpriseServices;
 using System.Data;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using SelsaRo.U8.Framework.Common;
 using SelsaRo.U8.Framework.LoginContext;
-using SelsaRo.UAP.TM;
 
 
-using vwSeparator;
 using SelsaRo.U8.EB.BusinessDB;
 using System.Linq;
 using System.Text;
 using SelsaRo.U8.Framework.SecurityCommon;
-using UFWSA.RTVBSCmp;
 using SelsaRo.U8.Framework.Login.UI;
-using cateStockControl.cateStockControlEntry;
-using cateStockControl.billComponent;
-using Voucher;
 using System.Web;
 using SelsaRo.U8.Framework.Login.BO;
 using SelsaRo.U8.EB.SwitchCenter.ServiceClient;
-using UFARCINTF;
 
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SelsaRo.U8.EB.BaseClass;
 using SelsaRo.U8.EB.BusinessDB;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess

@@ -1,15 +1,14 @@
 using System;
 using System.Collections.Generic;
 using SelsaRo.U8.EB.SwitchCenter.ServiceClient;
-using SelsaRo.U8.EBPlugin.Action;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess
 {
-    public class TradeDownloadListener : SelsaRo.U8.EBPlugin.Action.IListener
+    public class TradeDownloadListener : IListener
     {
         #region IListener 成员
 
-        public void ActionCompleted(SelsaRo.U8.EBPlugin.Action.IEvent e)
+        public void ActionCompleted(IEvent e)
         {
             // Nothing runs when the download event failed; no filtering or confirmation is
             // attempted.

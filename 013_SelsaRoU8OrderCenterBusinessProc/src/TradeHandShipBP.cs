@@ -13,10 +13,8 @@ using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 using System.Collections;
 using System.Globalization;
-using Interop.UFBillComponent;
 using SelsaRo.U8.EB.BusinessDB;
 using SelsaRo.U8.Framework.Login.BO;
-using SelsaRo.U8.Framework.Login.UI;
 using Interop.UFArcCO;
 using U8SrvTrans;
 namespace SelsaRo.U8.OrderCenter.BusinessProcess

@@ -5,18 +5,12 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Data.SqlClient;
 using System.Data;
-using SelsaRo.U8.EB.BusinessEntity;
 using SelsaRo.U8.EB.BusinessDB;
 using System.Xml;
 using MSXML2;
 using U8Login;
 using ADODB;
-using SelsaRo.U8.Framework.Login.UI;
-using SelsaRo.U8.Framework.Services;
-using SelsaRo.U8.Framework.Login;
-using Interop.U8SrvTrans;
 using SelsaRo.U8.EB.SwitchCenter.ServiceClient;
-using Interop.UFBillComponent;
 using Interop.UFArcCO;
 namespace SelsaRo.U8.OrderCenter.BusinessProcess
 {

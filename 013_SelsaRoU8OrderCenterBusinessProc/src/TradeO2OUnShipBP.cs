@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using SelsaRo.U8.OrderCenter.BusinessLogic.TradeSend;
 using System.Xml;
 using System.Linq;
 using System.Linq.Expressions;
@@ -35,6 +34,30 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             get { return this._isSysRequest; }
         }
         #endregion
+
+        /// <summary>
+        /// O2O退货：按传入XML(ufinterface/o2o_refund/header/refundcode)找到退货单并审核，返回审核失败信息
+        /// </summary>
+        public string Do()
+        {
+            if (ObjParam.XmlStr.Length == 0)
+                return "O2O传入信息为空，无法退货";
+
+            XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.LoadXml(_objParam.XmlStr);
+            DataSet ds = GetTrade(xmlDoc);
+            if (ds == null || ds.Tables[0].Rows.Count == 0)
+                return "找不到对应的退货单";
+
+            _objParam.AutoIDList = EBPubClass.AsEnumerable(ds.Tables[0]).Select(p => p["autoid"].ToString()).ToList();
+            ds.Dispose();
+            _objParam.errMsg = "";
+            RefundConfirmBP bp = new RefundConfirmBP();
+            bp.IsSysRequest = IsSysRequest;
+            bp.ObjParam = _objParam;
+            bp.Do();
+            return _objParam.errMsg;
+        }
 
         /// <summary>
         /// Builds the sales-outbound voucher from dispatch note lngID through the COM voucher

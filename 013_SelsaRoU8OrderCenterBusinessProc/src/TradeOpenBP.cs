@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using SelsaRo.U8.Framework.BusinessProcess;
-using SelsaRo.U8.Framework.BusinessProcess.DboClass;
-using SelsaRo.U8.Framework.BusinessProcess.Dbo;
-using SelsaRo.U8.Framework.BusinessProcess.BaseDbOpration;
 using System.Data.SqlClient;
 using System.Transactions;
 using System.Data;
@@ -249,7 +245,7 @@ N'bNormalOnDispatch',N'bNormalOnTransWay',N'bNormalOnTransOut',N'bTopLowByWh',N'
                         SqlDB.ExecuteNonQuery(trans, sqlConn, strSql);
 
                         Dictionary<string, string> dicCommitQty = new Dictionary<string, string>();//实发量来源[商品编号=数据来源]
-                        IsSuccess = EBPubClass.CommitOutQuantity(true, this.ObjParam.User_Token, sAutoStatus, out msgError, out dicCommitQty, xtPara, null, null, trans, sqlConn);
+                        IsSuccess = EBPubClass.CommitOutQuantity(true, this.ObjParam.User_Token, sAutoStatus, ref msgError, ref dicCommitQty, xtPara, null, null, trans, sqlConn);
 
                         bool ischeckSuccess = true;//库存不足可用量判断
                         // When the check is skipped, bin positions are saved without checks;

@@ -1,6 +1,3 @@
-using SelsaRo.U8.Framework.BusinessProcess.BaseDbOpration;
-using SelsaRo.U8.Framework.BusinessProcess.Dbo;
-using SelsaRo.U8.Framework.BusinessProcess;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess
 {

@@ -614,7 +614,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 fAutoId = this.ObjParam.AutoIDList;
                 if (fAutoId.Count > 0)
                 {
-                    noEntAutoId = EBPubClass.SplitPtoItems(fAutoId, _objParam.User_Token, connCurrent: null, bTran: isTran);
+                    noEntAutoId = EBPubClass.SplitPtoItems(fAutoId, _objParam.User_Token, sqlconn: null, ishand: isTran);
                     if (noEntAutoId != null && noEntAutoId.Count > 0)
                     {
                         sRet = "套件拆解出错，详情请查看错误日志";

@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
-using SelsaRo.U8.EB.Common;
-using SelsaRo.U8.EB.CommonSDK;
 using SelsaRo.U8.EB.BusinessDB;
 using System.Transactions;
-using SelsaRo.U8.EB.UDH.BO;
-using SelsaRo.U8.EB.Common.Event;
 
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess

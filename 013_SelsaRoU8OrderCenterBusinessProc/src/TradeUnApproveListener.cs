@@ -1,7 +1,4 @@
-using SelsaRo.U8.EB.Common.Event;
 using System.Data.SqlClient;
-using SelsaRo.U8.EB.Common;
-using SelsaRo.U8.EB.CommonSDK;
 using SelsaRo.U8.EB.BusinessDB;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess
@@ -13,7 +10,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
     {
         #region IListener 成员
 
-        public void ActionCompleted(SelsaRo.U8.EB.Common.Event.IEvent e)
+        public void ActionCompleted(IEvent e)
         {
             if (e.EventSuccessd)
             {

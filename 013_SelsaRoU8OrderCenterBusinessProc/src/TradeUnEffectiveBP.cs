@@ -2,18 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using SelsaRo.U8.Framework.BaseActionItem;
-using SelsaRo.U8.Framework.BaseBP;
 using System.Data;
 using System.Globalization;
 using Microsoft.VisualBasic;
-using SelsaRo.U8.Framework.Transactions.Tx;
 using System.Transactions;
-using SelsaRo.U8.Framework.Login.UI;
-using SelsaRo.U8.Framework.Login;
-using SelsaRo.U8.Debug.ExceptionHandling;
-using SelsaRo.U8.OrderCenter.GlobalParam;
-using SelsaRo.U8.EB.Trade.Processor.BusinessProcess;
 using U8Login;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess

@@ -1,4 +1,3 @@
-using SelsaRo.U8.Framework.BpAction.Listener;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess
 {

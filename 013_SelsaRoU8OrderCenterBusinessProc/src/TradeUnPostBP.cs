@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using System.Data;
 using SelsaRo.U8.EB.BusinessDB;
 using System.Text.RegularExpressions;
-using SrvTransLib;
 
 namespace SelsaRo.U8.OrderCenter.BusinessProcess
 {

@@ -8,7 +8,6 @@ using System.Data.SqlClient;
 
 using SelsaRo.U8.EB.BusinessDB;
 
-using SelsaRo.U8.Framework.Login.UI;
 using U8Login;
 using ADODB;
 using System.Reflection;

@@ -9,8 +9,6 @@ using System.Data;
 using SelsaRo.U8.EB.SwitchCenter.ServiceClient;
 using System.Data.SqlClient;
 using SelsaRo.U8.EB.BusinessDB;
-using SelsaRo.U8.EB.BusinessEntity;
-using SelsaRo.U8.EB.SwitchCenter.ServiceClient.Business;
 using System.Text.RegularExpressions;
 using System.Transactions;
 #endregion

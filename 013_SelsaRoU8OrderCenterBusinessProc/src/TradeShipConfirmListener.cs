@@ -1,0 +1,18 @@
+namespace SelsaRo.U8.OrderCenter.BusinessProcess
+{
+    /// <summary>
+    /// 发货确认监听器
+    /// </summary>
+    public class TradeShipConfirmListener : IListener
+    {
+        #region IListener 成员
+
+        public void ActionCompleted(IEvent e)
+        {
+            if (e.EventSuccessd)
+            {
+            }
+        }
+        #endregion
+    }
+}
