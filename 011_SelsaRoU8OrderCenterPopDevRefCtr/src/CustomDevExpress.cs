@@ -111,6 +111,7 @@ namespace SelsaRo.U8.OrderCenter.PopDevRefCtrl
             try
             {
                info.PageInfo.PageSize = pageSize;
+               info.PostDataValue.PostPageSize = pageSize.ToString();
             }
             catch (Exception)
             {

@@ -185,6 +185,8 @@ namespace DevExpress.XtraEditors
 
         int Extent { get { return horizontal ? ClientSize.Width : ClientSize.Height; } }
 
+        protected override void OnCreateControl() { base.OnCreateControl(); PerformLayout(); }
+
         protected override void OnLayout(LayoutEventArgs levent)
         {
             base.OnLayout(levent);

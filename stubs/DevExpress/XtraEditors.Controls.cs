@@ -3,8 +3,6 @@
 // Called members only.
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.Utils;
@@ -13,15 +11,14 @@ using DevExpress.XtraEditors.ViewInfo;
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public enum ButtonPredefines { Glyph, Combo, Ellipsis, Close, OK, Delete, Plus, Minus, Search, Clear, DropDown, Down, Up, Left, Right }
-    public enum BorderStyles { Default, NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003 }
-    public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
-    public enum CheckStyles { Standard, Radio, UserDefined }
+    public enum ButtonPredefines { Glyph, Combo, Ellipsis }
+    public enum BorderStyles { Default, NoBorder, Simple }
+    public enum TextEditStyles { Standard, DisableTextEditor }
+    public enum CheckStyles { Standard, UserDefined }
     public enum StyleIndeterminate { Grayed, Unchecked, Inactive }
-    public enum PictureSizeMode { Clip, Stretch, Zoom, Squeeze, StretchHorizontal, StretchVertical }
-    public enum CameraMenuItemVisibility { Auto, Always, Never }
-    public enum PopupCloseMode { Normal, Cancel, Immediate, CloseUpKey, ButtonClick }
-    public enum StringId { CheckChecked, CheckUnchecked, CheckIndeterminate, OK, Cancel, LookUpEditValueIsNull, InvalidValueText }
+    public enum PictureSizeMode { Clip, Stretch }
+    public enum CameraMenuItemVisibility { Auto }
+    public enum StringId { OK }
 
     /// <summary>编辑器文字的本地化（Localizer.Active 可换成子类）</summary>
     public class Localizer
@@ -31,16 +28,7 @@ namespace DevExpress.XtraEditors.Controls
 
         public virtual string GetLocalizedString(StringId id)
         {
-            switch (id)
-            {
-                case StringId.OK: return "OK";
-                case StringId.Cancel: return "Cancel";
-                case StringId.CheckChecked: return "Checked";
-                case StringId.CheckUnchecked: return "Unchecked";
-                case StringId.CheckIndeterminate: return "Indeterminate";
-                case StringId.InvalidValueText: return "Invalid Value";
-                default: return "";
-            }
+            return id == StringId.OK ? "OK" : "";
         }
     }
 
@@ -48,45 +36,20 @@ namespace DevExpress.XtraEditors.Controls
     public class EditorButton
     {
         public EditorButton() : this(ButtonPredefines.Ellipsis) { }
-        public EditorButton(ButtonPredefines kind) { Kind = kind; Visible = true; Enabled = true; }
+        public EditorButton(ButtonPredefines kind) { Kind = kind; }
 
         internal EditorButtonCollection Owner;
         ButtonPredefines kind;
         string caption = "";
-        bool visible, enabled;
         public ButtonPredefines Kind { get { return kind; } set { kind = value; Changed(); } }
         public string Caption { get { return caption; } set { caption = value ?? ""; Changed(); } }
-        public bool Visible { get { return visible; } set { visible = value; Changed(); } }
-        public bool Enabled { get { return enabled; } set { enabled = value; Changed(); } }
-        public object Tag { get; set; }
-        public int Index { get { return Owner == null ? -1 : Owner.IndexOf(this); } }
 
         void Changed() { if (Owner != null) Owner.RaiseChanged(); }
 
         /// <summary>按钮上显示的文字</summary>
         internal string DisplayText
         {
-            get
-            {
-                if (Kind == ButtonPredefines.Glyph) return Caption;
-                switch (Kind)
-                {
-                    case ButtonPredefines.Combo:
-                    case ButtonPredefines.DropDown:
-                    case ButtonPredefines.Down: return "▼";
-                    case ButtonPredefines.Up: return "▲";
-                    case ButtonPredefines.Left: return "◄";
-                    case ButtonPredefines.Right: return "►";
-                    case ButtonPredefines.Close:
-                    case ButtonPredefines.Delete:
-                    case ButtonPredefines.Clear: return "×";
-                    case ButtonPredefines.Plus: return "+";
-                    case ButtonPredefines.Minus: return "-";
-                    case ButtonPredefines.OK: return Localizer.Active.GetLocalizedString(StringId.OK);
-                    case ButtonPredefines.Search: return "?";
-                    default: return "...";
-                }
-            }
+            get { return Kind == ButtonPredefines.Glyph ? Caption : Kind == ButtonPredefines.Combo ? "▼" : "..."; }
         }
     }
 
@@ -105,7 +68,6 @@ namespace DevExpress.XtraEditors.Controls
             if (autoDefault != null && List.Count == 1 && List[0] == autoDefault) List.Clear();
             autoDefault = null;
         }
-        public int IndexOf(EditorButton button) { return List.IndexOf(button); }
         internal void RaiseChanged() { CollectionChanged?.Invoke(this, EventArgs.Empty); }
         protected override void OnInsertComplete(int index, object value) { ((EditorButton)value).Owner = this; RaiseChanged(); }
         protected override void OnRemoveComplete(int index, object value) { ((EditorButton)value).Owner = null; RaiseChanged(); }
@@ -117,7 +79,7 @@ namespace DevExpress.XtraEditors.Controls
     {
         int updating;
         public event EventHandler CollectionChanged;
-        public object this[int index] { get { return List[index]; } set { List[index] = value; } }
+        public object this[int index] { get { return List[index]; } }
         public int Add(object item) { return List.Add(item); }
         public void AddRange(ICollection items)
         {
@@ -125,39 +87,32 @@ namespace DevExpress.XtraEditors.Controls
             foreach (object o in items) List.Add(o);
             EndUpdate();
         }
-        public int IndexOf(object item) { return List.IndexOf(item); }
-        public bool Contains(object item) { return List.Contains(item); }
-        public void Remove(object item) { List.Remove(item); }
-        public void Insert(int index, object item) { List.Insert(index, item); }
-        public virtual void BeginUpdate() { updating++; }
-        public virtual void EndUpdate() { if (--updating <= 0) { updating = 0; RaiseChanged(); } }
-        protected void RaiseChanged() { if (updating == 0) CollectionChanged?.Invoke(this, EventArgs.Empty); }
+        public void BeginUpdate() { updating++; }
+        public void EndUpdate() { if (--updating <= 0) { updating = 0; RaiseChanged(); } }
+        void RaiseChanged() { if (updating == 0) CollectionChanged?.Invoke(this, EventArgs.Empty); }
         protected override void OnInsertComplete(int index, object value) { RaiseChanged(); }
-        protected override void OnSetComplete(int index, object oldValue, object newValue) { RaiseChanged(); }
         protected override void OnRemoveComplete(int index, object value) { RaiseChanged(); }
         protected override void OnClearComplete() { RaiseChanged(); }
     }
 
-    /// <summary>ImageComboBox 的一项：显示文字、值、图片序号</summary>
+    /// <summary>ImageComboBox 的一项：显示文字与值</summary>
     public class ImageComboBoxItem
     {
-        public ImageComboBoxItem() : this("", null, -1) { }
-        public ImageComboBoxItem(string description, object value) : this(description, value, -1) { }
-        public ImageComboBoxItem(string description, object value, int imageIndex)
+        public ImageComboBoxItem(string description, object value)
         {
             Description = description;
             Value = value;
-            ImageIndex = imageIndex;
         }
+        /// <summary>图片序号不显示</summary>
+        public ImageComboBoxItem(string description, object value, int imageIndex) : this(description, value) { }
         public string Description { get; set; }
         public object Value { get; set; }
-        public int ImageIndex { get; set; }
         public override string ToString() { return Description; }
     }
 
     public class ImageComboBoxItemCollection : ComboBoxItemCollection
     {
-        public new ImageComboBoxItem this[int index] { get { return (ImageComboBoxItem)List[index]; } set { List[index] = value; } }
+        public new ImageComboBoxItem this[int index] { get { return (ImageComboBoxItem)List[index]; } }
         public int Add(ImageComboBoxItem item) { return base.Add(item); }
         public void AddRange(ImageComboBoxItem[] items) { base.AddRange(items); }
 
@@ -180,10 +135,6 @@ namespace DevExpress.XtraEditors.Controls
     /// <summary>CheckedComboBoxEdit / CheckedListBox 的一项</summary>
     public class CheckedListBoxItem
     {
-        public CheckedListBoxItem() { }
-        public CheckedListBoxItem(object value, string description) { Value = value; Description = description; }
-        public CheckedListBoxItem(object value, string description, CheckState checkState) : this(value, description) { this.checkState = checkState; }
-
         internal CheckedListBoxItemCollection Owner;
         CheckState checkState;
         public object Value { get; set; }
@@ -199,8 +150,6 @@ namespace DevExpress.XtraEditors.Controls
     public class CheckedListBoxItemCollection : CollectionBase
     {
         public event EventHandler CollectionChanged;
-        public CheckedListBoxItem this[int index] { get { return (CheckedListBoxItem)List[index]; } }
-        public int Add(CheckedListBoxItem item) { return List.Add(item); }
         public void AddRange(CheckedListBoxItem[] items) { foreach (CheckedListBoxItem i in items) List.Add(i); }
         internal void OnItemChanged() { CollectionChanged?.Invoke(this, EventArgs.Empty); }
         protected override void OnInsertComplete(int index, object value) { ((CheckedListBoxItem)value).Owner = this; OnItemChanged(); }
@@ -208,54 +157,23 @@ namespace DevExpress.XtraEditors.Controls
         protected override void OnClearComplete() { OnItemChanged(); }
     }
 
-    public class RadioGroupItem
-    {
-        public RadioGroupItem() { }
-        public RadioGroupItem(object value, string description) { Value = value; Description = description; }
-        public object Value { get; set; }
-        public string Description { get; set; }
-    }
-
-    public class RadioGroupItemCollection : CollectionBase
-    {
-        public RadioGroupItem this[int index] { get { return (RadioGroupItem)List[index]; } }
-        public int Add(RadioGroupItem item) { return List.Add(item); }
-        public void AddRange(RadioGroupItem[] items) { foreach (RadioGroupItem i in items) List.Add(i); }
-    }
-
     /// <summary>LookUpEdit 下拉里的一列</summary>
     public class LookUpColumnInfo
     {
-        public LookUpColumnInfo() { }
-        public LookUpColumnInfo(string fieldName, string caption) : this(fieldName, caption, 20) { }
-        public LookUpColumnInfo(string fieldName, string caption, int width)
+        public LookUpColumnInfo(string fieldName, string caption)
         {
             FieldName = fieldName;
             Caption = caption;
-            Width = width;
-            Visible = true;
         }
+        /// <summary>宽度、格式、对齐不用（下拉只列 DisplayMember）</summary>
         public LookUpColumnInfo(string fieldName, string caption, int width, FormatType formatType, string formatString, bool visible, HorzAlignment alignment)
-            : this(fieldName, caption, width)
-        {
-            FormatType = formatType;
-            FormatString = formatString;
-            Visible = visible;
-            Alignment = alignment;
-        }
+            : this(fieldName, caption) { }
         public string FieldName { get; set; }
         public string Caption { get; set; }
-        public int Width { get; set; }
-        public FormatType FormatType { get; set; }
-        public string FormatString { get; set; }
-        public bool Visible { get; set; }
-        public HorzAlignment Alignment { get; set; }
     }
 
     public class LookUpColumnInfoCollection : CollectionBase
     {
-        public LookUpColumnInfo this[int index] { get { return (LookUpColumnInfo)List[index]; } }
-        public int Add(LookUpColumnInfo column) { return List.Add(column); }
         public void AddRange(LookUpColumnInfo[] columns) { foreach (LookUpColumnInfo c in columns) List.Add(c); }
     }
 
@@ -266,24 +184,18 @@ namespace DevExpress.XtraEditors.Controls
     }
     public delegate void ButtonPressedEventHandler(object sender, ButtonPressedEventArgs e);
 
-    public class ClosedEventArgs : EventArgs
-    {
-        public ClosedEventArgs(PopupCloseMode closeMode) { CloseMode = closeMode; }
-        public PopupCloseMode CloseMode { get; }
-    }
+    public class ClosedEventArgs : EventArgs { }
     public delegate void ClosedEventHandler(object sender, ClosedEventArgs e);
 
     public class CloseUpEventArgs : EventArgs
     {
-        public CloseUpEventArgs(object value, bool acceptValue, PopupCloseMode closeMode)
+        public CloseUpEventArgs(object value, bool acceptValue)
         {
             Value = value;
             AcceptValue = acceptValue;
-            CloseMode = closeMode;
         }
         public object Value { get; set; }
         public bool AcceptValue { get; set; }
-        public PopupCloseMode CloseMode { get; }
     }
     public delegate void CloseUpEventHandler(object sender, CloseUpEventArgs e);
 
@@ -293,14 +205,6 @@ namespace DevExpress.XtraEditors.Controls
         public bool Cancel { get; set; }
     }
     public delegate void AddNewValueEventHandler(object sender, AddNewValueEventArgs e);
-
-    public class ChangingEventArgs : CancelEventArgs
-    {
-        public ChangingEventArgs(object oldValue, object newValue) { OldValue = oldValue; NewValue = newValue; }
-        public object OldValue { get; }
-        public object NewValue { get; set; }
-    }
-    public delegate void ChangingEventHandler(object sender, ChangingEventArgs e);
 
     /// <summary>按编辑值求勾选状态（RepositoryItemCheckEdit.QueryCheckStateByValue）</summary>
     public class QueryCheckStateByValueEventArgs : EventArgs
@@ -318,8 +222,8 @@ namespace DevExpress.XtraEditors.ViewInfo
     /// <summary>画一个勾选框所需的信息（列头上的全选框）</summary>
     public class CheckEditViewInfo
     {
-        public CheckEditViewInfo(DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit item) { Item = item; }
-        public DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit Item { get; }
+        readonly DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit item;
+        internal CheckEditViewInfo(DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit item) { this.item = item; }
         public object EditValue { get; set; }
         public Rectangle Bounds { get; set; }
         internal Rectangle CheckBounds { get; private set; }
@@ -332,7 +236,7 @@ namespace DevExpress.XtraEditors.ViewInfo
             CheckBounds = new Rectangle(Bounds.X + (Bounds.Width - size) / 2, Bounds.Y + (Bounds.Height - size) / 2, size, size);
         }
 
-        internal CheckState State { get { return Item.GetCheckState(EditValue); } }
+        internal CheckState State { get { return item.GetCheckState(EditValue); } }
     }
 }
 
@@ -344,11 +248,9 @@ namespace DevExpress.XtraEditors.Drawing
         {
             ViewInfo = viewInfo;
             Cache = cache;
-            Bounds = bounds;
         }
         public CheckEditViewInfo ViewInfo { get; }
         public GraphicsCache Cache { get; }
-        public Rectangle Bounds { get; }
     }
 
     public class CheckEditPainter

@@ -5,10 +5,12 @@
 // Called members only.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils.Win;
 using DevExpress.XtraEditors.Controls;
@@ -25,7 +27,7 @@ namespace DevExpress.XtraEditors
         ErrorProvider errorProvider;
         ToolTip toolTip;
         string errorText = "", toolTipText = "";
-        bool focusing;
+        bool lostFocusPending;
         /// <summary>&gt;0 时值来自内嵌控件，不回写</summary>
         internal int lockUpdate;
         internal Control Inner;
@@ -51,7 +53,6 @@ namespace DevExpress.XtraEditors
                 if (properties == null)
                 {
                     properties = CreateRepositoryItem();
-                    properties.OwnerEdit = this;
                     properties.PropertiesChanged += (s, e) => OnPropertiesChanged();
                 }
                 return properties;
@@ -89,28 +90,19 @@ namespace DevExpress.XtraEditors
         }
 
         public event EventHandler EditValueChanged;
-        public event ChangingEventHandler EditValueChanging;
 
-        public virtual object EditValue
+        public object EditValue
         {
             get { return editValue; }
             set { SetEditValue(value); }
         }
 
-        /// <summary>设值：先 EditValueChanging（可取消），再刷新显示、EditValueChanged</summary>
+        /// <summary>设值：刷新显示，发 EditValueChanged</summary>
         internal void SetEditValue(object value)
         {
             if (Equals(editValue, value)) return;
-            ChangingEventArgs ce = new ChangingEventArgs(editValue, value);
-            EditValueChanging?.Invoke(this, ce);
-            Properties.RaiseEditValueChanging(this, ce);
-            if (ce.Cancel)
-            {
-                UpdateDisplay();
-                return;
-            }
             OldEditValue = editValue;
-            editValue = ce.NewValue;
+            editValue = value;
             ApplyValue();
             UpdateDisplay();
             OnEditValueChanged();
@@ -149,21 +141,34 @@ namespace DevExpress.XtraEditors
             UpdateDisplay();
         }
 
+        /// <summary>显示格式可能在设值后才设，显示前再刷新一次</summary>
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            UpdateDisplay();
+        }
+
         public override bool Focused { get { return base.Focused || Inner != null && Inner.Focused; } }
 
         protected override void OnGotFocus(EventArgs e)
         {
             base.OnGotFocus(e);
-            if (Inner != null && Inner.CanFocus)
-            {
-                focusing = true;
-                try { Inner.Focus(); } finally { focusing = false; }
-            }
+            if (Inner != null && Inner.CanFocus) Inner.Focus();
         }
 
-        protected override void OnLostFocus(EventArgs e)
+        protected override void OnLostFocus(EventArgs e) { CheckLostFocus(e); }
+
+        /// <summary>焦点在编辑器与内嵌控件之间转移不算失去焦点：转移完成后焦点已不在编辑器内才发 LostFocus</summary>
+        void CheckLostFocus(EventArgs e)
         {
-            if (!focusing) base.OnLostFocus(e);
+            if (!IsHandleCreated) { base.OnLostFocus(e); return; }
+            if (lostFocusPending) return;
+            lostFocusPending = true;
+            BeginInvoke((MethodInvoker)(() =>
+            {
+                lostFocusPending = false;
+                if (!ContainsFocus) base.OnLostFocus(e);
+            }));
         }
 
         protected override void OnBackColorChanged(EventArgs e)
@@ -187,7 +192,7 @@ namespace DevExpress.XtraEditors
             c.MouseHover += (s, e) => OnMouseHover(e);
             c.MouseEnter += (s, e) => OnMouseEnter(e);
             c.MouseLeave += (s, e) => OnMouseLeave(e);
-            c.LostFocus += (s, e) => { if (!base.Focused) base.OnLostFocus(e); };
+            c.LostFocus += (s, e) => CheckLostFocus(e);
         }
 
         static MouseEventArgs Translate(Control c, MouseEventArgs e)
@@ -215,6 +220,7 @@ namespace DevExpress.XtraEditors
         {
             Box.TextChanged += Box_TextChanged;
             Box.BringToFront();
+            OnPropertiesChanged();
         }
 
         internal TextBox Box { get { return (TextBox)Inner; } }
@@ -223,7 +229,7 @@ namespace DevExpress.XtraEditors
         public new RepositoryItemTextEdit Properties { get { return (RepositoryItemTextEdit)base.Properties; } }
 
         public void SelectAll() { Box.SelectAll(); }
-        public string SelectedText { get { return Box.SelectedText; } set { Box.SelectedText = value; } }
+        public string SelectedText { get { return Box.SelectedText; } }
 
         internal override string DisplayText { get { return Box.Text; } }
 
@@ -303,12 +309,6 @@ namespace DevExpress.XtraEditors
 
         internal override bool TextEditable { get { return Properties.TextEditStyle == TextEditStyles.Standard; } }
 
-        internal override void OnPropertiesChanged()
-        {
-            Box.Visible = Properties.TextEditStyle != TextEditStyles.HideTextEditor;
-            base.OnPropertiesChanged();
-        }
-
         void RebuildButtons()
         {
             for (int i = Controls.Count - 1; i >= 0; i--)
@@ -317,9 +317,8 @@ namespace DevExpress.XtraEditors
             }
             foreach (EditorButton eb in Properties.Buttons)
             {
-                if (!eb.Visible) continue;
                 EditorButton button = eb;
-                Button b = new Button { Tag = eb, Text = eb.DisplayText, Enabled = eb.Enabled, Dock = DockStyle.Right, TabStop = false, FlatStyle = FlatStyle.Flat };
+                Button b = new Button { Tag = eb, Text = eb.DisplayText, Dock = DockStyle.Right, TabStop = false, FlatStyle = FlatStyle.Flat };
                 b.FlatAppearance.BorderSize = 1;
                 b.Width = string.IsNullOrEmpty(eb.Caption) || eb.Kind != ButtonPredefines.Glyph ? 20 : TextRenderer.MeasureText(eb.Caption, Font).Width + 8;
                 b.MouseDown += (s, e) => { if (e.Button == MouseButtons.Left) OnButtonPressed(button); };
@@ -329,11 +328,9 @@ namespace DevExpress.XtraEditors
             Box.BringToFront();
         }
 
-        internal virtual void OnButtonPressed(EditorButton button)
+        void OnButtonPressed(EditorButton button)
         {
-            ButtonPressedEventArgs e = new ButtonPressedEventArgs(button);
-            ButtonPressed?.Invoke(this, e);
-            Properties.RaiseButtonPressed(this, e);
+            ButtonPressed?.Invoke(this, new ButtonPressedEventArgs(button));
         }
 
         internal virtual void OnButtonClick(EditorButton button)
@@ -351,6 +348,7 @@ namespace DevExpress.XtraEditors
         PopupBaseForm popupForm;
         object pendingValue;
         bool hasPending;
+        int closedAt;
 
         public PopupBaseEdit()
         {
@@ -379,7 +377,7 @@ namespace DevExpress.XtraEditors
         /// <summary>每次打开前刷新内容</summary>
         internal virtual void PreparePopup(Control content) { }
 
-        public virtual void ShowPopup()
+        public void ShowPopup()
         {
             if (IsPopupOpen || Properties.ReadOnly) return;
             CancelEventArgs q = new CancelEventArgs();
@@ -404,30 +402,31 @@ namespace DevExpress.XtraEditors
         }
 
         /// <summary>关闭下拉；下拉里已选的值被接受</summary>
-        public void ClosePopup() { ClosePopupCore(PopupCloseMode.Normal, true); }
-        public void CancelPopup() { ClosePopupCore(PopupCloseMode.Cancel, false); }
+        public void ClosePopup() { ClosePopupCore(true); }
+        public void CancelPopup() { ClosePopupCore(false); }
 
         /// <summary>下拉里选定一个值并关闭</summary>
         internal void AcceptPopupValue(object value)
         {
             pendingValue = value;
             hasPending = true;
-            ClosePopupCore(PopupCloseMode.Normal, true);
+            ClosePopupCore(true);
         }
 
-        internal void ClosePopupCore(PopupCloseMode mode, bool accept)
+        void ClosePopupCore(bool accept)
         {
             if (!IsPopupOpen) return;
             CancelEventArgs q = new CancelEventArgs();
             QueryCloseUp?.Invoke(this, q);
             if (q.Cancel) return;
             bool take = accept && hasPending;
-            CloseUpEventArgs cu = new CloseUpEventArgs(take ? pendingValue : EditValue, take, mode);
+            CloseUpEventArgs cu = new CloseUpEventArgs(take ? pendingValue : EditValue, take);
             CloseUp?.Invoke(this, cu);
             hasPending = false;
+            closedAt = Environment.TickCount;
             popupForm.Hide();
             if (cu.AcceptValue) EditValue = cu.Value;
-            Closed?.Invoke(this, new ClosedEventArgs(mode));
+            Closed?.Invoke(this, new ClosedEventArgs());
         }
 
         /// <summary>模拟在编辑器上按下鼠标：下拉开着则关闭，文字不可输入时打开</summary>
@@ -435,17 +434,20 @@ namespace DevExpress.XtraEditors
         {
             if (buttons != MouseButtons.Left || !ClientRectangle.Contains(point)) return;
             if (IsPopupOpen) ClosePopup();
-            else if (!TextEditable) ShowPopup();
+            else if (!TextEditable) TogglePopup();
         }
 
         internal override void OnButtonClick(EditorButton button)
         {
-            if (button.Kind == ButtonPredefines.Combo || button.Kind == ButtonPredefines.DropDown)
-            {
-                if (IsPopupOpen) ClosePopup(); else ShowPopup();
-                return;
-            }
-            base.OnButtonClick(button);
+            if (button.Kind == ButtonPredefines.Combo) TogglePopup();
+            else base.OnButtonClick(button);
+        }
+
+        /// <summary>点击切换下拉；点击本身使下拉失去激活而刚关闭时，不再打开</summary>
+        void TogglePopup()
+        {
+            if (IsPopupOpen) ClosePopup();
+            else if (Environment.TickCount - closedAt > 300) ShowPopup();
         }
 
         protected override void Dispose(bool disposing)
@@ -495,23 +497,14 @@ namespace DevExpress.XtraEditors
             set { EditValue = value; }
         }
 
+        /// <summary>新值或旧值是列表项时发 SelectedIndexChanged</summary>
         protected override void OnEditValueChanged()
         {
             base.OnEditValueChanged();
-            CheckIndex();
-        }
-
-        internal override void OnPropertiesChanged()
-        {
-            base.OnPropertiesChanged();
-            CheckIndex();
-        }
-
-        void CheckIndex()
-        {
             int i = SelectedIndex;
-            if (i == lastIndex) return;
+            bool changed = i >= 0 || lastIndex >= 0;
             lastIndex = i;
+            if (!changed) return;
             SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
             SelectedValueChanged?.Invoke(this, EventArgs.Empty);
         }
@@ -557,7 +550,7 @@ namespace DevExpress.XtraEditors
 
         public override int SelectedIndex
         {
-            get { ImageComboBoxItem item = Properties.Items.GetItem(EditValue); return item == null ? -1 : Properties.Items.IndexOf(item); }
+            get { ImageComboBoxItem item = Properties.Items.GetItem(EditValue); return item == null ? -1 : ((IList)Properties.Items).IndexOf(item); }
             set { base.SelectedIndex = value; }
         }
 
@@ -585,12 +578,7 @@ namespace DevExpress.XtraEditors
         /// <summary>按勾选的项重算 EditValue</summary>
         void SyncFromItems()
         {
-            ArrayList values = new ArrayList();
-            foreach (CheckedListBoxItem item in Properties.Items)
-            {
-                if (item.CheckState == CheckState.Checked) values.Add(Convert.ToString(item.Value));
-            }
-            string value = string.Join(Separator, (string[])values.ToArray(typeof(string)));
+            string value = string.Join(Separator, CheckedItems.Select(i => Convert.ToString(i.Value)));
             if (value.Length == 0 && EditValue == null) { UpdateDisplay(); return; }
             lockUpdate++;
             try { SetEditValue(value); }
@@ -615,17 +603,14 @@ namespace DevExpress.XtraEditors
             finally { lockUpdate--; }
         }
 
+        IEnumerable<CheckedListBoxItem> CheckedItems
+        {
+            get { return Properties.Items.Cast<CheckedListBoxItem>().Where(i => i.CheckState == CheckState.Checked); }
+        }
+
         internal override string ValueText
         {
-            get
-            {
-                ArrayList texts = new ArrayList();
-                foreach (CheckedListBoxItem item in Properties.Items)
-                {
-                    if (item.CheckState == CheckState.Checked) texts.Add(item.ToString());
-                }
-                return texts.Count == 0 ? Properties.NullText : string.Join(Separator, (string[])texts.ToArray(typeof(string)));
-            }
+            get { return CheckedItems.Any() ? string.Join(Separator, CheckedItems) : Properties.NullText; }
         }
 
         internal override Control CreatePopupContent()
@@ -869,13 +854,7 @@ namespace DevExpress.XtraEditors
         internal override void UpdateDisplay()
         {
             Picture.Image = EditValue as Image;
-            switch (Properties.SizeMode)
-            {
-                case PictureSizeMode.Stretch: Picture.SizeMode = PictureBoxSizeMode.StretchImage; break;
-                case PictureSizeMode.Zoom:
-                case PictureSizeMode.Squeeze: Picture.SizeMode = PictureBoxSizeMode.Zoom; break;
-                default: Picture.SizeMode = PictureBoxSizeMode.Normal; break;
-            }
+            Picture.SizeMode = Properties.SizeMode == PictureSizeMode.Stretch ? PictureBoxSizeMode.StretchImage : PictureBoxSizeMode.Normal;
         }
     }
 
@@ -885,13 +864,6 @@ namespace DevExpress.XtraEditors
         internal override RepositoryItem CreateRepositoryItem() { return new RepositoryItemLookUpEditBase(); }
         public new RepositoryItemLookUpEditBase Properties { get { return (RepositoryItemLookUpEditBase)base.Properties; } }
         internal override bool TextEditable { get { return false; } }
-
-        /// <summary>选定数据源的第 i 行</summary>
-        internal void SelectRow(int i)
-        {
-            IList rows = Properties.GetRows();
-            EditValue = i >= 0 && i < rows.Count ? RepositoryItemLookUpEditBase.GetField(rows[i], Properties.ValueMember) : null;
-        }
     }
 
     public class LookUpEdit : LookUpEditBase
@@ -903,7 +875,11 @@ namespace DevExpress.XtraEditors
         public int ItemIndex
         {
             get { return Properties.FindRow(EditValue); }
-            set { SelectRow(value); }
+            set
+            {
+                IList rows = Properties.GetRows();
+                EditValue = value >= 0 && value < rows.Count ? RepositoryItemLookUpEditBase.GetField(rows[value], Properties.ValueMember) : null;
+            }
         }
 
         internal override Control CreatePopupContent()
@@ -1003,12 +979,9 @@ namespace DevExpress.XtraEditors
                 return;
             }
             string like = text.Replace("'", "''").Replace("[", "[[]").Replace("*", "[*]").Replace("%", "[%]");
-            ArrayList parts = new ArrayList();
-            foreach (DataColumn c in table.Columns)
-            {
-                parts.Add("CONVERT([" + c.ColumnName.Replace("]", "\\]") + "], 'System.String') LIKE '%" + like + "%'");
-            }
-            grid.DataSource = new DataView(table, string.Join(" OR ", (string[])parts.ToArray(typeof(string))), "", DataViewRowState.CurrentRows);
+            string filter = string.Join(" OR ", table.Columns.Cast<DataColumn>()
+                .Select(c => "CONVERT([" + c.ColumnName.Replace("]", "\\]") + "], 'System.String') LIKE '%" + like + "%'"));
+            grid.DataSource = new DataView(table, filter, "", DataViewRowState.CurrentRows);
         }
 
         internal override void PreparePopup(Control content)
@@ -1038,7 +1011,6 @@ namespace DevExpress.XtraEditors.Popup
             FormBorderStyle = FormBorderStyle.None;
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.Manual;
-            KeyPreview = true;
         }
 
         public PopupBaseEdit OwnerEdit { get; }
@@ -1055,25 +1027,18 @@ namespace DevExpress.XtraEditors.Filtering
 {
     public class OperandProperty
     {
-        public OperandProperty(string propertyName) { PropertyName = propertyName; }
-        public string PropertyName { get; }
+        public string PropertyName { get; set; }
     }
 
     /// <summary>过滤条件里的一个子句：字段 + 运算</summary>
     public class ClauseNode
     {
-        public ClauseNode(OperandProperty firstOperand) { FirstOperand = firstOperand; }
-        public OperandProperty FirstOperand { get; }
+        public OperandProperty FirstOperand { get; set; }
     }
 
     public class ShowValueEditorEventArgs : EventArgs
     {
-        public ShowValueEditorEventArgs(ClauseNode currentNode, RepositoryItem customRepositoryItem)
-        {
-            CurrentNode = currentNode;
-            CustomRepositoryItem = customRepositoryItem;
-        }
-        public ClauseNode CurrentNode { get; }
+        public ClauseNode CurrentNode { get; set; }
         public RepositoryItem CustomRepositoryItem { get; set; }
     }
     public delegate void ShowValueEditorEventHandler(object sender, ShowValueEditorEventArgs e);

@@ -32,11 +32,7 @@ namespace DevExpress.XtraEditors.Repository
         public bool ReadOnly { get { return readOnly; } set { readOnly = value; OnPropertiesChanged(); } }
         public string NullText { get { return nullText; } set { nullText = value ?? ""; OnPropertiesChanged(); } }
 
-        /// <summary>使用这组属性的编辑器（独立的属性集为 null）</summary>
-        public BaseEdit OwnerEdit { get; internal set; }
-
         public event EventHandler EditValueChanged;
-        public event ChangingEventHandler EditValueChanging;
         public event KeyEventHandler KeyDown;
         internal event EventHandler PropertiesChanged;
 
@@ -52,7 +48,6 @@ namespace DevExpress.XtraEditors.Repository
 
         internal void OnPropertiesChanged() { PropertiesChanged?.Invoke(this, EventArgs.Empty); }
         internal void RaiseEditValueChanged(object sender, EventArgs e) { EditValueChanged?.Invoke(sender, e); }
-        internal void RaiseEditValueChanging(object sender, ChangingEventArgs e) { EditValueChanging?.Invoke(sender, e); }
         internal void RaiseKeyDown(object sender, KeyEventArgs e) { KeyDown?.Invoke(sender, e); }
     }
 
@@ -65,13 +60,11 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemTextEdit : RepositoryItem
     {
-        string nullValuePrompt = "";
         bool useSystemPasswordChar;
         int maxLength;
 
-        public RepositoryItemTextEdit() { Mask.Changed += (s, e) => OnPropertiesChanged(); }
         public MaskProperties Mask { get; } = new MaskProperties();
-        public string NullValuePrompt { get { return nullValuePrompt; } set { nullValuePrompt = value ?? ""; OnPropertiesChanged(); } }
+        public string NullValuePrompt { get; set; }
         public bool NullValuePromptShowForEmptyValue { get; set; }
         public bool ShowNullValuePromptWhenFocused { get; set; }
         public bool UseSystemPasswordChar { get { return useSystemPasswordChar; } set { useSystemPasswordChar = value; OnPropertiesChanged(); } }
@@ -94,10 +87,8 @@ namespace DevExpress.XtraEditors.Repository
         public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
         public TextEditStyles TextEditStyle { get { return textEditStyle; } set { textEditStyle = value; OnPropertiesChanged(); } }
         public event ButtonPressedEventHandler ButtonClick;
-        public event ButtonPressedEventHandler ButtonPressed;
 
         internal void RaiseButtonClick(object sender, ButtonPressedEventArgs e) { ButtonClick?.Invoke(sender, e); }
-        internal void RaiseButtonPressed(object sender, ButtonPressedEventArgs e) { ButtonPressed?.Invoke(sender, e); }
     }
 
     public class RepositoryItemPopupBase : RepositoryItemButtonEdit
@@ -160,22 +151,16 @@ namespace DevExpress.XtraEditors.Repository
         public RepositoryItemTimeEdit VistaTimeProperties { get; } = new RepositoryItemTimeEdit();
         public RepositoryItemTimeEdit CalendarTimeProperties { get; } = new RepositoryItemTimeEdit();
 
-        /// <summary>日期值按 DisplayFormat（或 Mask.EditMask）显示</summary>
+        /// <summary>日期值按 DisplayFormat 显示</summary>
         public override string GetDisplayText(object editValue)
         {
-            if (editValue is DateTime d) return d.ToString(DateFormat);
-            return base.GetDisplayText(editValue);
+            DateTime d;
+            if (editValue is DateTime) d = (DateTime)editValue;
+            else if (!(editValue is string) || !DateTime.TryParse((string)editValue, out d)) return base.GetDisplayText(editValue);
+            return d.ToString(DateFormat);
         }
 
-        /// <summary>日期的格式串：DisplayFormat，空时取 Mask.EditMask</summary>
-        internal string DateFormat
-        {
-            get
-            {
-                if (!string.IsNullOrEmpty(DisplayFormat.FormatString)) return DisplayFormat.FormatString;
-                return string.IsNullOrEmpty(Mask.EditMask) ? "d" : Mask.EditMask;
-            }
-        }
+        internal string DateFormat { get { return string.IsNullOrEmpty(DisplayFormat.FormatString) ? "d" : DisplayFormat.FormatString; } }
     }
 
     public class RepositoryItemTimeEdit : RepositoryItemButtonEdit
@@ -191,8 +176,7 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemCalcEdit : RepositoryItemPopupBase
     {
-        int precision = 2;
-        public int Precision { get { return precision; } set { precision = value; OnPropertiesChanged(); } }
+        public int Precision { get; set; } = 2;
     }
 
     public class RepositoryItemMemoExEdit : RepositoryItemPopupBase
@@ -207,11 +191,7 @@ namespace DevExpress.XtraEditors.Repository
         public CameraMenuItemVisibility ShowCameraMenuItem { get; set; }
     }
 
-    public class RepositoryItemRadioGroup : RepositoryItem
-    {
-        public RepositoryItemRadioGroup() { }
-        public RadioGroupItemCollection Items { get; } = new RadioGroupItemCollection();
-    }
+    public class RepositoryItemRadioGroup : RepositoryItem { }
 
     /// <summary>勾选框：值与勾选状态的换算、QueryCheckStateByValue</summary>
     public class RepositoryItemCheckEdit : RepositoryItem
@@ -225,7 +205,6 @@ namespace DevExpress.XtraEditors.Repository
         public StyleIndeterminate NullStyle { get; set; }
         public object ValueChecked { get; set; } = true;
         public object ValueUnchecked { get; set; } = false;
-        public object ValueGrayed { get; set; }
         public Image PictureChecked { get; set; }
         public bool FullFocusRect { get; set; }
 
@@ -241,10 +220,10 @@ namespace DevExpress.XtraEditors.Repository
         {
             QueryCheckStateByValueEventArgs e = new QueryCheckStateByValueEventArgs(value, CheckState.Unchecked);
             QueryCheckStateByValue?.Invoke(this, e);
-            if (e.Handled || QueryCheckStateByValue != null && e.CheckState != CheckState.Unchecked) return e.CheckState;
+            if (e.Handled) return e.CheckState;
             if (SameValue(value, ValueChecked)) return CheckState.Checked;
             if (SameValue(value, ValueUnchecked)) return CheckState.Unchecked;
-            if (value == null || value is DBNull || SameValue(value, ValueGrayed))
+            if (value == null || value is DBNull)
                 return NullStyle == StyleIndeterminate.Unchecked ? CheckState.Unchecked : CheckState.Indeterminate;
             return AllowGrayed ? CheckState.Indeterminate : CheckState.Unchecked;
         }
@@ -252,7 +231,7 @@ namespace DevExpress.XtraEditors.Repository
         /// <summary>勾选状态对应的值</summary>
         internal object GetValue(CheckState state)
         {
-            return state == CheckState.Checked ? ValueChecked : state == CheckState.Unchecked ? ValueUnchecked : ValueGrayed;
+            return state == CheckState.Checked ? ValueChecked : state == CheckState.Unchecked ? ValueUnchecked : null;
         }
 
         internal void RaiseCheckedChanged(object sender, EventArgs e) { CheckedChanged?.Invoke(sender, e); }
@@ -340,16 +319,13 @@ namespace DevExpress.XtraEditors.Repository
 
 namespace DevExpress.XtraEditors.Mask
 {
-    public enum MaskType { None, DateTime, DateTimeAdvancingCaret, Numeric, RegEx, Regular, Simple, Custom }
+    public enum MaskType { None, Numeric, RegEx }
 
     /// <summary>输入掩码：RegEx / Numeric 掩码限制可输入的文字</summary>
     public class MaskProperties
     {
-        MaskType maskType;
-        string editMask = "";
-        internal event EventHandler Changed;
-        public MaskType MaskType { get { return maskType; } set { maskType = value; Changed?.Invoke(this, EventArgs.Empty); } }
-        public string EditMask { get { return editMask; } set { editMask = value ?? ""; Changed?.Invoke(this, EventArgs.Empty); } }
+        public MaskType MaskType { get; set; }
+        public string EditMask { get; set; } = "";
         public bool UseMaskAsDisplayFormat { get; set; }
 
         /// <summary>输入中的文字是否可接受（完整相配，或补一位数字后相配）</summary>
@@ -360,7 +336,8 @@ namespace DevExpress.XtraEditors.Mask
             {
                 case MaskType.RegEx:
                     string sep = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
-                    string pattern = "^(?:" + EditMask.Replace(@"\R.", System.Text.RegularExpressions.Regex.Escape(sep)).Replace(@"\R:", ":") + ")$";
+                    // \R. 为本机的小数点
+                    string pattern = "^(?:" + EditMask.Replace(@"\R.", System.Text.RegularExpressions.Regex.Escape(sep)) + ")$";
                     return System.Text.RegularExpressions.Regex.IsMatch(text, pattern)
                         || System.Text.RegularExpressions.Regex.IsMatch(text + "0", pattern);
                 case MaskType.Numeric:

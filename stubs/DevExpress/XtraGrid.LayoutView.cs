@@ -8,7 +8,7 @@ using DevExpress.XtraLayout;
 
 namespace DevExpress.XtraGrid.Views.Layout
 {
-    public enum FieldTextAlignMode { AlignGlobal, AlignInGroups, AutoSize, CustomSize }
+    public enum FieldTextAlignMode { AlignGlobal, AutoSize }
     public enum LayoutCardArrangeRule { ShowWholeCards, AllowPartialCards }
 
     public class LayoutViewOptionsView

@@ -119,8 +119,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public event CellValueChangedEventHandler CellValueChanged;
         public event CellValueChangedEventHandler CellValueChanging;
         public event CustomColumnDisplayTextEventHandler CustomColumnDisplayText;
-        public event CancelEventHandler ShowingEditor;
-        public event EventHandler SelectionChanged;
 
         /// <summary>本视图是其表格的主视图时，显示数据的 DataGridView。</summary>
         internal DataGridView Grid { get { return GridControl != null && GridControl.MainView == this ? GridControl.Grid : null; } }
@@ -143,11 +141,11 @@ namespace DevExpress.XtraGrid.Views.Base
             layoutPending = false;
             OnLayoutChanged();
             if (!keepFocus) RaiseDataSourceChanged();
-            if (prev != focused) RaiseFocusedRowChanged(prev);
+            if (prev != focused) RaiseFocusedRowChanged();
         }
 
         /// <summary>按数据源的字段建列（视图还没有列时）。</summary>
-        public void PopulateColumns()
+        void PopulateColumns()
         {
             foreach (PropertyDescriptor pd in ListBindingHelper.GetListItemProperties(rows))
             {
@@ -165,16 +163,15 @@ namespace DevExpress.XtraGrid.Views.Base
             if (RowCount == 0) focused = GridControl.InvalidRowHandle;
             else if (focused == GridControl.InvalidRowHandle) focused = 0;
             else if (focused >= RowCount) focused = RowCount - 1;
-            if (prev != focused) RaiseFocusedRowChanged(prev);
+            if (prev != focused) RaiseFocusedRowChanged();
         }
 
         public int RowCount { get { return rows == null ? 0 : rows.Count; } }
         public int DataRowCount { get { return RowCount; } }
         public bool IsNewItemRow(int rowHandle) { return rowHandle == GridControl.NewItemRowHandle; }
-        public bool IsValidRowHandle(int rowHandle) { return rowHandle >= 0 && rowHandle < RowCount; }
+        internal bool IsValidRowHandle(int rowHandle) { return rowHandle >= 0 && rowHandle < RowCount; }
 
-        public object GetRow(int rowHandle) { return IsValidRowHandle(rowHandle) ? rows[rowHandle] : null; }
-        public object GetFocusedRow() { return GetRow(focused); }
+        internal object GetRow(int rowHandle) { return IsValidRowHandle(rowHandle) ? rows[rowHandle] : null; }
         public DataRow GetDataRow(int rowHandle) { return (GetRow(rowHandle) as DataRowView)?.Row; }
         public DataRow GetFocusedDataRow() { return GetDataRow(focused); }
 
@@ -196,9 +193,8 @@ namespace DevExpress.XtraGrid.Views.Base
             PropertyDescriptor pd = TypeDescriptor.GetProperties(item).Find(fieldName, true);
             return pd == null ? null : pd.GetValue(item);
         }
-        public object GetRowCellValue(int rowHandle, GridColumn column) { return column == null ? null : GetRowCellValue(rowHandle, column.FieldName); }
         public object GetFocusedRowCellValue(string fieldName) { return GetRowCellValue(focused, fieldName); }
-        public object GetFocusedRowCellValue(GridColumn column) { return GetRowCellValue(focused, column); }
+        public object GetFocusedRowCellValue(GridColumn column) { return column == null ? null : GetRowCellValue(focused, column.FieldName); }
 
         /// <summary>写入单元格值并发 CellValueChanged。</summary>
         public void SetRowCellValue(int rowHandle, string fieldName, object value)
@@ -219,24 +215,22 @@ namespace DevExpress.XtraGrid.Views.Base
             }
             RaiseCellValueChanged(CellValueChanged, rowHandle, Columns.ColumnByFieldName(fieldName), value);
         }
-        public void SetRowCellValue(int rowHandle, GridColumn column, object value) { SetRowCellValue(rowHandle, column.FieldName, value); }
-        public void SetFocusedRowCellValue(string fieldName, object value) { SetRowCellValue(focused, fieldName, value); }
 
         /// <summary>单元格的显示文字：编辑器/显示格式转换后再经 CustomColumnDisplayText。</summary>
         public string GetRowCellDisplayText(int rowHandle, GridColumn column)
         {
             if (column == null) return "";
-            object value = GetRowCellValue(rowHandle, column);
-            return GetDisplayText(column, value, rowHandle);
+            object value = GetRowCellValue(rowHandle, column.FieldName);
+            return GetDisplayText(column, value);
         }
         public string GetRowCellDisplayText(int rowHandle, string fieldName) { return GetRowCellDisplayText(rowHandle, Columns.ColumnByFieldName(fieldName)); }
 
-        string GetDisplayText(GridColumn column, object value, int rowHandle)
+        string GetDisplayText(GridColumn column, object value)
         {
             string text = column.ColumnEdit != null && !(column.ColumnEdit is RepositoryItemCheckEdit) && column.DisplayFormat.FormatType == FormatType.None
                 ? column.ColumnEdit.GetDisplayText(value) : column.DisplayFormat.GetDisplayText(value);
             if (CustomColumnDisplayText == null) return text;
-            CustomColumnDisplayTextEventArgs e = new CustomColumnDisplayTextEventArgs(column, value, text, GetDataSourceRowIndex(rowHandle));
+            CustomColumnDisplayTextEventArgs e = new CustomColumnDisplayTextEventArgs(column, text);
             CustomColumnDisplayText(this, e);
             return e.DisplayText;
         }
@@ -247,8 +241,10 @@ namespace DevExpress.XtraGrid.Views.Base
             get { return filter; }
             set
             {
+                // 只改本视图设过的过滤，不动代码自己在 DefaultView 上设的 RowFilter
+                string old = filter;
                 filter = value ?? "";
-                if (rows is DataView dv && dv.RowFilter != filter) dv.RowFilter = filter;
+                if (rows is DataView dv && (filter.Length > 0 || old.Length > 0)) dv.RowFilter = filter;
             }
         }
 
@@ -280,7 +276,7 @@ namespace DevExpress.XtraGrid.Views.Base
         public void UpdateCurrentRow()
         {
             CloseEditor();
-            (GetFocusedRow() as IEditableObject)?.EndEdit();
+            (GetRow(focused) as IEditableObject)?.EndEdit();
         }
 
         bool CanEdit(GridColumn column)
@@ -299,11 +295,10 @@ namespace DevExpress.XtraGrid.Views.Base
                 if (value >= RowCount) value = RowCount - 1;
                 if (value < 0 && value != GridControl.InvalidRowHandle && value != GridControl.NewItemRowHandle) return;
                 if (value == focused) return;
-                int prev = focused;
                 focused = value;
                 if (OptionsSelection.MultiSelect) { selected.Clear(); if (value >= 0) selected.Add(value); }
                 PushFocus();
-                RaiseFocusedRowChanged(prev);
+                RaiseFocusedRowChanged();
             }
         }
 
@@ -324,22 +319,12 @@ namespace DevExpress.XtraGrid.Views.Base
             return selected.Where(IsValidRowHandle).OrderBy(h => h).ToArray();
         }
         public int SelectedRowsCount { get { return GetSelectedRows().Length; } }
-        public bool IsRowSelected(int rowHandle) { return GetSelectedRows().Contains(rowHandle); }
-
-        public void SelectRow(int rowHandle)
-        {
-            if (!IsValidRowHandle(rowHandle) || selected.Contains(rowHandle)) return;
-            selected.Add(rowHandle);
-            PushSelection();
-        }
-        public void UnselectRow(int rowHandle) { if (selected.Remove(rowHandle)) PushSelection(); }
         public void SelectRange(int startRowHandle, int endRowHandle)
         {
             for (int i = Math.Min(startRowHandle, endRowHandle); i <= Math.Max(startRowHandle, endRowHandle); i++)
                 if (IsValidRowHandle(i) && !selected.Contains(i)) selected.Add(i);
             PushSelection();
         }
-        public void SelectAll() { SelectRange(0, RowCount - 1); }
         public void ClearSelection() { selected.Clear(); PushSelection(); }
         public void BeginSelection() { }
         public void EndSelection() { }
@@ -348,6 +333,7 @@ namespace DevExpress.XtraGrid.Views.Base
         {
             DataGridView g = Grid;
             if (g == null || g.Columns.Count == 0) return;
+            g.EndEdit();
             sync = true;
             try
             {
@@ -369,7 +355,6 @@ namespace DevExpress.XtraGrid.Views.Base
                 foreach (DataGridViewRow r in g.Rows) r.Selected = sel.Contains(r.Index);
             }
             finally { sync = false; }
-            SelectionChanged?.Invoke(this, EventArgs.Empty);
         }
         #endregion
 
@@ -379,7 +364,7 @@ namespace DevExpress.XtraGrid.Views.Base
         internal IEnumerable<GridColumn> VisibleColumnsOrdered()
         {
             return Columns.Where(c => c.Visible).Select((c, i) => new { c, i })
-                .OrderBy(x => x.c.Fixed == FixedStyle.Left ? 0 : x.c.Fixed == FixedStyle.Right ? 2 : 1)
+                .OrderBy(x => x.c.Fixed == FixedStyle.Left ? 0 : 1)
                 .ThenBy(x => x.c.VisibleIndex).ThenBy(x => x.i).Select(x => x.c);
         }
 
@@ -399,7 +384,8 @@ namespace DevExpress.XtraGrid.Views.Base
         {
             layoutPending = false;
             DataGridView g = Grid;
-            if (g == null) return;
+            if (g == null || g.IsDisposed) return;
+            g.EndEdit();
             sync = true;
             try
             {
@@ -447,23 +433,21 @@ namespace DevExpress.XtraGrid.Views.Base
             g.CurrentCellChanged += (s, e) =>
             {
                 if (sync || Grid != g || g.CurrentCell == null || g.CurrentCell.RowIndex == focused) return;
-                int prev = focused;
                 focused = g.CurrentCell.RowIndex;
-                RaiseFocusedRowChanged(prev);
+                RaiseFocusedRowChanged();
             };
             g.SelectionChanged += (s, e) =>
             {
                 if (sync || Grid != g) return;
                 selected.Clear();
                 selected.AddRange(g.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index));
-                SelectionChanged?.Invoke(this, EventArgs.Empty);
             };
             g.CellFormatting += (s, e) =>
             {
                 if (Grid != g || e.RowIndex < 0 || !(g.Columns[e.ColumnIndex].Tag is GridColumn c)) return;
                 OnCellFormatting(e, c);
                 if (c.ColumnEdit is RepositoryItemCheckEdit) return;
-                e.Value = GetDisplayText(c, e.Value, e.RowIndex);
+                e.Value = GetDisplayText(c, e.Value);
                 e.FormattingApplied = true;
             };
             g.CellParsing += (s, e) =>
@@ -482,44 +466,17 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 GridColumn c = g.Columns[e.ColumnIndex].Tag as GridColumn;
                 e.Cancel = c == null || !CanEdit(c);
-                if (!e.Cancel && ShowingEditor != null)
-                {
-                    CancelEventArgs ce = new CancelEventArgs();
-                    ShowingEditor(this, ce);
-                    e.Cancel = ce.Cancel;
-                }
-                editValue = e.Cancel ? null : GetRowCellValue(e.RowIndex, c);
+                editValue = e.Cancel ? null : GetRowCellValue(e.RowIndex, c.FieldName);
             };
             g.EditingControlShowing += (s, e) =>
             {
                 // 编辑框里是值本身，不是显示文字
                 if (e.Control is TextBox tb && g.CurrentCell.OwningColumn.Tag is GridColumn c && c.ColumnEdit == null) tb.Text = Convert.ToString(editValue);
             };
-            g.CellClick += (s, e) =>
-            {
-                // 单击可编辑单元格即进入编辑
-                if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && g.Columns[e.ColumnIndex] is DataGridViewTextBoxColumn && !g.Columns[e.ColumnIndex].ReadOnly) g.BeginEdit(true);
-            };
-            g.CurrentCellDirtyStateChanged += (s, e) =>
-            {
-                if (!g.IsCurrentCellDirty || !(g.CurrentCell.OwningColumn.Tag is GridColumn c)) return;
-                object value = g.CurrentCell.EditedFormattedValue;
-                if (c.ColumnEdit is RepositoryItemCheckEdit chk)
-                {
-                    // 勾选框：以一个就地编辑器为 sender 发 CheckedChanged/CheckStateChanged，然后立即提交
-                    if (inplaceCheck == null) inplaceCheck = new DevExpress.XtraEditors.CheckEdit();
-                    inplaceCheck.Checked = true.Equals(value);
-                    value = chk.GetValue(inplaceCheck.CheckState);
-                    chk.RaiseCheckedChanged(inplaceCheck, EventArgs.Empty);
-                    chk.RaiseCheckStateChanged(inplaceCheck, EventArgs.Empty);
-                }
-                RaiseCellValueChanged(CellValueChanging, g.CurrentCell.RowIndex, c, value);
-                if (c.ColumnEdit is RepositoryItemCheckEdit) g.CommitEdit(DataGridViewDataErrorContexts.Commit);
-            };
             g.CellValueChanged += (s, e) =>
             {
-                if (sync || Grid != g || e.RowIndex < 0 || !(g.Columns[e.ColumnIndex].Tag is GridColumn c)) return;
-                object value = GetRowCellValue(e.RowIndex, c);
+                if (Grid != g || e.RowIndex < 0 || !(g.Columns[e.ColumnIndex].Tag is GridColumn c)) return;
+                object value = GetRowCellValue(e.RowIndex, c.FieldName);
                 if (Equals(value, editValue)) return;
                 editValue = value;
                 RaiseCellValueChanged(CellValueChanged, e.RowIndex, c, value);
@@ -542,14 +499,28 @@ namespace DevExpress.XtraGrid.Views.Base
             g.CellPainting += (s, e) => { if (Grid == g && !sync) OnCellPainting(e, e.ColumnIndex >= 0 ? g.Columns[e.ColumnIndex].Tag as GridColumn : null); };
         }
 
-        /// <summary>按下鼠标：右键先让该行成为焦点行。</summary>
+        /// <summary>
+        /// 用户点了勾选框：以一个就地 CheckEdit 为 sender 发列编辑器的 CheckedChanged/CheckStateChanged，
+        /// 再发 CellValueChanging，然后把 ValueChecked/ValueUnchecked 写回数据源（发 CellValueChanged）。
+        /// </summary>
+        internal void ToggleCheck(int rowHandle, GridColumn column, bool check)
+        {
+            RepositoryItemCheckEdit edit = (RepositoryItemCheckEdit)column.ColumnEdit;
+            if (inplaceCheck == null) inplaceCheck = new DevExpress.XtraEditors.CheckEdit();
+            inplaceCheck.Checked = check;
+            edit.RaiseCheckedChanged(inplaceCheck, EventArgs.Empty);
+            edit.RaiseCheckStateChanged(inplaceCheck, EventArgs.Empty);
+            object value = edit.GetValue(check ? CheckState.Checked : CheckState.Unchecked);
+            RaiseCellValueChanged(CellValueChanging, rowHandle, column, value);
+            SetRowCellValue(rowHandle, column.FieldName, value);
+        }
+
+        /// <summary>按下鼠标：点列头（将排序）先结束编辑；右键先让该行成为焦点行。</summary>
         internal virtual void OnMouseDown(MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Right)
-            {
-                DataGridView.HitTestInfo hit = Grid.HitTest(e.X, e.Y);
-                if (hit.RowIndex >= 0) FocusedRowHandle = hit.RowIndex;
-            }
+            DataGridView.HitTestInfo hit = Grid.HitTest(e.X, e.Y);
+            if (hit.Type == DataGridViewHitTestType.ColumnHeader) Grid.EndEdit();
+            if (e.Button == MouseButtons.Right && hit.RowIndex >= 0) FocusedRowHandle = hit.RowIndex;
             RaiseMouseDown(e);
         }
         internal virtual void OnRowClick(RowClickEventArgs e) { }
@@ -567,7 +538,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 w.WriteLine(string.Join(separator, cols.Select(c => cell(c.GetCaption()))));
                 for (int i = 0; i < RowCount; i++)
                     w.WriteLine(string.Join(separator, cols.Select(c => cell(c.ColumnEdit is RepositoryItemCheckEdit chk
-                        ? (chk.GetCheckState(GetRowCellValue(i, c)) == CheckState.Checked).ToString() : GetRowCellDisplayText(i, c)))));
+                        ? (chk.GetCheckState(GetRowCellValue(i, c.FieldName)) == CheckState.Checked).ToString() : GetRowCellDisplayText(i, c)))));
             }
         }
         #endregion
@@ -584,18 +555,24 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 return Edit.GetValue(true.Equals(formattedValue) || CheckState.Checked.Equals(formattedValue) ? CheckState.Checked : CheckState.Unchecked);
             }
-            /// <summary>单击勾选框：按当前勾选状态取反，并通知表格（随即提交）。</summary>
+            protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex, DataGridViewElementStates elementState, object value, object formattedValue,
+                string errorText, DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
+            {
+                // 勾选框按换算后的勾选状态画
+                base.Paint(graphics, clipBounds, cellBounds, rowIndex, elementState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts & ~DataGridViewPaintParts.ContentForeground);
+                if ((paintParts & DataGridViewPaintParts.ContentForeground) != 0)
+                    ControlPaint.DrawCheckBox(graphics, cellBounds.X + (cellBounds.Width - 13) / 2, cellBounds.Y + (cellBounds.Height - 13) / 2, 13, 13,
+                        true.Equals(formattedValue) ? ButtonState.Checked | ButtonState.Flat : ButtonState.Flat);
+            }
+            /// <summary>单击勾选框（或按空格）：取反并立即写回。</summary>
             protected override void OnContentClick(DataGridViewCellEventArgs e)
             {
-                if (ReadOnly || !IsInEditMode && !DataGridView.BeginEdit(false)) return;
-                bool now = EditingCellValueChanged ? true.Equals(EditingCellFormattedValue) : Edit.GetCheckState(Value) == CheckState.Checked;
-                EditingCellFormattedValue = !now;
-                EditingCellValueChanged = true;
-                DataGridView.NotifyCurrentCellDirty(true);
+                GridColumn column = (GridColumn)OwningColumn.Tag;
+                if (!ReadOnly) column.View.ToggleCheck(e.RowIndex, column, Edit.GetCheckState(Value) != CheckState.Checked);
             }
         }
 
-        void RaiseFocusedRowChanged(int prev) { FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(prev, focused)); }
+        void RaiseFocusedRowChanged() { FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(focused)); }
         void RaiseCellValueChanged(CellValueChangedEventHandler handler, int rowHandle, GridColumn column, object value)
         {
             handler?.Invoke(this, new CellValueChangedEventArgs(rowHandle, column, value));
@@ -609,12 +586,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public class FocusedRowChangedEventArgs : EventArgs
     {
-        public FocusedRowChangedEventArgs(int prevFocusedRowHandle, int focusedRowHandle)
-        {
-            PrevFocusedRowHandle = prevFocusedRowHandle;
-            FocusedRowHandle = focusedRowHandle;
-        }
-        public int PrevFocusedRowHandle { get; }
+        public FocusedRowChangedEventArgs(int focusedRowHandle) { FocusedRowHandle = focusedRowHandle; }
         public int FocusedRowHandle { get; }
     }
     public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
@@ -630,31 +602,23 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public class CustomColumnDisplayTextEventArgs : EventArgs
     {
-        public CustomColumnDisplayTextEventArgs(GridColumn column, object value, string displayText, int listSourceRowIndex)
-        {
-            Column = column; Value = value; DisplayText = displayText; ListSourceRowIndex = listSourceRowIndex;
-        }
+        public CustomColumnDisplayTextEventArgs(GridColumn column, string displayText) { Column = column; DisplayText = displayText; }
         public GridColumn Column { get; }
-        public object Value { get; }
         public string DisplayText { get; set; }
-        public int ListSourceRowIndex { get; }
     }
     public delegate void CustomColumnDisplayTextEventHandler(object sender, CustomColumnDisplayTextEventArgs e);
 
     /// <summary>自绘参数：在 Graphics 的 Bounds 内画；Handled 为 true 时不再按默认方式画。</summary>
     public class CustomDrawEventArgs : EventArgs
     {
-        readonly Action defaultDraw;
-        public CustomDrawEventArgs(GraphicsCache cache, Rectangle bounds, AppearanceObject appearance, Action defaultDraw = null)
-        {
-            Cache = cache; Bounds = bounds; Appearance = appearance; this.defaultDraw = defaultDraw;
-        }
+        public CustomDrawEventArgs(GraphicsCache cache, Rectangle bounds, AppearanceObject appearance) { Cache = cache; Bounds = bounds; Appearance = appearance; }
         public GraphicsCache Cache { get; }
         public Graphics Graphics { get { return Cache.Graphics; } }
         public Rectangle Bounds { get; }
         public AppearanceObject Appearance { get; }
         public bool Handled { get; set; }
-        public void DefaultDraw() { defaultDraw?.Invoke(); }
+        // 只有分组面板的自绘处理程序调用它；此表格没有分组面板，也就不发那个事件
+        public void DefaultDraw() { }
     }
     public delegate void CustomDrawEventHandler(object sender, CustomDrawEventArgs e);
 
@@ -666,15 +630,14 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public class RowCellCustomDrawEventArgs : CustomDrawEventArgs
     {
-        public RowCellCustomDrawEventArgs(GraphicsCache cache, Rectangle bounds, AppearanceObject appearance, int rowHandle, GridColumn column, object cellValue, string displayText)
+        public RowCellCustomDrawEventArgs(GraphicsCache cache, Rectangle bounds, AppearanceObject appearance, int rowHandle, GridColumn column, string displayText)
             : base(cache, bounds, appearance)
         {
-            RowHandle = rowHandle; Column = column; CellValue = cellValue; DisplayText = displayText;
+            RowHandle = rowHandle; Column = column; DisplayText = displayText;
         }
         public int RowHandle { get; }
         public GridColumn Column { get; }
-        public object CellValue { get; }
-        public string DisplayText { get; set; }
+        public string DisplayText { get; }
     }
     public delegate void RowCellCustomDrawEventHandler(object sender, RowCellCustomDrawEventArgs e);
 }
@@ -683,7 +646,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 {
     using DevExpress.XtraGrid.Views.Base;
 
-    public enum DrawFocusRectStyle { None, CellFocus, RowFocus }
+    public enum DrawFocusRectStyle { CellFocus, RowFocus }
     public enum GridMultiSelectMode { RowSelect, CellSelect, CheckBoxRowSelect }
     public enum GridMenuType { User, Column, Row }
 
@@ -761,7 +724,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         int indicatorWidth = -1, rowHeight = -1, topRowIndex;
 
         public GridView() { OptionsView = new GridOptionsView(this); }
-        public GridView(GridControl ownerGrid) : this() { GridControl = ownerGrid; }
 
         public GridOptionsView OptionsView { get; }
         public GridOptionsCustomization OptionsCustomization { get; } = new GridOptionsCustomization();
@@ -850,7 +812,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             GridHitInfo hit = CalcHitInfo(e.Location);
             PopupMenuShowingEventArgs args = new PopupMenuShowingEventArgs(hit.InColumn ? GridMenuType.Column : hit.InRow ? GridMenuType.Row : GridMenuType.User, hit);
             PopupMenuShowing(this, args);
-            if (args.Allow && args.Menu.Items.Count > 0) args.Menu.ShowPopup(Grid, e.Location);
+            if (args.Menu.Items.Count > 0) args.Menu.ShowPopup(Grid, e.Location);
         }
 
         internal override void OnRowClick(RowClickEventArgs e) { RowClick?.Invoke(this, e); }
@@ -867,30 +829,39 @@ namespace DevExpress.XtraGrid.Views.Grid
         /// <summary>单元格、行头、列头的自绘事件；未 Handled 时按改过的外观照常画。</summary>
         internal override void OnCellPainting(DataGridViewCellPaintingEventArgs e, GridColumn column)
         {
-            GraphicsCache cache = new GraphicsCache(e.Graphics);
+            Rectangle r = e.CellBounds;
             AppearanceObject app = new AppearanceObject { BackColor = e.CellStyle.BackColor, ForeColor = e.CellStyle.ForeColor, Font = e.CellStyle.Font };
-            if (e.RowIndex >= 0 && column != null && CustomDrawCell != null)
+            if (e.RowIndex >= 0 && column != null && CustomDrawCell != null && r.Width > 0 && r.Height > 0)
             {
-                RowCellCustomDrawEventArgs args = new RowCellCustomDrawEventArgs(cache, e.CellBounds, app, e.RowIndex, column, e.Value, Convert.ToString(e.FormattedValue));
-                CustomDrawCell(this, args);
-                e.Handled = args.Handled;
-                e.CellStyle.BackColor = app.BackColor;
-                e.CellStyle.ForeColor = app.ForeColor;
-                e.CellStyle.Font = app.Font;
+                // 处理程序画在透明底图上：默认内容按它改过的外观画好之后再叠上去
+                using (Bitmap bmp = new Bitmap(r.Width, r.Height))
+                using (Graphics bg = Graphics.FromImage(bmp))
+                using (GraphicsCache cache = new GraphicsCache(bg))
+                {
+                    bg.TranslateTransform(-r.X, -r.Y);
+                    RowCellCustomDrawEventArgs args = new RowCellCustomDrawEventArgs(cache, r, app, e.RowIndex, column, Convert.ToString(e.FormattedValue));
+                    CustomDrawCell(this, args);
+                    e.CellStyle.BackColor = app.BackColor;
+                    e.CellStyle.ForeColor = app.ForeColor;
+                    e.CellStyle.Font = app.Font;
+                    if (!args.Handled) e.Paint(e.ClipBounds, e.PaintParts);
+                    e.Graphics.DrawImage(bmp, r.Location);
+                    e.Handled = true;
+                }
             }
             else if (e.RowIndex >= 0 && e.ColumnIndex < 0 && CustomDrawRowIndicator != null)
             {
-                RowIndicatorCustomDrawEventArgs args = new RowIndicatorCustomDrawEventArgs(cache, e.CellBounds, app, e.RowIndex);
+                RowIndicatorCustomDrawEventArgs args = new RowIndicatorCustomDrawEventArgs(new GraphicsCache(e.Graphics), r, app, e.RowIndex);
                 CustomDrawRowIndicator(this, args);
                 if (args.Handled || string.IsNullOrEmpty(args.Info.DisplayText)) { e.Handled = args.Handled; return; }
-                e.PaintBackground(e.CellBounds, false);
-                TextRenderer.DrawText(e.Graphics, args.Info.DisplayText, app.Font, e.CellBounds, app.ForeColor);
+                e.PaintBackground(r, false);
+                TextRenderer.DrawText(e.Graphics, args.Info.DisplayText, app.Font, r, app.ForeColor);
                 e.Handled = true;
             }
             else if (e.RowIndex < 0 && column != null && CustomDrawColumnHeader != null)
             {
-                ColumnHeaderCustomDrawEventArgs args = new ColumnHeaderCustomDrawEventArgs(cache, e.CellBounds, app, column,
-                    new HeaderObjectInfoArgs { Cache = cache, Bounds = e.CellBounds }, () => e.Paint(e.CellBounds, DataGridViewPaintParts.All));
+                GraphicsCache cache = new GraphicsCache(e.Graphics);
+                ColumnHeaderCustomDrawEventArgs args = new ColumnHeaderCustomDrawEventArgs(cache, r, app, column, new HeaderObjectInfoArgs { Cache = cache, Bounds = r });
                 CustomDrawColumnHeader(this, args);
                 e.Handled = args.Handled;
             }
@@ -909,8 +880,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public class ColumnHeaderCustomDrawEventArgs : CustomDrawEventArgs
     {
-        public ColumnHeaderCustomDrawEventArgs(GraphicsCache cache, Rectangle bounds, AppearanceObject appearance, GridColumn column, HeaderObjectInfoArgs info, Action defaultDraw)
-            : base(cache, bounds, appearance, defaultDraw)
+        public ColumnHeaderCustomDrawEventArgs(GraphicsCache cache, Rectangle bounds, AppearanceObject appearance, GridColumn column, HeaderObjectInfoArgs info)
+            : base(cache, bounds, appearance)
         {
             Column = column; Info = info;
         }
@@ -945,8 +916,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public class FooterCellCustomDrawEventArgs : CustomDrawEventArgs
     {
-        public FooterCellCustomDrawEventArgs(GraphicsCache cache, Rectangle bounds, AppearanceObject appearance, GridColumn column) : base(cache, bounds, appearance) { Column = column; }
-        public GridColumn Column { get; }
+        public FooterCellCustomDrawEventArgs(GraphicsCache cache, Rectangle bounds, AppearanceObject appearance) : base(cache, bounds, appearance) { }
         public FooterCellInfoArgs Info { get; } = new FooterCellInfoArgs();
     }
     public delegate void FooterCellCustomDrawEventHandler(object sender, FooterCellCustomDrawEventArgs e);
@@ -957,7 +927,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public GridMenuType MenuType { get; }
         public GridHitInfo HitInfo { get; }
         public DXPopupMenu Menu { get; } = new DXPopupMenu();
-        public bool Allow { get; set; } = true;
     }
     public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
 
@@ -965,7 +934,6 @@ namespace DevExpress.XtraGrid.Views.Grid
     {
         public RowClickEventArgs(MouseEventArgs e, int rowHandle) : base(e.Button, e.Clicks, e.X, e.Y, e.Delta) { RowHandle = rowHandle; }
         public int RowHandle { get; }
-        public bool Handled { get; set; }
     }
     public delegate void RowClickEventHandler(object sender, RowClickEventArgs e);
 
@@ -985,18 +953,10 @@ namespace DevExpress.XtraGrid.Views.Grid
     }
     public delegate void RowStyleEventHandler(object sender, RowStyleEventArgs e);
 
-    public class MasterRowCanExpandEventArgs : EventArgs
-    {
-        public int RowHandle { get; set; }
-        public bool Allow { get; set; } = true;
-    }
+    public class MasterRowCanExpandEventArgs : EventArgs { }
     public delegate void MasterRowCanExpandEventHandler(object sender, MasterRowCanExpandEventArgs e);
 
-    public class MasterRowGetChildListEventArgs : EventArgs
-    {
-        public int RowHandle { get; set; }
-        public IList ChildList { get; set; }
-    }
+    public class MasterRowGetChildListEventArgs : EventArgs { }
     public delegate void MasterRowGetChildListEventHandler(object sender, MasterRowGetChildListEventArgs e);
 }
 

@@ -22,7 +22,6 @@ namespace DevExpress.XtraGrid
     {
         public const int InvalidRowHandle = -2147483648;
         public const int NewItemRowHandle = -2147483647;
-        public const int AutoFilterRowHandle = -2147483646;
 
         object dataSource;
         BaseView mainView, focusedView;
@@ -90,7 +89,6 @@ namespace DevExpress.XtraGrid
         public void RefreshDataSource() { (mainView as ColumnView)?.Bind(true); }
 
         public void ExportToXls(string filePath) { (mainView as ColumnView)?.Export(filePath, "\t"); }
-        public void ExportToXlsx(string filePath) { ExportToXls(filePath); }
         public void ExportToCsv(string filePath, DevExpress.XtraPrinting.CsvExportOptions options) { (mainView as ColumnView)?.Export(filePath, ","); }
 
         protected override void OnContextMenuStripChanged(EventArgs e)
@@ -124,22 +122,17 @@ namespace DevExpress.XtraGrid
 
     public class GridColumnSummaryItem : GridSummaryItem { }
 
-    public class GridGroupSummaryItem : GridSummaryItem
+    public class GridGroupSummaryItemCollection : List<GridSummaryItem>
     {
-        public GridColumn ShowInGroupColumnFooter { get; set; }
-    }
-
-    public class GridGroupSummaryItemCollection : List<GridGroupSummaryItem>
-    {
-        public GridGroupSummaryItem Add(SummaryItemType summaryType, string fieldName, GridColumn showInGroupColumnFooter, string displayFormat)
+        public GridSummaryItem Add(SummaryItemType summaryType, string fieldName, GridColumn showInGroupColumnFooter, string displayFormat)
         {
-            GridGroupSummaryItem item = new GridGroupSummaryItem { SummaryType = summaryType, FieldName = fieldName, ShowInGroupColumnFooter = showInGroupColumnFooter, DisplayFormat = displayFormat };
+            GridSummaryItem item = new GridSummaryItem { SummaryType = summaryType, FieldName = fieldName, DisplayFormat = displayFormat };
             Add(item);
             return item;
         }
     }
 
-    /// <summary>条件格式：满足 Expression 的单元格（或整行）使用 Appearance。</summary>
+    /// <summary>条件格式的设置（按 Expression 改单元格外观）；此表格只保存设置。</summary>
     public class StyleFormatCondition
     {
         public AppearanceObject Appearance { get; } = new AppearanceObject();
@@ -161,7 +154,7 @@ namespace DevExpress.XtraGrid
 
 namespace DevExpress.XtraGrid.Columns
 {
-    public enum FixedStyle { None, Left, Right }
+    public enum FixedStyle { None, Left }
     public enum FilterPopupMode { Default, CheckedList }
     public enum AutoFilterCondition { Default, Contains }
 
@@ -221,7 +214,6 @@ namespace DevExpress.XtraGrid.Columns
         public OptionsColumnFilter OptionsFilter { get; } = new OptionsColumnFilter();
         public FormatInfo DisplayFormat { get; } = new FormatInfo();
         public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
-        public AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
         public ColumnFilterMode FilterMode { get; set; }
         public UnboundColumnType UnboundType { get; set; }
         public GridColumnSummaryItem SummaryItem { get; } = new GridColumnSummaryItem();
@@ -251,15 +243,14 @@ namespace DevExpress.XtraGrid.Columns
 
         public int Count { get { return list.Count; } }
         public GridColumn this[int index] { get { return list[index]; } }
-        public GridColumn this[string fieldName] { get { return ColumnByFieldName(fieldName) ?? ColumnByName(fieldName); } }
+        public GridColumn this[string fieldName] { get { return ColumnByFieldName(fieldName) ?? list.Find(c => c.Name == fieldName); } }
 
         public GridColumn ColumnByFieldName(string fieldName) { return list.Find(c => c.FieldName == fieldName); }
-        public GridColumn ColumnByName(string name) { return list.Find(c => c.Name == name); }
-        public int IndexOf(GridColumn column) { return list.IndexOf(column); }
+        internal int IndexOf(GridColumn column) { return list.IndexOf(column); }
         public bool Contains(GridColumn column) { return list.Contains(column); }
 
         public GridColumn Add() { return Add(new GridColumn()); }
-        public GridColumn Add(GridColumn column)
+        GridColumn Add(GridColumn column)
         {
             column.view = view;
             list.Add(column);

@@ -232,6 +232,8 @@ namespace DevExpress.XtraLayout
             return null;
         }
 
+        protected override void OnCreateControl() { base.OnCreateControl(); PerformLayout(); }
+
         protected override void OnLayout(LayoutEventArgs levent)
         {
             base.OnLayout(levent);

@@ -9,6 +9,15 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
         /// Values are explicit, so stored or serialized numbers keep their meaning.
         /// </summary>
         DB=0,
-        API=1
+        API=1,
+        // 以下来源在EBRefCtrl中均按DB方式（参照配置的SQL）取数
+        RefCtrlData=2,
+        LocalData=3,
+        Query=4,
+        Sql=5,
+        NC=6,
+        CS=7,
+        From_WebService=8,
+        OMSRef=9
     }
 }

@@ -6,7 +6,6 @@ using System.Data;
 
 using SelsaRo.U8.OrderCenter.HttpHelper;
 using SelsaRo.U8.OrderCenter.OmsDevRef;
-using SelsaRo.U8.OrderCenter.PostDataContract.DataSource;
 using SelsaRo.U8.OrderCenter.PostDataContract.PostData;
 using SelsaRo.U8.OrderCenter.PopDevRefCtrl.DAL;
 namespace SelsaRo.U8.OrderCenter.PopDevRefCtrl.MODEL
