@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Text;
 using SelsaRo.U8.OrderCenter.HttpHelper;
-using SelsaRo.U8.OrderCenter.EBRefCtrl;
 using DevExpress.XtraEditors;
 using SelsaRo.U8.OrderCenter.CommonCls.Model;
 using SelsaRo.U8.OrderCenter.CommonCls.Enum;

@@ -94,7 +94,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
             else
             {
                 labelCaption1.Text = string.IsNullOrEmpty(cellInfo.Caption) ? cellInfo.EdtName : cellInfo.Caption;
-                labelCaption1.SetToolTip(labelCaption1.Text);
+                PubFuncFlt.SetToolTip(labelCaption1, labelCaption1.Text);
                 this.Height = CONTROL_HEIGHT;
                 labelCaption1.Top = 0;
                 labelCaption1.Left = MarginWidth;
@@ -156,7 +156,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
             {
                 // When the caption is empty, EdtName is shown instead.
                 labelCaption1.Text = string.IsNullOrEmpty(cellInfo.Caption) ? cellInfo.EdtName : cellInfo.Caption;
-                labelCaption1.SetToolTip(labelCaption1.Text);
+                PubFuncFlt.SetToolTip(labelCaption1, labelCaption1.Text);
                 this.Height = CONTROL_HEIGHT;
                 labelCaption1.Top = 0;
                 labelCaption1.Left = MarginWidth;

@@ -228,6 +228,7 @@ namespace SelsaRo.U8.OrderCenter.PopDevRefCtrl
             // 
             this.DEVGridControl.Cursor = System.Windows.Forms.Cursors.Default;
             resources.ApplyResources(this.DEVGridControl, "DEVGridControl");
+            this.DEVGridControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.DEVGridControl.MainView = this.DEVContent;
             this.DEVGridControl.Name = "DEVGridControl";
             this.DEVGridControl.ViewCollection.AddRange(new DevExpress.XtraGrid.Views.Base.BaseView[] {

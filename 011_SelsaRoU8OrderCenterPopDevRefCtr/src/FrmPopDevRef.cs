@@ -56,6 +56,8 @@ namespace SelsaRo.U8.OrderCenter
             m_row = row;
             m_fieldname = fieldname;
 
+            // 参照信息为各窗口共用，先回到第一页
+            customDevExpress1.ClearAll();
             customDevExpress1.Helper = helper;
             customDevExpress1.RefId = refId;
             customDevExpress1.bHeader = bHeader;

@@ -123,7 +123,7 @@ namespace DevExpress.XtraBars.Ribbon
         public RibbonBarManager Manager { get; }
         public RibbonBarItems Items { get { return (RibbonBarItems)Manager.Items; } }
         public RibbonPageCollection Pages { get; }
-        public RepositoryItemCollection RepositoryItems { get { return Manager.RepositoryItems; } }
+        public DevExpress.XtraEditors.Repository.RepositoryItemCollection RepositoryItems { get { return Manager.RepositoryItems; } }
         public int MaxItemId { get { return Manager.MaxItemId; } set { Manager.MaxItemId = value; } }
         public BarButtonItem ExpandCollapseItem { get; } = new BarButtonItem();
         public RibbonQuickAccessToolbar Toolbar { get; } = new RibbonQuickAccessToolbar();

@@ -332,11 +332,6 @@ namespace DevExpress.XtraBars
         }
     }
 
-    public class RepositoryItemCollection : Collection<RepositoryItem>
-    {
-        public void AddRange(RepositoryItem[] items) { foreach (RepositoryItem i in items) Add(i); }
-    }
-
     /// <summary>管理工具栏、项与停靠控件；EndInit 后（及每次变动时）把各工具栏重建到停靠控件里。</summary>
     public class BarManager : Component, ISupportInitialize
     {

@@ -510,7 +510,8 @@ namespace DevExpress.XtraGrid.Views.Base
             inplaceCheck.Checked = check;
             edit.RaiseCheckedChanged(inplaceCheck, EventArgs.Empty);
             edit.RaiseCheckStateChanged(inplaceCheck, EventArgs.Empty);
-            object value = edit.GetValue(check ? CheckState.Checked : CheckState.Unchecked);
+            // a handler may set the box back (e.g. a failed lock): the cell takes the box's final state
+            object value = edit.GetValue(inplaceCheck.CheckState);
             RaiseCellValueChanged(CellValueChanging, rowHandle, column, value);
             SetRowCellValue(rowHandle, column.FieldName, value);
         }

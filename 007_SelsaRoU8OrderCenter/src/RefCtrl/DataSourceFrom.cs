@@ -10,14 +10,14 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
         /// </summary>
         DB=0,
         API=1,
-        // 以下来源在EBRefCtrl中均按DB方式（参照配置的SQL）取数
-        RefCtrlData=2,
-        LocalData=3,
-        Query=4,
-        Sql=5,
-        NC=6,
-        CS=7,
-        From_WebService=8,
-        OMSRef=9
+        // 以下为调用方使用的来源名称，取数方式同DB（按参照配置的SQL）或API（参照接口）
+        RefCtrlData=DB,
+        LocalData=DB,
+        Query=DB,
+        Sql=DB,
+        NC=DB,
+        CS=DB,
+        From_WebService=API,
+        OMSRef=API
     }
 }

@@ -1,0 +1,560 @@
+// 替身(stand-in)：订单中心服务的单据操作（/billoperation/*）、下载与日志（/switch/*、/uiBind/queryErrorLogs）。
+// 操作表 data/actions.json：操作 -> 名称、前置条件 pre [字段, 允许值, 提示]、要改的字段 set、做法 do（remove/copy/merge/add/weight）。
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace OmsServer
+{
+    public partial class Server
+    {
+        void RegisterActions()
+        {
+            routes["/billoperation/doaction"] = DoAction;
+            routes["/billoperation/lockOrder"] = r => Lock(r, true);
+            routes["/billoperation/unLockOrder"] = r => Lock(r, false);
+            routes["/billoperation/checkLockStauts"] = CheckLock;
+            routes["/billoperation/unLockAllOrder"] = UnLockAll;
+            routes["/billoperation/checkRepeatOrder"] = CheckRepeat;
+            routes["/billoperation/getExamOrder"] = ExamOrder;
+            routes["/billoperation/waybillaction"] = WaybillAction;
+            routes["/switch/download"] = r => Download(r, "trades");
+            routes["/switch/downloadrefund"] = r => Download(r, "refunds");
+            routes["/switch/deleteLog"] = DeleteLog;
+            routes["/uiBind/queryErrorLogs"] = QueryErrorLogs;
+        }
+
+        string DoAction(Req r)
+        {
+            string action = S(r.Json["action"]);
+            JToken ext = Arg(r, "externalData");
+            switch (action)
+            {
+                case "getSysOption":
+                    JToken option = settings["sysOptions"].SelectToken(S(ext["groupCode"]) + "." + S(ext["fieldname"]));
+                    return option == null ? Fail("系统参数" + S(ext["fieldname"]) + "不存在") : Ok(S(option));
+                case "getIndexData":
+                    JObject counts = new JObject();
+                    foreach (JProperty p in ((JObject)settings["indexCounts"]).Properties())
+                    {
+                        JObject card = (JObject)cardtypes[S(p.Value)];
+                        counts[p.Name] = bills[S(card["kind"])].Count(b => Match(b, card["where"])).ToString();
+                    }
+                    return Ok(Json(counts));
+                case "gettradecode":
+                    return Ok(NewCode("ec_tradeorder"));
+                case "getTradeOperation":
+                case "refundOrderOperationQuery":
+                    JObject bill = FindBill(S(r.Json["id"]));
+                    return bill == null ? Fail("单据不存在", 999) : Ok(Json(bill[S(Kind(KindOf(bill))["log"])] ?? new JArray()));
+                case "getshopexpressinfo":
+                    return ShopExpress(FindBill(S(r.Json["ids"])));
+                case "ordertradeexam":
+                    return Exam(r);
+                case "saveshipdetail":
+                    return SaveShipDetail(r, ext);
+                case "tradeprintstatus":
+                    return PrintStatus(r);
+            }
+            JObject def = actions[action] as JObject;
+            if (def == null && r.Json["path"] != null && r.Json["ids"] == null)
+            {
+                //原因列表：GetTradeHoldReason 及 GetTradeReasonList（action 为客户、path 为原因类别）
+                return Ok(Json(new JArray((settings["reasons"][S(r.Json["path"])] ?? new JArray()).Select(x => new JObject(new JProperty("reason", x))))));
+            }
+            if (def == null)
+            {
+                return Fail("服务替身未提供操作 " + action);
+            }
+            List<JObject> items = new List<JObject>();
+            if (action == "ordertradeweight")
+            {
+                //称重：每个包裹一行，parentid 为订单
+                foreach (JObject w in ext.Children<JObject>())
+                {
+                    JObject e = new JObject(new JProperty("ipackweight", w["iweight"]), new JProperty("dweighttime", w["dweighttime"]));
+                    items.Add(new JObject(new JProperty("id", F(w, "parentid")), new JProperty("pubts", F(w, "pubts")), new JProperty("ext", e),
+                        new JProperty("repeat", (bool?)w["isRepeatWeight"] == true)));
+                }
+            }
+            else
+            {
+                JObject part = Arg(r, "partParam") as JObject;
+                foreach (string id in S(r.Json["ids"] ?? r.Json["id"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    items.Add(new JObject(new JProperty("id", id), new JProperty("pubts", part == null ? null : part[id]), new JProperty("ext", ext)));
+                }
+            }
+            return Ok(null, Json(new JArray(RunBatch(r, action, def, items))));
+        }
+
+        /// <summary>
+        /// 逐张执行操作，返回 MsgModelList 形式的结果（应答的 message 为结果数组的JSON文本）
+        /// </summary>
+        JObject RunBatch(Req r, string action, JObject def, List<JObject> items)
+        {
+            string name = S(def["name"]);
+            List<string> errors = new List<string>();
+            JObject sucIdAndPubts = new JObject();
+            JArray insertIds = new JArray();
+            if (S(def["do"]) == "add")
+            {
+                JObject b = NewBill(S(def["to"]), Arg(r, "externalData") as JObject, def["set"], r);
+                OpLog(b, name, UserName(r), "");
+                insertIds.Add(F(b, "id"));
+                sucIdAndPubts[F(b, "id")] = F(b, "pubts");
+            }
+            foreach (JObject item in items)
+            {
+                string id = F(item, "id");
+                JObject b = FindBill(id);
+                string error = b == null ? "单据" + id + "不存在或已被删除" : Check(b, def, item);
+                if (error != null)
+                {
+                    errors.Add(error);
+                    logs.Add(new JObject(new JProperty("id", NewId()), new JProperty("billid", id), new JProperty("tid", F(b, "tid")),
+                        new JProperty("action", name), new JProperty("cuser", UserName(r)), new JProperty("errmsg", error), new JProperty("dtime", Now())));
+                    continue;
+                }
+                JToken ext = item["ext"];
+                switch (S(def["do"]))
+                {
+                    case "remove":
+                        bills[KindOf(b)].Remove(b);
+                        break;
+                    case "copy":
+                        JObject copy = NewBill(S(def["to"]), Head(b), def["init"], r);
+                        foreach (JProperty body in ((JObject)def["body"] ?? new JObject()).Properties())
+                        {
+                            copy[S(body.Value)] = new JArray((b[body.Name] ?? new JArray()).Children<JObject>().Select(x => Row(x, F(copy, "id"))));
+                        }
+                        copy[S(def["link"])] = id;
+                        OpLog(copy, name, UserName(r), "来源单据 " + F(b, "tid"));
+                        insertIds.Add(F(copy, "id"));
+                        break;
+                    case "merge":
+                        MergeInto(b, ext);
+                        break;
+                    case "weight":
+                        b["iweight"] = (b[S(Kind(KindOf(b))["body"])] ?? new JArray()).Sum(x => (decimal?)x["num"] * (decimal?)x["iweight"] ?? 0).ToString("0.###");
+                        break;
+                }
+                Set(b, def["set"], ext, r);
+                if (action == "ordertradeweight")
+                {
+                    MergeInto(b, ext);
+                }
+                b["pubts"] = NewPubts();
+                OpLog(b, name, UserName(r), "");
+                sucIdAndPubts[id] = F(b, "pubts");
+            }
+            JObject msg = new JObject(
+                new JProperty("code", errors.Count == 0 ? "200" : "999"),
+                new JProperty("actionName", name),
+                new JProperty("isShowMsg", true),
+                new JProperty("isExcuteAction", sucIdAndPubts.Count > 0),
+                new JProperty("failCount", errors.Count.ToString()),
+                new JProperty("successCount", sucIdAndPubts.Count.ToString()),
+                new JProperty("sucIdAndPubts", sucIdAndPubts),
+                new JProperty("externalMap", new JObject(new JProperty("insertIds", insertIds))),
+                new JProperty("exceptionMsg", string.Join("\r\n", errors)));
+            return msg;
+        }
+
+        /// <summary>
+        /// 时间戳与前置条件；不满足时返回提示
+        /// </summary>
+        string Check(JObject b, JObject def, JObject item)
+        {
+            string code = F(b, "tid") != "" ? F(b, "tid") : F(b, "id");
+            if (S(item["pubts"]) != "" && S(item["pubts"]) != F(b, "pubts"))
+            {
+                return "单据" + code + "已被他人修改，请刷新后再操作";
+            }
+            if (item["repeat"] != null && !(bool)item["repeat"] && F(b, "cweighter") != "")
+            {
+                return "单据" + code + "已称重，未勾选重复称重";
+            }
+            foreach (JArray pre in (def["pre"] ?? new JArray()).Children<JArray>())
+            {
+                if (!Match(b, new JObject(new JProperty(S(pre[0]), pre[1]))))
+                {
+                    return "单据" + code + "：" + S(pre[2]);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// 改字段：$user 操作员，$now 当前时间，$ext 附加数据（$ext.键 取其中一项，$ext 取全部值）
+        /// </summary>
+        void Set(JObject b, JToken set, JToken ext, Req r)
+        {
+            foreach (JProperty p in ((JObject)set ?? new JObject()).Properties())
+            {
+                string v = S(p.Value);
+                if (v == "$user")
+                {
+                    v = UserName(r);
+                }
+                else if (v == "$now")
+                {
+                    v = Now();
+                }
+                else if (v.StartsWith("$ext"))
+                {
+                    v = v.StartsWith("$ext.") ? S(ext?[v.Substring(5)]) : string.Join("；", (ext as JObject ?? new JObject()).Properties().Select(x => S(x.Value)).Where(x => x != ""));
+                }
+                b[p.Name] = v;
+            }
+        }
+
+        /// <summary>
+        /// 并入修改：简单字段覆盖表头，数组整张替换同名表体，嵌套对象展开并入（id、pubts 不改）
+        /// </summary>
+        void MergeInto(JObject b, JToken ext)
+        {
+            foreach (JProperty p in (ext as JObject ?? new JObject()).Properties().ToList())
+            {
+                if (p.Name == "id" || p.Name == "pubts")
+                {
+                    continue;
+                }
+                if (p.Value is JObject)
+                {
+                    MergeInto(b, p.Value);
+                }
+                else if (p.Value is JArray)
+                {
+                    b[p.Name] = new JArray(p.Value.Children<JObject>().Select(x => Row(x, F(b, "id"))));
+                }
+                else
+                {
+                    b[p.Name] = S(p.Value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 表体行：补 id，parentid 指向表头
+        /// </summary>
+        JObject Row(JObject x, string parentId)
+        {
+            JObject row = (JObject)x.DeepClone();
+            if (F(row, "id") == "")
+            {
+                row["id"] = NewId();
+            }
+            row["parentid"] = parentId;
+            return row;
+        }
+
+        /// <summary>
+        /// 新单据：并入给定字段，补 id、时间戳、单号、创建时间，再按 init 设初始状态
+        /// </summary>
+        JObject NewBill(string kind, JObject fields, JToken init, Req r)
+        {
+            JObject b = new JObject();
+            MergeInto(b, fields);
+            b["id"] = NewId();
+            foreach (JArray body in b.Properties().Select(p => p.Value).OfType<JArray>())
+            {
+                foreach (JObject row in body.Children<JObject>())
+                {
+                    row["parentid"] = b["id"];
+                }
+            }
+            string codeField = S(Kind(kind)["codeField"]);
+            if (codeField != "" && (F(b, codeField) == "" || bills[kind].Any(x => F(x, codeField) == F(b, codeField))))
+            {
+                b[codeField] = NewCode(kind);
+            }
+            if (F(b, "created") == "")
+            {
+                b["created"] = Now();
+            }
+            Set(b, init, null, r);
+            b["pubts"] = NewPubts();
+            bills[kind].Add(b);
+            return b;
+        }
+
+        /// <summary>
+        /// 新单号：前缀 + 日期 + 流水
+        /// </summary>
+        string NewCode(string kind)
+        {
+            return S(Kind(kind)["codePrefix"]) + DateTime.Now.ToString("yyyyMMdd") + (++seq).ToString();
+        }
+
+        #region 锁定
+
+        string Lock(Req r, bool doLock)
+        {
+            JArray ok = new JArray(), failed = new JArray();
+            foreach (string id in S(r.Json["ids"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                JObject b = FindBill(id);
+                if (b == null || (F(b, "clockerId") != "" && F(b, "clockerId") != F(r.User, "userId")))
+                {
+                    failed.Add(id);
+                    continue;
+                }
+                b["clockerId"] = doLock ? F(r.User, "userId") : "";
+                b["clocker"] = doLock ? UserName(r) : "";
+                ok.Add(id);
+            }
+            return Json(new JObject(new JProperty("code", 200), new JProperty("message", (doLock ? "锁定" : "解锁") + ok.Count + "张，失败" + failed.Count + "张"),
+                new JProperty("successSet", ok), new JProperty("failSet", failed)));
+        }
+
+        /// <summary>
+        /// 是否被别人锁定：应答为 true/false 文本
+        /// </summary>
+        string CheckLock(Req r)
+        {
+            return S(r.Json["ids"]).Split(',').Select(FindBill).Any(b => b != null && F(b, "clockerId") != "" && F(b, "clockerId") != F(r.User, "userId")) ? "true" : "false";
+        }
+
+        string UnLockAll(Req r)
+        {
+            int n = 0;
+            foreach (JObject b in bills.Values.SelectMany(x => x).Where(b => F(b, "clockerId") == F(r.User, "userId")))
+            {
+                b["clockerId"] = "";
+                b["clocker"] = "";
+                n++;
+            }
+            return Ok(null, "解锁" + n + "张单据");
+        }
+
+        #endregion
+
+        #region 称重、验货、打印
+
+        /// <summary>
+        /// 批量称重时两个包裹的商品是否相同：应答为 true/false 文本
+        /// </summary>
+        string CheckRepeat(Req r)
+        {
+            Func<string, string> goods = code =>
+            {
+                JObject b = bills["ec_tradeorder"].FirstOrDefault(x => F(x, "cexpressListCode") == code);
+                return b == null ? null : string.Join(";", (b["tradeOrderDetail"] ?? new JArray()).Select(x => F((JObject)x, "citemcode") + "*" + F((JObject)x, "num")).OrderBy(x => x));
+            };
+            string last = goods(S(r.Json["lastExpressCode"])), cur = goods(S(r.Json["expressCode"]));
+            return last != null && last == cur ? "true" : "false";
+        }
+
+        /// <summary>
+        /// 扫描验货：单号、订单号、快递单号、发货单号对应的订单id数组
+        /// </summary>
+        string ExamOrder(Req r)
+        {
+            string code = S(r.Json["id"]);
+            return Json(new JArray(bills["ec_tradeorder"].Where(b => code != "" && new[] { "id", "tid", "cTradeCode", "cexpresscode", "cshipcode" }.Any(f => F(b, f) == code)).Select(b => F(b, "id"))));
+        }
+
+        string Exam(Req r)
+        {
+            JArray failed = new JArray();
+            foreach (JObject d in Arg(r, "data").Children<JObject>())
+            {
+                JObject b = FindBill(F(d, "id"));
+                string error = b == null ? "订单不存在" : (F(d, "pubts") != F(b, "pubts") ? "订单已被他人修改，请重新扫描" : (F(b, "dinspectstatus") == "1" ? "订单已验货" : null));
+                if (error != null)
+                {
+                    failed.Add(new JObject(new JProperty("code", "999"), new JProperty("actionName", "验货"), new JProperty("externalMap", new JObject(new JProperty("id", F(d, "id")), new JProperty("msg", error)))));
+                    continue;
+                }
+                b["dinspectstatus"] = "1";
+                b["cinspector"] = UserName(r);
+                b["dinspecttime"] = Now();
+                b["pubts"] = NewPubts();
+                OpLog(b, "验货", UserName(r), "");
+            }
+            return failed.Count == 0 ? Ok(null, "验货成功") : Fail(Json(failed));
+        }
+
+        /// <summary>
+        /// 保存发货明细：externalData 为发货明细行（数组）或含表体的对象
+        /// </summary>
+        string SaveShipDetail(Req r, JToken ext)
+        {
+            JObject b = FindBill(S(r.Json["ids"]).Split(',')[0]);
+            if (b == null)
+            {
+                return Fail("订单不存在", 999);
+            }
+            if (ext is JArray)
+            {
+                b["shipDetail"] = new JArray(ext.Children<JObject>().Select(x => Row(x, F(b, "id"))));
+            }
+            else
+            {
+                MergeInto(b, ext);
+            }
+            b["pubts"] = NewPubts();
+            OpLog(b, "发货明细修改", UserName(r), "");
+            return Ok(null, "修改完成");
+        }
+
+        /// <summary>
+        /// 店铺电子面单配置：订单的店铺和快递公司
+        /// </summary>
+        string ShopExpress(JObject b)
+        {
+            JObject shop = b == null ? null : tables["ec_shop"].Children<JObject>().FirstOrDefault(s => F(s, "shop_id") == F(b, "cShopID"));
+            JObject express = b == null ? null : tables["ec_express"].Children<JObject>().FirstOrDefault(s => F(s, "id") == F(b, "cExpressCoID"));
+            if (shop == null || express == null)
+            {
+                return Ok("", "根据订单店铺和发货物流网点信息未匹配到获取电子面单接口配置！");
+            }
+            return Ok(Json(new JObject(
+                new JProperty("shopId", F(shop, "shop_id")), new JProperty("shopcode", F(shop, "shop_code")), new JProperty("shopName", F(shop, "shop_name")),
+                new JProperty("platId", F(shop, "plat")), new JProperty("waybillType", F(shop, "waybillType")), new JProperty("logisticSource", F(shop, "waybillType")),
+                new JProperty("expressId", F(express, "id")), new JProperty("cpCode", F(express, "cpCode")), new JProperty("expressName", F(express, "name")),
+                new JProperty("expressnextcode", F(express, "prefix")), new JProperty("isPrintDelivery", "1"), new JProperty("isPrintShipping", "1"), new JProperty("isPrintPicking", "1"))));
+        }
+
+        /// <summary>
+        /// 电子面单：模板查询（waybilltplquery、SFZLtplquery）、模板同步（waybilltplpull）、取号打印（waybillget）
+        /// </summary>
+        string WaybillAction(Req r)
+        {
+            string action = S(r.Json["action"]);
+            JObject ext = Arg(r, "externalData") as JObject ?? new JObject();
+            switch (action)
+            {
+                case "waybilltplquery":
+                    JArray tpls = new JArray(settings["templates"].Children<JObject>().Where(t => F(t, "templateType") == S(r.Json["data"])));
+                    return Ok(new JObject(new JProperty("Result", "true"), new JProperty("isCancel", "false"), new JProperty("data", tpls)));
+                case "SFZLtplquery":
+                    return Ok(new JObject(new JProperty("Result", "true"), new JProperty("isCancel", "false"), new JProperty("data", settings["sfOptions"][S(r.Json["data"])] ?? new JArray())));
+                case "waybilltplpull":
+                    return Ok(null, "已同步标准模板" + settings["templates"].Count() + "个");
+                case "waybillget":
+                    string type = S(ext["printType"]);
+                    JArray docs = new JArray();
+                    JObject outParams = new JObject();
+                    foreach (string id in S(ext["orderIds"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        JObject b = FindBill(id);
+                        if (b == null)
+                        {
+                            docs.Add(new JObject(new JProperty("errorID", id), new JProperty("msg", "订单不存在")));
+                            continue;
+                        }
+                        if (type == "0" && F(b, "cexpresscode") == "")
+                        {
+                            JObject express = tables["ec_express"].Children<JObject>().FirstOrDefault(s => F(s, "id") == F(b, "cExpressCoID"));
+                            b["cexpresscode"] = F(express, "prefix") + (++seq).ToString("0000000000");
+                            b["pubts"] = NewPubts();
+                        }
+                        string doc = type == "0" ? F(b, "cexpresscode") : F(b, "tid") + "_" + type;
+                        outParams[F(b, "cshipcode") != "" ? F(b, "cshipcode") : id] = outParams.Count + 1;
+                        docs.Add(new JObject(new JProperty("documentID", doc), new JProperty("contents", new JArray(new JObject(
+                            new JProperty("templateURL", S(settings["templates"].Children<JObject>().FirstOrDefault(t => F(t, "templateType") == type)?["templateUrl"])),
+                            new JProperty("data", new JObject(new JProperty("waybillCode", F(b, "cexpresscode")), new JProperty("cpCode", S(ext["cpCode"])),
+                                new JProperty("recipient", new JObject(new JProperty("name", F(b, "receiver_name")), new JProperty("mobile", F(b, "receiver_mobile")),
+                                    new JProperty("address", new JObject(new JProperty("province", F(b, "receiver_state")), new JProperty("city", F(b, "receiver_city")),
+                                        new JProperty("district", F(b, "receiver_district")), new JProperty("detail", F(b, "receiver_address")))))),
+                                new JProperty("items", b["tradeOrderDetail"] ?? new JArray()))))))));
+                    }
+                    return Ok(new JObject(new JProperty("Result", "true"), new JProperty("isCancel", "false"), new JProperty("data", Json(docs)), new JProperty("outParams", outParams)));
+            }
+            return Fail("服务替身未提供面单操作 " + action);
+        }
+
+        /// <summary>
+        /// 打印状态：ids 为打印的单据号（快递单号或订单号），path 1 快递单、2 发货单、3 拣货单
+        /// </summary>
+        string PrintStatus(Req r)
+        {
+            string field = new Dictionary<string, string> { { "1", "cExcoPrintStatus" }, { "2", "cShipPrintStatus" }, { "3", "cPickPrintStatus" } }[S(r.Json["path"])];
+            int n = 0;
+            foreach (string code in S(r.Json["ids"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                foreach (JObject b in bills["ec_tradeorder"].Where(x => F(x, "cexpresscode") == code || F(x, "tid") == code || F(x, "id") == code))
+                {
+                    b[field] = "1";
+                    b["pubts"] = NewPubts();
+                    n++;
+                }
+            }
+            return Ok(null, "更新打印状态" + n + "张");
+        }
+
+        #endregion
+
+        #region 下载、日志
+
+        /// <summary>
+        /// 从平台下载：data/download/店铺.json 中该店铺时间段内（或指定单号）的原单/退单，已有则更新，没有则新增
+        /// </summary>
+        string Download(Req r, string what)
+        {
+            string shop = S(r.Json["shopId"]);
+            string file = Path.Combine(dataDir, "download", shop + ".json");
+            JObject source = File.Exists(file) ? JObject.Parse(File.ReadAllText(file)) : new JObject();
+            string kind = what == "trades" ? "ec_tradevouch" : S(settings["refundDownloadKinds"][S(r.Json["downloadType"])] ?? "ec_refundsource");
+            string key = what == "trades" ? "tid" : "refund_id";
+            string[] codes = (S(r.Json["tid"]) + "," + S(r.Json["RefundId"]) + "," + S(r.Json["disputeId"]) + "," + S(r.Json["serviceId"]))
+                .Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string start = S(r.Json["startTime"]) + S(r.Json["applyTimeBegin"]), end = S(r.Json["endTime"]) + S(r.Json["applyTimeEnd"]);
+            int inserted = 0, updated = 0;
+            foreach (JObject t in (source[what] ?? new JArray()).Children<JObject>().Where(t => S(t["kind"]) == "" || S(t["kind"]) == kind))
+            {
+                bool wanted = codes.Length > 0 ? codes.Contains(F(t, key))
+                    : string.CompareOrdinal(F(t, "created"), start) >= 0 && string.CompareOrdinal(F(t, "created"), end) <= 0
+                      && (S(r.Json["buyerNick"]) == "" || F(t, "buyer_nick") == S(r.Json["buyerNick"]))
+                      && (S(r.Json["sysStatus"]) == "" || F(t, "status") == S(r.Json["sysStatus"]));
+                if (!wanted)
+                {
+                    continue;
+                }
+                JObject fields = (JObject)t.DeepClone();
+                fields.Remove("kind");
+                fields["cShopID"] = shop;
+                JObject old = bills[kind].FirstOrDefault(b => F(b, key) == F(t, key) && F(b, "cShopID") == shop);
+                if (old == null)
+                {
+                    OpLog(NewBill(kind, fields, settings["downloadInit"][kind], r), "下载", UserName(r), "");
+                    inserted++;
+                }
+                else
+                {
+                    MergeInto(old, fields);
+                    old["pubts"] = NewPubts();
+                    OpLog(old, "下载更新", UserName(r), "");
+                    updated++;
+                }
+            }
+            return Ok("插入-" + inserted + "-条-更新-" + updated + "-条");
+        }
+
+        string QueryErrorLogs(Req r)
+        {
+            JObject p = Arg(r, "externalData") as JObject ?? new JObject();
+            string begin = S(p["beginDate"]), end = S(p["endDate"]);
+            IEnumerable<JObject> rows = logs.Where(l => (begin == "" || string.CompareOrdinal(F(l, "dtime"), begin) >= 0) && (end == "" || string.CompareOrdinal(F(l, "dtime"), end) <= 0));
+            foreach (JProperty f in p.Properties().Where(x => x.Name != "beginDate" && x.Name != "endDate" && S(x.Value) != ""))
+            {
+                rows = rows.Where(l => F(l, f.Name).Contains(S(f.Value)));
+            }
+            return Ok(Json(new JArray(rows.OrderByDescending(l => F(l, "dtime")))));
+        }
+
+        string DeleteLog(Req r)
+        {
+            string begin = S(r.Json["beginDate"]), end = S(r.Json["endDate"]);
+            int n = logs.RemoveAll(l => (begin == "" || string.CompareOrdinal(F(l, "dtime"), begin) >= 0) && (end == "" || string.CompareOrdinal(F(l, "dtime"), end) <= 0));
+            return Ok(null, "success，删除日志" + n + "条");
+        }
+
+        #endregion
+    }
+}
