@@ -994,7 +994,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
             }
         }
 
-        private bool IsValueChanged(object sender)
+        internal bool IsValueChanged(object sender)
         {
             string currValue = "";
             string oldValue = "";

@@ -209,6 +209,16 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         }
 
         /// <summary>
+        /// 判断字符串是否为空
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static bool StringIsNullOrEmpty(string value)
+        {
+            return String.IsNullOrEmpty(value);
+        }
+
+        /// <summary>
         /// 根据DataTable的数据，返回XML格式的数据
         /// </summary>
         /// <param name="dt"></param>

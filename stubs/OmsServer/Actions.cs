@@ -58,6 +58,10 @@ namespace OmsServer
                     return SaveShipDetail(r, ext);
                 case "tradeprintstatus":
                     return PrintStatus(r);
+                case "querybillcurrentstock":
+                    return Stock(ext);
+                case "resolutionService":
+                    return Address(S(r.Json["ids"]));
             }
             JObject def = actions[action] as JObject;
             if (def == null && r.Json["path"] != null && r.Json["ids"] == null)
@@ -83,7 +87,9 @@ namespace OmsServer
             else
             {
                 JObject part = Arg(r, "partParam") as JObject;
-                foreach (string id in S(r.Json["ids"] ?? r.Json["id"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                //退单保存不带 ids，单据取 partParam 的键（id -> 时间戳）
+                string ids = S(r.Json["ids"] ?? r.Json["id"]);
+                foreach (string id in (ids != "" || part == null ? ids.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries) : part.Properties().Select(p => p.Name)))
                 {
                     items.Add(new JObject(new JProperty("id", id), new JProperty("pubts", part == null ? null : part[id]), new JProperty("ext", ext)));
                 }
@@ -106,6 +112,7 @@ namespace OmsServer
                 OpLog(b, name, UserName(r), "");
                 insertIds.Add(F(b, "id"));
                 sucIdAndPubts[F(b, "id")] = F(b, "pubts");
+                items.Clear();
             }
             foreach (JObject item in items)
             {
@@ -124,7 +131,8 @@ namespace OmsServer
                 {
                     case "remove":
                         bills[KindOf(b)].Remove(b);
-                        break;
+                        sucIdAndPubts[id] = "";
+                        continue;
                     case "copy":
                         JObject copy = NewBill(S(def["to"]), Head(b), def["init"], r);
                         foreach (JProperty body in ((JObject)def["body"] ?? new JObject()).Properties())
@@ -143,10 +151,6 @@ namespace OmsServer
                         break;
                 }
                 Set(b, def["set"], ext, r);
-                if (action == "ordertradeweight")
-                {
-                    MergeInto(b, ext);
-                }
                 b["pubts"] = NewPubts();
                 OpLog(b, name, UserName(r), "");
                 sucIdAndPubts[id] = F(b, "pubts");
@@ -288,6 +292,54 @@ namespace OmsServer
         string NewCode(string kind)
         {
             return S(Kind(kind)["codePrefix"]) + DateTime.Now.ToString("yyyyMMdd") + (++seq).ToString();
+        }
+
+        /// <summary>
+        /// 现存量：按存货、仓库汇总 usp_getvouchstock 表，message 为结果数组的JSON文本
+        /// </summary>
+        string Stock(JToken models)
+        {
+            JArray result = new JArray();
+            foreach (JObject m in (models ?? new JArray()).Children<JObject>())
+            {
+                List<JObject> rows = tables["usp_getvouchstock"].Children<JObject>().Where(x => F(x, "citemid") == F(m, "citemId")
+                    && (F(m, "whId") == "" || F(x, "cwhcode") == F(m, "whId"))).ToList();
+                decimal current = rows.Sum(x => (decimal)x["iquantity"]), available = rows.Sum(x => (decimal)x["iavailable"]);
+                result.Add(new JObject(new JProperty("id", F(m, "id")), new JProperty("citemId", F(m, "citemId")), new JProperty("whId", F(m, "whId")), new JProperty("whcode", F(m, "whcode")),
+                    new JProperty("currentqty", current.ToString()), new JProperty("availableqty", available.ToString()),
+                    new JProperty("ecavailableqty", available.ToString()), new JProperty("preecqty", (current - available).ToString())));
+            }
+            return Ok(null, Json(result));
+        }
+
+        /// <summary>
+        /// 地址识别：从文本中认出 hr_ct007 里的省、市、区，手机号，姓名，其余为详细地址；message 为识别结果的JSON文本
+        /// </summary>
+        string Address(string text)
+        {
+            List<JObject> regions = tables["hr_ct007"].Children<JObject>().ToList();
+            Func<string, JObject> find = parent => regions.Where(x => F(x, "cpcodeid") == parent)
+                .FirstOrDefault(x => text.Contains(F(x, "vdescription")) || text.Contains(F(x, "vdescription").TrimEnd('省', '市', '区')));
+            JObject province = find(""), city = province == null ? null : find(F(province, "ccodeid")), district = city == null ? null : find(F(city, "ccodeid"));
+            if (province == null)
+            {
+                return Ok(null, "未能识别地址：" + text);
+            }
+            string mobile = System.Text.RegularExpressions.Regex.Match(text, @"1\d{10}").Value;
+            List<string> parts = text.Split(new[] { ' ', ',', '，', ';', '；', '\r', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+            string name = parts.FirstOrDefault(x => System.Text.RegularExpressions.Regex.IsMatch(x, @"^[\u4e00-\u9fa5]{2,4}$") && !regions.Any(g => x.Contains(F(g, "vdescription").TrimEnd('省', '市', '区'))));
+            string address = string.Join("", parts.Where(x => x != name && !(mobile != "" && x.Contains(mobile))));
+            foreach (JObject g in new[] { province, city, district }.Where(g => g != null))
+            {
+                string n = F(g, "vdescription"), shortName = n.TrimEnd('省', '市', '区');
+                int at = address.IndexOf(n) >= 0 ? address.IndexOf(n) + n.Length : (address.IndexOf(shortName) >= 0 ? address.IndexOf(shortName) + shortName.Length : 0);
+                address = address.Substring(at);
+            }
+            return Ok(null, Json(new JObject(new JProperty("name", name ?? ""), new JProperty("mobile", mobile), new JProperty("telephone", ""),
+                new JProperty("province", F(province, "vdescription")), new JProperty("provinceId", F(province, "ccodeid")),
+                new JProperty("city", F(city, "vdescription")), new JProperty("cityId", F(city, "ccodeid")),
+                new JProperty("district", F(district, "vdescription")), new JProperty("districtId", F(district, "ccodeid")),
+                new JProperty("town", ""), new JProperty("townId", ""), new JProperty("detailAddress", address), new JProperty("postalcode", ""))));
         }
 
         #region 锁定

@@ -378,7 +378,7 @@ namespace OmsServer
             {
                 filterId = S(v["filterId"]);
             }
-            JToken items = settings["filters"][filterId] ?? new JArray();
+            JToken items = settings["filters"][filterId] ?? settings["filters"]["default"];
             string reply = Ok(new JArray(new JObject(new JProperty("filterId", filterId),
                 new JProperty("data", new JObject(new JProperty("CommonModel", items), new JProperty("AllFilterModel", items))))));
             Write(r.Response, reply, "application/json; charset=utf-8", true);

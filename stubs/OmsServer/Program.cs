@@ -52,7 +52,7 @@ namespace OmsServer
             this.dataDir = dataDir;
             this.baseUrl = baseUrl;
             users = Load("users.json");
-            menus = (JArray)JToken.Parse(File.ReadAllText(Path.Combine(dataDir, "menus.json")));
+            menus = (JArray)Read("menus.json");
             views = Load("views.json");
             columns = Load("columns.json");
             cardtypes = Load("cardtypes.json");
@@ -60,9 +60,15 @@ namespace OmsServer
             settings = Load("settings.json");
             tables = Load("tables.json");
             refs = Load("refs.json");
+            //单据：每种单据的 rows 各自并入该种的 defaults
             foreach (JProperty p in Load("bills.json").Properties())
             {
-                bills[p.Name] = p.Value.Children<JObject>().ToList();
+                bills[p.Name] = p.Value["rows"].Children<JObject>().Select(row =>
+                {
+                    JObject b = (JObject)p.Value["defaults"].DeepClone();
+                    b.Merge(row);
+                    return b;
+                }).ToList();
             }
             logs = Load("logs.json")["logs"].Children<JObject>().ToList();
             RegisterUsers();
@@ -71,9 +77,17 @@ namespace OmsServer
             RegisterLegacy();
         }
 
+        /// <summary>
+        /// 读数据文件，{web} 换成本服务地址
+        /// </summary>
         JObject Load(string file)
         {
-            return JObject.Parse(File.ReadAllText(Path.Combine(dataDir, file)));
+            return (JObject)Read(file);
+        }
+
+        JToken Read(string file)
+        {
+            return JToken.Parse(File.ReadAllText(Path.Combine(dataDir, file)).Replace("{web}", baseUrl));
         }
 
         public static void Main(string[] args)

@@ -89,11 +89,11 @@ namespace OmsServer
         }
 
         /// <summary>
-        /// 菜单树：非管理员只保留有权限编码的菜单；{web} 换成本服务地址
+        /// 菜单树：非管理员只保留有权限编码的菜单
         /// </summary>
         string MenuTree(Req r)
         {
-            JArray tree = (JArray)JToken.Parse(menus.ToString().Replace("{web}", baseUrl));
+            JArray tree = (JArray)menus.DeepClone();
             if (!IsAdmin(r.User))
             {
                 List<string> codes = r.User["authCodes"].Select(S).ToList();

@@ -62,7 +62,7 @@ namespace SelsaRo.U8.OrderCenter.CommonCls
             }
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("data", JsonConvert.SerializeObject(list));
-            string result = new HttpHelper.HttpHelper().post(oriUrl + "/trade", "BatchUpdateExpressCode", param);
+            string result = PubFuncList.helper.post(oriUrl + "/trade", "BatchUpdateExpressCode", param);
             JsonResult<string> res = ParseTools.Parsemsg<string>(result);
             this.errMsg = res.msg;
             this.bclosed = true;
