@@ -152,7 +152,15 @@ namespace OmsServer
                 //应答是JSON字符串字面量，内容为明文应答的Base64（未加密）
                 reply = JsonConvert.SerializeObject(Convert.ToBase64String(Encoding.UTF8.GetBytes(reply)));
             }
-            Write(ctx.Response, reply, "application/json; charset=utf-8", false);
+            try
+            {
+                Write(ctx.Response, reply, "application/json; charset=utf-8", false);
+            }
+            catch (Exception ex)
+            {
+                //客户端已断开
+                Console.WriteLine("  error: " + ex.Message);
+            }
         }
 
         string Dispatch(Req r, bool legacy)

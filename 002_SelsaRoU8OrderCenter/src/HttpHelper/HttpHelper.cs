@@ -919,7 +919,7 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
             return result;
         }
 
-        private int iPostCount = 1;
+        private static int iPostCount = 1;
         public string post(string url, string method, Dictionary<string, string> param)
         {
             string jsonurl = string.IsNullOrEmpty(method) ? url : (url + "/" + method);
