@@ -1216,7 +1216,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                 ConditionToXml();
                 // The folder is created on demand, so saving works on a first run when Solutions
                 // does not exist yet.
-                PubFuncFlt.FolderCreate("Solutions\\");
+                PubFuncFlt.FolderCreate(System.Windows.Forms.Application.StartupPath + "\\Solutions\\");
                 mXmlCondition.Save(fileName);
             }
             catch (Exception ex)

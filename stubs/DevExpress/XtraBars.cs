@@ -182,7 +182,7 @@ namespace DevExpress.XtraBars
     {
     }
 
-    /// <summary>编辑项：以文本框显示 EditValue；用户输入时更新 EditValue 并触发 EditValueChanged。</summary>
+    /// <summary>编辑项：以就地 TextEdit 显示 EditValue（文本类 Edit 的事件由它发出）；用户输入时更新 EditValue 并触发 EditValueChanged。</summary>
     public class BarEditItem : BarItem
     {
         object editValue;
@@ -203,9 +203,11 @@ namespace DevExpress.XtraBars
 
         internal override ToolStripItem NewView(BarItemLink link, bool menu)
         {
-            ToolStripTextBox t = new ToolStripTextBox();
-            t.TextChanged += (s, e) => { if (!applying) EditValue = t.Text; };
-            return t;
+            DevExpress.XtraEditors.TextEdit t = new DevExpress.XtraEditors.TextEdit();
+            if (Edit is RepositoryItemTextEdit p) t.UseProperties(p);
+            t.EditValueChanged += (s, e) => { if (!applying) EditValue = t.EditValue; };
+            // Mono 的工具条按文字量出文本框宽度（空时为 0），故定宽
+            return new ToolStripControlHost(t) { AutoSize = false, Size = new Size(100, 20) };
         }
 
         internal override string ViewText { get { return Convert.ToString(EditValue); } }
@@ -397,7 +399,16 @@ namespace DevExpress.XtraBars
             if (bar.BarAppearance.Normal.Options.UseBackColor) ts.BackColor = bar.BarAppearance.Normal.BackColor;
             bar.ItemLinks.Fill(ts.Items, false);
             Controls.Add(ts);
-            if (vertical) Width += ts.PreferredSize.Width; else Height += ts.PreferredSize.Height;
+            // 多行工具条折行后变高：停靠区随之变化
+            ts.SizeChanged += (s, e) => FitBars();
+            FitBars();
+        }
+
+        void FitBars()
+        {
+            int extent = 0;
+            foreach (Control c in Controls) extent += Dock == DockStyle.Left || Dock == DockStyle.Right ? c.Width : c.Height;
+            if (Dock == DockStyle.Left || Dock == DockStyle.Right) Width = extent; else Height = extent;
         }
     }
 

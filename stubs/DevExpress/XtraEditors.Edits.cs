@@ -30,6 +30,8 @@ namespace DevExpress.XtraEditors
         bool lostFocusPending;
         /// <summary>&gt;0 时值来自内嵌控件，不回写</summary>
         internal int lockUpdate;
+        /// <summary>SetEditValue 的嵌套层数：&gt;1 时是 EditValueChanged 的处理程序改了值，要回写</summary>
+        internal int setDepth;
         internal Control Inner;
 
         public BaseEdit()
@@ -61,6 +63,16 @@ namespace DevExpress.XtraEditors
 
         internal virtual RepositoryItem CreateRepositoryItem() { return new RepositoryItem(); }
         internal virtual Control CreateInner() { return null; }
+
+        /// <summary>就地编辑器（工具条、表格里）用宿主的属性集：其事件以本编辑器为 sender 发出</summary>
+        internal void UseProperties(RepositoryItem item)
+        {
+            properties = item;
+            EventHandler changed = (s, e) => OnPropertiesChanged();
+            item.PropertiesChanged += changed;
+            Disposed += (s, e) => item.PropertiesChanged -= changed;
+            OnPropertiesChanged();
+        }
 
         public IStyleController StyleController { get; set; }
         public object MenuManager { get; set; }
@@ -103,9 +115,14 @@ namespace DevExpress.XtraEditors
             if (Equals(editValue, value)) return;
             OldEditValue = editValue;
             editValue = value;
-            ApplyValue();
-            UpdateDisplay();
-            OnEditValueChanged();
+            setDepth++;
+            try
+            {
+                ApplyValue();
+                UpdateDisplay();
+                OnEditValueChanged();
+            }
+            finally { setDepth--; }
         }
 
         /// <summary>新值套用到编辑器自身的状态（先于显示刷新）</summary>
@@ -238,7 +255,7 @@ namespace DevExpress.XtraEditors
 
         internal override void UpdateDisplay()
         {
-            if (lockUpdate > 0) return;
+            if (lockUpdate > 0 && setDepth < 2) return;
             string t = ValueText;
             lastAccepted = t;
             if (Box.Text == t) return;

@@ -8,6 +8,16 @@ namespace System.Speech.Synthesis
     public sealed class SpeechSynthesizer : IDisposable
     {
         /// <summary>
+        /// 语速（-10至10，0为正常）
+        /// </summary>
+        public int Rate { get; set; }
+
+        /// <summary>
+        /// 音量（0至100）
+        /// </summary>
+        public int Volume { get; set; } = 100;
+
+        /// <summary>
         /// 异步朗读文字，不等待读完
         /// </summary>
         public void SpeakAsync(string textToSpeak)
@@ -15,7 +25,7 @@ namespace System.Speech.Synthesis
             try
             {
                 ProcessStartInfo psi = new ProcessStartInfo("espeak-ng");
-                psi.Arguments = "-v zh \"" + (textToSpeak ?? "").Replace("\"", "") + "\"";
+                psi.Arguments = "-v cmn -s " + (175 + Rate * 15) + " -a " + Volume + " \"" + (textToSpeak ?? "").Replace("\"", "") + "\"";
                 psi.UseShellExecute = false;
                 Process.Start(psi);
             }

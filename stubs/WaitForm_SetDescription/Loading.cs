@@ -27,6 +27,8 @@ namespace WaitForm_SetDescription
             lbl.TextAlign = ContentAlignment.MiddleCenter;
             lbl.Text = "正在加载，请稍候...";
             this.Controls.Add(lbl);
+            // 先建窗口句柄，后台线程调用时可转到界面线程
+            this.CreateHandle();
         }
 
         public void ShowMessage()
