@@ -18,6 +18,9 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
         CheckCombo = 24,
         IntNumber,
         Int,
-        Ref
+        /// <summary>
+        /// 同 Refer（批改取参照结果的 id）
+        /// </summary>
+        Ref = Refer
     }
 }

@@ -382,7 +382,7 @@ namespace SelsaRo.U8.OrderCenter
                 DataTable dt = new DataTable();
                 if (dicCell.TryGetValue(i, out c))
                 {
-                    HeadCell cell = c.mCell;
+                    EBFilter.HeadCell cell = c.mCell;
                     if (cell == null) continue;
                     if (cell.cellInfo == null) continue;
                     if (cell.Ctrl1 == null) continue;
@@ -454,7 +454,7 @@ namespace SelsaRo.U8.OrderCenter
         /// </summary>
         public string GetNewSql(BatchModifyCell cell)
         {
-            HeadCell hCell = cell.mCell;
+            EBFilter.HeadCell hCell = cell.mCell;
             if (hCell == null) return "";
             if (hCell.cellInfo == null) return "";
             if (hCell.Ctrl1 == null) return "";
@@ -478,7 +478,7 @@ namespace SelsaRo.U8.OrderCenter
         /// </summary>
         public Dictionary<string, string> GetBodyKeyValue(BatchModifyCell cell)
         {
-            HeadCell hCell = cell.mCell;
+            EBFilter.HeadCell hCell = cell.mCell;
             Dictionary<string, string> keyValues = new Dictionary<string, string>();
             if (hCell == null) return keyValues;
             if (hCell.cellInfo == null) return keyValues;

@@ -251,11 +251,13 @@ namespace DevExpress.XtraEditors.Repository
         object dataSource;
         string displayMember = "", valueMember = "";
 
-        public object DataSource { get { return dataSource; } set { dataSource = value; OnPropertiesChanged(); } }
+        public object DataSource { get { return dataSource; } set { dataSource = value; OnDataSourceChanged(); OnPropertiesChanged(); } }
         public string DisplayMember { get { return displayMember; } set { displayMember = value ?? ""; OnPropertiesChanged(); } }
         public string ValueMember { get { return valueMember; } set { valueMember = value ?? ""; OnPropertiesChanged(); } }
         public bool ShowFooter { get; set; }
         public int DropDownRows { get; set; } = 7;
+
+        internal virtual void OnDataSourceChanged() { }
 
         /// <summary>数据源的行（DataTable / DataView / BindingSource / 列表）</summary>
         internal IList GetRows()
@@ -314,6 +316,12 @@ namespace DevExpress.XtraEditors.Repository
             set { popupView = value; }
         }
         public DevExpress.XtraGrid.Views.Grid.GridView View { get { return PopupView as DevExpress.XtraGrid.Views.Grid.GridView; } }
+
+        /// <summary>首次绑定：视图还没有列时按数据源的字段建列</summary>
+        internal override void OnDataSourceChanged()
+        {
+            if (PopupView.Columns.Count == 0) PopupView.PopulateColumns(GetRows());
+        }
     }
 }
 

@@ -67,8 +67,8 @@ namespace DevExpress.XtraGrid.Views.Base
         readonly ColumnView view;
         bool editable = true, readOnly;
         internal ColumnViewOptionsBehavior(ColumnView view) { this.view = view; }
-        public bool Editable { get { return editable; } set { editable = value; view.OnLayoutChanged(); } }
-        public bool ReadOnly { get { return readOnly; } set { readOnly = value; view.OnLayoutChanged(); } }
+        public bool Editable { get { return editable; } set { editable = value; view.OnEditChanged(); } }
+        public bool ReadOnly { get { return readOnly; } set { readOnly = value; view.OnEditChanged(); } }
         public EditorShowMode EditorShowMode { get; set; }
         public DefaultBoolean AllowAddRows { get; set; }
         public DefaultBoolean AllowDeleteRows { get; set; }
@@ -133,7 +133,7 @@ namespace DevExpress.XtraGrid.Views.Base
             if (rows is IBindingList old) old.ListChanged -= OnListChanged;
             rows = ds as IList;
             if (rows is IBindingList bl) bl.ListChanged += OnListChanged;
-            if (Columns.Count == 0 && rows != null) PopulateColumns();
+            if (Columns.Count == 0 && rows != null) PopulateColumns(rows);
             if (filter.Length > 0 && rows is DataView dv) dv.RowFilter = filter;
             int prev = focused;
             focused = RowCount == 0 ? GridControl.InvalidRowHandle : keepFocus && prev >= 0 && prev < RowCount ? prev : 0;
@@ -145,9 +145,9 @@ namespace DevExpress.XtraGrid.Views.Base
         }
 
         /// <summary>按数据源的字段建列（视图还没有列时）。</summary>
-        void PopulateColumns()
+        internal void PopulateColumns(IList list)
         {
-            foreach (PropertyDescriptor pd in ListBindingHelper.GetListItemProperties(rows))
+            foreach (PropertyDescriptor pd in ListBindingHelper.GetListItemProperties(list))
             {
                 GridColumn col = Columns.AddField(pd.Name);
                 col.Name = "col" + pd.Name;
@@ -379,6 +379,18 @@ namespace DevExpress.XtraGrid.Views.Base
 
         internal virtual void ApplyOptions(DataGridView g) { }
 
+        /// <summary>可编辑性变了：只改各列的只读，不重建列（当前单元格不动）。</summary>
+        internal void OnEditChanged()
+        {
+            DataGridView g = Grid;
+            if (g == null || layoutPending) return;
+            foreach (DataGridViewColumn dc in g.Columns)
+                if (dc.Tag is GridColumn c) dc.ReadOnly = !CanEdit(c);
+            // 正在编辑的单元格变为只读：结束编辑
+            if (g.IsCurrentCellInEditMode && g.CurrentCell.ReadOnly) g.EndEdit();
+            g.Invalidate();
+        }
+
         /// <summary>按可见列重建 DataGridView 的列并重新绑定数据。</summary>
         void SyncGrid()
         {
@@ -397,12 +409,13 @@ namespace DevExpress.XtraGrid.Views.Base
                     bool edit = CanEdit(c);
                     DataGridViewColumn dc;
                     if (c.ColumnEdit is RepositoryItemCheckEdit) dc = new DataGridViewCheckBoxColumn { CellTemplate = new CheckCell() };
-                    else if (edit && c.ColumnEdit is RepositoryItemComboBox combo)
+                    else if (c.ColumnEdit is RepositoryItemComboBox combo)
                     {
-                        DataGridViewComboBoxColumn cc = new DataGridViewComboBoxColumn { DisplayStyle = DataGridViewComboBoxDisplayStyle.DropDownButton, FlatStyle = FlatStyle.Flat };
+                        DataGridViewComboBoxColumn cc = new DataGridViewComboBoxColumn { CellTemplate = new ComboCell(), DisplayStyle = DataGridViewComboBoxDisplayStyle.DropDownButton, FlatStyle = FlatStyle.Flat };
                         foreach (object item in combo.Items) cc.Items.Add(item.ToString());
                         dc = cc;
                     }
+                    else if (c.ColumnEdit is RepositoryItemButtonEdit && !(c.ColumnEdit is RepositoryItemPopupBase)) dc = new DataGridViewTextBoxColumn { CellTemplate = new ButtonCell() };
                     else dc = new DataGridViewTextBoxColumn();
                     dc.DataPropertyName = c.FieldName;
                     dc.HeaderText = c.OptionsColumn.ShowCaption ? c.GetCaption() : "";
@@ -516,6 +529,19 @@ namespace DevExpress.XtraGrid.Views.Base
             SetRowCellValue(rowHandle, column.FieldName, value);
         }
 
+        /// <summary>点了单元格里的按钮：列可编辑时以就地 ButtonEdit（值为单元格值）为 sender 发列编辑器的 ButtonClick。</summary>
+        internal void PressButton(int rowHandle, GridColumn column, EditorButton button)
+        {
+            if (!CanEdit(column)) return;
+            RepositoryItemButtonEdit edit = (RepositoryItemButtonEdit)column.ColumnEdit;
+            using (DevExpress.XtraEditors.ButtonEdit inplace = new DevExpress.XtraEditors.ButtonEdit())
+            {
+                inplace.UseProperties(edit);
+                inplace.InitEditValue(GetRowCellValue(rowHandle, column.FieldName));
+                edit.RaiseButtonClick(inplace, new ButtonPressedEventArgs(button));
+            }
+        }
+
         /// <summary>按下鼠标：点列头（将排序）先结束编辑；右键先让该行成为焦点行。</summary>
         internal virtual void OnMouseDown(MouseEventArgs e)
         {
@@ -570,6 +596,58 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 GridColumn column = (GridColumn)OwningColumn.Tag;
                 if (!ReadOnly) column.View.ToggleCheck(e.RowIndex, column, Edit.GetCheckState(Value) != CheckState.Checked);
+            }
+        }
+
+        /// <summary>下拉列的单元格：列只读时画成文字（不画下拉按钮）。</summary>
+        class ComboCell : DataGridViewComboBoxCell
+        {
+            protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex, DataGridViewElementStates elementState, object value, object formattedValue,
+                string errorText, DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
+            {
+                if (!OwningColumn.ReadOnly) { base.Paint(graphics, clipBounds, cellBounds, rowIndex, elementState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts); return; }
+                bool sel = (elementState & DataGridViewElementStates.Selected) != 0;
+                using (SolidBrush b = new SolidBrush(sel ? cellStyle.SelectionBackColor : cellStyle.BackColor)) graphics.FillRectangle(b, cellBounds);
+                PaintBorder(graphics, clipBounds, cellBounds, cellStyle, advancedBorderStyle);
+                TextRenderer.DrawText(graphics, Convert.ToString(formattedValue), cellStyle.Font, cellBounds, sel ? cellStyle.SelectionForeColor : cellStyle.ForeColor,
+                    TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+            }
+        }
+
+        /// <summary>按钮编辑器列的单元格：Buttons 自右向左画在格内，点中按钮即 PressButton。</summary>
+        class ButtonCell : DataGridViewTextBoxCell
+        {
+            GridColumn Column { get { return (GridColumn)OwningColumn.Tag; } }
+
+            IEnumerable<KeyValuePair<EditorButton, Rectangle>> Buttons(Rectangle cell)
+            {
+                int right = cell.Right - 1;
+                foreach (EditorButton b in ((RepositoryItemButtonEdit)Column.ColumnEdit).Buttons.Cast<EditorButton>().Reverse())
+                {
+                    int w = b.Kind == ButtonPredefines.Glyph && b.Caption.Length > 0 ? TextRenderer.MeasureText(b.Caption, DataGridView.Font).Width + 8 : 20;
+                    right -= w;
+                    yield return new KeyValuePair<EditorButton, Rectangle>(b, new Rectangle(right, cell.Y + 1, w, cell.Height - 3));
+                }
+            }
+
+            protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex, DataGridViewElementStates elementState, object value, object formattedValue,
+                string errorText, DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
+            {
+                base.Paint(graphics, clipBounds, cellBounds, rowIndex, elementState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
+                if ((paintParts & DataGridViewPaintParts.ContentForeground) == 0) return;
+                foreach (KeyValuePair<EditorButton, Rectangle> b in Buttons(cellBounds))
+                {
+                    ControlPaint.DrawButton(graphics, b.Value, ButtonState.Normal);
+                    TextRenderer.DrawText(graphics, b.Key.DisplayText, cellStyle.Font, b.Value, SystemColors.ControlText);
+                }
+            }
+
+            protected override void OnMouseClick(DataGridViewCellMouseEventArgs e)
+            {
+                if (e.Button != MouseButtons.Left || e.RowIndex < 0) return;
+                Point p = DataGridView.PointToClient(Control.MousePosition);
+                foreach (KeyValuePair<EditorButton, Rectangle> b in Buttons(DataGridView.GetCellDisplayRectangle(ColumnIndex, e.RowIndex, false)))
+                    if (b.Value.Contains(p)) { Column.View.PressButton(e.RowIndex, Column, b.Key); return; }
             }
         }
 

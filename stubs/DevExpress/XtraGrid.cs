@@ -158,15 +158,15 @@ namespace DevExpress.XtraGrid.Columns
     public enum FilterPopupMode { Default, CheckedList }
     public enum AutoFilterCondition { Default, Contains }
 
-    /// <summary>列的行为选项；影响编辑与显示的几项一改就让视图重排其列。</summary>
+    /// <summary>列的行为选项；影响显示的几项一改就让视图重排其列，可编辑性只改列的只读（当前单元格不动）。</summary>
     public class OptionsColumn
     {
         readonly GridColumn column;
         bool allowEdit = true, readOnly, showCaption = true, allowSize = true;
         DefaultBoolean allowSort = DefaultBoolean.Default;
         internal OptionsColumn(GridColumn column) { this.column = column; }
-        public bool AllowEdit { get { return allowEdit; } set { allowEdit = value; column.Changed(); } }
-        public bool ReadOnly { get { return readOnly; } set { readOnly = value; column.Changed(); } }
+        public bool AllowEdit { get { return allowEdit; } set { allowEdit = value; column.view?.OnEditChanged(); } }
+        public bool ReadOnly { get { return readOnly; } set { readOnly = value; column.view?.OnEditChanged(); } }
         public bool ShowCaption { get { return showCaption; } set { showCaption = value; column.Changed(); } }
         public bool AllowSize { get { return allowSize; } set { allowSize = value; column.Changed(); } }
         public DefaultBoolean AllowSort { get { return allowSort; } set { allowSort = value; column.Changed(); } }

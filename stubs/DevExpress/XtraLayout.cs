@@ -186,7 +186,7 @@ namespace DevExpress.XtraLayout
         int updateCount;
         readonly List<KeyValuePair<Rectangle, string>> groupFrames = new List<KeyValuePair<Rectangle, string>>();
 
-        public LayoutControl() { SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true); }
+        public LayoutControl() { SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer | ControlStyles.SupportsTransparentBackColor, true); }
         public LayoutControlGroup Root
         {
             get { return root ?? (root = new LayoutControlGroup { LayoutMode = LayoutMode.Regular, GroupBordersVisible = false, TextVisible = false }); }

@@ -11,7 +11,7 @@ using Xunit;
 namespace OrderCenter.Tests.EBFilterTests
 {
     /// <summary>The list filter (EBFilterCtrl) on the portal's shipped scheme files, and the where-clause rules under it.</summary>
-    [Collection("EBFilter")]
+    [Collection("HttpHelper")]
     public class EBFilterTests
     {
         /// <summary>Copies the portal's ConfigFiles beside the runner, as the portal does at start (the _Bak copies become the live files).</summary>
@@ -23,10 +23,10 @@ namespace OrderCenter.Tests.EBFilterTests
                 File.Copy(f, Path.Combine(dir, Path.GetFileName(f).Replace("_Bak", "")), true);
         }
 
-        static EBFilterCtrl Filter()
+        static EBFilterCtrl Filter(string id = "AllDoc")
         {
             PortalConfigFiles();
-            var f = new EBFilterCtrl { FilterId = "AllDoc", AdvConditionCount = 3 };
+            var f = new EBFilterCtrl { FilterId = id, AdvConditionCount = 3 };
             f.Init();
             return f;
         }
@@ -47,7 +47,7 @@ namespace OrderCenter.Tests.EBFilterTests
 
         static void Click(object target, string handler)
         {
-            target.GetType().GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(target, new object[] { null, EventArgs.Empty });
+            target.GetType().GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(target, new object[] { null, null });
         }
 
         [Fact]
@@ -65,6 +65,17 @@ namespace OrderCenter.Tests.EBFilterTests
             Assert.Equal(" 1=1  AND tid =  'T1' AND created >= '2024-01-02 00:00:00'", f.GetSqlWhere());
             f.ClearCondition();
             Assert.Empty(f.GetConditions());
+        }
+
+        [Fact]
+        public void ReferenceListSearchesThePlatformOrderNumberItIsOpenedWith()
+        {
+            var f = Filter("RefundRefTrade");
+            int refreshed = 0;
+            f.RefresfDataHanleEvent += d => refreshed++;
+            f.GetSolutionAndSearchForRef(SelsaRo.U8.OrderCenter.CommonCls.Enum.enumCardType.enumRefundRefTrade, "refundRefTrade", new Dictionary<string, object> { { "tid", "T5" } });
+            Assert.Equal(1, refreshed);
+            Assert.Equal("T5", f.GetConditions().Single()["value1"]);
         }
 
         [Fact]

@@ -34,8 +34,10 @@ namespace OrderCenter.Tests.RefCtrlTests
         public void SqlSourceQueriesTheConfiguredTableWithTheCondition()
         {
             string dir = Path.Combine(Application.StartupPath, "ConfigFiles");
+            string file = Path.Combine(dir, "SelsaRo.U8.OrderCenter.RefCtrlSet.xml");
+            string shipped = File.Exists(file) ? File.ReadAllText(file) : null;
             Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "SelsaRo.U8.OrderCenter.RefCtrlSet.xml"), "<root><filters><filter refid=\"ref_city\" fields=\"code,name\" table=\"city\" condition=\"1=1\" valuefield=\"code\" displayfield=\"name\">"
+            File.WriteAllText(file, "<root><filters><filter refid=\"ref_city\" fields=\"code,name\" table=\"city\" condition=\"1=1\" valuefield=\"code\" displayfield=\"name\">"
                 + "<items><item fieldname=\"name\" caption=\"城市\"/></items></filter></filters></root>");
             string plain = "{\"code\":1,\"msg\":\"\",\"data\":{\"$schema\":{\"Info\":[\"T\",\"code\",\"System.String\",\"T\",\"name\",\"System.String\"]},\"T\":[[\"0501\",\"C1\"]]}}";
             try
@@ -58,7 +60,7 @@ namespace OrderCenter.Tests.RefCtrlTests
             }
             finally
             {
-                Directory.Delete(dir, true);
+                if (shipped == null) File.Delete(file); else File.WriteAllText(file, shipped);
             }
         }
 
