@@ -19,7 +19,7 @@ namespace SelsaRo.U8.OrderCenter
     /// Static helpers that read the first worksheet of an order file into tables, rename and trim
     /// columns, and drop columns that have no field mapping.
     /// </summary>
-    static class DealExcel
+    public static class DealExcel
     {
         /// <summary>
         /// Both dictionaries are replaced, not added to, so any entries the caller passed in are

@@ -1,8 +1,6 @@
 using log4net;
 using System.Windows.Forms;
 using SelsaRo.U8.OrderCenter.CommonCls;
-using SelsaRo.U8.OrderCenter.CommonCls.NewHttpHelper;
-using SelsaRo.U8.OrderCenter.Import;
 using System.Linq.Expressions;
 
 namespace SelsaRo.U8.OrderCenter.Portal

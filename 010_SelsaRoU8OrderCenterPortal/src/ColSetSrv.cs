@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using SelsaRo.U8.OrderCenter.HttpHelper;
+using SelsaRo.U8.OrderCenter.ReturnJsonResult;
 
 namespace SelsaRo.U8.OrderCenter.Portal
 {

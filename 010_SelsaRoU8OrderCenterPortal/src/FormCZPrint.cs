@@ -8,6 +8,8 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using SelsaRo.U8.OrderCenter.VoucherControl;
+using SelsaRo.U8.OrderCenter.HttpHelper;
+using SelsaRo.U8.OrderCenter.ReturnJsonResult;
 
 namespace SelsaRo.U8.OrderCenter.Portal
 {
@@ -29,7 +31,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         private string cexpresscoid = "";
         private object _postErr = "";
 
-        private HttpHelper _helper = null;
+        private HttpHelper.HttpHelper _helper = null;
 
         private string mMainCode = null;
         
@@ -57,7 +59,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             this.GetExpressPrintSeleted();
         }
 
-        public  HttpHelper helper
+        public  HttpHelper.HttpHelper helper
         {
             get 
             {

@@ -14,24 +14,18 @@ using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
 using DevExpress.XtraBars;
-using DevExpress.XtraCharts;
-using DevExpress.XtraCharts.Native;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Menu;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraLayout;
 using DevExpress.XtraNavBar;
-using DevExpress.XtraPrinting.BarCode.Native;
 
 using Newtonsoft.Json;
 
-using SelsaRo.U8.OrderCenter.BatchModify.Form;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 
 namespace SelsaRo.U8.OrderCenter.Portal

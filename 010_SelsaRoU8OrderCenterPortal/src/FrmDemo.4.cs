@@ -7,7 +7,6 @@ using System.Speech.Synthesis;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using log4net;
-using SelsaRo.U8.OrderCenter.Import;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
@@ -19,13 +18,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using DevExpress.XtraBars;
 using System.Windows.Forms.VisualStyles;
-using DevExpress.XtraGrid.Views.BandedGrid;
-using DevExpress.XtraCharts;
 using SelsaRo.U8.OrderCenter.ReturnJsonResult;
-using DevExpress.XtraGrid.Views.Card;
 using SelsaRo.U8.OrderCenter.PopDevRefCtrl;
-using SelsaRo.U8.OrderCenter.Portal.Services;
-using DevExpress.XtraLayout.Helpers;
 
 #endregion
 

@@ -10,12 +10,9 @@ using Newtonsoft.Json;
 using System.Net.Sockets;
 using Microsoft.Win32;
 
-using DevExpress.Data.Filtering;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using SelsaRo.U8.OrderCenter.VoucherControl;
-using DevExpress.XtraGrid.Views.Layout.ViewInfo;
-using DevExpress.XtraCharts;
 using DevExpress.XtraNavBar;
 using System.IO.Ports;
 using System.Speech;

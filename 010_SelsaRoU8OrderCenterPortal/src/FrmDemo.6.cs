@@ -5,14 +5,9 @@ using System.Data;
 using System.Windows.Forms;
 using System.Speech.Synthesis;
 
-using DevExpress.XtraPrinting.Native;
-using DevExpress.XtraCharts;
 
-using DevExpress.XtraCharts.Native;
 using DevExpress.XtraEditors;
 using DevExpress.XtraLayout;
-using SelsaRo.U8.OrderCenter.EBRefCtrl;
-using SelsaRo.U8.OrderCenter.RibbonToolBar;
 using DevExpress.XtraGrid.Views.Grid;
 using System.Xml.Serialization;
 using Spring.Aop;
@@ -22,9 +17,6 @@ using DevExpress.XtraEditors.Controls;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Converters;
-using System.Speech.Recognition;
-using SelsaRo.U8.OrderCenter.Import;
-using SelsaRo.U8.OrderCenter.BatchModify;
 using DevExpress.XtraGrid.Columns;
 using System.Security.Policy;
 

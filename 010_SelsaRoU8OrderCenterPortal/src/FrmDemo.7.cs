@@ -5,17 +5,12 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
-using CSkin;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking;
-using DevExpress.XtraCharts;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraLayout;
@@ -24,16 +19,10 @@ using DevExpress.XtraNavBar;
 using DevExpress.XtraTab;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using SelsaRo.U8.OrderCenter.Common;
 using SelsaRo.U8.OrderCenter.EBFilter;
-using SelsaRo.U8.OrderCenter.EBRefCtrl;
 using SelsaRo.U8.OrderCenter.HttpHelper;
-using SelsaRo.U8.OrderCenter.Import;
 using SelsaRo.U8.OrderCenter.PopDevRefCtrl;
-using SelsaRo.U8.OrderCenter.RibbonToolBar;
 using SelsaRo.U8.OrderCenter.VoucherControl;
-using SelsaRo.U8.OrderCenter.TransferControl;
-using SelsaRo.U8.OrderCenter.VoiceHelper;
 using DevExpress.XtraGrid.Views.Base;
 using System.Xml;
 using Encoding = System.Text.Encoding;
@@ -44,23 +33,6 @@ namespace SelsaRo.U8.OrderCenter.Portal
 {
     public partial class FrmDemo : Form
     {
-        private Dictionary<string, DataSet> autoidList;
-        private Object _postResult;
-        private Object _postErr;
-        private List<string> newList;
-        private Dictionary<string, object> newDictionary;
-        private string newString;
-        private Dictionary<string, string> tmppara;
-        public enumListType enumListType { get; set; }
-
-        private GridView gridVch_list;
-        private LayoutViewColumn autoid;
-        private LayoutViewColumn tid;
-        private LayoutViewColumn sysStatus;
-        private LayoutViewColumn cshiplot;
-        private String _postUrl;
-        private String _oriUrl;
-
         /// <summary>
         /// Asks the web service to fill positions automatically for one header id and tells the
         /// caller through bFillDataSource whether to reload. dt is always handed back empty.

@@ -5,20 +5,15 @@ using System.Windows.Forms;
 using Newtonsoft.Json;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraCharts;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraGrid.Views.Card;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraEditors;
 using SelsaRo.U8.OrderCenter.PopDevRefCtrl;
-using SelsaRo.U8.OrderCenter.BatchModify;
-using SelsaRo.U8.OrderCenter.Import;
 using SelsaRo.U8.OrderCenter.HttpHelper;
-using SelsaRo.U8.OrderCenter.EBRefCtrl;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 namespace SelsaRo.U8.OrderCenter.Portal
 {

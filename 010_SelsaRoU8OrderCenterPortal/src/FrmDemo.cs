@@ -1,7 +1,6 @@
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Localization;
-using DevExpress.Utils.Localization;
 using DevExpress.Utils.Menu;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -16,12 +15,11 @@ using System.Resources;
 using System.Windows.Forms;
 using SelsaRo.U8.OrderCenter.HttpHelper;
 using SelsaRo.U8.OrderCenter.VoucherControl;
+using SelsaRo.U8.OrderCenter.CommonCls.Enum;
 using DevExpress.Utils;
 using AxPRINTCONTROLLib;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraExport;
-using DevExpress.XtraBars.Docking2010.Customization;
 using System.Speech.Synthesis;
 
 namespace SelsaRo.U8.OrderCenter.Portal
@@ -44,7 +42,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         private object _postResult;
         private object _postErr;
-        private HttpHelper _helper;
+        private HttpHelper.HttpHelper _helper;
 
         private List<string> newList;
         private Dictionary<string, object> newDictionary;//存储界面Field和值的对应字典集
@@ -334,7 +332,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         /// <summary>
         /// Helper属性，提供与服务端通信的功能
         /// </summary>
-        public HttpHelper helper { get { return _helper; } set { _helper = value; } }
+        public HttpHelper.HttpHelper helper { get { return _helper; } set { _helper = value; } }
 
         /// <summary>
         /// 获取设置窗口声明方式
@@ -668,7 +666,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         /// card type, the view names and oriUrl. The enumCardType and oriUrl properties have no
         /// setter, so this is the only place their fields are assigned.
         /// </summary>
-        public void InitForm(HttpHelper helper, enumCardType enumcardType, string cardNumber, string listKey, string listviewName, string headviewName, string bodyviewName, string localeId, string oriUrl)
+        public void InitForm(HttpHelper.HttpHelper helper, enumCardType enumcardType, string cardNumber, string listKey, string listviewName, string headviewName, string bodyviewName, string localeId, string oriUrl)
         {
 
             this._helper = helper;

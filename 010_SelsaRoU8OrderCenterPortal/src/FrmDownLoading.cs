@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using DevExpress.XtraLayout.Utils;
 using SelsaRo.U8.OrderCenter.Portal.CommonMethod;
 using SelsaRo.U8.OrderCenter.HttpHelper;
+using SelsaRo.U8.OrderCenter.VoucherControl;
 
 namespace SelsaRo.U8.OrderCenter.Portal
 {

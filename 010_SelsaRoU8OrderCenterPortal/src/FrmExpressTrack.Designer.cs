@@ -1,3 +1,4 @@
+using SelsaRo.U8.OrderCenter.CommonCls;
 namespace SelsaRo.U8.OrderCenter.Portal
 {
     partial class FrmExpressTrack

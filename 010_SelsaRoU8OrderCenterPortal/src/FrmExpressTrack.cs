@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 
 using SelsaRo.U8.OrderCenter.Portal;
-using SelsaRo.U8.OrderCenter.VoucherControl.Common;
 using Newtonsoft.Json;
 namespace SelsaRo.U8.OrderCenter.Portal
 {

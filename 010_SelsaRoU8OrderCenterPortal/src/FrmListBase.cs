@@ -13,7 +13,6 @@ using DevExpress.LookAndFeel;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
@@ -23,10 +22,7 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraSplashForm;
 using Newtonsoft.Json;
-using SelsaRo.U8.OrderCenter.BatchModify;
-using SelsaRo.U8.OrderCenter.CardHelp;
 using SelsaRo.U8.OrderCenter.CommonCls;
 using SelsaRo.U8.OrderCenter.CommonCls.Model;
 using SelsaRo.U8.OrderCenter.EBFilter;
@@ -36,8 +32,8 @@ using SelsaRo.U8.OrderCenter.Portal.Common;
 using SelsaRo.U8.OrderCenter.Portal.CommonMethod;
 using SelsaRo.U8.OrderCenter.Portal.OmsBill;
 using SelsaRo.U8.OrderCenter.Portal.OrderBase;
-using SelsaRo.U8.OrderCenter.RibbonToolBar;
 using SelsaRo.U8.OrderCenter.VoucherControl;
+using SelsaRo.U8.OrderCenter.ReturnJsonResult;
 using WaitForm_SetDescription;
 using DevTips = SelsaRo.U8.OrderCenter.CommonCls.DevTips;
 using Enum = SelsaRo.U8.OrderCenter.CommonCls.Enum;
@@ -572,31 +568,37 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     {
                         //退款管理相关单据
                         case Enum.enumCardType.退货单:
+                        case Enum.enumCardType.refundsource:
                             enumType = "RefundSourceDoc";
                             ebFormId = "NewEB1046";
                             filterType = "refundsource";
                             break;
                         case Enum.enumCardType.销售退款单:
+                        case Enum.enumCardType.refundorder:
                             enumType = "RefundDoc";
                             ebFormId = "NewEB1046";
                             filterType = "refund";
                             break;
                         case Enum.enumCardType.淘宝换货原始订单:
+                        case Enum.enumCardType.TMexchange:
                             enumType = "RefundSourceDocTMExchange";
                             ebFormId = "NewEB1046";
                             filterType = "refundtm";
                             break;
                         case Enum.enumCardType.淘宝换货订单:
+                        case Enum.enumCardType.refundorderTMExchange:
                             enumType = "RefundOrderDocTMExchange";
                             ebFormId = "NewEB1046";
                             filterType = "refundtm";
                             break;
                         case Enum.enumCardType.京东原始退货单:
+                        case Enum.enumCardType.refundsourceJD:
                             enumType = "RefundSourceJD";
                             ebFormId = "NewEB1046";
                             filterType = "refundsourcejd";
                             break;
                         case Enum.enumCardType.京东退货单:
+                        case Enum.enumCardType.refundorderJD:
                             enumType = "RefundOrderJD";
                             ebFormId = "NewEB1046";
                             filterType = "refundjd";

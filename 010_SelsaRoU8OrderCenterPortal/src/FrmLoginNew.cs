@@ -16,6 +16,7 @@ using log4net;
 using Newtonsoft.Json;
 using SelsaRo.U8.OrderCenter.CommonCls.CommonMethod;
 using SelsaRo.U8.OrderCenter.HttpHelper;
+using SelsaRo.U8.OrderCenter.ReturnJsonResult;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 
 namespace SelsaRo.U8.OrderCenter.Portal

@@ -1,5 +1,4 @@
 using DevExpress.XtraGrid.Columns;
-using DotNet.AccelerateBall;
 using Newtonsoft.Json;
 using System;
 using System.Data;
@@ -10,8 +9,8 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Linq;
 using System.Threading.Tasks;
-using SelsaRo.U8.OrderCenter.Import;
 using SelsaRo.U8.OrderCenter.CommonCls;
+using SelsaRo.U8.OrderCenter.CommonCls.Enum;
 
 namespace SelsaRo.U8.OrderCenter.Portal
 {

@@ -11,28 +11,22 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using System.Web;
 using System.Runtime.InteropServices;
-using EvWinLocalization.WinLib;
 using DevExpress.XtraEditors.Popup;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid;
 using Newtonsoft.Json;
-using SelsaRo.U8.OrderCenter.CommonCls.CommonAction;
 using SelsaRo.U8.OrderCenter.Portal.Model;
-using SelsaRo.U8.OrderCenter.CommonCls.CommonAction.AppsForTool;
-using DotNet.AccelerateBall;
-using SelsaRo.U8.OrderCenter.CommonCls.CommandLine;
-using SelsaRo.U8.OrderCenter.CommonCls.FrmMain;
 using DevExpress.Utils;
 using SelsaRo.U8.OrderCenter.Portal.CloudPrint;
 using SelsaRo.U8.OrderCenter.Portal.CommonMethod;
 using SelsaRo.U8.OrderCenter.CommonCls.Model;
-using Oms.WebForm;
 using System.Data.SqlClient;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 using System.Linq.Expressions;
 using System.Reflection.Emit;
 using System.Data.Common;
 using DevExpress.XtraEditors.ViewInfo;
+using SelsaRo.U8.OrderCenter.CommonCls.Enum;
 
 
 
@@ -491,7 +485,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         //退款挂起的情况
                         if (isHasRefundHold())
                         {
-                            if (DevTips.ShowMsgBox("退款挂起的订单手工解挂可能导致商品多发，请确认是否解挂？", "确认", DevTips.MsgType.QUERY) != DialogResult.Yes)
+                            if (DevTips.ShowMsgBox("退款挂起的订单手工解挂可能导致商品多发，请确认是否解挂？", "确认", DevTips.MsgType.QUERY) != DialogResult.OK)
                             {
                                 return;
                             }
@@ -502,7 +496,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     case "unholdnew":
                         //退款挂起的情况
                         if (isHasRefundHold()) {
-                            if (DevTips.ShowMsgBox("退款挂起的订单手工解挂可能导致商品多发，请确认是否解挂？", "确认", DevTips.MsgType.QUERY) != DialogResult.Yes) {
+                            if (DevTips.ShowMsgBox("退款挂起的订单手工解挂可能导致商品多发，请确认是否解挂？", "确认", DevTips.MsgType.QUERY) != DialogResult.OK) {
                                 return;
                             }
                         }

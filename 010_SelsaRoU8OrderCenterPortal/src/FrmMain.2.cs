@@ -13,16 +13,13 @@ using DevExpress.XtraPrinting;
 using log4net;
 using Newtonsoft.Json;
 using SelsaRo.U8.OrderCenter.CommonCls;
-using SelsaRo.U8.OrderCenter.CommonCls.Attribute;
-using SelsaRo.U8.OrderCenter.CommonCls.Extension;
-using SelsaRo.U8.OrderCenter.CommonCls.Models;
 using SelsaRo.U8.OrderCenter.EBFilter;
 using SelsaRo.U8.OrderCenter.HttpHelper;
-using SelsaRo.U8.OrderCenter.Import;
 using SelsaRo.U8.OrderCenter.Portal.Common;
 using SelsaRo.U8.OrderCenter.Portal.OmsBill;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 using SelsaRo.U8.OrderCenter.PopDevRefCtrl;
+using SelsaRo.U8.OrderCenter.CommonCls.Enum;
 
 namespace SelsaRo.U8.OrderCenter.Portal
 {

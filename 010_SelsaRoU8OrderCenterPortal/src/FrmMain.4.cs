@@ -7,13 +7,11 @@ using System.Threading.Tasks;
 using System.Timers; 
 
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraBars.Docking2010;
 using DevExpress.XtraSplashScreen;
 using SelsaRo.U8.OrderCenter.CommonCls;
 using SelsaRo.U8.OrderCenter.VoucherControl;

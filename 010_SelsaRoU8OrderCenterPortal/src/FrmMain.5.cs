@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 
-using DevExpress.Data.PivotGrid;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
@@ -16,18 +15,15 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraLayout;
 using Newtonsoft.Json;
-using Oms.WebForm;
 using SelsaRo.U8.OrderCenter.CommonCls;
-using SelsaRo.U8.OrderCenter.CommonCls.SystemFunctions;
 using SelsaRo.U8.OrderCenter.EBFilter;
-using SelsaRo.U8.OrderCenter.EBRefCtrl;
 using SelsaRo.U8.OrderCenter.HttpHelper;
 using SelsaRo.U8.OrderCenter.Portal.CommonMethod;
-using SelsaRo.U8.OrderCenter.Portal.Enum;
 using SelsaRo.U8.OrderCenter.Portal.OmsBill;
 using SelsaRo.U8.OrderCenter.Portal.OrderBase;
 using SelsaRo.U8.OrderCenter.Portal.Model;
 using SelsaRo.U8.OrderCenter.VoucherControl;
+using SelsaRo.U8.OrderCenter.CommonCls.Enum;
 
 namespace SelsaRo.U8.OrderCenter.Portal {
     public partial class FrmMain : DevExpress.XtraEditors.XtraForm {

@@ -5,20 +5,16 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Repository;
-using SelsaRo.U8.OrderCenter.CommonCls.Class;
 using SelsaRo.U8.OrderCenter.CommonCls.Enum;
-using SelsaRo.U8.OrderCenter.CommonCls.Func;
 using SelsaRo.U8.OrderCenter.PopDevRefCtrl;
 using SelsaRo.U8.OrderCenter.EBFilter;
 using SelsaRo.U8.OrderCenter.HttpHelper;
-using SelsaRo.U8.OrderCenter.Portal.Base;
 using System.Linq;
 using SelsaRo.U8.OrderCenter.Portal.OrderBase;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using WaitForm_SetDescription;
-using DevExpress.XtraGrid.Scrolling;
 using EvWinLocalization;
 using log4net;
 using System.Reflection;
@@ -26,15 +22,13 @@ using WebSocketSharp;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraBars;
 using DevExpress.XtraGrid;
-using DevExpress.XtraSpreadsheet.Localization;
 using SelsaRo.U8.OrderCenter.ReturnJsonResult;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using System.Data.SqlClient;
 using DevExpress.XtraGrid.Views.Grid;
-using Oms.WebForm;
-using SelsaRo.U8.OrderCenter.CommonCls.Data.Entities;
+using SelsaRo.U8.OrderCenter.CommonCls;
 
 namespace SelsaRo.U8.OrderCenter.Portal {
     public partial class FrmMain : DevExpress.XtraEditors.XtraForm {
@@ -456,7 +450,7 @@ namespace SelsaRo.U8.OrderCenter.Portal {
         private SysyemSwitch GetSysSwitches() {
             SysyemSwitch _sysyemSwitches = new SysyemSwitch();
             Dictionary<string, string> dicSwitchs = new Dictionary<string, string>();
-            dicSwitchs = OrderCenter.CommonCls.Func.ConstClass.GetSysSwitchDic();
+            dicSwitchs = ConstClass.GetSysSwitchDic();
 
             foreach (string onekey in dicSwitchs.Keys) {
                 string retval = PubFuncYH.GetSysSwitch(dicSwitchs[onekey], onekey);

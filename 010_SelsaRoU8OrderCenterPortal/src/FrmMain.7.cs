@@ -18,31 +18,16 @@ using DevExpress.XtraGrid.Columns;
 using SelsaRo.U8.OrderCenter.Portal.OmsBill;
 using DevExpress.XtraTab;
 using SelsaRo.U8.OrderCenter.CommonCls.Enum;
-using SelsaRo.U8.OrderCenter.CommonCls.CommonClass;
 using SelsaRo.U8.OrderCenter.VoucherControl;
-using DevExpress.XtraGrid.Export;
-using SelsaRo.U8.OrderCenter.Import;
 using DevExpress.XtraEditors;
 using System.Diagnostics;
-using SelsaRo.U8.OrderCenter.EBReferCtrl;
 using System.Threading.Tasks;
 using SelsaRo.U8.OrderCenter.Portal.Common;
 using SelsaRo.U8.OrderCenter.EBFilter;
-using DevExpress.XtraCharts;
-using BatchModifierEBCustom;
-using SelsaRo.U8.OrderCenter.OrderBase;
-using SelsaRo.U8.OrderCenter.Portal.OrderBase.Dev;
-using Toollib.Windows.Forms;
 using System.Speech.Synthesis;
-using SelsaRo.U8.OrderCenter.Portal.FloatForm;
 
-using Oms.WebForm;
-using SelsaRo.U8.OrderCenter.Import.CaiShouHelp;
 using Newtonsoft.Json;
 using SelsaRo.U8.OrderCenter.OmsDevRef;
-using SelsaRo.U8.OrderCenter.OmsDevRef.Convert;
-using SelsaRo.U8.OrderCenter.Common;
-using SelsaRo.U8.OrderCenter.Portal.Common.Enums;
 using System.Management;
 using System.Linq;
 using Enum = SelsaRo.U8.OrderCenter.CommonCls.Enum;
@@ -585,6 +570,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 {
                     case Enum.enumCardType.TradeOrder:
                     case Enum.enumCardType.TradeOrderUnAudit:
+                    case Enum.enumCardType.tradeaudit:
+                    case Enum.enumCardType.tradefin:
                         FilterId = "UnApprovedDoc";
                         break;
                     case Enum.enumCardType.PartialOrder:
@@ -594,12 +581,15 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         FilterId = "ApprovedDoc";
                         break;
                     case Enum.enumCardType.TradeOrderPrint:
+                    case Enum.enumCardType.tradeprint:
                         FilterId = "PrintDoc";
                         break;
                     case Enum.enumCardType.TradeOrderUnShip:
+                    case Enum.enumCardType.tradeship:
                         FilterId = "UnShippedDoc";
                         break;
                     case Enum.enumCardType.TradeOrderShip:
+                    case Enum.enumCardType.ShippedDoc:
                         FilterId = "ShippedDoc";
                         break;
                     case Enum.enumCardType.TradeOrderSealOff:
@@ -612,6 +602,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         FilterId = "TradePostedDoc";
                         break;
                     case Enum.enumCardType.Trade:
+                    case Enum.enumCardType.tradelist:
+                    case Enum.enumCardType.ServicecustomerSearchTrade:
                         FilterId = "AllDoc";
                         break;
                     // After-sale returns hide solutions, batch search and advanced conditions, and

@@ -12,18 +12,15 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using HDUI;
 using log4net;
 using SelsaRo.U8.OrderCenter.CommonCls;
 using SelsaRo.U8.OrderCenter.CommonCls.Enum;
 using SelsaRo.U8.OrderCenter.Portal.Common;
-using SelsaRo.U8.OrderCenter.Portal.DldCtrl;
 using SelsaRo.U8.OrderCenter.Portal.Model;
-using SelsaRo.U8.OrderCenter.Portal.SetCol;
-using SelsaRo.U8.OrderCenter.Portal.UdpHeplers;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 using WaitForm_SetDescription;
 using SelsaRo.U8.OrderCenter.Portal.OrderBase;
+using SelsaRo.U8.OrderCenter.ReturnJsonResult;
 
 namespace SelsaRo.U8.OrderCenter.Portal
 {

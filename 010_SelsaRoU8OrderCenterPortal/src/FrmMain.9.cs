@@ -5,7 +5,6 @@ using System.Linq;
 using System.Speech.Synthesis;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using CSkin;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -13,22 +12,13 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraLayout.Customization;
-using DotNet.AccelerateBall;
 using Newtonsoft.Json;
 using SelsaRo.U8.OrderCenter.CommonCls;
-using SelsaRo.U8.OrderCenter.CommonCls.Const;
 using SelsaRo.U8.OrderCenter.CommonCls.Enum;
-using SelsaRo.U8.OrderCenter.Context;
 using SelsaRo.U8.OrderCenter.CommonCls.CommonMethod;
-using SelsaRo.U8.OrderCenter.CommonCls.Domain;
-using SelsaRo.U8.OrderCenter.CommonCls.DomainForm;
-using SelsaRo.U8.OrderCenter.CommonCls.Model.Tools;
-using SelsaRo.U8.OrderCenter.Import;
 using SelsaRo.U8.OrderCenter.PopDevRefCtrl;
 using SelsaRo.U8.OrderCenter.ReturnJsonResult;
 using SelsaRo.U8.OrderCenter.VoucherControl;
@@ -92,7 +82,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     // The modify call carries the order's pubts keyed by id.
                     partParam.Add(id, pubts);
                     CommonActionHttp comnonAction = new CommonActionHttp();
-                    comnonAction.RequestHttpTradeModify(id, action, json, partParam);
+                    comnonAction.RequestHttpTradeModify(id, action, json, partParam, null);
                     DevTips.ShowMsg(comnonAction.GetMsgPop());
                     if (comnonAction.msgmodels.Count > 0)
                     {
@@ -112,7 +102,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 else if (action == "tradeaddone")
                 {
                     CommonActionHttp comnonAction = new CommonActionHttp();
-                    comnonAction.RequestHttpTradeAdd(action, json);
+                    comnonAction.RequestHttpTradeAdd(action, json, null);
                     DevTips.ShowMsg(comnonAction.GetMsgPop());
                 }
                 // The tab is closed only after the server call, and after the modify failure check
@@ -766,7 +756,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             }
 
             // Administrators skip all permission checks below.
-            if (SelsaRo.U8.OrderCenter.CommonCls.PubFuncYH.bAdmin) ///管理员
+            if (PubFuncYH.bAdmin) ///管理员
             {
 
             }

@@ -9,28 +9,19 @@ using SelsaRo.U8.OrderCenter.Portal.OmsBill;
 using SelsaRo.U8.OrderCenter.Portal.CommonMethod;
 using SelsaRo.U8.OrderCenter.Portal.Common;
 using SelsaRo.U8.OrderCenter.VoucherControl;
-using DotNet.AccelerateBall;
-using Oms.WebForm.JsonConvertorHelper;
 using System.Linq;
 using DevExpress.XtraBars;
 using DevExpress.XtraPrinting;
 using SelsaRo.U8.OrderCenter.CommonCls;
 using System.Net.WebSockets;
-using SelsaRo.U8.OrderCenter.Portal.Login;
 using System.Data.OleDb;
 using DevExpress.Utils;
 using DevExpress.XtraBars.Ribbon;
 using WaitForm_SetDescription;
 using SelsaRo.U8.OrderCenter.Portal.OrderBase;
-using SelsaRo.U8.OrderCenter.Connection;
 using Microsoft.Win32;
-using SelsaRo.U8.OrderCenter.Portal.Records;
-using SelsaRo.U8.OrderCenter.Register;
-using SelsaRo.U8.OrderCenter.BatchModify;
 using System.Security.Cryptography;
 using SelsaRo.U8.OrderCenter.OmsDevRef;
-using SelsaRo.U8.OrderCenter.Filter;
-using SelsaRo.U8.OrderCenter.BackGroundMessage;
 using WebSocketSharp;
 using System.Media;
 using SelsaRo.U8.OrderCenter.Portal.Model;
@@ -41,6 +32,7 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraLayout;
 using SelsaRo.U8.OrderCenter.EBFilter;
 using Newtonsoft.Json;
+using SelsaRo.U8.OrderCenter.CommonCls.Enum;
 
 namespace SelsaRo.U8.OrderCenter.Portal
 {

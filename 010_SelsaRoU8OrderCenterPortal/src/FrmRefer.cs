@@ -9,6 +9,7 @@ using SelsaRo.U8.OrderCenter.VoucherControl;
 using DevExpress.XtraEditors.Repository;
 using System.Reflection;
 using SelsaRo.U8.OrderCenter.RefCtrl;
+using SelsaRo.U8.OrderCenter.CommonCls;
 using System.Drawing;
 
 namespace SelsaRo.U8.OrderCenter.Portal

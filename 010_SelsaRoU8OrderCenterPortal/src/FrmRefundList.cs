@@ -1976,7 +1976,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
                 Task.Run(() =>
                 {
-                    result = PubFuncYH.OmsHttpRequest(serviceId, idsStr, partParam);
+                    result = PubFuncYH.OmsHttpRequest(serviceId, idsStr, partParam, null);
 
                     CloseWaitDailog(true);
                 });
@@ -2143,7 +2143,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             ds = new DataSet();
 
 
-            DataTable result = OmsBillData.GetListData(enumCardType, conditions, pageSize, current, out count, EnumTrade);
+            DataTable result = OmsBillData.GetListData(enumCardType, conditions, pageSize, current, ref count, EnumTrade);
 
             try
             {
@@ -2521,7 +2521,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                             batchCount += 1;
                             // A copy is stored because partParam is cleared and refilled for the
                             // next batch.
-                            dicBatchSelected.Add(batchCount.ToString(), partParam.DeepCopy());
+                            dicBatchSelected.Add(batchCount.ToString(), ComMethod.DeepCopy(partParam));
                             partParam.Clear();
                             checkIds.Clear();
                         }
@@ -2539,7 +2539,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 if (checkIds.Count > 0) //不足指定几个，也要处理
                 {
                     batchCount += 1;
-                    dicBatchSelected.Add(batchCount.ToString(), partParam.DeepCopy());
+                    dicBatchSelected.Add(batchCount.ToString(), ComMethod.DeepCopy(partParam));
                 }
 
                 if (batchCount > 0)
@@ -2607,7 +2607,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         if (checkIds.Count >= ConstClass.groupReqNum)
                         {
                             batchCount += 1;
-                            dicBatchSelected.Add(batchCount.ToString(), partParam.DeepCopy());
+                            dicBatchSelected.Add(batchCount.ToString(), ComMethod.DeepCopy(partParam));
                             partParam.Clear();
                             checkIds.Clear();
                         }
@@ -2624,7 +2624,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 if (checkIds.Count > 0) //不足指定几个，也要处理
                 {
                     batchCount += 1;
-                    dicBatchSelected.Add(batchCount.ToString(), partParam.DeepCopy());
+                    dicBatchSelected.Add(batchCount.ToString(), ComMethod.DeepCopy(partParam));
                 }
 
                 if (batchCount > 0)
@@ -2678,7 +2678,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     if (checkIds.Count >= ConstClass.groupReqNum)
                     {
                         batchCount += 1;
-                        dicBatchSelected.Add(batchCount.ToString(), partParam.DeepCopy());
+                        dicBatchSelected.Add(batchCount.ToString(), ComMethod.DeepCopy(partParam));
                         partParam.Clear();
                         checkIds.Clear();
                     }
@@ -2686,7 +2686,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 if (checkIds.Count > 0) //不足指定几个，也要处理
                 {
                     batchCount += 1;
-                    dicBatchSelected.Add(batchCount.ToString(), partParam.DeepCopy());
+                    dicBatchSelected.Add(batchCount.ToString(), ComMethod.DeepCopy(partParam));
                 }
 
                 if (batchCount > 0)

@@ -10,15 +10,9 @@ using DevExpress.XtraEditors;
 using Newtonsoft.Json;
 using SelsaRo.U8.OrderCenter.CommonCls;
 using SelsaRo.U8.OrderCenter.CommonCls.Config;
-using SelsaRo.U8.OrderCenter.Import.Decorater;
 using SelsaRo.U8.OrderCenter.Portal.CommonMethod;
-using SelsaRo.U8.OrderCenter.Portal.EBInterface.Businesslogic;
-using SelsaRo.U8.OrderCenter.Portal.HttpHelper;
-using SelsaRo.U8.OrderCenter.Portal.OrderAdditional;
 using SelsaRo.U8.OrderCenter.Portal.Refund;
 using SelsaRo.U8.OrderCenter.Portal.ScrollUC;
-using SelsaRo.U8.OrderCenter.Portal.U8PartRefund;
-using SelsaRo.U8.OrderCenter.Portal.PopMerchant;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 
 namespace SelsaRo.U8.OrderCenter.Portal

@@ -6,18 +6,14 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using DevExpress.Data;
 using DevExpress.XtraEditors;
-using DotNet.AccelerateBall;
 using log4net;
 using Newtonsoft.Json;
 using System.Reflection;
 using SelsaRo.U8.OrderCenter.CommonCls;
-using SelsaRo.U8.OrderCenter.EBRefCtrl;
 using SelsaRo.U8.OrderCenter.Portal.CommonMethod;
 using SelsaRo.U8.OrderCenter.Portal.Model;
 using SelsaRo.U8.OrderCenter.Portal.Refund;
-using SelsaRo.U8.OrderCenter.RibbonToolBar;
 using SelsaRo.U8.OrderCenter.VoucherControl;
-using Oms.WebForm;
 using log4net.Appender;
 using log4net.Layout;
 

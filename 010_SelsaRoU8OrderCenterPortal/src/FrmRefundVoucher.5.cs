@@ -14,7 +14,6 @@ using DevExpress.Data;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.Utils;
 using SelsaRo.U8.OrderCenter.Portal.CommonMethod;
-using SelsaRo.U8.OrderCenter.NoneDbEntity;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 using SelsaRo.U8.OrderCenter.CommonCls;
 using System.Xml.Schema;
@@ -347,7 +346,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     string json = JsonConvert.SerializeObject(Param);
                     // The "needresult" argument is what makes _postResult available for the cast
                     // on the next line.
-                    this.PostData(json, this.convertType.toDictionary, "needresult"); //2020-06-08  先清空错误信息 追加 needresult 参数 
+                    this.PostData(json, convertType.toDictionary, "needresult"); //2020-06-08  先清空错误信息 追加 needresult 参数 
                     postreturn = (Dictionary<string, string>)this._postResult;
                 }
                 catch (Exception ex)
@@ -423,7 +422,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     Dictionary<string, object> Param = new Dictionary<string, object>();
                     AddSessionKey(dicIDs, Param);
                     string json = JsonConvert.SerializeObject(Param);
-                    this.PostData(json, this.convertType.toDictionary, "needresult"); //2020-06-08  先清空错误信息 追加 needresult 参数 
+                    this.PostData(json, convertType.toDictionary, "needresult"); //2020-06-08  先清空错误信息 追加 needresult 参数 
                     postreturn = (Dictionary<string, string>)this._postResult;
                 }
                 catch (Exception ex)
@@ -495,7 +494,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     Dictionary<string, object> Param = new Dictionary<string, object>();
                     AddSessionKey(dicIDs, Param);
                     string json = JsonConvert.SerializeObject(Param);
-                    this.PostData(json, this.convertType.toDictionary, "needresult"); //2020-06-08  先清空错误信息 追加 needresult 参数 
+                    this.PostData(json, convertType.toDictionary, "needresult"); //2020-06-08  先清空错误信息 追加 needresult 参数 
                     postreturn = (Dictionary<string, string>)this._postResult;
                 }
                 catch (Exception ex)
@@ -570,7 +569,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     Param["cReason"] = strReason;
                     AddSessionKey(dicIDs, Param);
                     string json = JsonConvert.SerializeObject(Param);
-                    this.PostData(json, this.convertType.toDictionary, "needresult"); //2020-06-08  先清空错误信息 追加 needresult 参数 
+                    this.PostData(json, convertType.toDictionary, "needresult"); //2020-06-08  先清空错误信息 追加 needresult 参数 
                     postreturn = (Dictionary<string, string>)this._postResult;
                 }
                 catch (Exception ex)

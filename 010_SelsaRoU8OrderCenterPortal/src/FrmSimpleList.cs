@@ -5,15 +5,12 @@ using System.Linq;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using SelsaRo.U8.OrderCenter.CommonCls.Config;
-using SelsaRo.U8.OrderCenter.CommonCls.FormUtil;
 using SelsaRo.U8.OrderCenter.CommonCls.Model;
-using SelsaRo.U8.OrderCenter.CommonCls.Models;
 using SelsaRo.U8.OrderCenter.OmsDevRef;
 using SelsaRo.U8.OrderCenter.RefCtrl;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 using SelsaRo.U8.OrderCenter.CommonCls;
 using System.Data;
-using SelsaRo.U8.OrderCenter.CommonCls.ServiceCls;
 namespace SelsaRo.U8.OrderCenter.Portal
 {
     public partial class FrmSimpleList : DevExpress.XtraEditors.XtraForm

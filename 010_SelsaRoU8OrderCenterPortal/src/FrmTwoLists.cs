@@ -1109,7 +1109,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     }
                     if (snData != null && snData.data != null && snData.data.Count > 0)
                     {
-                        frmBatchNoRef snRef = new frmBatchNoRef(RefType.RefSN);
+                        frmBatchNoRef snRef = new frmBatchNoRef(CommonCls.RefType.RefSN);
                         snRef.eventReturnRefData += Frmref_eventReturnRefSNData;
                         snRef.sndata = snData.data;
                         snRef.row = row;

@@ -5,6 +5,7 @@ using DevExpress.XtraEditors;
 using SelsaRo.U8.OrderCenter.HttpHelper;
 using SelsaRo.U8.OrderCenter.ReturnJsonResult;
 using SelsaRo.U8.OrderCenter.VoucherControl;
+using SelsaRo.U8.OrderCenter.CommonCls;
 using System.Diagnostics;
 using WaitForm_SetDescription;
 

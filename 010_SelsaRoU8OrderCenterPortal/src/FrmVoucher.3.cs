@@ -1,17 +1,13 @@
 using System;
 using System.Data;
 
-using UFIDA.U8.U8APIService;
-using System.Web.Script.Serialization;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
-using SelsaRo.U8.OrderCenter.CommCtrl;
 using System.Diagnostics;
 using SelsaRo.U8.OrderCenter.CommonCls;
 using Newtonsoft.Json;
 using SelsaRo.U8.OrderCenter.HttpHelper;
 using SelsaRo.U8.OrderCenter.Portal.OmsVoucher;
-using SelsaRo.U8.OrderCenter.HttpHelper.HttpQuery;
 using SelsaRo.U8.OrderCenter.Portal.Common;
 using System.Linq;
 

@@ -15,13 +15,9 @@ using SelsaRo.U8.OrderCenter.HttpHelper;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 using SelsaRo.U8.OrderCenter.RefCtrl;
 using SelsaRo.U8.OrderCenter.ReturnJsonResult;
-using SelsaRo.U8.OrderCenter.ImportJsonParam;
 using SelsaRo.U8.OrderCenter.Portal.CommonMethod;
 using SelsaRo.U8.OrderCenter.OmsDevRef;
-using SelsaRo.U8.OrderCenter.Portal.WebResult;
-using SelsaRo.U8.OrderCenter.Portal.ReturnReference;
 using SelsaRo.U8.OrderCenter.EBFilter;
-using SelsaRo.U8.OrderCenter.PopEBRefCtrl;
 
 namespace SelsaRo.U8.OrderCenter.Portal
 {

@@ -8,7 +8,6 @@ using SelsaRo.U8.OrderCenter.RefCtrl;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 using SelsaRo.U8.OrderCenter.CommonCls.Enum;
 
-using SelsaRo.U8.OrderCenter.CommonCls.Json;
 using SelsaRo.U8.OrderCenter.CommonCls;
 using Newtonsoft.Json;
 namespace SelsaRo.U8.OrderCenter.Portal

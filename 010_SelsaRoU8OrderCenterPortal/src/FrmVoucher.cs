@@ -6,7 +6,6 @@ using System.Data;
 using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.Utils;
-using DevExpress.XtraBars.Docking2010.Views.WindowsUI;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraLayout;
@@ -108,12 +107,9 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         #region 钩子函数注册
 
-        public delegate void SaveJson(string operateType, DataTable dtHead, DataTable dtBody);
         public event SaveJson eventSaveJson;
-        public delegate void SaveColRefresfVoucher();
         public event SaveColRefresfVoucher EventSaveColRefresfVoucher;
 
-        public delegate void TradeRefTradeDataHandle(DataTable dtHead1, DataTable dtBody1);
         public event TradeRefTradeDataHandle EventTradeRefTradeDataHandle;
         public string CTradeCode { get; set; }
 

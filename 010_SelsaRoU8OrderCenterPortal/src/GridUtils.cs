@@ -214,9 +214,9 @@ namespace SelsaRo.U8.OrderCenter.Portal
             // The dictionary and inherit tables are read from the account-specific metadata
             // database, made by appending HttpHelper.AccId to MetaDBName. The column-set table is
             // read from the current database.
-            strWhere.AppendLine(string.Format("isnull(D.bCanModifyOrder,1) as bCanModifyOrder from {0}..AA_ColumnDic_base D ", MetaDBName + HttpHelper.AccId));
+            strWhere.AppendLine(string.Format("isnull(D.bCanModifyOrder,1) as bCanModifyOrder from {0}..AA_ColumnDic_base D ", MetaDBName + HttpHelper.HttpHelper.AccId));
             strWhere.AppendLine("left outer join AA_Columnset_base S on D.ckey=s.ckey and D.cfld=s.cfld and D.LocaleID=S.LocaleID and S.cUserID='U8.Pub.Col' ");
-            strWhere.AppendLine(string.Format("left outer join {0}..AA_ColumnDic_inherit i on D.ckey=i.ckey and i.cAppID='{1}' and D.cFld=i.cFld ", MetaDBName + HttpHelper.AccId, safeColKey));
+            strWhere.AppendLine(string.Format("left outer join {0}..AA_ColumnDic_inherit i on D.ckey=i.ckey and i.cAppID='{1}' and D.cFld=i.cFld ", MetaDBName + HttpHelper.HttpHelper.AccId, safeColKey));
             strWhere.AppendLine(string.Format("Where D.cKey='{0}' and D.LocaleID='{1}' and isnull(D.bExtended,0)=0 ", safeColKey, LocaleId));
             strWhere.AppendLine(" order by iColPos;");
             return strWhere.ToString();

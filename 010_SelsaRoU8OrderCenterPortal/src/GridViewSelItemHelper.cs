@@ -5,7 +5,6 @@ namespace SelsaRo.U8.OrderCenter.Portal
     using System.Data;
     using System.Drawing;
     using System.Windows.Forms;
-    using CSCmn;
     using DevExpress.Utils;
     using DevExpress.Utils.Drawing;
     using DevExpress.XtraEditors;

@@ -3,7 +3,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Xml;
-using SelsaRo.U8.OrderCenter.Import;
 
 namespace SelsaRo.U8.OrderCenter.Portal
 {

@@ -1,4 +1,3 @@
-using SelsaRo.U8.OrderCenter.Import;
 
 namespace SelsaRo.U8.OrderCenter.Portal
 {

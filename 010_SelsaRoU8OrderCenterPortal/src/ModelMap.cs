@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using SelsaRo.U8.OrderCenter.CommonCls.Model;
 
 namespace SelsaRo.U8.OrderCenter.Portal
 {

@@ -8,13 +8,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.CodeDom.Compiler;
 
-using SelsaRo.U8.Framework.Login.UI;
-using SelsaRo.U8.Framework.Login.UI.HBox;
-using SelsaRo.U8.Framework.Login.UI.ZtnLogin;
-
 using SelsaRo.U8.OrderCenter.Portal.Common;
-using SelsaRo.U8.OrderCenter.CommonCls.PubCls;
-using SelsaRo.U8.OrderCenter.CommonCls.PubSys;
 using Microsoft.Win32;
 using System.Windows.Forms;
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using SelsaRo.U8.OrderCenter.HttpHelper;
 using SelsaRo.U8.OrderCenter.ReturnJsonResult;
+using SelsaRo.U8.OrderCenter.CommonCls;
 using System.Windows.Forms;
 using SelsaRo.U8.OrderCenter.RefCtrl;
 using Newtonsoft.Json.Linq;

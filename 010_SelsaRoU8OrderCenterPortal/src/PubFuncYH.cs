@@ -12,18 +12,14 @@ using System.Reflection;
 using log4net;
 
 using SelsaRo.U8.OrderCenter.CommonCls.Model;
-using SelsaRo.U8.OrderCenter.Portal.Extension;
-using DevExpress.XtraCharts;
+using SelsaRo.U8.OrderCenter.ReturnJsonResult;
 using Newtonsoft.Json;
 using SelsaRo.U8.OrderCenter.Portal.Weight;
 using SelsaRo.U8.OrderCenter.VoucherControl;
-using Oms.WebForm;
 using System.Speech.Synthesis;
-using System.Speech.Recognition;
 using System.Net.Sockets;
 using System.Text;
 using System.Security.Cryptography;
-using DevExpress.XtraSpreadsheet.Commands;
 using System.Timers;
 
 namespace SelsaRo.U8.OrderCenter.Portal
@@ -2283,7 +2279,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             string json = string.Empty;
             // On a parse failure this returns the message text. On success it returns an empty
             // string, so callers test for empty.
-            if (!r.ParseXml(doc.InnerXml, ref json))
+            if (!r.ParseXml(doc.InnerXml, out json))
             {
                 return "通过yxytoken获取用户和组织信息失败，请检查传入的服务器地址和yxytoken是否正确：服务器地址:" + url + ",yxytoken:" + TOKEN;
             }

@@ -2,7 +2,6 @@ using log4net;
 using System;
 using System.Windows.Forms;
 using SelsaRo.U8.OrderCenter.CommonCls;
-using SelsaRo.U8.OrderCenter.EBRefCtrl;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 using DevExpress.XtraEditors;
 

@@ -122,8 +122,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
         {
           string  cname = "", cvalue = "", tname = "", tcode = "", sTextStart = "", sTextEnd = "";
           foreach (HeadCell cell in ebFilterCtrl1.DicCells.Values) {
-              PubFuncFlt.GetValueAndText(cell, ref cname, ref cvalue, ref tname, ref tcode, ref sTextStart,
-                  ref sTextEnd);
+              PubFuncFlt.GetValueAndText(cell, out cname, out cvalue, out tname, out tcode, out sTextStart,
+                  out sTextEnd);
                if (cell.cellInfo.EdtName == "shopref")
                {
                    // Reset for each shop cell, so an empty selection leaves an empty list rather

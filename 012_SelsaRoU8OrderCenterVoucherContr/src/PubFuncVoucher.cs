@@ -33,7 +33,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        public static Int16 ConvertToInt16(object value)
+        public static Int16 ConvertToInt16(this object value)
         {
             try
             {
@@ -99,7 +99,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        public static Boolean ConvertToBoolean(object value)
+        public static Boolean ConvertToBoolean(this object value)
         {
             try
             {
@@ -159,7 +159,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        public static String ConvertToString(object value)
+        public static String ConvertToString(this object value)
         {
             try
             {

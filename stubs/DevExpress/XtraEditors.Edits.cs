@@ -36,7 +36,7 @@ namespace DevExpress.XtraEditors
 
         public BaseEdit()
         {
-            SetStyle(ControlStyles.Selectable, true);
+            SetStyle(ControlStyles.Selectable | ControlStyles.SupportsTransparentBackColor, true);
             Inner = CreateInner();
             if (Inner != null)
             {
@@ -191,7 +191,8 @@ namespace DevExpress.XtraEditors
         protected override void OnBackColorChanged(EventArgs e)
         {
             base.OnBackColorChanged(e);
-            if (Inner != null) Inner.BackColor = BackColor;
+            // 内嵌的文本框等不支持透明背景：透明时它们保持自己的底色
+            if (Inner != null && BackColor.A == 255) Inner.BackColor = BackColor;
         }
 
         /// <summary>内嵌控件的键盘、鼠标、焦点事件当作编辑器自己的事件发出</summary>

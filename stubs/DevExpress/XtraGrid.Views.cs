@@ -820,7 +820,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public int FooterPanelHeight { get; set; }
         public int FixedLineWidth { get; set; }
         public int HorzScrollStep { get; set; }
-        public int IndicatorWidth { get { return indicatorWidth; } set { indicatorWidth = value; OnLayoutChanged(); } }
+        public int IndicatorWidth { get { return indicatorWidth; } set { if (indicatorWidth == value) return; indicatorWidth = value; OnLayoutChanged(); } }
         public int RowHeight { get { return rowHeight; } set { rowHeight = value; OnLayoutChanged(); } }
 
         /// <summary>首个可见行。</summary>

@@ -345,7 +345,7 @@ namespace DevExpress.XtraLayout
                 return;
             }
             LayoutControlItem ci = item as LayoutControlItem;
-            if (ci == null || ci.Control == null) return;
+            if (ci == null || ci.Control == null || ci.Control.IsDisposed || ci.Control.Disposing) return;
             bool visible = ci.IsVisible;
             if (!Controls.Contains(ci.Control)) Controls.Add(ci.Control);
             ci.Control.Visible = visible;

@@ -64,7 +64,7 @@ namespace OmsServer
                     foreach (JObject c in Controls(S(cols), billnum, S(cols), r.User, billId))
                     {
                         fields.Add(new JObject(new JProperty("cItemName", c["cName"]), new JProperty("cTplGroupName", S(cols)),
-                            c.Properties().Where(p => p.Name != "cName" && p.Name != "id")));
+                            c.Properties().Where(p => p.Name != "cName" && p.Name != "cItemName" && p.Name != "id")));
                     }
                 }
                 entities.Add(new JObject(new JProperty("cDataSourceName", e["cDataSourceName"]), new JProperty("cCode", e["cCode"]), new JProperty("fields", fields)));
@@ -121,6 +121,7 @@ namespace OmsServer
                     new JProperty("id", billnum + "." + group + "." + name),
                     new JProperty("cName", name),
                     new JProperty("cFieldName", name),
+                    new JProperty("cItemName", name),
                     new JProperty("cCaption", S(def[1])),
                     new JProperty("cShowCaption", S(def[1])),
                     new JProperty("iOrder", order.ToString()),
@@ -131,7 +132,7 @@ namespace OmsServer
                     new JProperty("bNeedSum", opt["sum"] == null ? "false" : "true"),
                     new JProperty("cSubId", "EC"),
                     new JProperty("bEnum", opt["enum"] == null ? "false" : "true"),
-                    new JProperty("cEnumString", opt["enum"] == null ? "" : S(opt["enum"])),
+                    new JProperty("cEnumString", opt["enum"] == null ? "" : columns["enums"][S(opt["enum"])].ToString(Newtonsoft.Json.Formatting.None)),
                     new JProperty("cControlType", opt["type"] == null ? (opt["enum"] == null ? "Input" : "cmbox") : S(opt["type"])),
                     new JProperty("cRefType", S(opt["ref"])),
                     new JProperty("bCanModify", opt["edit"] == null ? "false" : "true"),

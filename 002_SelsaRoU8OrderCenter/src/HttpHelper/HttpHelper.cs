@@ -23,7 +23,7 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
         {
             AutomaticDecompression = DecompressionMethods.GZip
         };
-        private static HttpClient http = new HttpClient(handler);
+        private static HttpClient http = new HttpClient(handler) { Timeout = TimeSpan.Parse("1:01:01") };
 
         public static string SessionKey
         {
@@ -143,7 +143,7 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
                 AutomaticDecompression = DecompressionMethods.GZip
             };
             handler.Proxy = GetWebProxy(isUseProxy);
-            http = new HttpClient(handler);
+            http = new HttpClient(handler) { Timeout = TimeSpan.Parse("1:01:01") };
         }
         /// <summary>
         /// 获取token
@@ -919,7 +919,7 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
             return result;
         }
 
-        private static int iPostCount = 1;
+        private int iPostCount = 1;
         public string post(string url, string method, Dictionary<string, string> param)
         {
             string jsonurl = string.IsNullOrEmpty(method) ? url : (url + "/" + method);
@@ -946,7 +946,6 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
             d.Add("body", jsonparam);
             if (iPostCount == 1)
             {
-                http.Timeout = TimeSpan.Parse("1:01:01");
                 iPostCount++;
             }
             else

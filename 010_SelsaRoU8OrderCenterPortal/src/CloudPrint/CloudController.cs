@@ -1,13 +1,11 @@
 namespace SelsaRo.U8.OrderCenter.Portal.CloudPrint
 {
-    using EvwinUI.Component;
     using Newtonsoft.Json;
     using System;
     using System.Collections.Generic;
     using System.Data;
     using System.Windows.Forms;
     using SelsaRo.U8.OrderCenter.CommonCls;
-    using SelsaRo.U8.OrderCenter.CommonCls.DataCls;
     using SelsaRo.U8.OrderCenter.CommonCls.Enum;
     using SelsaRo.U8.OrderCenter.HttpHelper;
     using SelsaRo.U8.OrderCenter.Portal.CloudPrint.Model;

@@ -778,7 +778,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.CloudPrint
         {
             string ReCode = string.Empty;
             //获取打印信息
-            ReCode = Common.PubFuncYH.GetWaybillgetPrint(valueDic);
+            ReCode = PubFuncYH.GetWaybillgetPrint(valueDic);
             //预览打印
             if (ReCode.Contains("200"))
             {

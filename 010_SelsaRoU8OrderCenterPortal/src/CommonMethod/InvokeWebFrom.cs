@@ -1,7 +1,5 @@
 namespace SelsaRo.U8.OrderCenter.Portal.CommonMethod
 {
-    using EvwinUI.DevExUI;
-    using Oms.WebForm;
     using System;
     using System.Collections.Generic;
     using System.Windows.Forms;

@@ -11,7 +11,6 @@ using SelsaRo.U8.OrderCenter.EBFilter;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 using SelsaRo.U8.OrderCenter.HttpHelper;
 using SelsaRo.U8.OrderCenter.Portal.CommonMethod;
-using SelsaRo.U8.OrderCenter.Portal.BaseData;
 using DevExpress.XtraBars;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;

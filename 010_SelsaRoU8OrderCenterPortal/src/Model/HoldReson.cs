@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SelsaRo.U8.OrderCenter.CommonCls.Model;
 
 namespace SelsaRo.U8.OrderCenter.Portal.Model
 {

@@ -95,16 +95,23 @@ namespace SelsaRo.U8.OrderCenter.Portal.OmsBill
                 {
                     case CommonCls.Enum.enumCardType.Order:
                     case CommonCls.Enum.enumCardType.OrderAuditList:
+                    case CommonCls.Enum.enumCardType.tradeaudit:
+                    case CommonCls.Enum.enumCardType.tradefin:
                         bilno = "ec_tradeorderlist_audit";
                         break;
                     case CommonCls.Enum.enumCardType.OrderShip:
                     case CommonCls.Enum.enumCardType.OrderShipList:
                     case CommonCls.Enum.enumCardType.Ship:
+                    case CommonCls.Enum.enumCardType.tradeprint:
+                    case CommonCls.Enum.enumCardType.tradeship:
+                    case CommonCls.Enum.enumCardType.ShippedDoc:
                         // The value contains a trailing space, and it is sent as given to the
                         // server as both scheme name and bill number.
                         bilno = "ec_tradeorderlist_ship ";
                         break;
                     case CommonCls.Enum.enumCardType.SaleOrderList:
+                    case CommonCls.Enum.enumCardType.tradelist:
+                    case CommonCls.Enum.enumCardType.ServicecustomerSearchTrade:
                         bilno = "ec_tradeorderlist_all";
                         break;
                     case CommonCls.Enum.enumCardType.PreAuthorizationList:

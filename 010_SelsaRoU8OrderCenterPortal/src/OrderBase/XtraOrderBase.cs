@@ -112,7 +112,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.OrderBase
                 // "chk" must already exist, which InitColumns just ensured; indexing a missing
                 // column would throw.
                 grvBody.Columns["chk"].Fixed = FixedStyle.Left;
-                GridCheckEditHelper.GridCheckEdit(grvBody, "chk", 50);
+                GridViewSelItemHelper.GridCheckEdit(grvBody, "chk", 50);
                 SetListColumnEdit();
                 grvBody.OptionsBehavior.Editable = true;
                 grdctrl = gridControl1;

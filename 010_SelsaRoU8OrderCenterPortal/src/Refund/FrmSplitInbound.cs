@@ -529,7 +529,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.Refund
                             if (!flag) ret = 0;
                             if (errInfo != "")
                             {
-                                Utils.MsgBox(errInfo);
+                                PubFuncVoucher.MsgBox(errInfo);
                             }
                         }
                         else

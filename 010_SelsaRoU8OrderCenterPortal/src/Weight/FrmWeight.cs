@@ -11,11 +11,9 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
     using SelsaRo.U8.OrderCenter.Portal.OmsBill;
     using SelsaRo.U8.OrderCenter.VoucherControl;
     using SelsaRo.U8.OrderCenter.CommonCls.CommonMethod;
-    using SelsaRo.U8.OrderCenter.RibbonToolBar;
     using SelsaRo.U8.OrderCenter.CommonCls;
     using System.Speech.Synthesis;
     using SelsaRo.U8.OrderCenter.Portal.CommonMethod;
-    using DevExpress.XtraSplashForm;
     using DevExpress.XtraGrid.Views.Grid;
     using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 

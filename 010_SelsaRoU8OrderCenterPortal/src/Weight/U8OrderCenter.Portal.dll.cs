@@ -148,7 +148,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
                 CardFormFunc.WriteXml(ConstClass.GetSetColBiinum(TradeEnum.订单, this._enumCardType), @"\SelectFieldInfo\", dtSelFieldInfo);
             }
             Dictionary<string, string> dicColsWidth = new Dictionary<string, string>();
-            GridViewSelItemHelper.InitColumns(enumCardType.CardTypeOrder, dtSelFieldInfo, this.gridView1, true, out dicColsWidth);
+            GridViewSelItemHelper.InitColumns(enumCardType.CardTypeOrder, dtSelFieldInfo, this.gridView1, true, ref dicColsWidth);
         }
 
         private void InitializeComponent()
@@ -302,7 +302,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
                 parameters.Add("ebBatchConditions", ebBatchConditions);
                 // This flag marks the list request as coming from the weighing search.
                 parameters.Add("weightFromSearch", "1");
-                DataTable dtSource = OmsBill.OmsBillData.GetListData(_enumCardType, parameters, pageSize, current, out total, TradeEnum.订单);
+                DataTable dtSource = OmsBill.OmsBillData.GetListData(_enumCardType, parameters, pageSize, current, ref total, TradeEnum.订单);
                 this.totalNum = total;
                 // This assigns the grid's data source from the background task that calls
                 // LoadData, not from the UI thread.

@@ -7,8 +7,6 @@ using System.Threading;
 using WaitForm_SetDescription;
 using SelsaRo.U8.OrderCenter.CommonCls;
 using SelsaRo.U8.OrderCenter.CommonCls.Model;
-using DotNet.AccelerateBall;
-using SelsaRo.U8.OrderCenter.Portal.BillFormController;
 using System.Linq;
 using SelsaRo.U8.OrderCenter.Portal.OmsBill;
 using System.Data.SqlClient;
@@ -26,11 +24,9 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using SelsaRo.U8.OrderCenter.Portal.OrderBase;
-using DevExpress.Charts.Native;
 using SelsaRo.U8.OrderCenter.HttpHelper;
 using SelsaRo.U8.OrderCenter.CommonCls.Enum;
 using SelsaRo.U8.OrderCenter.Portal.Common;
-using SelsaRo.U8.OrderCenter.Portal.Common.CreateAbdata;
 
 namespace SelsaRo.U8.OrderCenter.Portal.YD
 {
@@ -771,7 +767,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
                     ds = new DataSet();
 
                     DataTable totalList = OmsBillData.GetListData(_enumCardType, filterDic, pageSize, current,
-                                out totalCount, enValue);
+                                ref totalCount, enValue);
                     try
                     {
                         // A null result is treated as an empty list. In jump mode the load stops

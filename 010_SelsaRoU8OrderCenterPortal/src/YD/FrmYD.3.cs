@@ -9,7 +9,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using System.Reflection;
 using System.Threading;
 using SelsaRo.U8.OrderCenter.CommonCls.Model;
-using SelsaRo.U8.OrderCenter.CommonCls.Reference;
 using SelsaRo.U8.OrderCenter.Portal.CommonMethod;
 using DevExpress.XtraGrid.Columns;
 using SelsaRo.U8.OrderCenter.CommonCls.Enum;
@@ -19,14 +18,9 @@ using SelsaRo.U8.OrderCenter.Portal.OrderBase;
 using SelsaRo.U8.OrderCenter.Portal.YD;
 using SelsaRo.U8.OrderCenter.CommonCls;
 using System.Timers;
-using Oms.WebForm;
 using DevExpress.XtraPrinting;
-using SelsaRo.U8.OrderCenter.HttpHelper.Entities;
-using SelsaRo.U8.OrderCenter.HttpHelper.Method;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
-using SelsaRo.U8.OrderCenter.CommonCls.ShowException;
-using SelsaRo.U8.OrderCenter.Import;
 using log4net;
 
 
@@ -332,6 +326,18 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
             catch (Exception)
             {
 
+            }
+        }
+
+        /// <summary>
+        /// 折叠、伸展面板控件Collpased、 expanded 状态通知
+        /// </summary>
+        private void splitContainerControl1_SplitGroupPanelCollapsed(object sender, DevExpress.XtraEditors.SplitGroupPanelCollapsedEventArgs e)
+        {
+            falg = !e.Collapsed;
+            if (falg)
+            {
+                FoucsEvent();
             }
         }
         #endregion

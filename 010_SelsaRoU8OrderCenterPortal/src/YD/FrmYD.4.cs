@@ -17,7 +17,6 @@ using System.Drawing;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using SelsaRo.U8.OrderCenter.CommonCls;
-using SelsaRo.U8.OrderCenter.OMSDevRef;
 using SelsaRo.U8.OrderCenter.Portal.CommonMethod;
 using SelsaRo.U8.OrderCenter.Portal.OmsBill;
 using SelsaRo.U8.OrderCenter.VoucherControl;
@@ -92,7 +91,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
                     // message and refresh are raised through
                     // ThreadPoolInvoke_EventThreadPoolEndResult.
                     threadPoolInvk.EventThreadPoolEndResult += ThreadPoolInvoke_EventThreadPoolEndResult;
-                    threadPoolInvk.InitStartThreadPool(enumService, idsGroup);
+                    threadPoolInvk.InitStartThreadPool(enumService, idsGroup, null);
                     this.loadingShow.HideMessage();//关闭等待页面
                 }
 
@@ -149,7 +148,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
                 // is dismissed.
                 Task.Run(() =>
                 {
-                    result = PubFuncYH.OmsHttpRequest(serviceId, idsStr, partParam);
+                    result = PubFuncYH.OmsHttpRequest(serviceId, idsStr, partParam, null);
                     this.CloseWaitDailog(true);
                 });
                 this.ShowWaitDialog(true);

@@ -1,9 +1,6 @@
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using Newtonsoft.Json;
-using SelsaRo.U8.OrderCenter.CommonCls.Caches;
-using SelsaRo.U8.OrderCenter.CommonCls.CommonObj;
-using SelsaRo.U8.OrderCenter.CommonCls.Helpers;
 using System.Speech.Synthesis;
 using System.Windows.Forms;
 using SelsaRo.U8.OrderCenter.Portal;

@@ -1,6 +1,5 @@
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
-using Oms.WebForm;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -9,8 +8,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using SelsaRo.U8.OrderCenter.CommonCls;
-using SelsaRo.U8.OrderCenter.CommonCls.FormControler;
-using SelsaRo.U8.OrderCenter.CommonCls.ReturnJsonResult;
 using SelsaRo.U8.OrderCenter.CommonCls.Enum;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
@@ -19,14 +16,9 @@ using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using SelsaRo.U8.OrderCenter.Import.Handler.YD;
 using SelsaRo.U8.OrderCenter.Portal.OrderBase;
 using WaitForm_SetDescription;
 
-using SelsaRo.U8.OrderCenter.Portal.Marketing.OMS;
-using Oms.VersionCompare;
-using Oms.Upload;
-using SelsaRo.U8.OrderCenter.Portal.SearchOrder;
 using SelsaRo.U8.OrderCenter.Portal.OmsBill;
 
 namespace SelsaRo.U8.OrderCenter.Portal.YD

@@ -36,7 +36,13 @@ namespace OrderCenter.Tests.HttpHelperTests
                     var ctx = listener.GetContext();
                     string path = ctx.Request.Url.AbsolutePath;
                     lock (Requests) Requests[path] = new StreamReader(ctx.Request.InputStream).ReadToEnd() + ctx.Request.Url.Query;
-                    byte[] b = Encoding.UTF8.GetBytes(Replies[path]);
+                    string reply;
+                    if (!Replies.TryGetValue(path, out reply))
+                    {
+                        ctx.Response.StatusCode = 404;
+                        reply = "{\"code\":404,\"message\":\"no reply set for " + path + "\"}";
+                    }
+                    byte[] b = Encoding.UTF8.GetBytes(reply);
                     ctx.Response.ContentType = "application/json";
                     ctx.Response.OutputStream.Write(b, 0, b.Length);
                     ctx.Response.Close();

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Xml;
 using SelsaRo.U8.OrderCenter.HttpHelper;
 using SelsaRo.U8.OrderCenter.Portal;
+using SelsaRo.U8.OrderCenter.CommonCls;
 
 namespace SelsaRo.U8.OrderCenter
 {
@@ -203,7 +204,7 @@ namespace SelsaRo.U8.OrderCenter
                 XmlDocument doc = new XmlDocument();
                 doc = JsonConvert.DeserializeXmlNode(stroms);
                 string strMsg = string.Empty;
-                if (!http.ParseXml(doc.InnerXml, ref strMsg))
+                if (!http.ParseXml(doc.InnerXml, out strMsg))
                 {
                     //设置了错误，直接返回
                     return null;

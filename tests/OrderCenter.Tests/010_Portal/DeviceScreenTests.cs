@@ -1,0 +1,143 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using OrderCenter.Tests.HttpHelperTests;
+using SelsaRo.U8.OrderCenter.CommonCls;
+using SelsaRo.U8.OrderCenter.CommonCls.Enum;
+using SelsaRo.U8.OrderCenter.Portal.CloudPrint;
+using SelsaRo.U8.OrderCenter.Portal.Inspection;
+using SelsaRo.U8.OrderCenter.Portal.Weight;
+using Xunit;
+
+namespace OrderCenter.Tests.Portal
+{
+    /// <summary>The weigh and inspect screens driven as the scanner and the scale drive them, against a local server.</summary>
+    [Collection("HttpHelper")]
+    public class DeviceScreenTests
+    {
+        static object Call(object o, string name, params object[] args)
+        {
+            return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, args);
+        }
+
+        static Control Ctl(object o, string name)
+        {
+            return (Control)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        static string List(string id, string weighter)
+        {
+            return "{\"code\":200,\"data\":{\"recordCount\":1,\"recordList\":[{\"id\":\"" + id + "\",\"expressId\":\"e" + id + "\",\"tid\":\"T" + id + "\",\"pubts\":\"p\",\"cexpressListCode\":\"L" + id
+                + "\",\"isHold\":\"0\",\"isClosed\":\"0\",\"cShipMode\":\"企业发货\",\"sys_Status\":\"bizapprove\",\"cweighter\":\"" + weighter + "\"}]}}";
+        }
+
+        [Fact]
+        public void ScannedWaybillGetsTheScaleWeightPosted()
+        {
+            using (var s = new LocalServer())
+            using (var f = new FrmWeight())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/list"] = List("1", "");
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"[{\\\"actionName\\\":\\\"称重\\\",\\\"isShowMsg\\\":true,\\\"successCount\\\":\\\"1\\\",\\\"failCount\\\":\\\"0\\\"}]\"}";
+                Ctl(f, "txtSearch").Text = "YT1";
+                Call(f, "SearchbyExpressNo", "YT1");
+                Assert.Contains("\"cexpresscode\":\"YT1\"", s.Requests["/bill/list"]);
+                Assert.Equal("", Ctl(f, "lblTips").Text);
+
+                Ctl(f, "txtWeight").Text = "1.25";
+                Call(f, "txtWeight_KeyDown", null, new KeyEventArgs(Keys.Enter));
+                string posted = s.Requests["/billoperation/doaction"];
+                Assert.Contains("\"action\":\"ordertradeweight\"", posted);
+                Assert.Contains("\"iweight\":\"1.25\"", posted);
+                Assert.Contains("\"parentid\":\"1\"", posted);
+                Assert.Contains("称重1张成功", Ctl(f, "lblTips").Text);
+                Assert.Equal("", Ctl(f, "txtSearch").Text);
+            }
+        }
+
+        [Fact]
+        public void WeighedOrderAndDifferentGoodsInBatchAreRefused()
+        {
+            using (var s = new LocalServer())
+            using (var f = new FrmWeight())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/list"] = List("2", "张三");
+                Call(f, "SearchbyExpressNo", "YT2");
+                Assert.Equal("已称重的订单，未勾选重复称重！", Ctl(f, "lblTips").Text);
+
+                ((DevExpress.XtraEditors.CheckEdit)Ctl(f, "bChkBatchCW")).Checked = true;
+                s.Replies["/bill/list"] = List("3", "");
+                Call(f, "SearchbyExpressNo", "YT3");
+                s.Replies["/bill/list"] = List("4", "");
+                s.Replies["/billoperation/checkRepeatOrder"] = "false";
+                Call(f, "SearchbyExpressNo", "YT4");
+                Assert.Contains("\"lastExpressCode\":\"L3\",\"expressCode\":\"L4\"", s.Requests["/billoperation/checkRepeatOrder"]);
+                Assert.Equal("订单商品不相同，无法批量称重！", Ctl(f, "lblTips").Text);
+                Assert.False(s.Requests.ContainsKey("/billoperation/doaction"));
+            }
+        }
+
+        const string Ctl1 = "{\"cName\":\"tid\",\"cCaption\":\"单号\",\"cShowCaption\":\"单号\",\"bShowIt\":true,\"bEnum\":false,\"iColWidth\":90}";
+
+        static void Scan(object f, string box, string code)
+        {
+            Ctl(f, box).Text = code;
+            Call(f, box + "_KeyPress", null, new KeyPressEventArgs('\r'));
+        }
+
+        [Fact]
+        public void InspectionCountsScannedGoodsLineByLineThenPosts()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[{\"cGroupCode\":\"c\",\"containers\":[{\"cGroupCode\":\"ec_tradeorder_head\",\"controls\":[" + Ctl1
+                    + "]}]},{\"cGroupCode\":\"ec_tradeorder_body_page_base_data\",\"controls\":[" + Ctl1 + "]}]}}}}";
+                s.Replies["/billoperation/getExamOrder"] = "[\"11\"]";
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{\"id\":\"11\",\"pubts\":\"p\",\"cShipMode\":\"企业\",\"sys_Status\":\"bizapprove\",\"isHold\":\"0\",\"isClosed\":\"0\",\"dinspectstatus\":\"0\",\"tradeorderDetail\":["
+                    + "{\"id\":\"21\",\"parentid\":\"11\",\"product_skucode\":\"SKU1\",\"num\":\"2\",\"batch\":\"false\",\"realProductAttribute\":\"1\"},"
+                    + "{\"id\":\"22\",\"parentid\":\"11\",\"product_skucode\":\"SKU2\",\"barCode\":\"692\",\"num\":\"1\",\"batch\":\"false\",\"realProductAttribute\":\"1\"}]}}";
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"验货成功\"}";
+                s.Replies["/uiBind//queryTradeOrderDetail"] = s.Replies["/uiBind//queryShipDetail"] = "{\"code\":200,\"message\":\"\",\"data\":\"[]\"}";
+                using (var f = new FrmInspection())
+                {
+                    f.Show();
+                    Scan(f, "textBox1", "T11");
+                    Assert.Equal("3", Ctl(f, "labelControl7").Text);
+                    Scan(f, "textBox2", "SKU1");
+                    Scan(f, "textBox2", "SKU1");
+                    Scan(f, "textBox2", "SKU1");
+                    Assert.Equal("2", Ctl(f, "labelControl6").Text);
+                    Assert.Equal("SKU编码/条形码/助记码不正确!", Ctl(f, "labelControl1").Text);
+                    Assert.False(s.Requests.ContainsKey("/billoperation/doaction"));
+                    Scan(f, "textBox2", "692");
+                    Assert.Contains("\"action\":\"ordertradeexam\"", s.Requests["/billoperation/doaction"]);
+                    Assert.Equal("验货成功！", Ctl(f, "labelControl1").Text);
+                }
+            }
+        }
+    }
+
+    /// <summary>Cloud printing when no print client answers at the address set for it.</summary>
+    [Collection("StartupPath")]
+    public class PrintClientTests
+    {
+        [Fact]
+        public void PrintClientNotRunningStopsPrinting()
+        {
+            PrintController.PrintIP = "127.0.0.9";
+            try
+            {
+                var e = Assert.ThrowsAny<Exception>(() => CloudController.PrintInit(EnumExpressPrint.CaiNiao));
+                Assert.Contains("无法连接打印组件：ws://127.0.0.9:13528", e.Message);
+            }
+            finally
+            {
+                File.Delete(Path.Combine(Application.StartupPath, "PrintIP.txt"));
+            }
+        }
+    }
+}

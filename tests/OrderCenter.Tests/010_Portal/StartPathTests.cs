@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using OrderCenter.Tests.HttpHelperTests;
+using SelsaRo.U8.OrderCenter.Portal;
+using Xunit;
+using static OrderCenter.Tests.Portal.StartPathRulesTests;
+
+namespace OrderCenter.Tests.Portal
+{
+    /// <summary>The portal's sign-in as FrmLoginNew runs it: its checks, PubFuncYH.Login, then the menu list, against a local server (HttpHelper's statics).</summary>
+    [Collection("HttpHelper")]
+    public class StartPathTests
+    {
+        const string Login = "{\"code\":200,\"message\":\"登录成功\",\"data\":{\"token\":\"T9\",\"userType\":\"1\",\"orgId\":\"1\",\"authCodes\":[\"ECORDER0110\",\"ECORDER018\"],\"userOrgs\":[{\"org\":\"1\",\"org_name\":\"总部\"}]}}";
+
+        [Fact]
+        public void GoodLoginKeepsSessionAndReadsTheMenuList()
+        {
+            using (var s = new LocalServer())
+            {
+                s.Replies["/user/login"] = Login;
+                s.Replies["/menu/getMenuTree"] = "{\"code\":200,\"data\":[{\"name\":\"订单处理\",\"isSystem\":true,\"children\":[{\"name\":\"订单客审\"},{\"name\":\"订单列表\"}]}]}";
+                Assert.True(new PubFuncYH().Login(s.Url, "u", "p", "", ""));
+                Assert.Equal("T9", PubFuncYH.TOKEN);
+                Assert.False(PubFuncYH.bAdmin);
+                Assert.Equal(new[] { "ECORDER0110", "ECORDER018" }, PubFuncYH.authCodeList);
+                Assert.Equal(new List<string> { "订单客审", "订单列表" }, new PubFuncYH().getMenuTree());
+                Assert.Contains("token=T9", s.Requests["/menu/getMenuTree"]);
+
+                s.Replies["/menu/getMenuTree"] = "{\"code\":500,\"message\":\"无权限\"}";
+                Assert.Empty(new PubFuncYH().getMenuTree());
+            }
+        }
+
+        [Fact]
+        public void WrongPasswordThrowsTheServerReplyAndKeepsTheSession()
+        {
+            using (var s = new LocalServer())
+            {
+                s.Replies["/user/login"] = Login;
+                new PubFuncYH().Login(s.Url, "u", "p", "", "");
+                s.Replies["/user/login"] = "{\"code\":999,\"message\":\"用户名或密码错误\"}";
+                var e = Assert.ThrowsAny<Exception>(() => new PubFuncYH().Login(s.Url, "u", "x", "", ""));
+                Assert.Contains("用户名或密码错误", e.Message);
+                Assert.Equal("T9", PubFuncYH.TOKEN);
+            }
+        }
+
+        [Fact]
+        public void SeveralTenantsGiveTheUserListThenLoginByTheChosenUser()
+        {
+            using (var s = new LocalServer())
+            {
+                s.Replies["/user/login"] = "{\"code\":200,\"data\":{\"token\":\"TMP\",\"userList\":[{\"userId\":\"7\",\"tenantName\":\"甲\"},{\"userId\":\"8\",\"tenantName\":\"乙\"}]}}";
+                s.Replies["/user/loginByUserId"] = Login;
+                var p = new PubFuncYH();
+                Assert.False(p.Login(s.Url, "u", "p", "", ""));
+                Assert.Equal(2, p.MultiUserInfos.data.userList.Count);
+                Assert.True(string.IsNullOrEmpty(p.errmessage));
+                Assert.True(new PubFuncYH().Login(s.Url, "u", "p", "8", p.MultiUserInfos.data.token));
+                Assert.Contains("\"userId\":\"8\"", s.Requests["/user/loginByUserId"]);
+                Assert.Contains("token=TMP", s.Requests["/user/loginByUserId"]);
+            }
+        }
+
+        [Fact]
+        public void EmptyUserOrPasswordIsRefusedBeforeAnyRequest()
+        {
+            using (var f = new FrmLoginNew())
+            {
+                Field<Control>(f, "txtUserId").Text = "";
+                Call(typeof(FrmLoginNew), f, "btnLogin_Click", null, EventArgs.Empty);
+                Assert.Equal("用户名不能空，请输入!", Field<Control>(f, "lbl_errmsg").Text);
+                Field<Control>(f, "txtUserId").Text = "admin";
+                Field<Control>(f, "txtPassword").Text = "";
+                Call(typeof(FrmLoginNew), f, "btnLogin_Click", null, EventArgs.Empty);
+                Assert.Equal("密码不能为空，请输入!", Field<Control>(f, "lbl_errmsg").Text);
+                Assert.True(Field<Control>(f, "lbl_Login").Enabled);
+            }
+        }
+    }
+
+    /// <summary>Program's argument and idle settings and the update check, with the settings beside the exe.</summary>
+    [Collection("StartupPath")]
+    public class StartPathRulesTests
+    {
+        static readonly Type Program = typeof(FormPortal).Assembly.GetType("SelsaRo.U8.OrderCenter.Portal.Program");
+
+        internal static object Call(Type t, object o, string name, params object[] args)
+        {
+            return t.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).Invoke(o, args);
+        }
+
+        [Fact]
+        public void ArgumentLosesOneTrailingSlash()
+        {
+            foreach (var c in new[] { "start##token##T##url##http://h##end/", "start##token##T##url##http://h##end", "/", "", "a//", "a/" })
+            {
+                object[] a = { c };
+                Call(Program, null, "FilterInvalidCharacter", a);
+                Assert.Equal(c.EndsWith("/") ? c.Substring(0, c.Length - 1) : c, a[0]);
+            }
+        }
+
+        [Fact]
+        public void IdleTicksBeyondTheSettingReturnToLoginUnlessAlreadyBack()
+        {
+            string config = Path.Combine(Application.StartupPath, "SelsaRo.U8.OrderCenter.Portal.exe.config");
+            string saved = File.ReadAllText(config);
+            try
+            {
+                File.WriteAllText(config, saved.Replace("\"waitExitClinet\" value=\"36000\"", "\"waitExitClinet\" value=\"abc\""));
+                Call(Program, null, "CleanExitClient");
+                Assert.Equal(36000, ConstClass.waitExitClinet);
+                File.WriteAllText(config, saved.Replace("\"waitExitClinet\" value=\"36000\"", "\"waitExitClinet\" value=\"2\""));
+                Call(Program, null, "CleanExitClient");
+                Assert.Equal(2, ConstClass.waitExitClinet);
+            }
+            finally { File.WriteAllText(config, saved); }
+
+            var portal = (FormPortal)FormatterServices.GetUninitializedObject(typeof(FormPortal));
+            int back = 0;
+            portal.eventRenewLoginHandle += f => back++;
+            var filter = (IMessageFilter)Activator.CreateInstance(typeof(FormPortal).GetNestedType("MyMessager", BindingFlags.NonPublic));
+            var move = Message.Create(IntPtr.Zero, 0x200, IntPtr.Zero, IntPtr.Zero);
+            ConstClass.isLoginBack = false;
+            filter.PreFilterMessage(ref move);
+            for (int i = 0; i < 2; i++) Call(typeof(FormPortal), portal, "timer1_Tick", null, EventArgs.Empty);
+            Assert.Equal(0, back);
+            Call(typeof(FormPortal), portal, "timer1_Tick", null, EventArgs.Empty);
+            Assert.Equal(1, back);
+            filter.PreFilterMessage(ref move);
+            for (int i = 0; i < 3; i++) Call(typeof(FormPortal), portal, "timer1_Tick", null, EventArgs.Empty);
+            Assert.Equal(2, back);
+            ConstClass.isLoginBack = true;
+            Call(typeof(FormPortal), portal, "timer1_Tick", null, EventArgs.Empty);
+            Assert.Equal(2, back);
+            ConstClass.isLoginBack = false;
+            ConstClass.waitExitClinet = 36000;
+        }
+
+        [Fact]
+        public void UpdateCheckGoesOnWhenTheServerIsNotNewer()
+        {
+            string config = Path.Combine(Application.StartupPath, "EBSpusConfig.xml");
+            string saved = File.ReadAllText(config);
+            string served = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(served);
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() => new global::UpdateService.Program(served).Serve(listener)) { IsBackground = true }.Start();
+            try
+            {
+                var doc = new XmlDocument();
+                doc.LoadXml(saved);
+                XmlNode version = doc.SelectSingleNode("//version");
+                version.InnerText = "2.5";
+                ((XmlElement)doc.SelectSingleNode("/configuration/EBServerCSC/othersetting/ussurl")).SetAttribute("value", "http://127.0.0.1:" + port + "/Update.asmx");
+                doc.Save(config);
+                var log = new log4net.Appender.MemoryAppender();
+                log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(FrmLoginNew).Assembly), log);
+                object f = FormatterServices.GetUninitializedObject(typeof(FrmLoginNew));
+                foreach (string v in new[] { "2.5", "2.4" })
+                {
+                    version.InnerText = v;
+                    doc.Save(Path.Combine(served, "EBSpusConfig.xml"));
+                    Call(typeof(FrmLoginNew), f, "UpdateClient");
+                    Assert.Contains(log.GetEvents(), e => e.RenderedMessage == "serverVersion=【" + v + "】");
+                }
+            }
+            finally
+            {
+                log4net.LogManager.GetRepository(typeof(FrmLoginNew).Assembly).ResetConfiguration();
+                // the GET started HttpHelper's shared client; a fresh one lets a later legacy post set its timeout
+                PubFuncYH.helper.SetHandlerProxy("");
+                listener.Stop();
+                File.WriteAllText(config, saved);
+            }
+        }
+
+        internal static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+    }
+}
