@@ -604,6 +604,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
             switch (_enumCardType)
             {
                 case CommonCls.Enum.enumCardType.审核界面:
+                case CommonCls.Enum.enumCardType.tradeaudit:
+                case CommonCls.Enum.enumCardType.tradefin:
                     strReturn = EcTradeBillAudit;
                     break;
                 // The after-audit screen shares the audit bill number, and the hold,
@@ -613,6 +615,11 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     break;
                 case CommonCls.Enum.enumCardType.发货确认界面:
                 case CommonCls.Enum.enumCardType.发货后处理界面:
+                case CommonCls.Enum.enumCardType.tradeprint:
+                case CommonCls.Enum.enumCardType.tradeship:
+                case CommonCls.Enum.enumCardType.ShippedDoc:
+                case CommonCls.Enum.enumCardType.tradelist:
+                case CommonCls.Enum.enumCardType.ServicecustomerSearchTrade:
                     strReturn = EcTradeBillShip;
                     break;
                 case CommonCls.Enum.enumCardType.暂挂后处理界面:
@@ -623,21 +630,27 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     strReturn = EcTradeBillShip;
                     break;
                 case CommonCls.Enum.enumCardType.退货退款单生成界面:
+                case CommonCls.Enum.enumCardType.refundorder:
                     strReturn = Refundorder;
                     break;
                 case CommonCls.Enum.enumCardType.退单界面:
+                case CommonCls.Enum.enumCardType.refundsource:
                     strReturn = Refundsource;
                     break;
                 case CommonCls.Enum.enumCardType.TM退单界面:
+                case CommonCls.Enum.enumCardType.TMexchange:
                     strReturn = RefundsourceTM;
                     break;
                 case CommonCls.Enum.enumCardType.TM已中间库退换货界面:
+                case CommonCls.Enum.enumCardType.refundorderTMExchange:
                     strReturn = RefundOrderTM;
                     break;
                 case CommonCls.Enum.enumCardType.京东退单界面:
+                case CommonCls.Enum.enumCardType.refundsourceJD:
                     strReturn = RefundSourceJD;
                     break;
                 case CommonCls.Enum.enumCardType.京东已中间库退换货界面:
+                case CommonCls.Enum.enumCardType.refundorderJD:
                     strReturn = RefundorderJD;
                     break;
                 case CommonCls.Enum.enumCardType.VIP订单界面:
@@ -689,42 +702,57 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 {
                     case CommonCls.Enum.enumCardType.审核界面:
                     case CommonCls.Enum.enumCardType.审核后处理界面:
+                    case CommonCls.Enum.enumCardType.tradeaudit:
+                    case CommonCls.Enum.enumCardType.tradefin:
                         strReturn = EcTradeorderlistAudit;
                         break;
 
                     case CommonCls.Enum.enumCardType.发货确认界面:
                     case CommonCls.Enum.enumCardType.发货后处理界面:
                     case CommonCls.Enum.enumCardType.暂挂后处理界面:
+                    case CommonCls.Enum.enumCardType.tradeprint:
+                    case CommonCls.Enum.enumCardType.tradeship:
+                    case CommonCls.Enum.enumCardType.ShippedDoc:
                         strReturn = EcTradeorderlistShip;
                         break;
 
                     case CommonCls.Enum.enumCardType.已中间库订单界面:
+                    case CommonCls.Enum.enumCardType.tradelist:
+                    case CommonCls.Enum.enumCardType.ServicecustomerSearchTrade:
                         strReturn = EcTradeorderlistAll;
                         break;
                     case CommonCls.Enum.enumCardType.当前客户电商订单界面:
                         strReturn = EcTradeCustomerList;
                         break;
                     case CommonCls.Enum.enumCardType.退货退款单生成界面:
+                    case CommonCls.Enum.enumCardType.refundorder:
                         strReturn = RefundTradeList;
                         break;
                     case CommonCls.Enum.enumCardType.退单界面:
+                    case CommonCls.Enum.enumCardType.refundsource:
                         strReturn = Refundsourcelist;
                         break;
                     case CommonCls.Enum.enumCardType.商品匹配界面:
                         strReturn = EcTradeorderlistAll;
                         break;
                     case CommonCls.Enum.enumCardType.TM退单界面:
+                    case CommonCls.Enum.enumCardType.TMexchange:
                         strReturn = EcRefundsourceTMlist;
                         break;
                     case CommonCls.Enum.enumCardType.TM已中间库退换货界面:
+                    case CommonCls.Enum.enumCardType.refundorderTMExchange:
                         strReturn = RefundOrderTMList;
                         break;
                     case CommonCls.Enum.enumCardType.京东退单界面:
+                    case CommonCls.Enum.enumCardType.refundsourceJD:
                         strReturn = RefundSourceJDList;
                         break;
                     case CommonCls.Enum.enumCardType.京东已中间库退换货界面:
+                    case CommonCls.Enum.enumCardType.refundorderJD:
                         strReturn = RefundorderJDlist;
                         break;
+                    case CommonCls.Enum.enumCardType.enum_weight:
+                    case CommonCls.Enum.enumCardType.CardTypeOrder:
                     case CommonCls.Enum.enumCardType.称重换单快递单:
                         strReturn = EcTradeWeightList;
                         break;
@@ -769,21 +797,27 @@ namespace SelsaRo.U8.OrderCenter.Portal
             switch (cardType)
             {
                 case CommonCls.Enum.enumCardType.物流对接:
+                case CommonCls.Enum.enumCardType.QMWMSDelivery:
                     strReturn = DELIVERYORDER;
                     break;
                 case CommonCls.Enum.enumCardType.云仓退换货:
+                case CommonCls.Enum.enumCardType.QMWMSRefund:
                     strReturn = REFUNDWMSBODY;
                     break;
                 case CommonCls.Enum.enumCardType.全渠道订单界面:
+                case CommonCls.Enum.enumCardType.ChannelCloud:
                     strReturn = CHANNELCLOUDBODY;
                     break;
                 case CommonCls.Enum.enumCardType.全渠道退换货界面:
+                case CommonCls.Enum.enumCardType.ChannelCloudRefund:
                     strReturn = CHANNELCLOUDBODYREFUND;
                     break;
                 case CommonCls.Enum.enumCardType.云仓退订单物流对接:
+                case CommonCls.Enum.enumCardType.SFWMSDelivery:
                     strReturn = DELIVERYORDERSF;
                     break;
                 case CommonCls.Enum.enumCardType.云仓退退货退款物流对接:
+                case CommonCls.Enum.enumCardType.SFWMSRefund:
                     strReturn = REFUNDSFWMSBODY;
                     break;
             }
@@ -799,21 +833,27 @@ namespace SelsaRo.U8.OrderCenter.Portal
             switch (cardType)
             {
                 case CommonCls.Enum.enumCardType.物流对接:
+                case CommonCls.Enum.enumCardType.QMWMSDelivery:
                     strReturn = DELIVERYORDERARRY;
                     break;
                 case CommonCls.Enum.enumCardType.云仓退换货:
+                case CommonCls.Enum.enumCardType.QMWMSRefund:
                     strReturn = REFUNDWMSHEAD;
                     break;
                 case CommonCls.Enum.enumCardType.全渠道订单界面:
+                case CommonCls.Enum.enumCardType.ChannelCloud:
                     strReturn = CHANNELCLOUD;
                     break;
                 case CommonCls.Enum.enumCardType.全渠道退换货界面:
+                case CommonCls.Enum.enumCardType.ChannelCloudRefund:
                     strReturn = CHANNELCLOUDREFUNF;
                     break;
                 case CommonCls.Enum.enumCardType.云仓退订单物流对接:
+                case CommonCls.Enum.enumCardType.SFWMSDelivery:
                     strReturn = DELIVERYORDERARRYSF;
                     break;
                 case CommonCls.Enum.enumCardType.云仓退退货退款物流对接:
+                case CommonCls.Enum.enumCardType.SFWMSRefund:
                     strReturn = REFUNDSFWMSHEAD;
                     break;
             }
@@ -828,11 +868,17 @@ namespace SelsaRo.U8.OrderCenter.Portal
         {
             List<CommonCls.Enum.enumCardType> strCardTypes = new List<CommonCls.Enum.enumCardType>();
             strCardTypes.Add(CommonCls.Enum.enumCardType.物流对接);
+            strCardTypes.Add(CommonCls.Enum.enumCardType.QMWMSDelivery);
             strCardTypes.Add(CommonCls.Enum.enumCardType.云仓退换货);
+            strCardTypes.Add(CommonCls.Enum.enumCardType.QMWMSRefund);
             strCardTypes.Add(CommonCls.Enum.enumCardType.全渠道订单界面);
+            strCardTypes.Add(CommonCls.Enum.enumCardType.ChannelCloud);
             strCardTypes.Add(CommonCls.Enum.enumCardType.全渠道退换货界面);
+            strCardTypes.Add(CommonCls.Enum.enumCardType.ChannelCloudRefund);
             strCardTypes.Add(CommonCls.Enum.enumCardType.云仓退订单物流对接);
+            strCardTypes.Add(CommonCls.Enum.enumCardType.SFWMSDelivery);
             strCardTypes.Add(CommonCls.Enum.enumCardType.云仓退退货退款物流对接);
+            strCardTypes.Add(CommonCls.Enum.enumCardType.SFWMSRefund);
             return strCardTypes;
         }
 
@@ -844,25 +890,31 @@ namespace SelsaRo.U8.OrderCenter.Portal
             switch (cardType)
             {
                 case CommonCls.Enum.enumCardType.物流对接:
+                case CommonCls.Enum.enumCardType.QMWMSDelivery:
                     strBodyColGroup.Add(BODYCOLGROUP);
                     break;
                 case CommonCls.Enum.enumCardType.云仓退换货:
+                case CommonCls.Enum.enumCardType.QMWMSRefund:
                     strBodyColGroup.Add(REFUNDBODYCOLGROUP);
                     break;
                 // The omni-channel screens get two groups, base then operation; the other
                 // logistics screens get one, and unknown types get an empty list.
                 case CommonCls.Enum.enumCardType.全渠道订单界面:
+                case CommonCls.Enum.enumCardType.ChannelCloud:
                     strBodyColGroup.Add(CHANNELCLOUDBODYGROUP);
                     strBodyColGroup.Add(CHANNELCLOUDOPERATIONGROUP);
                     break;
                 case CommonCls.Enum.enumCardType.全渠道退换货界面:
+                case CommonCls.Enum.enumCardType.ChannelCloudRefund:
                     strBodyColGroup.Add(CHANNELCLOUDBODYGROUPREFUND);
                     strBodyColGroup.Add(CHANNELCLOUDOPERATIONGROUPREFUND);
                     break;
                 case CommonCls.Enum.enumCardType.云仓退订单物流对接:
+                case CommonCls.Enum.enumCardType.SFWMSDelivery:
                     strBodyColGroup.Add(BODYCOLGROUPSF);
                     break;
                 case CommonCls.Enum.enumCardType.云仓退退货退款物流对接:
+                case CommonCls.Enum.enumCardType.SFWMSRefund:
                     strBodyColGroup.Add(REFUNDSFBODYCOLGROUP);
                     break;
             }

@@ -31,6 +31,11 @@ namespace OmsServer
         {
             string action = S(r.Json["action"]);
             JToken ext = Arg(r, "externalData");
+            Handler own;
+            if (actionRoutes.TryGetValue(action, out own))
+            {
+                return own(r);
+            }
             switch (action)
             {
                 case "getSysOption":

@@ -37,6 +37,8 @@ namespace OmsServer
         readonly string baseUrl;
         readonly Dictionary<string, Handler> routes = new Dictionary<string, Handler>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, Handler> legacyRoutes = new Dictionary<string, Handler>(StringComparer.OrdinalIgnoreCase);
+        //doaction 中按 action 名自带处理的操作（各屏幕的文件登记）
+        readonly Dictionary<string, Handler> actionRoutes = new Dictionary<string, Handler>(StringComparer.OrdinalIgnoreCase);
         readonly object locker = new object();
 
         JObject users, views, columns, cardtypes, actions, settings, tables, refs;
@@ -75,7 +77,15 @@ namespace OmsServer
             RegisterBills();
             RegisterActions();
             RegisterLegacy();
+            RegisterOrderScreens();
+            RegisterRefundScreens();
+            RegisterDeviceScreens();
         }
+
+        //订单、退货/原单、称重/验货/打印/首页各屏幕另加的接口，写在各自的文件里
+        partial void RegisterOrderScreens();
+        partial void RegisterRefundScreens();
+        partial void RegisterDeviceScreens();
 
         /// <summary>
         /// 读数据文件，{web} 换成本服务地址

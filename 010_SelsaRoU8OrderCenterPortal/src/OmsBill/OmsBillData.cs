@@ -118,24 +118,30 @@ namespace SelsaRo.U8.OrderCenter.Portal.OmsBill
                         bilno = "ec_tradecustomerlist_all";
                         break;
                     case CommonCls.Enum.enumCardType.RefundList:
+                    case CommonCls.Enum.enumCardType.refundorder:
                         bilno = "ec_refundorderlist";
                         break;
                     case CommonCls.Enum.enumCardType.RefundAuditList:
+                    case CommonCls.Enum.enumCardType.refundsource:
                         bilno = "ec_refundsourcelist";
                         break;
                     case CommonCls.Enum.enumCardType.MergeList:
                         bilno = "ec_tradeorderlist_all";
                         break;
                     case CommonCls.Enum.enumCardType.RefundOrderSourceTMList:
+                    case CommonCls.Enum.enumCardType.TMexchange:
                         bilno = "ec_refundsourceTMlist";
                         break;
                     case CommonCls.Enum.enumCardType.RefundOrderTMList:
+                    case CommonCls.Enum.enumCardType.refundorderTMExchange:
                         bilno = "ec_tmrefundorderlist";
                         break;
                     case CommonCls.Enum.enumCardType.RefundOrderSourceJDList:
+                    case CommonCls.Enum.enumCardType.refundsourceJD:
                         bilno = "ec_refundsourceJDlist";
                         break;
                     case CommonCls.Enum.enumCardType.RefundOrderJDList:
+                    case CommonCls.Enum.enumCardType.refundorderJD:
                         bilno = "ec_refundorderJDlist";
                         break;
                     case CommonCls.Enum.enumCardType.WeightList:
