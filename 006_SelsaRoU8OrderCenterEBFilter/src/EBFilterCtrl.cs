@@ -540,8 +540,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                 btnClear.Left = btnBatchSearch.Left - btnClear.Width - 5;
             }
             btnSaveSolution.Left = btnClear.Left - btnSaveSolution.Width - 5;
-            // Setting Height raises Resize, which runs ResizeFilter and then this method again.
-            // The inequality check stops that from repeating forever.
+            // Setting Height raises Resize; EBFilterCtrl_Resize ignores it while it is still running.
             if (this.Height != panelSolution.Top + panelSolution.Height)
             {
                 this.Height = panelSolution.Top + panelSolution.Height;
@@ -881,10 +880,25 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
             }
         }
 
+        //布局中再次引发的 Resize 不再重排（父容器把高度改回时不致无限递归）
+        private bool mResizing;
+
         private void EBFilterCtrl_Resize(object sender, EventArgs e)
         {
-            panelHeader.Width = this.Width;
-            ResizeFilter();
+            if (mResizing)
+            {
+                return;
+            }
+            mResizing = true;
+            try
+            {
+                panelHeader.Width = this.Width;
+                ResizeFilter();
+            }
+            finally
+            {
+                mResizing = false;
+            }
         }
 
         //xml 读取方案文件路径 

@@ -304,7 +304,7 @@ namespace SelsaRo.U8.OrderCenter.Portal {
             this.tsTxtCurrentPage.Size = new System.Drawing.Size(49, 23);
             this.tsTxtCurrentPage.Validating += new System.ComponentModel.CancelEventHandler(this.tsTxtCurrentPage_Validating);
             this.tsTxtCurrentPage.Click += new System.EventHandler(this.tsTxtCurrentPage_Click);
-            this.tsTxtCurrentPage.TextChanged += new System.EventHandler(this.tsTxtCurrentPage_TextChanged);
+            this.tsTxtCurrentPage.TextBox.TextChanged += new System.EventHandler(this.tsTxtCurrentPage_TextChanged);
             // 
             // toolStripLabel5
             // 

@@ -1,6 +1,7 @@
 // Stand-in for the DevExpress WinForms controls of namespaces DevExpress.Data, DevExpress.LookAndFeel,
 // DevExpress.Skins, DevExpress.UserSkins, DevExpress.XtraSplashScreen, DevExpress.XtraWaitForm and
 // DevExpress.XtraPrinting, written on System.Windows.Forms. Skins and look-and-feel only store their settings.
+using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -63,11 +64,14 @@ namespace DevExpress.XtraSplashScreen
 
 namespace DevExpress.XtraWaitForm
 {
-    /// <summary>等待窗：标题 + 说明 + 滚动进度条。</summary>
+    /// <summary>
+    /// 等待窗：标题 + 说明 + 滚动进度条。程序在线程池线程上 ShowDialog 它，而 Mono 的文字绘制（pango）
+    /// 不能两个线程同时用：标题与说明在设置时（调用方线程）先画成图片，窗口在自己的线程上只贴图。
+    /// </summary>
     public class DemoWaitForm : Form
     {
-        readonly Label caption = new Label { Text = "Please Wait", Font = new Font(Control.DefaultFont, FontStyle.Bold), AutoSize = true, Location = new Point(12, 10) };
-        readonly Label description = new Label { Text = "Loading ...", AutoSize = true, Location = new Point(12, 32) };
+        readonly PictureBox caption = new PictureBox { SizeMode = PictureBoxSizeMode.AutoSize, Location = new Point(12, 10) };
+        readonly PictureBox description = new PictureBox { SizeMode = PictureBoxSizeMode.AutoSize, Location = new Point(12, 32) };
 
         public DemoWaitForm()
         {
@@ -78,9 +82,23 @@ namespace DevExpress.XtraWaitForm
             Controls.Add(caption);
             Controls.Add(description);
             Controls.Add(new ProgressBar { Style = ProgressBarStyle.Marquee, Location = new Point(12, 54), Size = new Size(236, 14) });
+            SetCaption("Please Wait");
+            SetDescription("Loading ...");
         }
-        public void SetCaption(string text) { caption.Text = text; }
-        public void SetDescription(string text) { description.Text = text; }
+        public void SetCaption(string text) { caption.Image = Render(text, new Font(Control.DefaultFont, FontStyle.Bold)); }
+        public void SetDescription(string text) { description.Image = Render(text, Control.DefaultFont); }
+
+        Image Render(string text, Font font)
+        {
+            Size size = TextRenderer.MeasureText(text, font);
+            Bitmap bmp = new Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height));
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(BackColor);
+                TextRenderer.DrawText(g, text, font, Point.Empty, ForeColor);
+            }
+            return bmp;
+        }
     }
 }
 

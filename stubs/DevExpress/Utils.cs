@@ -18,29 +18,46 @@ namespace DevExpress.Utils
     public enum GroupElementLocation { Default, BeforeText, AfterText }
     public enum EditorShowMode { Default, MouseDown, MouseUp, Click, MouseDownFocused }
 
+    /// <summary>外观的 UseX 开关；改动时通知所属外观。</summary>
     public class AppearanceOptions
     {
-        public bool UseBackColor { get; set; }
-        public bool UseForeColor { get; set; }
-        public bool UseFont { get; set; }
-        public bool UseBorderColor { get; set; }
-        public bool UseTextOptions { get; set; }
+        internal Action Changed;
+        bool useBackColor, useForeColor, useFont, useBorderColor, useTextOptions;
+        public bool UseBackColor { get { return useBackColor; } set { useBackColor = value; Changed?.Invoke(); } }
+        public bool UseForeColor { get { return useForeColor; } set { useForeColor = value; Changed?.Invoke(); } }
+        public bool UseFont { get { return useFont; } set { useFont = value; Changed?.Invoke(); } }
+        public bool UseBorderColor { get { return useBorderColor; } set { useBorderColor = value; Changed?.Invoke(); } }
+        public bool UseTextOptions { get { return useTextOptions; } set { useTextOptions = value; Changed?.Invoke(); } }
         public bool UseImage { get; set; }
         public bool UseImageAlign { get; set; }
     }
 
     public class TextOptions
     {
-        public HorzAlignment HAlignment { get; set; }
-        public VertAlignment VAlignment { get; set; }
+        internal Action Changed;
+        HorzAlignment hAlignment;
+        VertAlignment vAlignment;
+        public HorzAlignment HAlignment { get { return hAlignment; } set { hAlignment = value; Changed?.Invoke(); } }
+        public VertAlignment VAlignment { get { return vAlignment; } set { vAlignment = value; Changed?.Invoke(); } }
     }
 
-    /// <summary>外观：颜色、字体、对齐；DrawString 按这些设置画文字。</summary>
+    /// <summary>
+    /// 外观：颜色、字体、对齐；设某项时其 UseX 随之打开（与 DevExpress 相同）。控件订阅 Changed，
+    /// 设计器代码在构造之后设的外观即时套用到控件上；DrawString 按这些设置画文字。
+    /// </summary>
     public class AppearanceObject
     {
         Font font;
-        public AppearanceObject() { }
-        public AppearanceObject(AppearanceObject main)
+        Color backColor, foreColor, borderColor;
+        FontStyle fontStyleDelta;
+        int fontSizeDelta;
+        internal event EventHandler Changed;
+
+        public AppearanceObject()
+        {
+            Options.Changed = TextOptions.Changed = OnChanged;
+        }
+        public AppearanceObject(AppearanceObject main) : this()
         {
             if (main == null) return;
             BackColor = main.BackColor; BackColor2 = main.BackColor2; ForeColor = main.ForeColor; BorderColor = main.BorderColor;
@@ -48,28 +65,57 @@ namespace DevExpress.Utils
             GradientMode = main.GradientMode; Image = main.Image; ImageAlign = main.ImageAlign;
             TextOptions.HAlignment = main.TextOptions.HAlignment; TextOptions.VAlignment = main.TextOptions.VAlignment;
         }
-        public Color BackColor { get; set; }
+        public Color BackColor { get { return backColor; } set { backColor = value; Options.UseBackColor = true; } }
         public Color BackColor2 { get; set; }
-        public Color ForeColor { get; set; }
-        public Color BorderColor { get; set; }
+        public Color ForeColor { get { return foreColor; } set { foreColor = value; Options.UseForeColor = true; } }
+        public Color BorderColor { get { return borderColor; } set { borderColor = value; Options.UseBorderColor = true; } }
         public LinearGradientMode GradientMode { get; set; }
         public Image Image { get; set; }
         public ContentAlignment ImageAlign { get; set; }
-        public FontStyle FontStyleDelta { get; set; }
-        public int FontSizeDelta { get; set; }
+        public FontStyle FontStyleDelta { get { return fontStyleDelta; } set { fontStyleDelta = value; OnChanged(); } }
+        public int FontSizeDelta { get { return fontSizeDelta; } set { fontSizeDelta = value; OnChanged(); } }
         /// <summary>字体（已叠加 FontStyleDelta / FontSizeDelta）。</summary>
         public Font Font
         {
-            get
-            {
-                Font f = font ?? Control.DefaultFont;
-                if (FontStyleDelta == FontStyle.Regular && FontSizeDelta == 0) return f;
-                return new Font(f.FontFamily, Math.Max(1f, f.Size + FontSizeDelta), f.Style | FontStyleDelta);
-            }
-            set { font = value; }
+            get { return GetFont(null); }
+            set { font = value; Options.UseFont = true; }
         }
         public AppearanceOptions Options { get; } = new AppearanceOptions();
         public TextOptions TextOptions { get; } = new TextOptions();
+
+        void OnChanged() { Changed?.Invoke(this, EventArgs.Empty); }
+
+        /// <summary>字体：设了 Font 用它，否则以 baseFont 为底，再叠加增量。</summary>
+        internal Font GetFont(Font baseFont)
+        {
+            Font f = font ?? baseFont ?? Control.DefaultFont;
+            if (FontStyleDelta == FontStyle.Regular && FontSizeDelta == 0) return f;
+            return new Font(f.FontFamily, Math.Max(1f, f.Size + FontSizeDelta), f.Style | FontStyleDelta, f.Unit);
+        }
+
+        /// <summary>字体是否有改动（设了 Font，或有增量）。</summary>
+        internal bool ChangesFont { get { return Options.UseFont && font != null || FontStyleDelta != FontStyle.Regular || FontSizeDelta != 0; } }
+
+        /// <summary>把打开了 UseX 的颜色与字体套用到控件；不能透明的控件（或 opaqueOnly 时）不取透明底色。</summary>
+        internal void ApplyTo(Control c, bool opaqueOnly = false)
+        {
+            if (Options.UseBackColor && !BackColor.IsEmpty && (!opaqueOnly || BackColor.A == 255))
+            {
+                try { c.BackColor = BackColor; } catch (ArgumentException) { }
+            }
+            if (Options.UseForeColor && !ForeColor.IsEmpty) c.ForeColor = ForeColor;
+            if (ChangesFont) c.Font = GetFont(c.Font);
+        }
+
+        /// <summary>文字对齐；Default 取给定的缺省值。</summary>
+        internal ContentAlignment GetTextAlign(HorzAlignment defH, VertAlignment defV)
+        {
+            HorzAlignment h = TextOptions.HAlignment == HorzAlignment.Default ? defH : TextOptions.HAlignment;
+            VertAlignment v = TextOptions.VAlignment == VertAlignment.Default ? defV : TextOptions.VAlignment;
+            int col = h == HorzAlignment.Center ? 1 : h == HorzAlignment.Far ? 2 : 0;
+            int row = v == VertAlignment.Center ? 1 : v == VertAlignment.Bottom ? 2 : 0;
+            return (ContentAlignment)(1 << (row * 4 + col));
+        }
 
         public StringFormat GetStringFormat()
         {
@@ -86,6 +132,29 @@ namespace DevExpress.Utils
         {
             Color fc = ForeColor.IsEmpty ? SystemColors.ControlText : ForeColor;
             cache.DrawString(text, Font, cache.GetSolidBrush(fc), bounds, GetStringFormat());
+        }
+    }
+
+    /// <summary>
+    /// 画控件文字。Mono 画 Label/Button 的文字时，行高（中文回退字体约 16px）超出文字区就整行不画，
+    /// 故 LabelControl、SimpleButton 等自己画：文字区不够高时照样画出（超出部分由控件边界裁去）。
+    /// </summary>
+    internal static class TextPainter
+    {
+        internal static void Draw(Graphics g, string text, Font font, Color color, Rectangle r, ContentAlignment align, bool mnemonic)
+        {
+            if (string.IsNullOrEmpty(text)) return;
+            int a = (int)align;
+            using (StringFormat sf = new StringFormat())
+            using (SolidBrush b = new SolidBrush(color))
+            {
+                sf.Alignment = (a & 0x222) != 0 ? StringAlignment.Center : (a & 0x444) != 0 ? StringAlignment.Far : StringAlignment.Near;
+                sf.LineAlignment = (a & 0x070) != 0 ? StringAlignment.Center : (a & 0x700) != 0 ? StringAlignment.Far : StringAlignment.Near;
+                sf.HotkeyPrefix = mnemonic ? System.Drawing.Text.HotkeyPrefix.Show : System.Drawing.Text.HotkeyPrefix.None;
+                // 放不下两行时只画一行，不折行
+                if (r.Height < 2 * font.Height) sf.FormatFlags |= StringFormatFlags.NoWrap;
+                g.DrawString(text, font, b, r, sf);
+            }
         }
     }
 

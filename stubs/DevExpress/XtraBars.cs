@@ -358,9 +358,18 @@ namespace DevExpress.XtraBars
         public void BeginInit() { initializing = true; }
         public void EndInit() { initializing = false; UpdateBars(); }
 
+        /// <summary>
+        /// 按各工具栏重建停靠区里的 ToolStrip。停靠区有了句柄（窗体在界面线程上显示）才建：程序在后台线程上
+        /// 构造列表窗体，而 Mono 的文字测量（ToolStrip 排项时）不能与界面线程同时进行。
+        /// </summary>
+        internal bool Built;
         internal void UpdateBars()
         {
             if (initializing) return;
+            bool shown = false;
+            foreach (BarDockControl d in DockControls) shown |= d.IsHandleCreated;
+            if (!shown) return;
+            Built = true;
             foreach (BarDockControl dc in DockControls) dc.Clear();
             foreach (Bar bar in Bars)
             {
@@ -380,6 +389,12 @@ namespace DevExpress.XtraBars
     {
         public BarDockControl() { Size = Size.Empty; }
         public BarManager Manager { get; set; }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            if (Manager != null && !Manager.Built) Manager.UpdateBars();
+        }
 
         internal void Clear()
         {

@@ -20,14 +20,17 @@ namespace DevExpress.XtraEditors
     {
     }
 
+    /// <summary>外观改动即套用到窗体（底色、前景色、字体）。</summary>
     public class XtraForm : Form
     {
+        public XtraForm() { Appearance.Changed += (s, e) => Appearance.ApplyTo(this); }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public FormBorderEffect FormBorderEffect { get; set; }
     }
 
     public class XtraUserControl : UserControl
     {
+        public XtraUserControl() { Appearance.Changed += (s, e) => Appearance.ApplyTo(this); }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
     }
 
@@ -58,13 +61,66 @@ namespace DevExpress.XtraEditors
         }
     }
 
+    /// <summary>
+    /// 标签：文字自己画（见 TextPainter），不随父控件的前景色；Appearance 改动即套用，
+    /// 鼠标悬停/按下时套用 AppearanceHovered/AppearancePressed 里打开的项，禁用时用 AppearanceDisabled 的前景色。
+    /// </summary>
     public class LabelControl : BaseControl
     {
-        public LabelControl() { AutoSize = true; }
+        bool painting, hovered, pressed;
+        Color normalBack, normalFore;
+        Font normalFont;
+
+        public LabelControl()
+        {
+            AutoSize = true;
+            ForeColor = SystemColors.ControlText;
+            Appearance.Changed += (s, e) => { Appearance.ApplyTo(this); TextAlign = Appearance.GetTextAlign(HorzAlignment.Near, VertAlignment.Top); };
+        }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public AppearanceObject AppearanceHovered { get; } = new AppearanceObject();
         public AppearanceObject AppearancePressed { get; } = new AppearanceObject();
         public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
+
+        /// <summary>画的时候对基类（Mono 的 Label）交出空文字，文字由 OnPaint 画。</summary>
+        public override string Text { get { return painting ? "" : base.Text; } set { base.Text = value; } }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            painting = true;
+            try { base.OnPaint(e); } finally { painting = false; }
+            Color color = Enabled ? ForeColor : AppearanceDisabled.Options.UseForeColor ? AppearanceDisabled.ForeColor : SystemColors.GrayText;
+            Font font = Enabled || !AppearanceDisabled.ChangesFont ? Font : AppearanceDisabled.GetFont(Font);
+            Rectangle r = new Rectangle(Padding.Left, Padding.Top, ClientSize.Width - Padding.Horizontal, ClientSize.Height - Padding.Vertical);
+            TextPainter.Draw(e.Graphics, Text, font, color, r, TextAlign, UseMnemonic);
+        }
+
+        /// <summary>Mono 给子控件设 Region 后整个控件不再画出：不取形状（圆角等），控件照常为矩形。</summary>
+        protected override void OnRegionChanged(EventArgs e)
+        {
+            if (Region != null) { Region = null; return; }
+            base.OnRegionChanged(e);
+        }
+
+        protected override void OnMouseEnter(EventArgs e) { hovered = true; SetState(); base.OnMouseEnter(e); }
+        protected override void OnMouseLeave(EventArgs e) { hovered = false; SetState(); base.OnMouseLeave(e); }
+        protected override void OnMouseDown(MouseEventArgs e) { pressed = e.Button == MouseButtons.Left; SetState(); base.OnMouseDown(e); }
+        protected override void OnMouseUp(MouseEventArgs e) { pressed = false; SetState(); base.OnMouseUp(e); }
+
+        /// <summary>进入悬停/按下状态时记下常态的颜色字体，套用该状态外观里打开的项；回到常态时还原。</summary>
+        void SetState()
+        {
+            AppearanceObject state = pressed ? AppearancePressed : hovered ? AppearanceHovered : null;
+            if (normalFont == null)
+            {
+                if (state == null) return;
+                normalBack = BackColor; normalFore = ForeColor; normalFont = Font;
+            }
+            BackColor = state != null && state.Options.UseBackColor ? state.BackColor : normalBack;
+            ForeColor = state != null && state.Options.UseForeColor ? state.ForeColor : normalFore;
+            Font = state != null && state.ChangesFont ? state.GetFont(normalFont) : normalFont;
+            if (state == null) normalFont = null;
+        }
         public LabelAutoSizeMode AutoSizeMode
         {
             get { return autoSizeMode; }
@@ -76,8 +132,34 @@ namespace DevExpress.XtraEditors
         public IStyleController StyleController { get; set; }
     }
 
+    /// <summary>按钮：文字自己画（见 TextPainter）；Appearance 改动即套用（透明底色不取，保留按钮面）。</summary>
     public class SimpleButton : Button
     {
+        bool painting, down;
+
+        public SimpleButton()
+        {
+            // 按钮面与文字用按钮自己的颜色，不随父控件
+            BackColor = SystemColors.Control;
+            ForeColor = SystemColors.ControlText;
+            Appearance.Changed += (s, e) => Appearance.ApplyTo(this, true);
+        }
+
+        /// <summary>画的时候对基类（Mono 的 Button）交出空文字，文字由 OnPaint 画。</summary>
+        public override string Text { get { return painting ? "" : base.Text; } set { base.Text = value; } }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            painting = true;
+            try { base.OnPaint(e); } finally { painting = false; }
+            Rectangle r = Rectangle.Inflate(ClientRectangle, -3, -1);
+            if (down) r.Offset(1, 1);
+            TextPainter.Draw(e.Graphics, Text, Font, Enabled ? ForeColor : SystemColors.GrayText, r, Appearance.GetTextAlign(HorzAlignment.Center, VertAlignment.Center), UseMnemonic);
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e) { down = e.Button == MouseButtons.Left; base.OnMouseDown(e); }
+        protected override void OnMouseUp(MouseEventArgs e) { down = false; base.OnMouseUp(e); }
+
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public AppearanceObject AppearanceHovered { get; } = new AppearanceObject();
         public AppearanceObject AppearancePressed { get; } = new AppearanceObject();
@@ -87,6 +169,7 @@ namespace DevExpress.XtraEditors
     public class PanelControl : Panel, ISupportInitialize
     {
         DevExpress.XtraEditors.Controls.BorderStyles borderStyle;
+        public PanelControl() { Appearance.Changed += (s, e) => Appearance.ApplyTo(this); }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public new DevExpress.XtraEditors.Controls.BorderStyles BorderStyle
         {

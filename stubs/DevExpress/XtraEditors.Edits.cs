@@ -48,6 +48,21 @@ namespace DevExpress.XtraEditors
 
         protected override Size DefaultSize { get { return new Size(100, 20); } }
 
+        /// <summary>Properties.AutoHeight 时按字体算出的高度；0 为不自动</summary>
+        internal virtual int AutoHeightValue { get { return 0; } }
+
+        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+        {
+            int h = AutoHeightValue;
+            base.SetBoundsCore(x, y, width, h > 0 ? h : height, specified);
+        }
+
+        protected override void OnFontChanged(EventArgs e)
+        {
+            base.OnFontChanged(e);
+            if (AutoHeightValue > 0) Height = AutoHeightValue;
+        }
+
         public RepositoryItem Properties
         {
             get
@@ -152,9 +167,10 @@ namespace DevExpress.XtraEditors
         internal virtual void OnPropertiesChanged()
         {
             DevExpress.Utils.AppearanceObject app = Properties.Appearance;
-            if (app.Options.UseFont) Font = app.Font;
-            if (app.Options.UseForeColor) ForeColor = app.ForeColor;
-            if (app.Options.UseBackColor) BackColor = app.BackColor;
+            app.ApplyTo(this);
+            // Mono 的文本框不随父控件的前景色
+            if (app.Options.UseForeColor && Inner != null) Inner.ForeColor = app.ForeColor;
+            if (AutoHeightValue > 0) Height = AutoHeightValue;
             UpdateDisplay();
         }
 
@@ -233,12 +249,38 @@ namespace DevExpress.XtraEditors
     public class TextEdit : BaseEdit
     {
         string lastAccepted = "";
+        LabelControl prompt;
 
         public TextEdit()
         {
             Box.TextChanged += Box_TextChanged;
+            Box.GotFocus += (s, e) => UpdatePrompt();
+            Box.LostFocus += (s, e) => UpdatePrompt();
+            Box.Resize += (s, e) => UpdatePrompt();
             Box.BringToFront();
             OnPropertiesChanged();
+        }
+
+        /// <summary>单行编辑器的高度：字体高 + 边框与内边距</summary>
+        internal override int AutoHeightValue { get { return Properties.AutoHeight ? Font.Height + 7 : 0; } }
+
+        /// <summary>文字为空时在文本框上显示灰色的 NullValuePrompt（点它即进入文本框）</summary>
+        void UpdatePrompt()
+        {
+            string text = Properties.NullValuePrompt;
+            bool show = !string.IsNullOrEmpty(text) && Box.TextLength == 0 && (Properties.ShowNullValuePromptWhenFocused || !Box.Focused);
+            if (prompt == null)
+            {
+                if (!show) return;
+                prompt = new LabelControl { AutoSizeMode = LabelAutoSizeMode.None, ForeColor = SystemColors.GrayText, TextAlign = ContentAlignment.MiddleLeft, UseMnemonic = false };
+                prompt.MouseDown += (s, e) => Box.Focus();
+                Controls.Add(prompt);
+            }
+            prompt.Text = text;
+            prompt.BackColor = Box.BackColor;
+            prompt.Bounds = new Rectangle(Box.Left + 2, Box.Top + 1, Math.Max(0, Box.Width - 4), Math.Max(0, Box.Height - 2));
+            prompt.Visible = show;
+            if (show) prompt.BringToFront();
         }
 
         internal TextBox Box { get { return (TextBox)Inner; } }
@@ -272,6 +314,7 @@ namespace DevExpress.XtraEditors
             Box.UseSystemPasswordChar = p.UseSystemPasswordChar;
             if (p.MaxLength > 0) Box.MaxLength = p.MaxLength;
             base.OnPropertiesChanged();
+            UpdatePrompt();
         }
 
         /// <summary>文字是否可以直接输入</summary>
@@ -293,6 +336,7 @@ namespace DevExpress.XtraEditors
                 lockUpdate++;
                 try { OnUserText(Box.Text); } finally { lockUpdate--; }
             }
+            UpdatePrompt();
             OnTextChanged(EventArgs.Empty);
         }
 
@@ -808,6 +852,9 @@ namespace DevExpress.XtraEditors
             try { SetEditValue(Properties.GetValue(Check.CheckState)); } finally { lockUpdate--; }
             RaiseStateEvents();
         }
+
+        /// <summary>勾选框的高度：字体高 + 上下边距</summary>
+        internal override int AutoHeightValue { get { return Properties.AutoHeight ? Font.Height + 6 : 0; } }
 
         CheckBox Check { get { return (CheckBox)Inner; } }
         internal override Control CreateInner() { return new CheckBox { Text = "Check" }; }

@@ -19,11 +19,13 @@ namespace DevExpress.XtraEditors.Repository
     /// <summary>编辑器的属性集；独立使用时（表格列、工具条）由宿主转发事件</summary>
     public class RepositoryItem : Component, ISupportInitialize
     {
-        bool readOnly;
+        bool readOnly, autoHeight = true;
         string nullText = "";
 
+        public RepositoryItem() { Appearance.Changed += (s, e) => OnPropertiesChanged(); }
         public string Name { get; set; }
-        public bool AutoHeight { get; set; } = true;
+        /// <summary>编辑器高度按字体自动算出（设计器里的高度不用）</summary>
+        public bool AutoHeight { get { return autoHeight; } set { autoHeight = value; OnPropertiesChanged(); } }
         public BorderStyles BorderStyle { get; set; }
         public DefaultBoolean AllowNullInput { get; set; } = DefaultBoolean.Default;
         public AppearanceObject Appearance { get; } = new AppearanceObject();
@@ -63,8 +65,10 @@ namespace DevExpress.XtraEditors.Repository
         bool useSystemPasswordChar;
         int maxLength;
 
+        string nullValuePrompt;
         public MaskProperties Mask { get; } = new MaskProperties();
-        public string NullValuePrompt { get; set; }
+        /// <summary>值为空时编辑器里显示的灰色提示</summary>
+        public string NullValuePrompt { get { return nullValuePrompt; } set { nullValuePrompt = value; OnPropertiesChanged(); } }
         public bool NullValuePromptShowForEmptyValue { get; set; }
         public bool ShowNullValuePromptWhenFocused { get; set; }
         public bool UseSystemPasswordChar { get { return useSystemPasswordChar; } set { useSystemPasswordChar = value; OnPropertiesChanged(); } }
@@ -72,7 +76,10 @@ namespace DevExpress.XtraEditors.Repository
         public bool ValidateOnEnterKey { get; set; }
     }
 
-    public class RepositoryItemMemoEdit : RepositoryItemTextEdit { }
+    public class RepositoryItemMemoEdit : RepositoryItemTextEdit
+    {
+        public RepositoryItemMemoEdit() { AutoHeight = false; }
+    }
 
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
     {

@@ -234,10 +234,11 @@ namespace DevExpress.XtraLayout
 
         protected override void OnCreateControl() { base.OnCreateControl(); PerformLayout(); }
 
+        /// <summary>有了句柄（在界面线程上显示时）才排：程序在后台线程上构造窗体，Mono 的文字测量不能与界面线程同时进行。</summary>
         protected override void OnLayout(LayoutEventArgs levent)
         {
             base.OnLayout(levent);
-            if (updateCount > 0 || root == null) return;
+            if (updateCount > 0 || root == null || !IsHandleCreated) return;
             groupFrames.Clear();
             Rectangle r = DisplayRectangle;
             LayoutGroup(root, root.Padding.Deflate(r), true);

@@ -27,8 +27,6 @@ namespace WaitForm_SetDescription
             lbl.TextAlign = ContentAlignment.MiddleCenter;
             lbl.Text = "正在加载，请稍候...";
             this.Controls.Add(lbl);
-            // 先建窗口句柄，后台线程调用时可转到界面线程
-            this.CreateHandle();
         }
 
         public void ShowMessage()
@@ -54,8 +52,10 @@ namespace WaitForm_SetDescription
         {
             if (IsDisposed)
                 return;
-            if (InvokeRequired)
-                Invoke(action);
+            // 后台线程调用时经所属窗体转到界面线程（所属窗体可能在后台线程构造，本窗口句柄不在构造时建）
+            Control ui = owner != null && owner.IsHandleCreated ? (Control)owner : this;
+            if (ui.IsHandleCreated && ui.InvokeRequired)
+                ui.Invoke(action);
             else
                 action();
         }

@@ -654,6 +654,8 @@ namespace SelsaRo.U8.OrderCenter.Portal.CommonMethod
         /// 解析返回的数据
         /// </summary>
         /// <param name="httpReturnStr"></param>
+        // 各组的请求在线程池的多个线程上返回，逐个解析，免得并发写集合时丢结果
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private void ResovleReturnMsg(String httpReturnStr)
         {
             Type mt = MethodInfo.GetCurrentMethod().DeclaringType;
@@ -724,6 +726,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.CommonMethod
         /// 解析退货单从OMS下载过来的结果
         /// </summary>
         /// <param name="httpReturnStr"></param>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private void ResovleReturnMsgForRefund(String httpReturnStr)
         {
             Type mt = MethodInfo.GetCurrentMethod().DeclaringType;

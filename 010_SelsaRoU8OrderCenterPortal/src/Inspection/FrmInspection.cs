@@ -590,7 +590,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.Inspection
                 // scan and sets FliterError, so the caller clears both grids.
                 for (int j = 0; j < dtHeadData.Rows.Count; j++)
                 {
-                    if (dtHeadData.Rows[j]["cShipMode"].ToString() != EnumShipMode.企业.ToString())
+                    if (dtHeadData.Rows[j]["cShipMode"].ToString() != EnumShipMode.企业发货.ToString())
                     {
                         expectionEnum = ExpectionEnum.FliterError;
                         throw new Exception("非企业发货模式的订单，无法验货！");

@@ -53,7 +53,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.Inspection
             txtScan.Text = "";
         }
 
-        //清除拣货数据，每单的结果写入result列
+        //清除拣货数据，每单的结果按发货单号写入result列
         private void btnClear_Click(object sender, EventArgs e)
         {
             List<string> idList = new List<string>();
@@ -70,7 +70,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.Inspection
             maps.AddRange(msg.data.errorList ?? new List<ExternalMap>());
             foreach (ExternalMap map in maps)
             {
-                foreach (DataRow dr in dtHeadData.Select(string.Format("id='{0}'", map.id)))
+                foreach (DataRow dr in dtHeadData.Select(string.Format("cshipcode='{0}'", map.id)))
                     dr["result"] = map.msg;
             }
             gridControl1.RefreshDataSource();

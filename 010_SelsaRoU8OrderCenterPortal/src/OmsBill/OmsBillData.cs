@@ -145,6 +145,8 @@ namespace SelsaRo.U8.OrderCenter.Portal.OmsBill
                         bilno = "ec_refundorderJDlist";
                         break;
                     case CommonCls.Enum.enumCardType.WeightList:
+                    case CommonCls.Enum.enumCardType.enum_weight:
+                    case CommonCls.Enum.enumCardType.CardTypeOrder:
                         bilno = "ec_TradeWeightList";
                         break;
 

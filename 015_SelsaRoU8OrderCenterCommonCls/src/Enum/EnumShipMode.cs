@@ -5,7 +5,6 @@ namespace SelsaRo.U8.OrderCenter.CommonCls.Enum
     /// </summary>
     public enum EnumShipMode
     {
-        企业,
         企业发货
     }
 }

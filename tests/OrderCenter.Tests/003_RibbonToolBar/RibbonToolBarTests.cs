@@ -20,6 +20,7 @@ namespace OrderCenter.Tests.RibbonToolBarPart
         {
             var bar = new RibbonToolBar { cFormCode = "NewEB1020", enumType = "tradeaudit", authCodes = new List<string>() };
             var clicked = new List<string>();
+            bar.CreateControl();
             bar.ItemCommonClick += (s, e) => clicked.Add(e.Item.Name.ToLower());
             bar.InitMenu();
             Button(bar, "bizaudit").PerformClick();
@@ -37,6 +38,7 @@ namespace OrderCenter.Tests.RibbonToolBarPart
         {
             var bar = new RibbonToolBar { cFormCode = "NewEB1046", enumType = "RefundSourceDoc", bAdmin = admin };
             bar.authCodes = code == null ? null : new List<string> { code };
+            bar.CreateControl();
             bar.InitMenu();
             Assert.Equal(enabled, Button(bar, "colset").Enabled);
             Assert.NotNull(Button(bar, "refundmatch"));

@@ -97,7 +97,7 @@ namespace OrderCenter.Tests.Portal
                 s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[{\"cGroupCode\":\"c\",\"containers\":[{\"cGroupCode\":\"ec_tradeorder_head\",\"controls\":[" + Ctl1
                     + "]}]},{\"cGroupCode\":\"ec_tradeorder_body_page_base_data\",\"controls\":[" + Ctl1 + "]}]}}}}";
                 s.Replies["/billoperation/getExamOrder"] = "[\"11\"]";
-                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{\"id\":\"11\",\"pubts\":\"p\",\"cShipMode\":\"企业\",\"sys_Status\":\"bizapprove\",\"isHold\":\"0\",\"isClosed\":\"0\",\"dinspectstatus\":\"0\",\"tradeorderDetail\":["
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{\"id\":\"11\",\"pubts\":\"p\",\"cShipMode\":\"企业发货\",\"sys_Status\":\"bizapprove\",\"isHold\":\"0\",\"isClosed\":\"0\",\"dinspectstatus\":\"0\",\"tradeorderDetail\":["
                     + "{\"id\":\"21\",\"parentid\":\"11\",\"product_skucode\":\"SKU1\",\"num\":\"2\",\"batch\":\"false\",\"realProductAttribute\":\"1\"},"
                     + "{\"id\":\"22\",\"parentid\":\"11\",\"product_skucode\":\"SKU2\",\"barCode\":\"692\",\"num\":\"1\",\"batch\":\"false\",\"realProductAttribute\":\"1\"}]}}";
                 s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"验货成功\"}";

@@ -29,9 +29,10 @@ namespace OrderCenter.Tests.PopDevRefCtrlTests
             return s;
         }
 
-        /// <summary>Clicks the bar button with this caption, as a user would.</summary>
+        /// <summary>Clicks the bar button with this caption, as a user would (bars are built once their window exists).</summary>
         public static bool Click(Control c, string caption)
         {
+            CreateHandles(c);
             foreach (Control ch in c.Controls)
             {
                 if (ch is ToolStrip)
@@ -40,6 +41,12 @@ namespace OrderCenter.Tests.PopDevRefCtrlTests
                 if (Click(ch, caption)) return true;
             }
             return false;
+        }
+
+        static void CreateHandles(Control c)
+        {
+            if (c.Handle != IntPtr.Zero)
+                foreach (Control ch in c.Controls) CreateHandles(ch);
         }
 
         [Fact]

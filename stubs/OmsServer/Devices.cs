@@ -1,0 +1,54 @@
+// 替身(stand-in)：订单中心服务中验货屏幕另加的接口：验货明细的栏目（/bill/vouchdetail 的验货单据）、分拣验货清除拣货数据。
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace OmsServer
+{
+    public partial class Server
+    {
+        partial void RegisterDeviceScreens()
+        {
+            Handler detail = routes["/bill/vouchdetail"];
+            routes["/bill/vouchdetail"] = r => S(r.Json["billnum"]).Contains("inspection") ? InspectionDetail(detail(r)) : detail(r);
+            routes["/billoperation/SortingInspectionCleacPickMsg"] = ClearPick;
+        }
+
+        /// <summary>
+        /// 验货明细行：parentid 为订单，product_skucode 为商品编码，realProductAttribute 1 为实物商品（要逐件验）
+        /// </summary>
+        static string InspectionDetail(string reply)
+        {
+            JObject o = JObject.Parse(reply);
+            JObject b = o["data"] as JObject;
+            foreach (JObject line in (b?["tradeOrderDetail"] ?? new JArray()).Children<JObject>())
+            {
+                line["parentid"] = b["id"];
+                line["product_skucode"] = line["citemcode"];
+                line["realProductAttribute"] = "1";
+            }
+            return Json(o);
+        }
+
+        /// <summary>
+        /// 分拣验货后清除订单的拣货数据（拣货单打印状态）；externalData 为订单id数组，结果按发货单号列出
+        /// </summary>
+        string ClearPick(Req r)
+        {
+            JArray success = new JArray(), error = new JArray();
+            foreach (string id in (r.Json["externalData"] ?? new JArray()).Select(S))
+            {
+                JObject b = FindBill(id);
+                if (b == null)
+                {
+                    error.Add(new JObject(new JProperty("result", "false"), new JProperty("msg", "订单不存在"), new JProperty("id", id)));
+                    continue;
+                }
+                b["cPickPrintStatus"] = "0";
+                b["pubts"] = NewPubts();
+                OpLog(b, "清除拣货数据", UserName(r), "");
+                success.Add(new JObject(new JProperty("result", "true"), new JProperty("msg", "已清除拣货数据"), new JProperty("id", F(b, "cshipcode"))));
+            }
+            return Ok(new JObject(new JProperty("successList", success), new JProperty("errorList", error)), "清除成功" + success.Count + "单，失败" + error.Count + "单");
+        }
+    }
+}
