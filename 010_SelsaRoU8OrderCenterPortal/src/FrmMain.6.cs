@@ -490,6 +490,7 @@ namespace SelsaRo.U8.OrderCenter.Portal {
             this.Load += new System.EventHandler(this.FrmDemo_Loadref);
             this._loadingShow = new Loading(this);
             DataTable dt = new DataTable();
+            this.InsertIds = new List<string>();
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
             #region
             // Detaching the popup handler and clearing the context menu leaves this variant with

@@ -3,6 +3,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Threading;
 using System.Windows.Forms;
 using DevExpress.Utils;
 
@@ -20,17 +21,81 @@ namespace DevExpress.XtraEditors
     {
     }
 
+    /// <summary>
+    /// Mono's text measuring (libgdiplus over pango) is not safe on two threads at once. The code builds
+    /// forms on worker threads (the portal preloads its lists on BackgroundWorkers) while the UI thread
+    /// lays out and paints: a worker that builds a form waits for the other builders and holds the UI
+    /// thread at its message loop until the worker's work item ends.
+    /// </summary>
+    static class FormBuildGate
+    {
+        class Hold { public Thread Owner; public int Depth; public readonly ManualResetEventSlim Done = new ManualResetEventSlim(); }
+
+        static readonly object builders = new object();
+        static readonly AsyncLocal<Hold> held = new AsyncLocal<Hold>(Changed);
+        static Thread uiThread;
+        static Control ui;
+        static bool uiLoopRuns;
+
+        public static void Enter()
+        {
+            if (uiThread == null)
+            {
+                uiThread = Thread.CurrentThread;
+                ui = new Control();
+                IntPtr handle = ui.Handle;
+                Application.Idle += delegate { if (Thread.CurrentThread == uiThread) uiLoopRuns = true; };
+                return;
+            }
+            if (Thread.CurrentThread == uiThread || !uiLoopRuns || held.Value != null && held.Value.Owner == Thread.CurrentThread)
+                return;
+            Monitor.Enter(builders);
+            Hold hold = new Hold { Owner = Thread.CurrentThread, Depth = new System.Diagnostics.StackTrace().FrameCount };
+            ManualResetEventSlim parked = new ManualResetEventSlim();
+            ui.BeginInvoke((MethodInvoker)delegate { parked.Set(); hold.Done.Wait(); });
+            parked.Wait();
+            held.Value = hold;
+        }
+
+        // the work item ends: its thread goes back to the context it started with, below the frame that built
+        // the form (callbacks run inside the work item, e.g. of a web request, switch contexts further up)
+        static void Changed(AsyncLocalValueChangedArgs<Hold> e)
+        {
+            Hold hold = e.PreviousValue;
+            if (e.ThreadContextChanged && e.CurrentValue == null && hold != null && hold.Owner == Thread.CurrentThread
+                && new System.Diagnostics.StackTrace().FrameCount < hold.Depth)
+            {
+                hold.Done.Set();
+                Monitor.Exit(builders);
+            }
+        }
+    }
+
     /// <summary>外观改动即套用到窗体（底色、前景色、字体）。</summary>
     public class XtraForm : Form
     {
-        public XtraForm() { Appearance.Changed += (s, e) => Appearance.ApplyTo(this); }
+        public XtraForm() { FormBuildGate.Enter(); Appearance.Changed += (s, e) => Appearance.ApplyTo(this); }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public FormBorderEffect FormBorderEffect { get; set; }
+
+        /// <summary>
+        /// A modal form disposed inside its own ShowDialog (the wait dialogs: DialogResult set, then Dispose) would
+        /// leave Mono's dialog loop waiting for a window that is gone: it is disposed once the loop has hidden it.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Modal && Visible)
+            {
+                VisibleChanged += delegate { if (!Visible && !IsDisposed) BeginInvoke((MethodInvoker)Dispose); };
+                return;
+            }
+            base.Dispose(disposing);
+        }
     }
 
     public class XtraUserControl : UserControl
     {
-        public XtraUserControl() { Appearance.Changed += (s, e) => Appearance.ApplyTo(this); }
+        public XtraUserControl() { FormBuildGate.Enter(); Appearance.Changed += (s, e) => Appearance.ApplyTo(this); }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
     }
 

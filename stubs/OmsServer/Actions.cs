@@ -1,5 +1,5 @@
 // 替身(stand-in)：订单中心服务的单据操作（/billoperation/*）、下载与日志（/switch/*、/uiBind/queryErrorLogs）。
-// 操作表 data/actions.json：操作 -> 名称、前置条件 pre [字段, 允许值, 提示]、要改的字段 set、做法 do（remove/copy/merge/add/weight）。
+// 操作表 data/actions.json：操作 -> 名称、前置条件 pre [字段, 允许值, 提示]、要改的字段 set、做法 do（remove/copy/merge/add/weight；订单屏幕的 gift/goods/split/large 见 Orders.cs）。
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -123,7 +123,7 @@ namespace OmsServer
             {
                 string id = F(item, "id");
                 JObject b = FindBill(id);
-                string error = b == null ? "单据" + id + "不存在或已被删除" : Check(b, def, item);
+                string error = b == null ? "单据" + id + "不存在或已被删除" : Check(b, def, item) ?? Work(b, def, item, r, insertIds);
                 if (error != null)
                 {
                     errors.Add(error);

@@ -106,7 +106,8 @@ namespace OmsServer
         }
 
         /// <summary>
-        /// 栏目定义 [字段, 标题, 宽度, {enum,type,ref,hide,edit,sum}] 展开为控件，叠加用户的栏目设置
+        /// 栏目定义 [字段, 标题, 宽度, {enum,type,ref,ret,hide,edit,sum}] 展开为控件，叠加用户的栏目设置；
+        /// enum 为枚举名或枚举对象，ret 为参照带回的字段（栏目 -> 参照列）
         /// </summary>
         JArray Controls(string colsName, string billnum, string group, JObject user, int groupId)
         {
@@ -132,7 +133,7 @@ namespace OmsServer
                     new JProperty("bNeedSum", opt["sum"] == null ? "false" : "true"),
                     new JProperty("cSubId", "EC"),
                     new JProperty("bEnum", opt["enum"] == null ? "false" : "true"),
-                    new JProperty("cEnumString", opt["enum"] == null ? "" : columns["enums"][S(opt["enum"])].ToString(Newtonsoft.Json.Formatting.None)),
+                    new JProperty("cEnumString", opt["enum"] == null ? S(opt["ret"]) : (opt["enum"] as JObject ?? columns["enums"][S(opt["enum"])]).ToString(Newtonsoft.Json.Formatting.None)),
                     new JProperty("cControlType", opt["type"] == null ? (opt["enum"] == null ? "Input" : "cmbox") : S(opt["type"])),
                     new JProperty("cRefType", S(opt["ref"])),
                     new JProperty("bCanModify", opt["edit"] == null ? "false" : "true"),

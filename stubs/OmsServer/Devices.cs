@@ -1,4 +1,6 @@
-// 替身(stand-in)：订单中心服务中验货屏幕另加的接口：验货明细的栏目（/bill/vouchdetail 的验货单据）、分拣验货清除拣货数据。
+// 替身(stand-in)：订单中心服务中验货屏幕另加的接口：验货明细的栏目（/bill/vouchdetail 的验货单据）、分拣验货清除拣货数据；
+// 处理日志列表按日志屏幕的筛选键查询。
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -11,6 +13,37 @@ namespace OmsServer
             Handler detail = routes["/bill/vouchdetail"];
             routes["/bill/vouchdetail"] = r => S(r.Json["billnum"]).Contains("inspection") ? InspectionDetail(detail(r)) : detail(r);
             routes["/billoperation/SortingInspectionCleacPickMsg"] = ClearPick;
+            Handler logs = routes["/uiBind/queryErrorLogs"];
+            routes["/uiBind/queryErrorLogs"] = r => LogRows(logs(LogFilter(r)));
+        }
+
+        /// <summary>
+        /// 日志屏幕的筛选键（tids、actions、startTime、endTime、errInfo、shop）换成日志的字段
+        /// </summary>
+        static Req LogFilter(Req r)
+        {
+            Dictionary<string, string> names = new Dictionary<string, string> { { "tids", "tid" }, { "actions", "action" }, { "startTime", "beginDate" }, { "endTime", "endDate" }, { "errInfo", "errmsg" } };
+            JObject p = Arg(r, "externalData") as JObject;
+            if (p != null)
+            {
+                r.Json["externalData"] = new JObject(p.Properties().Select(x => new JProperty(names.ContainsKey(x.Name) ? names[x.Name] : x.Name, x.Value)));
+            }
+            return r;
+        }
+
+        /// <summary>
+        /// 日志行的处理时间 time（列表按它排序）
+        /// </summary>
+        static string LogRows(string reply)
+        {
+            JObject o = JObject.Parse(reply);
+            JArray rows = JArray.Parse(S(o["data"]));
+            foreach (JObject row in rows.Children<JObject>())
+            {
+                row["time"] = row["dtime"];
+            }
+            o["data"] = Json(rows);
+            return Json(o);
         }
 
         /// <summary>

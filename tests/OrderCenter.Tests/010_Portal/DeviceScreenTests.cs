@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using OrderCenter.Tests.HttpHelperTests;
 using SelsaRo.U8.OrderCenter.CommonCls;
 using SelsaRo.U8.OrderCenter.CommonCls.Enum;
+using SelsaRo.U8.OrderCenter.Portal;
 using SelsaRo.U8.OrderCenter.Portal.CloudPrint;
 using SelsaRo.U8.OrderCenter.Portal.Inspection;
 using SelsaRo.U8.OrderCenter.Portal.Weight;
@@ -77,6 +78,68 @@ namespace OrderCenter.Tests.Portal
                 Assert.Contains("\"lastExpressCode\":\"L3\",\"expressCode\":\"L4\"", s.Requests["/billoperation/checkRepeatOrder"]);
                 Assert.Equal("订单商品不相同，无法批量称重！", Ctl(f, "lblTips").Text);
                 Assert.False(s.Requests.ContainsKey("/billoperation/doaction"));
+            }
+        }
+
+        [Fact]
+        public void UnknownWaybillIsReportedAndNothingPosted()
+        {
+            using (var s = new LocalServer())
+            using (var f = new FrmWeight())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/list"] = "{\"code\":200,\"data\":{\"recordCount\":0,\"recordList\":[]}}";
+                Call(f, "SearchbyExpressNo", "NO1");
+                Assert.Equal("未查询相应的快递信息！", Ctl(f, "lblTips").Text);
+                Assert.False(s.Requests.ContainsKey("/billoperation/doaction"));
+            }
+        }
+
+        [Fact]
+        public void HomePageShowsServerCountsAndOpensTheChosenList()
+        {
+            using (var s = new LocalServer())
+            using (var f = new FrmIndexNew())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"\",\"data\":\"{\\\"unAuditCount\\\":\\\"3\\\",\\\"holdCount\\\":\\\"2\\\"}\"}";
+                string opened = null;
+                f.WaitDoToCardHandleEvent += (name, dic) => opened = name;
+                f.Show();
+                Assert.Contains("\"action\":\"getIndexData\"", s.Requests["/billoperation/doaction"]);
+                Control audit = null;
+                foreach (Control g in f.Controls)
+                    foreach (Control flow in g.Controls)
+                        foreach (Control l in flow.Controls)
+                        {
+                            if (l.Text == "订单待客审（3）") audit = l;
+                            if (l.Text.StartsWith("挂起订单")) Assert.Equal("挂起订单（2）", l.Text);
+                        }
+                Assert.NotNull(audit);
+                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(audit, new object[] { EventArgs.Empty });
+                Assert.Equal("unapprove", opened);
+            }
+        }
+
+        [Fact]
+        public void LogListLoadsTheLogsNewestFirst()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[{\"cGroupCode\":\"l\",\"controls\":["
+                    + Ctl1 + ",{\"cName\":\"time\",\"cCaption\":\"时间\",\"bShowIt\":true,\"bEnum\":false,\"iColWidth\":90}]}]}}}}";
+                s.Replies["/uiBind/queryErrorLogs"] = "{\"code\":200,\"message\":\"\",\"data\":\"[{\\\"tid\\\":\\\"T1\\\",\\\"time\\\":\\\"2024-05-20 10:00:00\\\"},{\\\"tid\\\":\\\"T2\\\",\\\"time\\\":\\\"2024-05-21 10:00:00\\\"}]\"}";
+                using (var f = new FrmFilterList(new SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper()))
+                {
+                    f.InitListPara(EnumListType.日志, "1=2");
+                    f.Show();
+                    Assert.Contains("\"billnum\":\"ErrorLog_ListColumns\"", s.Requests["/bill/getview"]);
+                    Assert.Contains("/uiBind/queryErrorLogs", string.Join(",", s.Requests.Keys));
+                    var rows = ((System.Data.DataTable)typeof(FrmFilterList).GetField("dtBodyData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f)).DefaultView;
+                    Assert.Equal(2, rows.Count);
+                    Assert.Equal("T2", rows[0]["tid"]);
+                }
             }
         }
 

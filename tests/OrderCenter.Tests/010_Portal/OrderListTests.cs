@@ -111,5 +111,142 @@ namespace OrderCenter.Tests.Portal
                 Assert.Contains("订单已挂起，不能删除", Delete(s, 10, "1", "2"));
             }
         }
+
+        const string BodyView = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[{\"cGroupCode\":\"ec_tradeorder_body_page_base_data\",\"controls\":[{\"cName\":\"product_code\",\"cItemName\":\"product_code\",\"cShowCaption\":\"商品编码\",\"iOrder\":\"1\",\"iColWidth\":\"80\",\"bShowIt\":\"true\",\"bEnum\":\"false\",\"cEnumString\":\"\"}]}]}}}}";
+
+        /// <summary>An order list holding these ticked orders (id, pubts, selcol); message boxes and dialogs are closed and their texts or types kept in seen.</summary>
+        static FrmMain List(List<string> seen, out Timer t, params string[] ids)
+        {
+            var found = seen;
+            t = new Timer { Interval = 100 };
+            t.Tick += (o, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    found.Add(f.GetType().Name == "MessageBoxForm" ? (string)f.GetType().GetField("msgbox_text", Any).GetValue(f) : f.GetType().Name);
+                    f.Close();
+                }
+            };
+            t.Start();
+            var frm = new FrmMain(enumCardType.tradelist);
+            var table = new DataTable();
+            foreach (string c in new[] { "id", "pubts", "selcol" }) table.Columns.Add(c);
+            foreach (string id in ids) table.Rows.Add(id, "ts" + id, "1");
+            typeof(FrmMain).GetField("listTable", Any).SetValue(frm, table);
+            ((DevExpress.XtraGrid.GridControl)typeof(FrmMain).GetField("gridControl1", Any).GetValue(frm)).DataSource = table;
+            return frm;
+        }
+
+        /// <summary>Runs the list's pre-save check and save for the simple-list rows, as FrmSimpleList's 确定 does; returns the check's verdict.</summary>
+        static bool Save(FrmMain frm, EnumListType type, DataTable rows)
+        {
+            frm.enumListType = type;
+            bool ok = true;
+            object[] a = { type, rows.DefaultView, "<root><splitstyle></splitstyle></root>", ok };
+            typeof(FrmMain).GetMethod("Frm_eventSaveCheck", Any).Invoke(frm, a);
+            if (!(bool)a[3]) return false;
+            var ds = new DataSet();
+            DataTable current = rows.Copy();
+            current.TableName = "Current";
+            ds.Tables.Add(current);
+            string json = (string)typeof(FrmSimpleList).GetMethod("GetSaveJson", Any).Invoke(new FrmSimpleList(), new object[] { ds, type });
+            typeof(FrmMain).GetMethod("Frm_eventSaveClicked", Any).Invoke(frm, new object[] { json, "", "<root/>", true });
+            Application.DoEvents();
+            return true;
+        }
+
+        [Fact]
+        public void HandSplitListRowsGoBackAsTradeSplitOfTheTickedLines()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = BodyView;
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{}}";
+                s.Replies["/uiBind/tradeSplitByHand"] = "{\"code\":200,\"data\":\"[{\\\"selcol\\\":\\\"False\\\",\\\"autoid\\\":\\\"5001\\\",\\\"citemcode\\\":\\\"BD-001\\\",\\\"iorinum\\\":\\\"1\\\",\\\"isplitnum\\\":\\\"0\\\",\\\"iresnum\\\":\\\"1\\\",\\\"csplitkey\\\":\\\"1\\\"},{\\\"selcol\\\":\\\"False\\\",\\\"autoid\\\":\\\"5002\\\",\\\"citemcode\\\":\\\"BD-002\\\",\\\"iorinum\\\":\\\"2\\\",\\\"isplitnum\\\":\\\"0\\\",\\\"iresnum\\\":\\\"2\\\",\\\"csplitkey\\\":\\\"1\\\"}]\"}";
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"[{\\\"code\\\":\\\"200\\\",\\\"actionName\\\":\\\"拆单\\\",\\\"isShowMsg\\\":true,\\\"failCount\\\":\\\"0\\\",\\\"successCount\\\":\\\"1\\\",\\\"externalMap\\\":{\\\"insertIds\\\":[\\\"90001\\\"]}}]\"}";
+                DataTable tpl = null, rows = null;
+                ListFormServices.SetTemplateAndData(EnumListType.手工拆单, "101", ref tpl, ref rows, false, 1);
+                Assert.Contains("\"ids\":\"101\"", s.Requests["/uiBind/tradeSplitByHand"]);
+                var seen = new List<string>();
+                Timer t;
+                FrmMain frm = List(seen, out t, "101");
+                using (t)
+                {
+                    typeof(FrmMain).GetField("_ids", Any).SetValue(frm, "101");
+                    typeof(FrmMain).GetField("partPubtsDic", Any).SetValue(frm, new Dictionary<string, string> { { "101", "ts101" } });
+                    // 全部拆走、原单不剩商品：拒绝
+                    rows.Rows[0]["selcol"] = "True"; rows.Rows[0]["isplitnum"] = "1"; rows.Rows[0]["iresnum"] = "0";
+                    rows.Rows[1]["selcol"] = "True"; rows.Rows[1]["isplitnum"] = "2"; rows.Rows[1]["iresnum"] = "0";
+                    Assert.False(Save(frm, EnumListType.手工拆单, rows));
+                    rows.Rows[0]["selcol"] = "False"; rows.Rows[0]["isplitnum"] = "0"; rows.Rows[0]["iresnum"] = "1";
+                    rows.Rows[1]["isplitnum"] = "1"; rows.Rows[1]["iresnum"] = "1";
+                    Assert.True(Save(frm, EnumListType.手工拆单, rows));
+                }
+                Assert.Contains("拆分后原单必须保留一行商品且剩余数量大于等于1，请检查!", seen);
+                Assert.Contains(seen, m => m.Contains("拆单1张成功"));
+                JObject b = Body(s, "/billoperation/doaction");
+                Assert.Equal("tradeSplit", (string)b["action"]);
+                Assert.Equal("ts101", (string)b["partParam"]["101"]);
+                JObject split = JObject.Parse((string)b["externalData"]);
+                Assert.Equal("BD-002", (string)split["goods"].Single()["code"]);
+                Assert.Equal("1", (string)split["goods"].Single()["splitQuantity"]);
+                Assert.Equal(new[] { "90001" }, (List<string>)typeof(FrmMain).GetProperty("InsertIds", Any).GetValue(frm));
+            }
+        }
+
+        [Fact]
+        public void HandMergeTakesOneMainOrderAndPostsAllListedOrders()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = BodyView;
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{}}";
+                s.Replies["/billoperation/combineByHand"] = "{\"code\":200,\"message\":\"合单成功：2张订单并入订单T1\",\"data\":null}";
+                var rows = new DataTable();
+                foreach (string c in new[] { "selcol", "autoid", "tid", "cshiplot" }) rows.Columns.Add(c);
+                rows.Rows.Add("True", "101", "T1", "");
+                rows.Rows.Add("True", "103", "T3", "");
+                var seen = new List<string>();
+                Timer t;
+                FrmMain frm = List(seen, out t, "101", "103");
+                using (t)
+                {
+                    typeof(FrmMain).GetField("partPubtsDic", Any).SetValue(frm, new Dictionary<string, string> { { "101", "ts101" }, { "103", "ts103" } });
+                    Assert.False(Save(frm, EnumListType.手工合并, rows));
+                    rows.Rows[1]["selcol"] = "False";
+                    Assert.True(Save(frm, EnumListType.手工合并, rows));
+                }
+                Assert.Equal(new[] { "手工合并只能选择一张主订单，请检查!", "合单成功：2张订单并入订单T1" }, seen);
+                JObject b = Body(s, "/billoperation/combineByHand");
+                Assert.Equal("101", (string)b["id"]);
+                Assert.Equal("101,103", (string)b["ids"]);
+                Assert.Equal("ts103", (string)b["partParam"]["103"]);
+            }
+        }
+
+        [Fact]
+        public void LogisticTraceShowsTheFailedReasonOrOpensTheTrace()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = BodyView;
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{}}";
+                var seen = new List<string>();
+                Timer t;
+                FrmMain frm = List(seen, out t, "109");
+                using (t)
+                {
+                    s.Replies["/uiBind/trackQuery"] = "{\"code\":200,\"data\":{\"trackdata\":{\"Success\":\"false\",\"Reason\":\"快递单号YT1暂无物流轨迹\"}}}";
+                    typeof(FrmMain).GetMethod("tradeLogisticTrace", Any).Invoke(frm, null);
+                    s.Replies["/uiBind/trackQuery"] = "{\"code\":200,\"data\":{\"trackdata\":{\"Success\":\"true\",\"Traces\":[{\"AcceptTime\":\"2024-05-22 18:30:02\",\"AcceptStation\":\"已发货\"}]}}}";
+                    typeof(FrmMain).GetMethod("tradeLogisticTrace", Any).Invoke(frm, null);
+                }
+                Assert.Equal(new[] { "快递单号YT1暂无物流轨迹", "FrmExpressTrack" }, seen);
+                Assert.Equal("109", (string)Body(s, "/uiBind/trackQuery")["ids"]);
+            }
+        }
     }
 }
