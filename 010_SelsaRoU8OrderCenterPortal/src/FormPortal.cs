@@ -1242,6 +1242,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 //已发货未上传
                 FrmMain frmCard1 = new FrmMain(enumCardType.ShippedDoc);
                 frmCard1.InitForm(Helper, enumCardType.ShippedDoc, "EB07", "eb_tradelist_tradedeliver", "eb_view_tradelist_neweb", "eb_view_tradelist_neweb", "eb_view_orderlist_neweb", "zh-cn", OriUrl, "");
+                frmCard1.loadFrm();
                 XtraTabPage xTabPage2 = NewPage(frmCard1, "ShippedDoc", "已发货未上传");
                 ShowTwoTabControl(xTabPage1, xTabPage2, "订单发货", null, null);
             }
@@ -1253,6 +1254,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 FrmMain frmCard = new FrmMain(enumCardType.tradeship);
                 frmCard.InitForm(Helper, enumCardType.tradeship, "EB07", "eb_tradelist_tradedeliver", "eb_view_tradelist_neweb", "eb_view_tradelist_neweb",
                     "eb_view_orderlist_neweb", "zh-cn", OriUrl, "");
+                frmCard.loadFrm();
                 XtraTabPage xTabPage1 = NewPage(frmCard, "UnShippedDoc", "待发货");
                 //已发货未上传
                 FrmMain frmCard1 = new FrmMain(enumCardType.ShippedDoc);
@@ -1375,6 +1377,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 ConstClass.EnumCardType = enumCardType.tradeship;
                 FrmMain frmCard = new FrmMain(enumCardType.tradeship);
                 frmCard.InitForm(Helper, enumCardType.tradeship, "EB07", "eb_tradelist_tradedeliver", "eb_view_tradelist_neweb", "eb_view_tradelist_neweb", "eb_view_orderlist_neweb", "zh-cn", OriUrl, "");
+                frmCard.loadFrm();
                 XtraTabPage xTabPage1 = NewPage(frmCard, "UnShippedDoc", "待发货");
                 //已发货未上传
                 FrmMain frmCard1 = new FrmMain(enumCardType.ShippedDoc);

@@ -487,7 +487,6 @@ namespace SelsaRo.U8.OrderCenter.Portal {
         /// </summary>
         public FrmMain(enumCardType cardType) {
             InitializeComponent();
-            this.Load += new System.EventHandler(this.FrmDemo_Loadref);
             this._loadingShow = new Loading(this);
             DataTable dt = new DataTable();
             this.InsertIds = new List<string>();

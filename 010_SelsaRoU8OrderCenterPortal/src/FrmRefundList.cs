@@ -1122,7 +1122,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         private void RefundDownload()
         {
-            FrmDownLoading dlg = new FrmDownLoading(this.enumCardType);
+            // 下载窗口按平台认：天猫换货原单、京东售后原单、其余为退款单
+            FrmDownLoading dlg = new FrmDownLoading(this.enumCardType == enumCardType.TMexchange ? enumCardType.天猫换货 : this.enumCardType == enumCardType.refundsourceJD ? enumCardType.京东退款 : enumCardType.天猫退款);
             // Removing before adding keeps exactly one subscription to the refresh event.
             dlg.eventFrmDownloadReresh -= Frmdown_eventFrmDownloadReresh;
             dlg.eventFrmDownloadReresh += Frmdown_eventFrmDownloadReresh;

@@ -134,6 +134,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         frm_Voucher.WindowState = FormWindowState.Normal;
                         frm_Voucher.FormBorderStyle = FormBorderStyle.Fixed3D;
                         frm_Voucher.InitForm(m_HttpHelper, enumCardType.SOMain, "EB07", "eb_tradelist_tradeapprove", "eb_view_tradelist_neweb", "eb_view_tradelist_neweb", "eb_view_orderlist_neweb", "zh-cn", "", "");
+                        frm_Voucher.loadFrm();
                         frm_Voucher.WindowState = FormWindowState.Maximized;
                         frm_Voucher.ShowDialog();
                     }

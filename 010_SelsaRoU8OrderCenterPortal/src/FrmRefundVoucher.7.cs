@@ -113,7 +113,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             this.EB_RibbonControl.ShowCategoryInCaption = false;
             this.EB_RibbonControl.ShowDisplayOptionsMenuButton = DevExpress.Utils.DefaultBoolean.False;
             this.EB_RibbonControl.ShowExpandCollapseButton = DevExpress.Utils.DefaultBoolean.False;
-            this.EB_RibbonControl.ShowPageHeadersMode = DevExpress.XtraBars.Ribbon.ShowPageHeadersMode.Show;
+            this.EB_RibbonControl.ShowPageHeadersMode = DevExpress.XtraBars.Ribbon.ShowPageHeadersMode.Hide;
             this.EB_RibbonControl.ShowToolbarCustomizeItem = false;
             this.EB_RibbonControl.Size = new System.Drawing.Size(1140, 29);
             this.EB_RibbonControl.Toolbar.ShowCustomizeItem = false;

@@ -471,6 +471,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             fm.FormBorderStyle = FormBorderStyle.Fixed3D;
             fm.InitForm(http, enumCardType.Refund, "EB07", "eb_tradelist_tradeapprove", "eb_view_tradelist_neweb", "eb_view_tradelist_neweb", "eb_view_orderlist_neweb", "zh-cn",
                 "", "");
+            fm.loadFrm();
             // The form is maximized only after InitForm has finished with the normal window state.
             fm.WindowState = FormWindowState.Maximized;
             fm.ShowDialog();

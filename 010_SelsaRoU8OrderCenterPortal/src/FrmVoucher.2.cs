@@ -889,7 +889,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 // Orders that are business audited are always read-only. Otherwise the hold flag
                 // decides.
                 if (cardType == SelsaRo.U8.OrderCenter.CommonCls.Enum.enumCardType.enumOrder
-                    || cardType == SelsaRo.U8.OrderCenter.CommonCls.Enum.enumCardType.enumOrderIndex)
+                    || cardType == SelsaRo.U8.OrderCenter.CommonCls.Enum.enumCardType.enumOrderIndex
+                    || ConstClass.GetVoucherBillnum(cardType) == ConstClass.EcTradeBillAudit || ConstClass.GetVoucherBillnum(cardType) == ConstClass.EcTradeBillShip)
                 {
                   
                     if (isbizaudited.Trim() == "1") //如果是业务审核的单据 那么只显示 不允许修改

@@ -525,6 +525,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             dsform.WindowState = FormWindowState.Normal;
             dsform.FormBorderStyle = FormBorderStyle.Fixed3D;
             dsform.InitForm(_helper, Enum.enumCardType.relevanceTrade, "EB07", "eb_tradelist_tradeapprove", "eb_view_tradelist_neweb", "eb_view_tradelist_neweb", "eb_view_orderlist_neweb", "zh", "", "");
+            dsform.loadFrm();
             dsform.WindowState = FormWindowState.Maximized;
             dsform.ShowDialog();
         }

@@ -79,6 +79,27 @@ namespace DevExpress.XtraEditors
         public FormBorderEffect FormBorderEffect { get; set; }
 
         /// <summary>
+        /// Kept as a plain setting: Mono lays out no docked child of a form that sizes itself, and the forms here
+        /// that set it fill themselves with docked content anyway.
+        /// </summary>
+        public new bool AutoSize { get; set; }
+
+        /// <summary>
+        /// Under X a window is maximized by the window manager. Where none runs (a bare X server such as Xvfb),
+        /// a form that opens maximized is given the screen's working area itself (as a normal window: X reports
+        /// it so anyway).
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            if (TopLevel && WindowState == FormWindowState.Maximized && !X11.WindowManagerRuns())
+            {
+                WindowState = FormWindowState.Normal;
+                Bounds = Screen.FromControl(this).WorkingArea;
+            }
+            base.OnLoad(e);
+        }
+
+        /// <summary>
         /// A modal form disposed inside its own ShowDialog (the wait dialogs: DialogResult set, then Dispose) would
         /// leave Mono's dialog loop waiting for a window that is gone: it is disposed once the loop has hidden it.
         /// </summary>
@@ -90,6 +111,47 @@ namespace DevExpress.XtraEditors
                 return;
             }
             base.Dispose(disposing);
+        }
+    }
+
+    /// <summary>Whether an X window manager runs: it names its check window on the root window (_NET_SUPPORTING_WM_CHECK).</summary>
+    static class X11
+    {
+        static bool? runs;
+
+        [System.Runtime.InteropServices.DllImport("libX11")] static extern IntPtr XOpenDisplay(IntPtr name);
+        [System.Runtime.InteropServices.DllImport("libX11")] static extern int XCloseDisplay(IntPtr display);
+        [System.Runtime.InteropServices.DllImport("libX11")] static extern IntPtr XDefaultRootWindow(IntPtr display);
+        [System.Runtime.InteropServices.DllImport("libX11")] static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+        [System.Runtime.InteropServices.DllImport("libX11")] static extern int XFree(IntPtr data);
+        [System.Runtime.InteropServices.DllImport("libX11")]
+        static extern int XGetWindowProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr offset, IntPtr length, bool delete,
+            IntPtr reqType, out IntPtr actualType, out int actualFormat, out IntPtr items, out IntPtr bytesAfter, out IntPtr prop);
+
+        public static bool WindowManagerRuns()
+        {
+            if (runs.HasValue) return runs.Value;
+            runs = true;
+            if (Environment.OSVersion.Platform != PlatformID.Unix) return true;
+            try
+            {
+                IntPtr display = XOpenDisplay(IntPtr.Zero);
+                if (display == IntPtr.Zero) return true;
+                try
+                {
+                    IntPtr atom = XInternAtom(display, "_NET_SUPPORTING_WM_CHECK", true);
+                    IntPtr type, items = IntPtr.Zero, after, prop = IntPtr.Zero;
+                    int format;
+                    if (atom != IntPtr.Zero)
+                        XGetWindowProperty(display, XDefaultRootWindow(display), atom, IntPtr.Zero, (IntPtr)1, false, IntPtr.Zero,
+                            out type, out format, out items, out after, out prop);
+                    if (prop != IntPtr.Zero) XFree(prop);
+                    runs = items != IntPtr.Zero;
+                }
+                finally { XCloseDisplay(display); }
+            }
+            catch (Exception) { }
+            return runs.Value;
         }
     }
 

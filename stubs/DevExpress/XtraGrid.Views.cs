@@ -519,6 +519,8 @@ namespace DevExpress.XtraGrid.Views.Base
         internal void ToggleCheck(int rowHandle, GridColumn column, bool check)
         {
             RepositoryItemCheckEdit edit = (RepositoryItemCheckEdit)column.ColumnEdit;
+            // 点到的行先成为焦点行（处理程序按焦点行取数据）
+            FocusedRowHandle = rowHandle;
             if (inplaceCheck == null) inplaceCheck = new DevExpress.XtraEditors.CheckEdit();
             inplaceCheck.Checked = check;
             edit.RaiseCheckedChanged(inplaceCheck, EventArgs.Empty);
@@ -582,6 +584,10 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 return Edit.GetValue(true.Equals(formattedValue) || CheckState.Checked.Equals(formattedValue) ? CheckState.Checked : CheckState.Unchecked);
             }
+            // 勾选即写回数据源（ToggleCheck），编辑中的值始终是单元格的当前值：结束编辑（PostEditor）不会把点击前的值写回
+            public override object EditingCellFormattedValue { get { return Edit != null && Edit.GetCheckState(Value) == CheckState.Checked; } set { } }
+            public override object GetEditingCellFormattedValue(DataGridViewDataErrorContexts context) { return EditingCellFormattedValue; }
+            public override bool EditingCellValueChanged { get { return false; } set { } }
             protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex, DataGridViewElementStates elementState, object value, object formattedValue,
                 string errorText, DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
             {

@@ -35,6 +35,36 @@ namespace DevExpress.XtraTab
         internal XtraTabControl Owner;
         public DefaultBoolean ShowCloseButton { get; set; }
         public bool PageVisible { get { return pageVisible; } set { pageVisible = value; Owner?.SyncTabs(); } }
+
+        // 与 XtraTabControl 一样，页在显示时才取页面区域的大小：未显示的页不随标签控件改变大小，
+        // 显示时按最后给的大小排版（页里的控件因此在可见时收到 Resize）。
+        Rectangle? pendingBounds;
+
+        // 未放进标签控件、或还没取到页面区域大小的页（默认 200x100）不排版其中停靠的窗体，取到后再排版
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            if (Parent == null || pendingBounds.HasValue) return;
+            if (Parent is TabControl t && Visible && Bounds != t.DisplayRectangle) { Bounds = t.DisplayRectangle; return; }
+            base.OnLayout(levent);
+        }
+
+        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+        {
+            if (Parent != null && !Visible) { pendingBounds = new Rectangle(x, y, width, height); return; }
+            pendingBounds = null;
+            base.SetBoundsCore(x, y, width, height, specified);
+        }
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            if (Visible && pendingBounds.HasValue)
+            {
+                Rectangle r = pendingBounds.Value;
+                pendingBounds = null;
+                base.SetBoundsCore(r.X, r.Y, r.Width, r.Height, BoundsSpecified.All);
+            }
+            base.OnVisibleChanged(e);
+        }
     }
 
     public class XtraTabPageCollection : Collection<XtraTabPage>

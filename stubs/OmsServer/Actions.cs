@@ -561,14 +561,16 @@ namespace OmsServer
             string key = what == "trades" ? "tid" : "refund_id";
             string[] codes = (S(r.Json["tid"]) + "," + S(r.Json["RefundId"]) + "," + S(r.Json["disputeId"]) + "," + S(r.Json["serviceId"]))
                 .Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            //京东售后可按交易编号（orderId）下载
+            string[] orders = S(r.Json["orderId"]).Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
             string start = S(r.Json["startTime"]) + S(r.Json["applyTimeBegin"]), end = S(r.Json["endTime"]) + S(r.Json["applyTimeEnd"]);
             int inserted = 0, updated = 0;
             foreach (JObject t in (source[what] ?? new JArray()).Children<JObject>().Where(t => S(t["kind"]) == "" || S(t["kind"]) == kind))
             {
-                bool wanted = codes.Length > 0 ? codes.Contains(F(t, key))
+                bool wanted = codes.Length > 0 || orders.Length > 0 ? codes.Contains(F(t, key)) || orders.Contains(F(t, "tid"))
                     : string.CompareOrdinal(F(t, "created"), start) >= 0 && string.CompareOrdinal(F(t, "created"), end) <= 0
                       && (S(r.Json["buyerNick"]) == "" || F(t, "buyer_nick") == S(r.Json["buyerNick"]))
-                      && (S(r.Json["sysStatus"]) == "" || F(t, "status") == S(r.Json["sysStatus"]));
+                      && (S(r.Json["sysStatus"]) == "" || PlatStatus(S(r.Json["sysStatus"])).Contains(F(t, what == "trades" ? "status" : "refund_status")) || !PlatStatus(S(r.Json["sysStatus"])).Any());
                 if (!wanted)
                 {
                     continue;
@@ -591,6 +593,15 @@ namespace OmsServer
                 }
             }
             return Ok("插入-" + inserted + "-条-更新-" + updated + "-条");
+        }
+
+        /// <summary>
+        /// 下载界面的状态编码对应的平台状态（settings.downloadStatus）；空数组为全部，未登记的编码即平台状态本身
+        /// </summary>
+        IEnumerable<string> PlatStatus(string code)
+        {
+            JToken map = settings["downloadStatus"]?[code];
+            return map == null ? new[] { code } : map.Select(S);
         }
 
         string QueryErrorLogs(Req r)

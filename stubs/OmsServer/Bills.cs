@@ -136,6 +136,8 @@ namespace OmsServer
                     new JProperty("cEnumString", opt["enum"] == null ? S(opt["ret"]) : (opt["enum"] as JObject ?? columns["enums"][S(opt["enum"])]).ToString(Newtonsoft.Json.Formatting.None)),
                     new JProperty("cControlType", opt["type"] == null ? (opt["enum"] == null ? "Input" : "cmbox") : S(opt["type"])),
                     new JProperty("cRefType", S(opt["ref"])),
+                    //retid：表头参照的 字段 -> 参照列（参照控件按此取值字段）
+                    new JProperty("cRefRetId", opt["retid"] == null ? null : S(opt["retid"])),
                     new JProperty("bCanModify", opt["edit"] == null ? "false" : "true"),
                     new JProperty("iMaxLength", "200"),
                     new JProperty("iTabIndex", order.ToString()),

@@ -47,6 +47,11 @@ namespace OmsServer
             JObject draft = Head(b);
             draft.Remove("id");
             draft.Remove("pubts");
+            //卡片要的表头：店铺名称，店铺的部门、客户
+            JObject shop = tables["ec_shop"].Children<JObject>().FirstOrDefault(x => F(x, "shop_id") == F(b, "cShopID"));
+            draft["shop_name"] = F(b, "cShopName");
+            draft["department"] = F(shop, "department");
+            draft["customer"] = F(shop, "customer");
             foreach (JProperty body in ((JObject)def["body"]).Properties())
             {
                 draft[S(body.Value)] = new JArray((b[body.Name] ?? new JArray()).Children<JObject>().Select(x =>
@@ -54,6 +59,14 @@ namespace OmsServer
                     JObject row = (JObject)x.DeepClone();
                     row.Remove("id");
                     row.Remove("parentid");
+                    //卡片要的表体：商品编码、退款金额、可退数量、退款阶段、实收数量、换货标记、赠品
+                    row["product_code"] = F(row, "citemcode");
+                    row["total_fee"] = F(row, "refund_fee");
+                    row["enableNum"] = F(row, "num");
+                    row["refund_phase"] = F(b, "refund_phase");
+                    row["actualReturnQuantity"] = "0";
+                    row["exchange_lable"] = "";
+                    row["isGift"] = F(row, "goodtype") == "1" ? "true" : "false";
                     return row;
                 }));
             }

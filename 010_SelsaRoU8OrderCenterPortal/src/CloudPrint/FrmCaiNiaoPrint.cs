@@ -1572,8 +1572,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.CloudPrint
             //按 sortNo 排序
             var lnqSort = tmpDt.AsEnumerable().OrderBy(item => item["sortNo"]);
 
-            dv = lnqSort.AsDataView();
-            return dv.ToTable();
+            return lnqSort.CopyToDataTable();
         }
         /// <summary>
         /// Keys already in first win, so the shared parameters from GetValDic cannot be overwritten

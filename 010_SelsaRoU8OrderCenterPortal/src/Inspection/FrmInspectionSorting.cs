@@ -109,6 +109,15 @@ namespace SelsaRo.U8.OrderCenter.Portal.Inspection
             this.gridControl1.MainView = this.gridView1;
             this.gridControl1.Dock = DockStyle.Fill;
             this.gridView1.GridControl = this.gridControl1;
+            string[,] cols = { { "tid", "平台单号" }, { "cshipcode", "发货单号" }, { "cexpresscode", "快递单号" }, { "cShopName", "店铺" }, { "receiver_name", "收货人" }, { "result", "结果" } };
+            for (int i = 0; i < cols.GetLength(0); i++)
+            {
+                DevExpress.XtraGrid.Columns.GridColumn col = this.gridView1.Columns.AddField(cols[i, 0]);
+                col.Caption = cols[i, 1];
+                col.Width = i == 5 ? 300 : 150;
+                col.Visible = true;
+                col.VisibleIndex = i;
+            }
             this.Controls.Add(this.gridControl1);
             this.Controls.Add(top);
             this.Text = "分拣验货";

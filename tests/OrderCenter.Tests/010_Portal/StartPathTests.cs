@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -188,6 +189,47 @@ namespace OrderCenter.Tests.Portal
                 PubFuncYH.helper.SetHandlerProxy("");
                 listener.Stop();
                 File.WriteAllText(config, saved);
+            }
+        }
+
+        [Fact]
+        public void OrderListShownInItsTabHasOneToolbarAndItsFilterLaidOut()
+        {
+            string layouts = Path.Combine(Application.StartupPath, "SelectFieldInfo");
+            Directory.CreateDirectory(layouts);
+            var kept = Directory.GetFiles(layouts);
+            using (var s = new OrderCenter.Tests.HttpHelperTests.LocalServer())
+            using (var host = new Form { ClientSize = new System.Drawing.Size(1100, 650) })
+            try
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                Func<string, string> group = g => "{\"cGroupCode\":\"" + g + "\",\"controls\":[{\"cName\":\"tid\",\"cItemName\":\"tid\",\"cCaption\":\"平台单号\",\"cShowCaption\":\"平台单号\",\"iOrder\":\"1\",\"iColWidth\":\"80\",\"bShowIt\":\"true\",\"bHidden\":\"false\",\"bMustSelect\":\"false\",\"bNeedSum\":\"false\",\"cSubId\":\"EC\",\"bEnum\":\"false\",\"cEnumString\":\"\",\"cControlType\":\"Input\",\"bCanModify\":\"false\",\"iFieldType\":\"1\"}]}";
+                s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[" + group("Table_3") + "," + group("ec_tradeorder_body_page_base_data") + "," + group("ec_tradeorder_body_page_promotion_data") + "]}}}}";
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"data\":\"0\"}";
+                // 如门户的预加载：先建好列表（工具栏、过滤条件），再放进标签页显示
+                var frm = new FrmMain(SelsaRo.U8.OrderCenter.CommonCls.Enum.enumCardType.tradelist);
+                frm.InitForm(PubFuncYH.helper, SelsaRo.U8.OrderCenter.CommonCls.Enum.enumCardType.tradelist, "EB07", "eb_tradelist_tradeall", "eb_view_tradelist_neweb", "eb_view_tradelist_neweb", "eb_view_orderlist_neweb", "zh-cn", s.Url, "");
+                frm.loadFrm();
+                var tabs = new DevExpress.XtraTab.XtraTabControl { Dock = DockStyle.Fill };
+                host.Controls.Add(tabs);
+                tabs.TabPages.Add(new DevExpress.XtraTab.XtraTabPage { Text = "首页" });
+                host.Show();
+                tabs.TabPages.Add(FormPortal.NewPage(frm, "AllDoc", "订单列表"));
+                tabs.SelectedTabPageIndex = 1;
+                Application.DoEvents();
+
+                Assert.Single(Field<TableLayoutPanel>(frm, "tableLayoutPanel1").Controls.OfType<SelsaRo.U8.OrderCenter.RibbonToolBar>());
+                var filter = Field<Control>(frm, "ebFilterCtrl1");
+                var advs = Field<Control>(filter, "panelHeader").Controls.OfType<SelsaRo.U8.OrderCenter.EBFilter.AdvCondition>().Where(a => a.Visible).ToList();
+                Assert.Equal(7, advs.Count);
+                // 条件排成行（每行至多四个），不是一个压一个地叠在左边
+                Assert.Equal(2, advs.Select(a => a.Top).Distinct().Count());
+                Assert.True(advs.Max(a => a.Bottom) <= filter.Height);
+            }
+            finally
+            {
+                // 列表按服务端栏目写下的本地栏目文件，留给别的用例会换掉它们的栏目
+                foreach (string f in Directory.GetFiles(layouts).Except(kept)) File.Delete(f);
             }
         }
 

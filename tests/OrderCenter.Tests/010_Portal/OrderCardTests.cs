@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
+using OrderCenter.Tests.HttpHelperTests;
+using SelsaRo.U8.OrderCenter.CommonCls.Enum;
+using SelsaRo.U8.OrderCenter.Portal;
+using SelsaRo.U8.OrderCenter.VoucherControl;
+using Xunit;
+
+namespace OrderCenter.Tests.Portal
+{
+    /// <summary>The order list's hold command with its reason dialog, and the order card's edit state by the card it opens from.</summary>
+    [Collection("StartupPath")]
+    public class OrderCardTests
+    {
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+        /// <summary>Until disposed, answers the hold-reason dialog with its first listed reason and message boxes with OK; their texts go to seen.</summary>
+        static Timer Dialogs(List<string> seen)
+        {
+            var t = new Timer { Interval = 100 };
+            t.Tick += (o, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    if (f is SelsaRo.U8.OrderCenter.CommonCls.FrmHoldReason)
+                    {
+                        var cmb = (DevExpress.XtraEditors.ComboBoxEdit)f.GetType().GetField("cmbReason", Any).GetValue(f);
+                        seen.Add("原因:" + string.Join("|", cmb.Properties.Items.Cast<object>()));
+                        cmb.Text = cmb.Properties.Items.Count > 0 ? cmb.Properties.Items[0].ToString() : "";
+                        ((Button)f.GetType().GetField("btnOK", Any).GetValue(f)).PerformClick();
+                        continue;
+                    }
+                    seen.Add(f.GetType().Name == "MessageBoxForm" ? (string)f.GetType().GetField("msgbox_text", Any).GetValue(f) : f.GetType().Name);
+                    f.Close();
+                }
+            };
+            t.Start();
+            return t;
+        }
+
+        [Fact]
+        public void HoldAsksTheReasonAndPostsItOrShowsTheRefusal()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{}}";
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{}}";
+                // 同一路径既答原因列表（data）也答挂起结果（message）
+                string reasons = "\"data\":\"[{\\\"reason\\\":\\\"地址待确认\\\"}]\"";
+                s.Replies["/billoperation/doaction"] = "{\"code\":200," + reasons + ",\"message\":\"[{\\\"code\\\":\\\"200\\\",\\\"actionName\\\":\\\"挂起\\\",\\\"isShowMsg\\\":true,\\\"failCount\\\":\\\"0\\\",\\\"successCount\\\":\\\"1\\\"}]\"}";
+                var seen = new List<string>();
+                using (Dialogs(seen))
+                {
+                    var frm = new FrmMain(enumCardType.tradeaudit);
+                    var table = new DataTable();
+                    foreach (string c in new[] { "id", "tid", "pubts", "selcol" }) table.Columns.Add(c);
+                    table.Rows.Add("102", "T102", "ts102", "1");
+                    typeof(FrmMain).GetField("listTable", Any).SetValue(frm, table);
+                    ((DevExpress.XtraGrid.GridControl)typeof(FrmMain).GetField("gridControl1", Any).GetValue(frm)).DataSource = table;
+                    typeof(FrmMain).GetMethod("tradeHold", Any).Invoke(frm, null);
+                    JObject b = JObject.Parse(s.Requests["/billoperation/doaction"].Split('?')[0]);
+                    Assert.Equal("tradehold", (string)b["action"]);
+                    Assert.Equal("102", (string)b["ids"]);
+                    Assert.Equal("ts102", (string)b["partParam"]["102"]);
+                    Assert.Equal("地址待确认", (string)b["externalData"]["cHoldReason"]);
+
+                    // 已挂起的订单：服务端拒绝，提示其原因
+                    s.Replies["/billoperation/doaction"] = "{\"code\":200," + reasons + ",\"message\":\"[{\\\"code\\\":\\\"999\\\",\\\"actionName\\\":\\\"挂起\\\",\\\"isShowMsg\\\":true,\\\"failCount\\\":\\\"1\\\",\\\"successCount\\\":\\\"0\\\",\\\"exceptionMsg\\\":\\\"单据T102：订单已挂起\\\"}]\"}";
+                    typeof(FrmMain).GetMethod("tradeHold", Any).Invoke(frm, null);
+                }
+                Assert.Equal("原因:地址待确认", seen[0]);
+                Assert.Contains(seen, m => m.Contains("挂起1张成功"));
+                Assert.Contains(seen, m => m.Contains("订单已挂起"));
+            }
+        }
+
+        /// <summary>Loads an order card opened from the given list card on a head row with these hold and audit flags; returns its state.</summary>
+        static EBVoucherState Open(enumCardType card, string isHold, string isbizaudited)
+        {
+            var head = new DataTable();
+            foreach (string c in new[] { "tid", "isHold", "isbizaudited", "sys_Status", "isClosed" }) head.Columns.Add(c);
+            head.Rows.Add("T1", isHold, isbizaudited, "unapprove", "0");
+            var body = new DataTable();
+            body.Columns.Add("product_code");
+            var v = new FrmVoucher();
+            typeof(FrmVoucher).GetField("dtHeadData", Any).SetValue(v, head);
+            typeof(FrmVoucher).GetField("dtBodyData", Any).SetValue(v, body);
+            var ctrl = (EBControl)typeof(FrmVoucher).GetField("EBCtrl", Any).GetValue(v);
+            ctrl.SetVoucherDataInfo(head, body, null, null);
+            v.cardType = card;
+            var seen = new List<string>();
+            // 用户的单据权限：空列表（无额外权限）
+            List<string> codes = PubFuncYH.authCodeList;
+            PubFuncYH.authCodeList = new List<string>();
+            try
+            {
+                using (Dialogs(seen))
+                    typeof(FrmVoucher).GetMethod("FrmVoucher_Load", Any).Invoke(v, new object[] { null, EventArgs.Empty });
+            }
+            finally
+            {
+                PubFuncYH.authCodeList = codes;
+            }
+            Assert.Empty(seen);
+            return ctrl.CurState;
+        }
+
+        [Fact]
+        public void OrderCardFromTheOrderListsOpensEditableUnlessHeldOrAudited()
+        {
+            Assert.Equal(EBVoucherState.Edit, Open(enumCardType.tradeaudit, "0", "0"));
+            Assert.Equal(EBVoucherState.Edit, Open(enumCardType.tradelist, "0", "0"));
+            Assert.Equal(EBVoucherState.Browse, Open(enumCardType.tradeaudit, "1", "0"));
+            Assert.Equal(EBVoucherState.Browse, Open(enumCardType.tradeprint, "0", "1"));
+        }
+    }
+}
