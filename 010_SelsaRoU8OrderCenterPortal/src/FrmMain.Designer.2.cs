@@ -173,6 +173,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             this.toolStripLabel6.Text = "页";
             this.tsTxtCurrentPage.Name = "tsTxtCurrentPage";
             this.tsTxtCurrentPage.Size = new System.Drawing.Size(40, 23);
+            this.tsTxtCurrentPage.TextBox.MinimumSize = new System.Drawing.Size(40, 0);
             // 挂在内部文本框上：每次改值只触发一次（Mono 的 ToolStripTextBox 会先以空文本再触发一次）
             this.tsTxtCurrentPage.TextBox.TextChanged += new System.EventHandler(this.tsTxtCurrentPage_TextChanged);
             this.toolStripLabel5.Name = "toolStripLabel5";
@@ -181,6 +182,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             this.toolStripLabel8.Text = "行";
             this.tsTxtPageRows.Name = "tsTxtPageRows";
             this.tsTxtPageRows.Size = new System.Drawing.Size(49, 23);
+            this.tsTxtPageRows.TextBox.MinimumSize = new System.Drawing.Size(49, 0);
             this.toolStripLabel7.Name = "toolStripLabel7";
             this.toolStripLabel7.Text = "每页";
             this.tslblTotalPages.Name = "tslblTotalPages";

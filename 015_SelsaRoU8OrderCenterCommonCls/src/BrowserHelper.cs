@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using SelsaRo.U8.OrderCenter.WS;
 
 namespace SelsaRo.U8.OrderCenter.CommonCls
 {
@@ -12,7 +13,15 @@ namespace SelsaRo.U8.OrderCenter.CommonCls
         {
             if (Environment.OSVersion.Platform == PlatformID.Unix)
             {
-                Process.Start("xdg-open", "\"" + url + "\"");
+                try
+                {
+                    Process.Start("xdg-open", "\"" + url + "\"");
+                }
+                catch (System.ComponentModel.Win32Exception)
+                {
+                    // 本机没有 xdg-open（没有桌面浏览器）：在网页窗口中打开
+                    new FrmWeb(url.Split(new[] { '?' })[0], url, 0, 0).Show();
+                }
             }
             else
             {

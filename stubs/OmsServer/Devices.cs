@@ -1,5 +1,5 @@
 // 替身(stand-in)：订单中心服务中验货屏幕另加的接口：验货明细的栏目（/bill/vouchdetail 的验货单据）、分拣验货清除拣货数据；
-// 处理日志列表按日志屏幕的筛选键查询。
+// 处理日志列表按日志屏幕的筛选键查询；门户左上角的组织切换。
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -15,6 +15,17 @@ namespace OmsServer
             routes["/billoperation/SortingInspectionCleacPickMsg"] = ClearPick;
             Handler logs = routes["/uiBind/queryErrorLogs"];
             routes["/uiBind/queryErrorLogs"] = r => LogRows(logs(LogFilter(r)));
+            routes["/user/changeOrgOrShop"] = ChangeOrg;
+        }
+
+        /// <summary>
+        /// 切换组织：orgId 须是登录用户的组织（userOrgs）之一
+        /// </summary>
+        static string ChangeOrg(Req r)
+        {
+            string org = S(r.Json?["orgId"]);
+            JToken found = (r.User?["userOrgs"] ?? new JArray()).Children<JObject>().FirstOrDefault(o => S(o["org"]) == org);
+            return found == null ? Fail("无权切换到组织" + org) : Ok(null, "已切换到" + S(found["org_name"]));
         }
 
         /// <summary>

@@ -195,6 +195,8 @@ namespace OmsServer
             }
             if (r.Method == "GET")
             {
+                string pageToken = r.Query["token"];
+                r.User = pageToken != null && sessions.ContainsKey(pageToken) ? sessions[pageToken] : null;
                 return WebPage(r);
             }
             return Fail("服务替身未提供接口 " + r.Path, 404);
@@ -227,7 +229,8 @@ namespace OmsServer
         string WebPage(Req r)
         {
             string html = "<html><head><meta charset=\"utf-8\"><title>" + WebUtility.HtmlEncode(r.Path) + "</title></head><body><h3>订单中心网页（服务替身）</h3><p>"
-                + WebUtility.HtmlEncode(r.Path) + "</p><p>" + WebUtility.HtmlEncode(r.Query.ToString()) + "</p></body></html>";
+                + WebUtility.HtmlEncode(r.Path) + "</p><p>用户：" + WebUtility.HtmlEncode(r.User == null ? "（令牌无效）" : UserName(r)) + "</p><p>"
+                + WebUtility.HtmlEncode(string.Join("&", r.Query.AllKeys.Where(k => k != "token" && k != "yht_access_token").Select(k => k + "=" + r.Query[k]))) + "</p></body></html>";
             Write(r.Response, html, "text/html; charset=utf-8", false);
             return null;
         }

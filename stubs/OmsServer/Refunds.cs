@@ -59,7 +59,7 @@ namespace OmsServer
                     JObject row = (JObject)x.DeepClone();
                     row.Remove("id");
                     row.Remove("parentid");
-                    //卡片要的表体：商品编码、退款金额、可退数量、退款阶段、实收数量、换货标记、赠品
+                    //卡片要的表体：商品编码、退款金额、可退数量、退款阶段、实收数量、换货标记、赠品、仓库、服务商
                     row["product_code"] = F(row, "citemcode");
                     row["total_fee"] = F(row, "refund_fee");
                     row["enableNum"] = F(row, "num");
@@ -67,6 +67,8 @@ namespace OmsServer
                     row["actualReturnQuantity"] = "0";
                     row["exchange_lable"] = "";
                     row["isGift"] = F(row, "goodtype") == "1" ? "true" : "false";
+                    row["iWarehouseId"] = row["Warehouse_code"] = F(row, "cWhCode");
+                    row["provider"] = row["provider_Code"] = "";
                     return row;
                 }));
             }

@@ -1,4 +1,8 @@
 using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace SelsaRo.U8.OrderCenter.WS
@@ -26,7 +30,45 @@ namespace SelsaRo.U8.OrderCenter.WS
 
         private void FrmWeb_Load(object sender, EventArgs e)
         {
-            this.webBrowser1.Navigate(url);
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                this.webBrowser1.Navigate(url);
+                return;
+            }
+            // Mono 的 WebBrowser 没有浏览器内核：取回网页，显示其中的文字
+            TextBox txtPage = new TextBox();
+            txtPage.Multiline = true;
+            txtPage.ReadOnly = true;
+            txtPage.ScrollBars = ScrollBars.Both;
+            txtPage.Dock = DockStyle.Fill;
+            this.Controls.Remove(this.webBrowser1);
+            this.Controls.Add(txtPage);
+            txtPage.Text = PageText(url);
+        }
+
+        /// <summary>
+        /// 网页的文字：块级标签换行，其余标签去掉；取不到时为错误信息
+        /// </summary>
+        private static string PageText(string address)
+        {
+            try
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(address);
+                request.Timeout = 30000;
+                string html;
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                {
+                    html = reader.ReadToEnd();
+                }
+                string text = Regex.Replace(html, @"<(br|p|h\d|div|tr|li|title)\b[^>]*>|</(title|h\d)>", "\r\n", RegexOptions.IgnoreCase);
+                text = WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]+>", ""));
+                return Regex.Replace(text.Trim(), @"(\r\n\s*)+", "\r\n");
+            }
+            catch (Exception ex)
+            {
+                return "网页打不开：" + ex.Message;
+            }
         }
 
         private void InitializeComponent()

@@ -184,6 +184,50 @@ namespace OrderCenter.Tests.Portal
         }
     }
 
+    /// <summary>Sorting inspection and the web-page window, against a local server.</summary>
+    [Collection("HttpHelper")]
+    public class SortingAndWebPageTests
+    {
+        [Fact]
+        public void SortedOrderHasItsPickDataClearedAndTheResultShownByShipCode()
+        {
+            using (var s = new LocalServer())
+            using (var f = new FrmInspectionSorting())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/billoperation/getExamOrder"] = "[\"11\"]";
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{\"id\":\"11\",\"tid\":\"T11\",\"cshipcode\":\"FH11\"}}";
+                s.Replies["/billoperation/SortingInspectionCleacPickMsg"] = "{\"code\":200,\"message\":\"清除成功1单，失败0单\",\"data\":{\"successList\":[{\"result\":\"true\",\"msg\":\"已清除拣货数据\",\"id\":\"FH11\"}],\"errorList\":[]}}";
+                f.Show();
+                var scan = f.GetType().GetField("txtScan", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f) as TextBox;
+                scan.Text = "YT11";
+                f.GetType().GetMethod("txtScan_KeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { null, new KeyPressEventArgs('\r') });
+                Assert.Contains("\"id\":\"YT11\"", s.Requests["/billoperation/getExamOrder"]);
+                f.GetType().GetMethod("btnClear_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { null, EventArgs.Empty });
+                Assert.Contains("[\"11\"]", s.Requests["/billoperation/SortingInspectionCleacPickMsg"]);
+                var rows = (System.Data.DataTable)f.GetType().GetField("dtHeadData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f);
+                Assert.Equal("已清除拣货数据", rows.Rows[0]["result"]);
+            }
+        }
+
+        [Fact]
+        public void WebEntryShowsTheServerPageFetchedWithTheToken()
+        {
+            using (var s = new LocalServer())
+            {
+                s.Replies["/meta/voucherlist/ec_exchangeinfo_wms"] = "<html><head><title>WMS</title></head><body><h3>交换信息</h3><p>待传输 5</p></body></html>";
+                using (var f = new SelsaRo.U8.OrderCenter.WS.FrmWeb("WMS交换信息", s.Url + "/meta/voucherlist/ec_exchangeinfo_wms?token=T1", 0, 0))
+                {
+                    f.Show();
+                    Assert.Contains("token=T1", s.Requests["/meta/voucherlist/ec_exchangeinfo_wms"]);
+                    TextBox page = null;
+                    foreach (Control c in f.Controls) page = c as TextBox ?? page;
+                    Assert.Equal("WMS\r\n交换信息\r\n待传输 5", page.Text);
+                }
+            }
+        }
+    }
+
     /// <summary>Cloud printing when no print client answers at the address set for it.</summary>
     [Collection("StartupPath")]
     public class PrintClientTests

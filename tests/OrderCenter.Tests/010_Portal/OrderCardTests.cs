@@ -19,19 +19,34 @@ namespace OrderCenter.Tests.Portal
     {
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
-        /// <summary>Until disposed, answers the hold-reason dialog with its first listed reason and message boxes with OK; their texts go to seen.</summary>
+        /// <summary>Until disposed, answers the hold-reason dialog with its first listed reason, the unapprove dialog with a reason and "clear ship status", and message boxes with OK; their texts go to seen.</summary>
         static Timer Dialogs(List<string> seen)
         {
             var t = new Timer { Interval = 100 };
+            var waits = new Dictionary<Form, int>();
             t.Tick += (o, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                 {
+                    // 等待框：请求在它弹出前就已答复时它不会自己关闭，半秒后再关（让请求的线程先做完）
+                    if (f.GetType().Name == "FrmWaitNew")
+                    {
+                        waits[f] = waits.ContainsKey(f) ? waits[f] + 1 : 1;
+                        if (waits[f] > 5) f.Close();
+                        continue;
+                    }
                     if (f is SelsaRo.U8.OrderCenter.CommonCls.FrmHoldReason)
                     {
                         var cmb = (DevExpress.XtraEditors.ComboBoxEdit)f.GetType().GetField("cmbReason", Any).GetValue(f);
                         seen.Add("原因:" + string.Join("|", cmb.Properties.Items.Cast<object>()));
                         cmb.Text = cmb.Properties.Items.Count > 0 ? cmb.Properties.Items[0].ToString() : "";
+                        ((Button)f.GetType().GetField("btnOK", Any).GetValue(f)).PerformClick();
+                        continue;
+                    }
+                    if (f is SelsaRo.U8.OrderCenter.CommonCls.FrmUnApproveReason)
+                    {
+                        ((Control)f.GetType().GetField("txtReason", Any).GetValue(f)).Text = "地址有误";
+                        ((DevExpress.XtraEditors.CheckEdit)f.GetType().GetField("chkClearShip", Any).GetValue(f)).Checked = true;
                         ((Button)f.GetType().GetField("btnOK", Any).GetValue(f)).PerformClick();
                         continue;
                     }
@@ -77,6 +92,35 @@ namespace OrderCenter.Tests.Portal
                 Assert.Equal("原因:地址待确认", seen[0]);
                 Assert.Contains(seen, m => m.Contains("挂起1张成功"));
                 Assert.Contains(seen, m => m.Contains("订单已挂起"));
+            }
+        }
+
+        [Fact]
+        public void UnapprovePostsTheReasonAndClearFlagsOfTheDialog()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{}}";
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{}}";
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"[{\\\"code\\\":\\\"200\\\",\\\"actionName\\\":\\\"弃审\\\",\\\"isShowMsg\\\":true,\\\"failCount\\\":\\\"0\\\",\\\"successCount\\\":\\\"1\\\"}]\"}";
+                var seen = new List<string>();
+                using (Dialogs(seen))
+                {
+                    var frm = new FrmMain(enumCardType.tradefin);
+                    var table = new DataTable();
+                    foreach (string c in new[] { "id", "tid", "pubts", "selcol", "isbizaudited", "isfinaudited", "isHold" }) table.Columns.Add(c);
+                    table.Rows.Add("105", "T105", "ts105", "1", "1", "0", "0");
+                    typeof(FrmMain).GetField("listTable", Any).SetValue(frm, table);
+                    ((DevExpress.XtraGrid.GridControl)typeof(FrmMain).GetField("gridControl1", Any).GetValue(frm)).DataSource = table;
+                    typeof(FrmMain).GetMethod("tradeUnApprove", Any).Invoke(frm, null);
+                }
+                JObject b = JObject.Parse(s.Requests["/billoperation/doaction"].Split('?')[0]);
+                Assert.Equal("unapprove", (string)b["action"]);
+                Assert.Equal("ts105", (string)b["partParam"]["105"]);
+                Assert.Equal("地址有误", (string)b["externalData"]["cUnApproveReason"]);
+                Assert.Equal("1", (string)b["externalData"]["bClearShipStatus"]);
+                Assert.Equal("0", (string)b["externalData"]["bClearExpressStatus"]);
             }
         }
 
