@@ -64,7 +64,7 @@ namespace OrderCenter.Tests.Portal
             using (var s = new LocalServer())
             {
                 SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
-                s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{}}";
+                s.Replies["/bill/getview"] = OrderListTests.BodyView;
                 s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{}}";
                 // 同一路径既答原因列表（data）也答挂起结果（message）
                 string reasons = "\"data\":\"[{\\\"reason\\\":\\\"地址待确认\\\"}]\"";
@@ -101,7 +101,7 @@ namespace OrderCenter.Tests.Portal
             using (var s = new LocalServer())
             {
                 SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
-                s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{}}";
+                s.Replies["/bill/getview"] = OrderListTests.BodyView;
                 s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{}}";
                 s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"[{\\\"code\\\":\\\"200\\\",\\\"actionName\\\":\\\"弃审\\\",\\\"isShowMsg\\\":true,\\\"failCount\\\":\\\"0\\\",\\\"successCount\\\":\\\"1\\\"}]\"}";
                 var seen = new List<string>();

@@ -112,7 +112,7 @@ namespace OrderCenter.Tests.Portal
             }
         }
 
-        const string BodyView = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[{\"cGroupCode\":\"ec_tradeorder_body_page_base_data\",\"controls\":[{\"cName\":\"product_code\",\"cItemName\":\"product_code\",\"cShowCaption\":\"商品编码\",\"iOrder\":\"1\",\"iColWidth\":\"80\",\"bShowIt\":\"true\",\"bEnum\":\"false\",\"cEnumString\":\"\"}]}]}}}}";
+        internal const string BodyView = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[{\"cGroupCode\":\"ec_tradeorder_body_page_base_data\",\"controls\":[{\"cName\":\"product_code\",\"cItemName\":\"product_code\",\"cShowCaption\":\"商品编码\",\"iOrder\":\"1\",\"iColWidth\":\"80\",\"bShowIt\":\"true\",\"bEnum\":\"false\",\"cEnumString\":\"\"}]}]}}}}";
 
         /// <summary>An order list holding these ticked orders (id, pubts, selcol); message boxes and dialogs are closed and their texts or types kept in seen.</summary>
         static FrmMain List(List<string> seen, out Timer t, params string[] ids)
