@@ -163,5 +163,35 @@ namespace OrderCenter.Tests.Portal
             Assert.Equal(EBVoucherState.Browse, Open(enumCardType.tradeaudit, "1", "0"));
             Assert.Equal(EBVoucherState.Browse, Open(enumCardType.tradeprint, "0", "1"));
         }
+
+        /// <summary>Runs the order card's save check on a modified order with the head and body fields the order server returns.</summary>
+        static bool SaveCheck(string department, List<string> seen)
+        {
+            var head = new DataTable();
+            foreach (string c in new[] { "tid", "cShopID", "created", "receiver_name", "receiver_mobile", "isInvoice", "cShipMode", "department", "customer_name", "payment", "post_fee" }) head.Columns.Add(c);
+            head.Rows.Add("T111", "1002", "2024-05-23 08:05:51", "赵一鸣", "18657198820", "0", "企业发货", department, "线上零售客户", "297", "0");
+            var body = new DataTable();
+            foreach (string c in new[] { "product_code", "num", "payment", "total_fee", "post_fee", "discount_fee", "isGift", "goodtype" }) body.Columns.Add(c);
+            body.Rows.Add("KT-202", "1", "199", "199", "0", "0", "0", "0");
+            body.Rows.Add("GF-900", "1", "0", "0", "0", "0", "1", "1");
+            var v = new FrmVoucher();
+            // 模板：没有自定义项
+            foreach (string t in new[] { "dtHeadTemplate", "dtBodyTemplate" })
+                typeof(FrmVoucher).GetField(t, Any).SetValue(v, new DataTable { Columns = { "fieldname", "cardformula1", "isnull" } });
+            var ctrl = (EBControl)typeof(FrmVoucher).GetField("EBCtrl", Any).GetValue(v);
+            ctrl.SetVoucherDataInfo(head, body, null, null);
+            using (Dialogs(seen))
+                return (bool)typeof(FrmVoucher).GetMethod("SaveCheck", Any).Invoke(v, null);
+        }
+
+        [Fact]
+        public void ModifiedOrderPassesTheSaveCheckOrAsksForTheDepartment()
+        {
+            var seen = new List<string>();
+            Assert.True(SaveCheck("电商部", seen));
+            Assert.Empty(seen);
+            Assert.False(SaveCheck("", seen));
+            Assert.Contains(seen, m => m.Contains("部门不能为空"));
+        }
     }
 }
