@@ -46,17 +46,7 @@ namespace OrderCenter.Tests.Portal
         /// <summary>Until disposed, answers the message boxes with OK and collects their texts in seen.</summary>
         static Timer Boxes(List<string> seen)
         {
-            var t = new Timer { Interval = 100 };
-            t.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                {
-                    seen.Add((string)f.GetType().GetField("msgbox_text", Any).GetValue(f));
-                    f.Close();
-                }
-            };
-            t.Start();
-            return t;
+            return ModalForms.Close(seen, ModalForms.IsMessageBox);
         }
 
         [Fact]

@@ -19,7 +19,7 @@ namespace OrderCenter.Tests.Portal
     {
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
-        static JObject Body(LocalServer s, string path)
+        internal static JObject Body(LocalServer s, string path)
         {
             string r = s.Requests[path];
             return JObject.Parse(r.Substring(0, r.LastIndexOf("?token=")));
@@ -60,16 +60,7 @@ namespace OrderCenter.Tests.Portal
         static string Delete(LocalServer s, int groupNum, params string[] ids)
         {
             var seen = new List<string>();
-            var t = new Timer { Interval = 100 };
-            t.Tick += (o, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                {
-                    if (f.GetType().Name == "MessageBoxForm") seen.Add((string)f.GetType().GetField("msgbox_text", Any).GetValue(f));
-                    f.Close();
-                }
-            };
-            t.Start();
+            var t = ModalForms.Close(seen, f => f.Modal);
             try
             {
                 var frm = new FrmMain(enumCardType.tradelist);
@@ -117,17 +108,7 @@ namespace OrderCenter.Tests.Portal
         /// <summary>An order list holding these ticked orders (id, pubts, selcol); message boxes and dialogs are closed and their texts or types kept in seen.</summary>
         static FrmMain List(List<string> seen, out Timer t, params string[] ids)
         {
-            var found = seen;
-            t = new Timer { Interval = 100 };
-            t.Tick += (o, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                {
-                    found.Add(f.GetType().Name == "MessageBoxForm" ? (string)f.GetType().GetField("msgbox_text", Any).GetValue(f) : f.GetType().Name);
-                    f.Close();
-                }
-            };
-            t.Start();
+            t = ModalForms.Close(seen, f => f.Modal, true);
             var frm = new FrmMain(enumCardType.tradelist);
             var table = new DataTable();
             foreach (string c in new[] { "id", "pubts", "selcol" }) table.Columns.Add(c);

@@ -18,23 +18,7 @@ namespace OrderCenter.Tests.Portal
         /// <summary>Until disposed, answers the message boxes with OK and collects their texts in seen.</summary>
         static Timer Boxes(List<string> seen)
         {
-            var t = new Timer { Interval = 100 };
-            t.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                {
-                    seen.Add((string)f.GetType().GetField("msgbox_text", Any).GetValue(f));
-                    f.Close();
-                }
-            };
-            t.Start();
-            return t;
-        }
-
-        static JObject Body(LocalServer s, string path)
-        {
-            string r = s.Requests[path];
-            return JObject.Parse(r.Substring(0, r.LastIndexOf("?token=")));
+            return ModalForms.Close(seen, ModalForms.IsMessageBox);
         }
 
         [Fact]
@@ -51,7 +35,7 @@ namespace OrderCenter.Tests.Portal
                 using (Boxes(seen))
                     typeof(FrmRefundList).GetMethod("FrmRefund_EventMatchRefundOrderHandleSave", Any).Invoke(list, new object[] { "{\"id\":\"301\",\"reason\":\"改了原因\"}" });
                 Assert.True(PubFuncYH.brefundsave);
-                JObject b = Body(s, "/billoperation/doaction");
+                JObject b = OrderListTests.Body(s, "/billoperation/doaction");
                 Assert.Equal("refundModifySave", (string)b["action"]);
                 Assert.Contains("改了原因", (string)b["externalData"]);
             }

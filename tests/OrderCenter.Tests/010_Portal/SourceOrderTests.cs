@@ -21,16 +21,7 @@ namespace OrderCenter.Tests.Portal
         static List<string> Match(LocalServer s, string reply, params string[][] rows)
         {
             var seen = new List<string>();
-            var t = new Timer { Interval = 100 };
-            t.Tick += (o, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                {
-                    if (f.GetType().Name == "MessageBoxForm") seen.Add((string)f.GetType().GetField("msgbox_text", Any).GetValue(f));
-                    f.Close();
-                }
-            };
-            t.Start();
+            var t = ModalForms.Close(seen, f => f.Modal);
             try
             {
                 s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"\",\"data\":\"0\"}";
