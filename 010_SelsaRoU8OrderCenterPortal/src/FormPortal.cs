@@ -1652,9 +1652,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
             FrmMain frmCard1 = null;
             if (cardFrm.ContainsKey(enumCardType.ShippedDoc.ToString()))
             {
-                // A cached shipped-list form is reused without RenewInit, unlike the pending list
-                // above.
                 frmCard1 = cardFrm[enumCardType.ShippedDoc.ToString()];
+                frmCard1.RenewInit();
             }
             else
             {

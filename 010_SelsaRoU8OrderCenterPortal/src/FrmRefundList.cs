@@ -142,6 +142,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             _mainBodyDicDs.Tables.Add(tableBodyOperate);
 
             bodyList.Add("ec_tradeorder_body_page_operation_data");
+            bodyList.Add(ConstClass.GetRefundBodyList(_enumcardType));
 
             _uOrderBase = new XtraOrderBase(_mainBodyDicDs, _enumcardType, bodyList);
             _uOrderBase.tab_click_event += new XtraOrderBase.tab_click(Tab_Click);
@@ -453,6 +454,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     _postUrl = _oriUrl + "/trade/BatchModifyRefund";
                     Dictionary<string, object> dic = new Dictionary<string, object>();
                     dic.Add("UpdateStr", updateStr);
+                    dic.Add("AutoidUtfsDic", dicUfts);
                     string strJson = JsonConvert.SerializeObject(dic);
 
 

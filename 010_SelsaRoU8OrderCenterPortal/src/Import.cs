@@ -73,6 +73,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 MessageBox.Show("读取Excel失败：" + strMsg);
                 return;
             }
+            //第一行是列标题
+            DealExcel.convertData(ds.Tables[0]);
             try
             {
                 Dictionary<string, string> param = new Dictionary<string, string>();

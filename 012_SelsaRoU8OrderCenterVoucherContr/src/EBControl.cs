@@ -272,6 +272,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
                     cell.eventCellValueChanged += new HeadCell.EBEventHandle(HeadCell_eventCellValueChanged);
                     cell.eventReferButtonClicked += new HeadCell.EBEventHandle(HeadCell_eventReferButtonClicked);
                     cell.eventReferDataSelected += new HeadCell.EBEventHandle(HeadCell_eventReferDataSelected);
+                    cell.eventEBAddRefData += new HeadCell.EBAddRefHandle(HeadCell_eventEBAddRefData);
                     cell.eventTxtKeyDownHanle += new HeadCell.txtKeyDownHanle(HeadCell_eventTxtKeyDownHanle);
                     cell.EventAreaDataHandle += new HeadCell.AreaDataHandle(HeadCell_EventAreaDataHandle);
                     this.headpanel.Controls.Add(cell);
@@ -497,6 +498,16 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         }
 
         /// <summary>
+        /// 表头弹出参照（PopRefCtrl）选定：字段取所选行的返回字段（没有时取值字段），参照清空时置空
+        /// </summary>
+        private void HeadCell_eventEBAddRefData(string fieldName, string returnfield, string valuemember, string displaymemeber, DataTable dtReturn)
+        {
+            string column = dtReturn != null && dtReturn.Columns.Contains(returnfield ?? "") ? returnfield : valuemember;
+            if (dtHeadData != null && dtHeadData.Rows.Count > 0 && dtHeadData.Columns.Contains(fieldName))
+                SetValueToDataRow(dtHeadData.Rows[0], fieldName, dtReturn != null && dtReturn.Rows.Count > 0 && dtReturn.Columns.Contains(column ?? "") ? dtReturn.Rows[0][column] : "", ref errInfo);
+        }
+
+        /// <summary>
         /// 选了省(市)后，按其编码重新取得市(区)栏目的可选项
         /// </summary>
         /// <param name="level">地区级次</param>
@@ -640,6 +651,8 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         /// </summary>
         public string GetBodyDataTableValue(int row, string fieldname)
         {
+            if (!this.dtBodyData.Columns.Contains(fieldname))
+                return "";
             return this.dtBodyData.DefaultView[row][fieldname].ToString();
         }
 

@@ -336,6 +336,7 @@ namespace DevExpress.XtraNavBar
                 Button head = new Button { Text = g.Caption, FlatStyle = FlatStyle.Flat, TextAlign = ContentAlignment.MiddleLeft, Bounds = new Rectangle(0, y, w, 26) };
                 head.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
                 head.Click += (s, e) => group.Expanded = !group.Expanded;
+                head.KeyDown += (s, e) => OnKeyDown(e);
                 Controls.Add(head);
                 y += 26;
                 if (!g.Expanded) continue;
@@ -346,6 +347,7 @@ namespace DevExpress.XtraNavBar
                     LinkLabel lbl = new LinkLabel { Text = l.Item.Caption, Bounds = new Rectangle(12, y, Math.Max(0, w - 12), 22), TextAlign = ContentAlignment.MiddleLeft };
                     lbl.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
                     lbl.LinkClicked += (s, e) => item.RaiseLinkClicked();
+                    lbl.KeyDown += (s, e) => OnKeyDown(e);
                     Controls.Add(lbl);
                     y += 22;
                 }

@@ -1,5 +1,5 @@
 // 替身(stand-in)：订单中心服务的单据操作（/billoperation/*）、下载与日志（/switch/*、/uiBind/queryErrorLogs）。
-// 操作表 data/actions.json：操作 -> 名称、前置条件 pre [字段, 允许值, 提示]、要改的字段 set、做法 do（remove/copy/merge/add/weight；订单屏幕的 gift/goods/split/large 见 Orders.cs）。
+// 操作表 data/actions.json：操作 -> 名称、前置条件 pre [字段, 允许值, 提示]、要改的字段 set、做法 do（remove/copy/merge/batch/add/weight；订单屏幕的 gift/goods/split/large 见 Orders.cs）。
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -150,6 +150,22 @@ namespace OmsServer
                         break;
                     case "merge":
                         MergeInto(b, ext);
+                        break;
+                    case "batch":
+                        //批量修改：head 改表头，body 改每行表体，addressInfo（JSON文本）选了省市时改收货地址
+                        MergeInto(b, ext?["head"]);
+                        foreach (JObject line in (b[S(Kind(KindOf(b))["body"])] ?? new JArray()).Children<JObject>())
+                        {
+                            MergeInto(line, ext?["body"]);
+                        }
+                        JObject addr = ParseOrNull(S(ext?["addressInfo"])) as JObject;
+                        if (addr != null && F(addr, "stateName") != "" && F(addr, "cityName") != "")
+                        {
+                            b["receiver_state"] = F(addr, "stateName");
+                            b["receiver_city"] = F(addr, "cityName");
+                            b["receiver_district"] = F(addr, "districtName");
+                            b["receiver_address"] = F(addr, "town") + F(addr, "addressDetail");
+                        }
                         break;
                     case "weight":
                         b["iweight"] = (b[S(Kind(KindOf(b))["body"])] ?? new JArray()).Sum(x => (decimal?)x["num"] * (decimal?)x["iweight"] ?? 0).ToString("0.###");

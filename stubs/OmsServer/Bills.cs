@@ -151,7 +151,8 @@ namespace OmsServer
                     {
                         if (F(set, key) != "")
                         {
-                            c[key] = F(set, key);
+                            //是否显示按位存：客户端送 1/0 或 true/false，取回时为 true/false
+                            c[key] = key == "bShowIt" ? (F(set, key) == "1" || F(set, key).ToLower() == "true" ? "true" : "false") : F(set, key);
                         }
                     }
                 }

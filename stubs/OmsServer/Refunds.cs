@@ -12,14 +12,70 @@ namespace OmsServer
         {
             actionRoutes["refundmatch"] = RefundMatchDraft;
             actionRoutes["refundModifySave"] = RefundSave;
-            foreach (string action in new[] { "agreemoney", "agreegoods", "refusegoods" })
+            foreach (string action in new[] { "agreemoney", "agreegoods", "refusegoods", "refusemoney" })
             {
                 actionRoutes[action] = r => RefundReply(r, S(r.Json["action"]));
             }
+            actionRoutes["refundBatchUpdateWarehouse"] = RefundWarehouse;
+            actionRoutes["RefundOrderBatchAddByTid"] = RefundAddByTid;
         }
 
         /// <summary>
-        /// 同意退款、同意退货、拒绝退货：应答 message 为结果文字（成功张数或各单失败原因）
+        /// 批量修改仓库：externalData.iWarehouseId 为仓库编码（WareHouse 表），表头与表体的仓库都改为它
+        /// </summary>
+        string RefundWarehouse(Req r)
+        {
+            JObject ext = Arg(r, "externalData") as JObject ?? new JObject();
+            JObject wh = tables["WareHouse"].Children<JObject>().FirstOrDefault(x => F(x, "cwhcode") == S(ext["iWarehouseId"]));
+            if (wh == null)
+            {
+                return Ok(null, "仓库编码" + S(ext["iWarehouseId"]) + "不存在");
+            }
+            JObject part = Arg(r, "partParam") as JObject ?? new JObject();
+            JObject set = new JObject(new JProperty("cWhCode", F(wh, "cwhcode")), new JProperty("cWhName", F(wh, "cwhname")));
+            JObject msg = RunBatch(r, "refundBatchUpdateWarehouse", (JObject)actions["refundBatchUpdateWarehouse"], S(r.Json["ids"]).Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)
+                .Select(id => new JObject(new JProperty("id", id), new JProperty("pubts", part[id]), new JProperty("ext", set))).ToList());
+            foreach (JObject b in ((JObject)msg["sucIdAndPubts"]).Properties().Select(p => FindBill(p.Name)).Where(b => b != null))
+            {
+                foreach (JObject row in (b[S(Kind(KindOf(b))["body"])] ?? new JArray()).Children<JObject>())
+                {
+                    row["cWhCode"] = row["iWarehouseId"] = row["Warehouse_code"] = F(wh, "cwhcode");
+                }
+            }
+            return Ok(null, Json(new JArray(msg)));
+        }
+
+        /// <summary>
+        /// 批量生成退货入库单：ids 为交易编号，每个订单生成一张退换货单，表体为订单明细（退货数量、退款金额取购买数量、实付）
+        /// </summary>
+        string RefundAddByTid(Req r)
+        {
+            JObject def = (JObject)actions["RefundOrderBatchAddByTid"];
+            List<JObject> items = S(r.Json["ids"]).Split(new[] { ',', ' ' }, System.StringSplitOptions.RemoveEmptyEntries).Select(tid =>
+            {
+                JObject trade = bills["ec_tradeorder"].FirstOrDefault(b => F(b, "tid") == tid);
+                return new JObject(new JProperty("id", trade == null ? tid : F(trade, "id")));
+            }).ToList();
+            if (items.Count == 0)
+            {
+                return Ok(null, "请输入交易编号");
+            }
+            JObject msg = RunBatch(r, "RefundOrderBatchAddByTid", def, items);
+            foreach (JObject order in msg["externalMap"]["insertIds"].Select(S).Select(FindBill))
+            {
+                foreach (JObject row in (order[S(def["body"]["tradeOrderDetail"])] ?? new JArray()).Children<JObject>())
+                {
+                    row["refund_num"] = row["enableNum"] = F(row, "num");
+                    row["refund_fee"] = F(row, "payment");
+                    row["cWhCode"] = row["iWarehouseId"] = row["Warehouse_code"] = F(order, "cWhCode");
+                }
+                order["refund_fee"] = (order[S(def["body"]["tradeOrderDetail"])] ?? new JArray()).Sum(x => (decimal?)x["payment"] ?? 0).ToString("0.##");
+            }
+            return Ok(null, Json(new JArray(msg)));
+        }
+
+        /// <summary>
+        /// 同意退款、同意退货、拒绝退货、拒绝退款：应答 message 为结果文字（成功张数或各单失败原因）
         /// </summary>
         string RefundReply(Req r, string action)
         {

@@ -93,13 +93,13 @@ namespace SelsaRo.U8.OrderCenter.Portal.OrderBase
             // Each refund type shows the log tab and loads its own body layout. Only the
             // related-order type instead turns the control into a bare editable grid without the
             // copy support.
-            if (enValue == enumCardType.普通退单)
+            if (enValue == enumCardType.普通退单 || enValue == enumCardType.refundorder)
             {
                 xtraTabPage4.PageVisible = true;
                 InitRefundTrade();
                 setCopy();
             }
-            else if (enValue == enumCardType.普通退货)
+            else if (enValue == enumCardType.普通退货 || enValue == enumCardType.refundsource)
             {
                 xtraTabPage4.PageVisible = true;
                 InitRefundSource();
@@ -122,13 +122,13 @@ namespace SelsaRo.U8.OrderCenter.Portal.OrderBase
                 this.Controls.Clear();
                 this.Controls.Add(grdctrl);
             }
-            else if (enValue == enumCardType.淘宝退货)
+            else if (enValue == enumCardType.淘宝退货 || enValue == enumCardType.TMexchange)
             {
                 xtraTabPage4.PageVisible = true;
                 InitRefundSourceTM();
                 setCopy();
             }
-            else if (enValue == enumCardType.京东到家退货)
+            else if (enValue == enumCardType.京东到家退货 || enValue == enumCardType.refundsourceJD)
             {
                 xtraTabPage4.PageVisible = true;
                 InitRefundSourceJD();
@@ -140,7 +140,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.OrderBase
                 InitRefundOrderTM();
                 setCopy();
             }
-            else if (enValue == enumCardType.京东到家退单)
+            else if (enValue == enumCardType.京东到家退单 || enValue == enumCardType.refundorderJD)
             {
                 xtraTabPage4.PageVisible = true;
                 InitRefundOrderJD();
@@ -451,19 +451,19 @@ namespace SelsaRo.U8.OrderCenter.Portal.OrderBase
         {
             System.Data.DataSet tempDs = new System.Data.DataSet();
             tempDs = JsonHelper.GetJsonToDataSet(jsonData);
-            if (_cardType == enumCardType.普通退货)
+            if (_cardType == enumCardType.普通退货 || _cardType == enumCardType.refundsource)
             {
                 gridControl1.DataSource = tempDs.Tables["refundSourceDetail"];
                 gridControl1.RefreshDataSource();
             }
-            else if (_cardType == enumCardType.淘宝退货)
+            else if (_cardType == enumCardType.淘宝退货 || _cardType == enumCardType.TMexchange)
             {
                 gridControl1.DataSource = tempDs.Tables["refundSourceDetailTM"];
                 gridControl1.RefreshDataSource();
                 BindLogData(tempDs.Tables["refundSourceOperationTM"]);
             }
           
-            else if (_cardType == enumCardType.京东到家退货)
+            else if (_cardType == enumCardType.京东到家退货 || _cardType == enumCardType.refundsourceJD)
             {
                 gridControl1.DataSource = tempDs.Tables["jdRefundSourceDetail"];
                 gridControl1.RefreshDataSource();

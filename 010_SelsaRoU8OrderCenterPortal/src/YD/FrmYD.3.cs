@@ -44,6 +44,8 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
                     // method and the form is owned by the UI thread.
                     RunMethod(() =>
                     {
+                        // 另一处的关闭可能已先在界面线程上执行
+                        if (mWaitDailog == null) return;
                         // For a modal dialog, setting DialogResult ends ShowDialog in the waiting
                         // caller; for a modeless one a plain Close is enough. In both cases the
                         // field is cleared so the next Show creates a new dialog.

@@ -71,13 +71,14 @@ namespace OrderCenter.Tests.RefCtrlTests
             {
                 var cell = new HeadCellInfo { fieldname = "product_code", cRefRetId = "{\"product_code\":\"code\"}" };
                 var f = new FrmPopRef(cell, "ec_productskuref", "product_code", "", "", "", "", null);
-                Assert.Contains("\"key\":\"code\"", s.Requests["/bill/ref/getRefData"]);
+                // 商品参照在 RefCtrlSet.xml 中配置：值字段、显示字段取自配置
+                Assert.Contains("\"key\":\"citemcode\"", s.Requests["/bill/ref/getRefData"]);
                 Assert.Contains("\"pageSize\":500,", s.Requests["/bill/ref/getRefData"]);
                 string got = null;
                 f.eventFrmReferOKClicked += (refId, returnfield, value, display, dt) => got = refId + "|" + returnfield + "|" + value + "|" + display + "|" + dt.Rows[0]["name"];
                 ((CustomDevExpress)f.Controls[0]).gridView.GetDataRow(0)["selcol"] = true;
                 PopDevRefTests.Click(f, "确定");
-                Assert.Equal("ec_productskuref|code|code|code|A", got);
+                Assert.Equal("ec_productskuref|citemcode|citemcode|citemname|A", got);
             }
         }
     }

@@ -193,5 +193,59 @@ namespace OrderCenter.Tests.Portal
             Assert.False(SaveCheck("", seen));
             Assert.Contains(seen, m => m.Contains("部门不能为空"));
         }
+
+        [Fact]
+        public void NewOrderTakesTheShopFromTheHeaderPickerAndPostsTradeAddOne()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"[{\\\"code\\\":\\\"200\\\",\\\"actionName\\\":\\\"订单新增\\\",\\\"isShowMsg\\\":true,\\\"failCount\\\":\\\"0\\\",\\\"successCount\\\":\\\"1\\\"}]\"}";
+                var head = new DataTable();
+                foreach (string c in new[] { "tid", "cShopID", "created", "receiver_name", "receiver_mobile", "isInvoice", "cShipMode", "payment", "post_fee" }) head.Columns.Add(c);
+                head.Rows.Add("XS1", "", "2024-06-01 10:00:00", "李四", "13900000000", "0", "EnterpriseDeliver", "177.00", "0");
+                var body = new DataTable();
+                foreach (string c in new[] { "product_code", "num", "price", "payment", "total_fee", "post_fee", "isGift", "goodtype" }) body.Columns.Add(c);
+                body.Rows.Add("BD-002", "3", "59", "177.00", "177.00", "0", "0", "0");
+                var v = new FrmVoucher { bAdd = true, Action = "tradeaddone" };
+                // 模板：表头只有店铺参照栏目，没有自定义项
+                var headTemplate = new DataTable { Columns = { "fieldname", "showit", "refid", "refertype", "cardformula1", "isnull" } };
+                headTemplate.Rows.Add("cShopID", "true", "ec_allshopref", "1", "", "");
+                typeof(FrmVoucher).GetField("dtHeadTemplate", Any).SetValue(v, headTemplate);
+                typeof(FrmVoucher).GetField("dtBodyTemplate", Any).SetValue(v, new DataTable { Columns = { "fieldname", "cardformula1", "isnull" } });
+                var ctrl = (EBControl)typeof(FrmVoucher).GetField("EBCtrl", Any).GetValue(v);
+                ctrl.SetVoucherTemplateInfo(null, headTemplate, null, null, null);
+                ctrl.SetVoucherDataInfo(head, body, null, null);
+                ctrl.ShowVoucher(false);
+                string json = null, action = null;
+                v.eventSaveJson += (j, closed, id, pubts, page, a) => { json = j; action = a; };
+                var seen = new List<string>();
+                // 未选店铺：表头检查拦下，不保存
+                using (Dialogs(seen))
+                    v.SaveVoucherClosePage();
+                Assert.Null(json);
+                Assert.Contains(seen, m => m.Contains("店铺、交易编号、发货模式、需要发票"));
+
+                // 店铺参照窗口选定京东店后确定
+                var cell = ((System.Collections.IEnumerable)typeof(EBControl).GetField("m_headCells", Any).GetValue(ctrl)).Cast<HeadCell>().Single();
+                var shops = new DataTable { Columns = { "shop_id", "shop_name" } };
+                shops.Rows.Add("1002", "优品家居京东自营店");
+                typeof(SelsaRo.U8.OrderCenter.RefCtrl.PopRefCtrl).GetMethod("FrmPop_eventFrmReferOKClicked", Any)
+                    .Invoke(cell.ctrlFieldValue, new object[] { "ec_allshopref", "shop_id", "shop_id", "shop_name", shops });
+                seen.Clear();
+                using (Dialogs(seen))
+                    v.SaveVoucherClosePage();
+                Assert.Empty(seen);
+                Assert.Equal("tradeaddone", action);
+                var post = new SelsaRo.U8.OrderCenter.Portal.CommonMethod.CommonActionHttp();
+                post.RequestHttpTradeAdd(action, json, null);
+                JObject b = JObject.Parse(s.Requests["/billoperation/doaction"].Split('?')[0]);
+                Assert.Equal("tradeaddone", (string)b["action"]);
+                JObject order = JObject.Parse((string)b["externalData"]);
+                Assert.Equal("1002", (string)order["cShopID"]);
+                Assert.Equal("BD-002", (string)order["body"][0]["product_code"]);
+                Assert.Contains("订单新增1张成功", post.GetMsgPop());
+            }
+        }
     }
 }

@@ -5,7 +5,11 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
 using OrderCenter.Tests.HttpHelperTests;
+using SelsaRo.U8.OrderCenter;
+using SelsaRo.U8.OrderCenter.EBFilter;
 using SelsaRo.U8.OrderCenter.CommonCls.Enum;
 using SelsaRo.U8.OrderCenter.Portal;
 using SelsaRo.U8.OrderCenter.Portal.OmsBill;
@@ -227,6 +231,153 @@ namespace OrderCenter.Tests.Portal
                 }
                 Assert.Equal(new[] { "快递单号YT1暂无物流轨迹", "FrmExpressTrack" }, seen);
                 Assert.Equal("109", (string)Body(s, "/uiBind/trackQuery")["ids"]);
+            }
+        }
+        /// <summary>Runs the list's batch modify over two ticked orders; fill sets the dialog up before its 确定 is pressed.</summary>
+        static List<string> BatchModify(Action<frmBatchModify> fill)
+        {
+            EBFilterTests.EBFilterTests.PortalConfigFiles();
+            foreach (var name in new[] { "voucherHeadTemplate_ec_tradeorder_audit", "voucherBodyTemplate_ec_tradeorder_audit" })
+            {
+                var tpl = new DataTable(name);
+                foreach (var c in new[] { "fieldname", "fieldtype", "refertype", "formatdata", "cardformula1" }) tpl.Columns.Add(c);
+                tpl.Rows.Add("remark", "1", "0", "", "备注");
+                PubFuncFlt.WriteXml(name, PubFuncFlt.Path, tpl);
+            }
+            var seen = new List<string>();
+            var dialog = new Timer { Interval = 100 };
+            dialog.Tick += (o, e) =>
+            {
+                var f = Application.OpenForms.OfType<frmBatchModify>().FirstOrDefault();
+                if (f == null) return;
+                dialog.Stop();
+                fill(f);
+                ((DevExpress.XtraEditors.SimpleButton)typeof(frmBatchModify).GetField("btnOk", Any).GetValue(f)).PerformClick();
+            };
+            // 等待框由提交线程关闭；提示出现后（或久等不关时）才关列表刷新的等待框
+            DateTime start = DateTime.Now;
+            using (dialog)
+            using (ModalForms.Close(seen, f => ModalForms.IsMessageBox(f) || (f.GetType().Name == "FrmWaitNew" && (seen.Count > 0 || DateTime.Now - start > TimeSpan.FromSeconds(5)))))
+            {
+                var frm = new FrmMain(enumCardType.tradeaudit) { Name = "UnApprovedDoc" };
+                var table = new DataTable();
+                foreach (string c in new[] { "id", "pubts", "selcol", "isbizaudited", "cShopID" }) table.Columns.Add(c);
+                table.Rows.Add("101", "ts101", "1", "0", "1001");
+                table.Rows.Add("102", "ts102", "1", "0", "1002");
+                table.Rows.Add("103", "ts103", "0", "0", "1001");
+                typeof(FrmMain).GetField("listTable", Any).SetValue(frm, table);
+                ((DevExpress.XtraGrid.GridControl)typeof(FrmMain).GetField("gridControl1", Any).GetValue(frm)).DataSource = table;
+                dialog.Start();
+                typeof(FrmMain).GetMethod("tradeBatModHead", Any).Invoke(frm, null);
+                Application.DoEvents();
+            }
+            return seen;
+        }
+
+        [Fact]
+        public void BatchModifySendsTheDialogsFieldsForTheTickedOrders()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = BodyView;
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{}}";
+                s.Replies["/bill/query/region"] = "{\"code\":\"200\",\"data\":[]}";
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"[{\\\"code\\\":\\\"200\\\",\\\"actionName\\\":\\\"批量修改\\\",\\\"isShowMsg\\\":true,\\\"failCount\\\":\\\"0\\\",\\\"successCount\\\":\\\"2\\\"}]\"}";
+                // 确定而未改任何栏目：提示，不提交
+                Assert.Contains("未做任何更改！", BatchModify(f => { }));
+                Assert.False(s.Requests.ContainsKey("/billoperation/doaction"));
+
+                List<string> seen = BatchModify(f =>
+                {
+                    var cell = (BatchModifyCell)typeof(frmBatchModify).GetField("batchModifyCell4", Any).GetValue(f);
+                    var cmb = cell.Controls.OfType<DevExpress.XtraEditors.ImageComboBoxEdit>().Single();
+                    cmb.SelectedIndex = cmb.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().ToList().FindIndex(i => (string)i.Value == "remark");
+                    ((DevExpress.XtraEditors.BaseEdit)cell.mCell.Ctrl1).EditValue = "R1";
+                });
+                Assert.Contains(seen, m => m.Contains("批量修改2张成功"));
+                JObject b = Body(s, "/billoperation/doaction");
+                Assert.Equal("tradebatchmodify", (string)b["action"]);
+                Assert.Equal("101,102", (string)b["ids"]);
+                Assert.Equal("ts102", (string)b["partParam"]["102"]);
+                JObject ext = JObject.Parse((string)b["externalData"]);
+                Assert.Equal("R1", (string)ext["body"]["remark"]);
+                Assert.Empty((JObject)ext["head"]);
+            }
+        }
+
+        [Fact]
+        public void ColumnSettingsSaveTheShownColumnsAndRestoreTheDefault()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/omsbillmeta/groupset"] = "{\"code\":200,\"message\":\"保存成功\"}";
+                s.Replies["/omsbillmeta/restoreUserSet"] = "{\"code\":200,\"message\":\"恢复成功\"}";
+                s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[{\"cGroupCode\":\"Table_3\",\"controls\":[{\"cName\":\"tid\",\"cItemName\":\"tid\",\"cShowCaption\":\"平台单号\",\"iOrder\":\"10\",\"iColWidth\":\"140\",\"bShowIt\":\"true\"}]}]}}}}";
+                var cols = new DataTable();
+                foreach (string c in new[] { "id", "bShowIt", "bHidden", "cFieldName", "cShowCaption", "iOrder", "iColWidth", "cCaption" }) cols.Columns.Add(c);
+                cols.Rows.Add("v.Table_3.tid", "1", "false", "tid", "平台单号", "10", "140", "平台单号");
+                cols.Rows.Add("v.Table_3.cHoldReason", "1", "false", "cHoldReason", "挂起原因", "70", "100", "挂起原因");
+                var seen = new List<string>();
+                using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                {
+                    var frm = new FrmColset(cols, true, TradeEnum.订单, enumCardType.tradeaudit) { groupsColSet = new List<string> { "Table_3" } };
+                    var save = typeof(FrmColset).GetMethod("btnOK_Click", Any);
+                    // 一栏都不显示：拒绝保存
+                    cols.Rows[0]["bShowIt"] = "0";
+                    cols.Rows[1]["bShowIt"] = "0";
+                    save.Invoke(frm, new object[] { null, null });
+                    Application.DoEvents();
+                    Assert.False(s.Requests.ContainsKey("/omsbillmeta/groupset"));
+                    cols.Rows[0]["bShowIt"] = "1";
+                    save.Invoke(frm, new object[] { null, null });
+                    Assert.Equal(DialogResult.OK, frm.DialogResult);
+                    typeof(FrmColset).GetMethod("btnSysDef_Click", Any).Invoke(new FrmColset(cols, true, TradeEnum.订单, enumCardType.tradeaudit) { groupsColSet = new List<string> { "Table_3" } }, new object[] { null, null });
+                    Application.DoEvents();
+                }
+                Assert.Equal(new[] { "请至少选择一条栏目", "恢复栏目设置成功" }, seen);
+                JArray sent = JArray.Parse(s.Requests["/omsbillmeta/groupset"].Substring(0, s.Requests["/omsbillmeta/groupset"].LastIndexOf("?token=")));
+                Assert.Equal(new[] { "1", "0" }, sent.Select(c => (string)c["bShowIt"]));
+                Assert.Equal("平台单号", PubFuncFlt.ReadXml("ec_tradeorderlist_audittradeaudit", PubFuncFlt.Path).Rows[0]["cShowCaption"]);
+                JObject restore = Body(s, "/omsbillmeta/restoreUserSet");
+                Assert.Equal("ec_tradeorderlist_audit", (string)restore["billno"]);
+                Assert.Equal("Table_3", (string)restore["group"]);
+            }
+        }
+
+        [Fact]
+        public void ImportSendsTheFirstSheetUnderItsHeaderRowAndKeepsTheRefusal()
+        {
+            IWorkbook book = new XSSFWorkbook();
+            ISheet sheet = book.CreateSheet("订单");
+            IRow head = sheet.CreateRow(0), row = sheet.CreateRow(1);
+            head.CreateCell(0).SetCellValue("平台单号");
+            head.CreateCell(1).SetCellValue("存货编码");
+            row.CreateCell(0).SetCellValue("T9");
+            row.CreateCell(1).SetCellValue("BD-001");
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "import-orders.xlsx");
+            using (var fs = System.IO.File.Create(path)) book.Write(fs);
+            using (var s = new LocalServer())
+            {
+                Func<string, string> legacy = json => "\"" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(json)) + "\"";
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.SessionKey = null;
+                Func<Import> run = () =>
+                {
+                    var f = new Import { strUrl = s.Url, SessionKey = "S1", m_Helper = new SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper() };
+                    ((DevExpress.XtraEditors.TextEdit)typeof(Import).GetField("txtFile", Any).GetValue(f)).Text = path;
+                    typeof(Import).GetMethod("btnImport_Click", Any).Invoke(f, new object[] { null, null });
+                    return f;
+                };
+                s.Replies["/trade/Import"] = legacy("{\"code\":1,\"msg\":\"\",\"data\":\"导入1张订单\"}");
+                Import ok = run();
+                Assert.True(ok.bclosed);
+                Assert.Equal("", ok.errMsg);
+                string data = "[{\"平台单号\":\"T9\",\"存货编码\":\"BD-001\"}]";
+                Assert.Equal("{\"body\":\"" + SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.Asc(Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, string> { { "SessionKey", "S1" }, { "Data", data } })) + "\"}", s.Requests["/trade/Import"]);
+
+                s.Replies["/trade/Import"] = legacy("{\"code\":-1,\"msg\":\"平台单号T9已存在\"}");
+                Assert.Equal("平台单号T9已存在", run().errMsg);
             }
         }
     }

@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
+using OrderCenter.Tests.HttpHelperTests;
+using SelsaRo.U8.OrderCenter.CommonCls;
+using SelsaRo.U8.OrderCenter.Portal;
+using SelsaRo.U8.OrderCenter.Portal.Refund;
+using SelsaRo.U8.OrderCenter.VoucherControl;
+using Xunit;
+
+namespace OrderCenter.Tests.Portal
+{
+    /// <summary>An existing refund in its card: save, agree to refund, gifts, split inbound and the column template.</summary>
+    [Collection("HttpHelper")]
+    public class RefundCardTests
+    {
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+        /// <summary>An audited refund 312 (one return line of 2) opened from the refund list, with the head and body fields the order server returns.</summary>
+        static FrmRefundVoucher Card(string department)
+        {
+            var head = new DataTable();
+            foreach (string c in new[] { "id", "pubts", "tid", "shop_name", "department", "customer", "refund_type", "refund_phase", "plat", "srctype", "reason", "isAuditing", "inbound_status", "isClosed" }) head.Columns.Add(c);
+            head.Rows.Add("312", "ts312", "2841726354019945", "优品家居天猫旗舰店", department, "天猫零售客户", "退货退款", "aftersale", "1", "1", "改了原因", "1", "0", "0");
+            var body = new DataTable();
+            foreach (string c in new[] { "id", "citemID", "product_code", "product_name", "num", "enableNum", "actualReturnQuantity", "total_fee", "payment", "refund_phase", "goodtype", "isGift", "exchange_lable", "cTradeLineId", "iWarehouseId", "Warehouse_code", "Warehouse_name" }) body.Columns.Add(c);
+            body.Rows.Add("5030", "502", "BD-002", "纯棉枕套一对", "2", "2", "2", "118", "118", "aftersale", "0", "false", "", "5015", "09", "09", "退货仓");
+            var v = new FrmRefundVoucher("ec_refundorder") { m_autoid = "312" };
+            // 模板：没有自定义项
+            foreach (string t in new[] { "dtHeadTemplate", "dtBodyTemplate" })
+                typeof(FrmVoucherBase).GetField(t, Any).SetValue(v, new DataTable { Columns = { "fieldname", "cardformula1", "isnull" } });
+            typeof(FrmVoucherBase).GetField("dtHeadData", Any).SetValue(v, head);
+            typeof(FrmVoucherBase).GetField("dtBodyData", Any).SetValue(v, body);
+            Ctrl(v).SetVoucherDataInfo(head, body, null, null);
+            // 等待框由工作线程经卡片关闭：卡片要有窗口句柄
+            Assert.NotEqual(IntPtr.Zero, v.Handle);
+            return v;
+        }
+
+        static EBControl Ctrl(FrmRefundVoucher v) { return (EBControl)typeof(FrmVoucherBase).GetField("EBCtrl", Any).GetValue(v); }
+
+        static object Run(object o, string method, params object[] args)
+        {
+            return o.GetType().GetMethod(method, Any).Invoke(o, args);
+        }
+
+        /// <summary>Message boxes, and the wait window the rule request may have finished before it came up.</summary>
+        static bool Waits(Form f) { return ModalForms.IsMessageBox(f) || f is FrmWaitNew; }
+
+        /// <summary>The last doaction body the server got.</summary>
+        static JObject Action(LocalServer s) { return OrderListTests.Body(s, "/billoperation/doaction"); }
+
+        [Fact]
+        public void SaveHandsTheEditedRefundAndItsTimestampToTheListOrAsksForTheDepartment()
+        {
+            var seen = new List<string>();
+            string saved = null;
+            Dictionary<string, string> pubts = null;
+            using (FrmRefundVoucher v = Card("电商部"))
+            {
+                v.EventMatchRefundOrderHandle += json => { saved = json; pubts = new Dictionary<string, string>(ConstClass.refundModifySavePubts); };
+                using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                    Assert.True((bool)Run(v, "SaveVoucher"), string.Join("|", seen));
+            }
+            Assert.Empty(seen);
+            Assert.Equal("改了原因", (string)JObject.Parse(saved)["reason"]);
+            Assert.Equal("ts312", pubts["312"]);
+            Assert.Empty(ConstClass.refundModifySavePubts);
+
+            saved = null;
+            using (FrmRefundVoucher v = Card(""))
+            {
+                v.EventMatchRefundOrderHandle += json => saved = json;
+                using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                    Assert.False((bool)Run(v, "SaveVoucher"));
+            }
+            Assert.Contains("部门不能为空！", seen);
+            Assert.Null(saved);
+        }
+
+        [Fact]
+        public void AgreeToRefundAsksThePlatformTypeThenRunsTheRuleOrShowsTheShopError()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                var seen = new List<string>();
+                // 平台类型（京东，无需回填物流）与规则结果用同一应答
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"同意退款1张成功\",\"data\":\"{\\\"platTypeCode\\\":\\\"plat_code_JD\\\",\\\"hasSid\\\":false}\"}";
+                using (FrmRefundVoucher v = Card("电商部"))
+                using (ModalForms.Close(seen, Waits))
+                    Run(v, "AgreeBackMoney");
+                Assert.Contains("同意退款1张成功", seen);
+                Assert.Equal("refundagreemoneyrule", (string)Action(s)["action"]);
+                Assert.Equal("ts312", (string)Action(s)["partParam"]["312"]);
+
+                seen.Clear();
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"\",\"data\":\"{\\\"platTypeCode\\\":\\\"获取店铺类型失败：店铺1001不存在\\\",\\\"hasSid\\\":false}\"}";
+                using (FrmRefundVoucher v = Card("电商部"))
+                using (ModalForms.Close(seen, Waits))
+                    Run(v, "AgreeBackMoney");
+                Assert.Contains("获取店铺类型失败：店铺1001不存在", seen);
+                Assert.Equal("refundgetplattype", (string)Action(s)["action"]);
+            }
+        }
+
+        [Fact]
+        public void GiftsOfTheOrderAreTickedIntoTheRefundOrTheReasonIsShown()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                var seen = new List<string>();
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"true\",\"data\":\"[{\\\"id\\\":\\\"5016\\\",\\\"citemID\\\":\\\"590\\\",\\\"product_code\\\":\\\"GF-900\\\",\\\"product_name\\\":\\\"收纳袋（赠品）\\\",\\\"num\\\":\\\"1\\\",\\\"isGift\\\":\\\"1\\\",\\\"goodtype\\\":\\\"1\\\"}]\"}";
+                // 赠品窗口：勾上第一行，确定
+                var pick = new Timer { Interval = 100 };
+                pick.Tick += (o, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f is FrmGiftRef).ToList())
+                    {
+                        ((DataTable)typeof(FrmGiftRef).GetField("dtGift", Any).GetValue(f)).Rows[0]["selcol"] = true;
+                        Run(f, "btnOK_Click", null, EventArgs.Empty);
+                        f.Close();
+                    }
+                };
+                using (FrmRefundVoucher v = Card("电商部"))
+                {
+                    pick.Start();
+                    using (pick)
+                    using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                        Run(v, "GiftHandle");
+                    Assert.Equal(2, Ctrl(v).GetRowsCount());
+                    Assert.Equal("GF-900", Ctrl(v).GetBodyDataTableValue(1, "product_code"));
+                    Assert.Equal("5016", Ctrl(v).GetBodyDataTableValue(1, "cTradeLineId"));
+                }
+                Assert.Equal("2841726354019945", (string)Action(s)["ids"]);
+
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"false\",\"data\":\"订单2841726354019945没有赠品\"}";
+                using (FrmRefundVoucher v = Card("电商部"))
+                using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                    Run(v, "GiftHandle");
+                Assert.Contains("订单2841726354019945没有赠品", seen);
+            }
+        }
+
+        [Fact]
+        public void SplitInboundLinesReplaceTheReturnLineAndAreSavedOrTheDialogAsksForLines()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                var seen = new List<string>();
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"[{\\\"actionName\\\":\\\"行拆分\\\",\\\"isShowMsg\\\":true,\\\"successCount\\\":\\\"1\\\",\\\"failCount\\\":\\\"0\\\"}]\"}";
+                var lines = new List<RefundSplitLineModel>();
+                foreach (string wh in new[] { "01", "09" })
+                    lines.Add(new RefundSplitLineModel { Warehouse_code = wh, iWarehouseId = wh, num = "1", fee = "59", refundNumLine = "1", EnableNumLine = "1", EnableFeeLine = "59", tradeLineId = "5015" });
+                using (FrmRefundVoucher v = Card("电商部"))
+                {
+                    typeof(FrmRefundVoucher).GetField("splitLineNo", Any).SetValue(v, 0);
+                    using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                        Run(v, "FrmSplitInbound_EventRefundSplitOKHandle", lines);
+                    Assert.Equal(2, Ctrl(v).GetRowsCount());
+                    Assert.Equal("01", Ctrl(v).GetBodyDataTableValue(0, "Warehouse_code"));
+                    Assert.Equal("09", Ctrl(v).GetBodyDataTableValue(1, "Warehouse_code"));
+                }
+                Assert.Contains(seen, m => m.Contains("行拆分1张成功"));
+                JObject b = Action(s);
+                Assert.Equal("refundSplitLineSave", (string)b["action"]);
+                Assert.Equal("0", (string)b["cSelfDefineType"]);
+                Assert.Equal("ts312", (string)b["partParam"]["312"]);
+            }
+
+            var none = new List<string>();
+            using (var dlg = new FrmSplitInbound(new RefundSplitLineModel { code = "BD-002", refundNum = "2", actualNum = "2", refundFee = "118", refundEnableNum = "2", refundEnableFee = "118" }))
+            {
+                typeof(FrmSplitInbound).GetField("dtBodyData", Any).SetValue(dlg, new DataTable());
+                ((EBControl)typeof(FrmSplitInbound).GetField("EBCtrl", Any).GetValue(dlg)).SetVoucherDataInfo(new DataTable(), new DataTable(), null, null);
+                using (ModalForms.Close(none, ModalForms.IsMessageBox))
+                    Run(dlg, "btnOk_ItemClick", null, null);
+            }
+            Assert.Contains("请对退货行做拆分!", none);
+        }
+
+        [Fact]
+        public void TemplateSetPostsTheChangedColumnsAndShowsARefusal()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/omsbillmeta/omsgroup"] = "{\"code\":200,\"message\":\"操作成功\",\"data\":[" +
+                    "{\"id\":\"ec_refundorder.g.reason\",\"cName\":\"reason\",\"cFieldName\":\"reason\",\"cCaption\":\"退款原因\",\"cShowCaption\":\"退款原因\",\"iOrder\":\"10\",\"iColWidth\":\"140\",\"bShowIt\":\"true\"}," +
+                    "{\"id\":\"ec_refundorder.g.created\",\"cName\":\"created\",\"cFieldName\":\"created\",\"cCaption\":\"申请时间\",\"cShowCaption\":\"申请时间\",\"iOrder\":\"20\",\"iColWidth\":\"130\",\"bShowIt\":\"true\"}]}";
+                s.Replies["/omsbillmeta/groupset"] = "{\"code\":500,\"message\":\"无权修改栏目\",\"data\":null}";
+                var seen = new List<string>();
+                ConstClass.IsRefundCol = true;
+                using (var t = new FrmTemplateSet("ec_refundorder"))
+                {
+                    // 窗口打开时绑定表格
+                    Run(t, "SetDataSource");
+                    Run(t, "btnModify_Click", null, EventArgs.Empty);
+                    DataTable head = (DataTable)typeof(FrmTemplateSet).GetField("dtHead", Any).GetValue(t);
+                    head.Rows[1]["bShowIt"] = "false";
+                    using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                        Run(t, "btnSave_Click", null, EventArgs.Empty);
+                }
+                Assert.Contains("保存出错！", seen);
+                JArray cols = JArray.Parse(s.Requests["/omsbillmeta/groupset"].Substring(0, s.Requests["/omsbillmeta/groupset"].LastIndexOf("?token=")));
+                // 表头改了的一列不再显示，其余照旧（表体也整张送出）
+                Assert.Equal("0", (string)cols.First(c => (string)c["cFieldName"] == "created")["bShowIt"]);
+                Assert.DoesNotContain(cols, c => (string)c["cFieldName"] == "reason" && (string)c["bShowIt"] != "1");
+            }
+        }
+    }
+}
