@@ -725,6 +725,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 {
                     RunMethod(() =>
                     {
+                        // 另一处的关闭可能已先在界面线程上执行
+                        if (_mWaitDailog == null) return;
                         // Modal mode ends the dialog by setting DialogResult, then disposes it;
                         // modeless mode just closes it. Both clear the field so the next show
                         // creates a new one.

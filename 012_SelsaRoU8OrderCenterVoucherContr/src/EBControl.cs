@@ -498,13 +498,22 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         }
 
         /// <summary>
-        /// 表头弹出参照（PopRefCtrl）选定：字段取所选行的返回字段（没有时取值字段），参照清空时置空
+        /// 表头弹出参照（PopRefCtrl）选定：字段取所选行的返回字段（没有时取值字段），参照清空时置空；
+        /// 栏目的 cRefRetId（字段 -> 参照列）所列的其他表头字段一并带回
         /// </summary>
         private void HeadCell_eventEBAddRefData(string fieldName, string returnfield, string valuemember, string displaymemeber, DataTable dtReturn)
         {
             string column = dtReturn != null && dtReturn.Columns.Contains(returnfield ?? "") ? returnfield : valuemember;
             if (dtHeadData != null && dtHeadData.Rows.Count > 0 && dtHeadData.Columns.Contains(fieldName))
                 SetValueToDataRow(dtHeadData.Rows[0], fieldName, dtReturn != null && dtReturn.Rows.Count > 0 && dtReturn.Columns.Contains(column ?? "") ? dtReturn.Rows[0][column] : "", ref errInfo);
+            HeadCell cell = GetHeadCell(fieldName);
+            if (cell == null || string.IsNullOrEmpty(cell.cellInfo.cRefRetId))
+                return;
+            foreach (KeyValuePair<string, string> item in JsonConvert.DeserializeObject<Dictionary<string, string>>(cell.cellInfo.cRefRetId))
+            {
+                if (item.Key != fieldName)
+                    SetHeadValue_NoTrigger(item.Key, dtReturn != null && dtReturn.Rows.Count > 0 && dtReturn.Columns.Contains(item.Value) ? PubFuncVoucher.ConvertToString(dtReturn.Rows[0][item.Value]) : "", ref errInfo);
+            }
         }
 
         /// <summary>

@@ -487,6 +487,8 @@ namespace DevExpress.XtraEditors
             hasPending = false;
             closedAt = Environment.TickCount;
             popupForm.Hide();
+            //下拉收起后焦点留在编辑器上：离开编辑器时才有 LostFocus
+            if (CanFocus) Focus();
             if (cu.AcceptValue) EditValue = cu.Value;
             Closed?.Invoke(this, new ClosedEventArgs());
         }

@@ -114,6 +114,12 @@ namespace OmsServer
             if (S(def["do"]) == "add")
             {
                 JObject b = NewBill(S(def["to"]), Arg(r, "externalData") as JObject, def["set"], r);
+                //卡片表体（body）改存为单据的表体
+                foreach (JProperty body in ((JObject)def["body"] ?? new JObject()).Properties().Where(p => b[p.Name] != null))
+                {
+                    b[S(body.Value)] = b[body.Name];
+                    b.Remove(body.Name);
+                }
                 OpLog(b, name, UserName(r), "");
                 insertIds.Add(F(b, "id"));
                 sucIdAndPubts[F(b, "id")] = F(b, "pubts");
@@ -142,7 +148,17 @@ namespace OmsServer
                         JObject copy = NewBill(S(def["to"]), Head(b), def["init"], r);
                         foreach (JProperty body in ((JObject)def["body"] ?? new JObject()).Properties())
                         {
-                            copy[S(body.Value)] = new JArray((b[body.Name] ?? new JArray()).Children<JObject>().Select(x => Row(x, F(copy, "id"))));
+                            //新单的表体行用新 id；lineLink 字段记来源行 id
+                            copy[S(body.Value)] = new JArray((b[body.Name] ?? new JArray()).Children<JObject>().Select(x =>
+                            {
+                                JObject row = Row(x, F(copy, "id"));
+                                row["id"] = NewId();
+                                if (S(def["lineLink"]) != "")
+                                {
+                                    row[S(def["lineLink"])] = F(x, "id");
+                                }
+                                return row;
+                            }));
                         }
                         copy[S(def["link"])] = id;
                         OpLog(copy, name, UserName(r), "来源单据 " + F(b, "tid"));

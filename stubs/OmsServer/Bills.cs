@@ -341,7 +341,8 @@ namespace OmsServer
         /// </summary>
         string RefRows(Req r)
         {
-            IEnumerable<JObject> rows = tables[S(RefDef(S(r.Json["refCode"]))["table"])].Children<JObject>();
+            string table = S(RefDef(S(r.Json["refCode"]))["table"]);
+            IEnumerable<JObject> rows = tables[table].Children<JObject>();
             string like = S(r.Json["likeValue"]);
             if (like != "")
             {
@@ -350,7 +351,8 @@ namespace OmsServer
             foreach (string[] ctx in new[] { new[] { "shopIds", "shop_id" }, new[] { "warehouse", "cwhcode" }, new[] { "citemId", "citemid" }, new[] { "sBachNo", "cbatch" } })
             {
                 string[] values = S(r.Json[ctx[0]]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                if (values.Length > 0)
+                //店铺参照本身列出全部店铺，不按当前店铺过滤
+                if (values.Length > 0 && !(table == "ec_shop" && ctx[0] == "shopIds"))
                 {
                     rows = rows.Where(x => x[ctx[1]] == null || values.Contains(F(x, ctx[1])));
                 }

@@ -131,7 +131,7 @@ namespace OmsServer
         }
 
         /// <summary>
-        /// 新增订单：照常新建，表体存为订单明细，再按所选店铺、仓库、快递公司的编码补上它们的名称（卡片的参照只带回编码）
+        /// 新增订单：照常新建，表体存为订单明细（店铺、仓库、快递公司的名称由卡片的参照带回）
         /// </summary>
         string AddOrder(Req r)
         {
@@ -143,15 +143,6 @@ namespace OmsServer
                 {
                     order["tradeOrderDetail"] = order["body"];
                     order.Remove("body");
-                }
-                foreach (string[] n in new[] { new[] { "cShopID", "ec_shop", "shop_id", "cShopName", "shop_name" }, new[] { "cWhCode", "WareHouse", "cwhcode", "cWhName", "cwhname" },
-                    new[] { "cExpressCoID", "ec_express", "id", "cExpressCoName", "name" } })
-                {
-                    JObject row = tables[n[1]].Children<JObject>().FirstOrDefault(x => F(order, n[0]) != "" && F(x, n[2]) == F(order, n[0]));
-                    if (row != null && F(order, n[3]) == "")
-                    {
-                        order[n[3]] = F(row, n[4]);
-                    }
                 }
             }
             return Ok(null, Json(new JArray(msg)));

@@ -202,15 +202,15 @@ namespace OrderCenter.Tests.Portal
                 SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
                 s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"[{\\\"code\\\":\\\"200\\\",\\\"actionName\\\":\\\"订单新增\\\",\\\"isShowMsg\\\":true,\\\"failCount\\\":\\\"0\\\",\\\"successCount\\\":\\\"1\\\"}]\"}";
                 var head = new DataTable();
-                foreach (string c in new[] { "tid", "cShopID", "created", "receiver_name", "receiver_mobile", "isInvoice", "cShipMode", "payment", "post_fee" }) head.Columns.Add(c);
-                head.Rows.Add("XS1", "", "2024-06-01 10:00:00", "李四", "13900000000", "0", "EnterpriseDeliver", "177.00", "0");
+                foreach (string c in new[] { "tid", "cShopID", "created", "receiver_name", "receiver_mobile", "isInvoice", "cShipMode", "payment", "post_fee", "cShopName" }) head.Columns.Add(c);
+                head.Rows.Add("XS1", "", "2024-06-01 10:00:00", "李四", "13900000000", "0", "EnterpriseDeliver", "177.00", "0", "");
                 var body = new DataTable();
                 foreach (string c in new[] { "product_code", "num", "price", "payment", "total_fee", "post_fee", "isGift", "goodtype" }) body.Columns.Add(c);
                 body.Rows.Add("BD-002", "3", "59", "177.00", "177.00", "0", "0", "0");
                 var v = new FrmVoucher { bAdd = true, Action = "tradeaddone" };
-                // 模板：表头只有店铺参照栏目，没有自定义项
-                var headTemplate = new DataTable { Columns = { "fieldname", "showit", "refid", "refertype", "cardformula1", "isnull" } };
-                headTemplate.Rows.Add("cShopID", "true", "ec_allshopref", "1", "", "");
+                // 模板：表头只有店铺参照栏目（带回店铺名称），没有自定义项
+                var headTemplate = new DataTable { Columns = { "fieldname", "showit", "refid", "refertype", "cardformula1", "isnull", "cRefretId" } };
+                headTemplate.Rows.Add("cShopID", "true", "ec_allshopref", "1", "", "", "{\"cShopID\":\"shop_id\",\"cShopName\":\"shop_name\"}");
                 typeof(FrmVoucher).GetField("dtHeadTemplate", Any).SetValue(v, headTemplate);
                 typeof(FrmVoucher).GetField("dtBodyTemplate", Any).SetValue(v, new DataTable { Columns = { "fieldname", "cardformula1", "isnull" } });
                 var ctrl = (EBControl)typeof(FrmVoucher).GetField("EBCtrl", Any).GetValue(v);
@@ -243,6 +243,7 @@ namespace OrderCenter.Tests.Portal
                 Assert.Equal("tradeaddone", (string)b["action"]);
                 JObject order = JObject.Parse((string)b["externalData"]);
                 Assert.Equal("1002", (string)order["cShopID"]);
+                Assert.Equal("优品家居京东自营店", (string)order["cShopName"]);
                 Assert.Equal("BD-002", (string)order["body"][0]["product_code"]);
                 Assert.Contains("订单新增1张成功", post.GetMsgPop());
             }

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace OrderCenter.Tests.Portal
 {
-    /// <summary>An existing refund in its card: save, agree to refund, gifts, split inbound and the column template.</summary>
+    /// <summary>A new refund's save; an existing refund in its card: save, agree to refund, gifts, split inbound and the column template.</summary>
     [Collection("HttpHelper")]
     public class RefundCardTests
     {
@@ -79,6 +79,52 @@ namespace OrderCenter.Tests.Portal
                     Assert.False((bool)Run(v, "SaveVoucher"));
             }
             Assert.Contains("部门不能为空！", seen);
+            Assert.Null(saved);
+        }
+
+        /// <summary>A new hand-made refund (srctype 3) of one money-only line, with the refund type picked or not.</summary>
+        static FrmRefundVoucher NewCard(string refundType)
+        {
+            var head = new DataTable();
+            foreach (string c in new[] { "srctype", "refund_phase", "refund_type", "cShopID", "shop_id", "shop_name", "reason" }) head.Columns.Add(c);
+            head.Rows.Add("3", "aftersale", refundType, "1001", "1001", "优品家居天猫旗舰店", "价保");
+            var body = new DataTable();
+            foreach (string c in new[] { "citemID", "product_code", "product_name", "refund_phase", "enableNum", "num", "actualReturnQuantity", "payment", "total_fee", "goodtype", "isGift" }) body.Columns.Add(c);
+            body.Rows.Add("502", "BD-002", "纯棉枕套一对", "aftersale", "1", "0", "0", "59", "20", "0", "0");
+            var v = new FrmRefundVoucher("ec_refundorder_add") { bAdd = true };
+            foreach (string t in new[] { "dtHeadTemplate", "dtBodyTemplate" })
+                typeof(FrmVoucherBase).GetField(t, Any).SetValue(v, new DataTable { Columns = { "fieldname", "cardformula1", "isnull" } });
+            typeof(FrmVoucherBase).GetField("dtHeadData", Any).SetValue(v, head);
+            typeof(FrmVoucherBase).GetField("dtBodyData", Any).SetValue(v, body);
+            Ctrl(v).SetVoucherDataInfo(head, body, null, null);
+            return v;
+        }
+
+        [Fact]
+        public void NewRefundSaveHandsTheTypeShopAndLineToTheListOrAsksForTheType()
+        {
+            var seen = new List<string>();
+            string saved = null;
+            using (FrmRefundVoucher v = NewCard("1"))
+            {
+                v.EventMatchRefundOrderHandle += json => saved = json;
+                using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                    v.SaveJsonRef();
+            }
+            Assert.Empty(seen);
+            JObject json = JObject.Parse(saved);
+            Assert.Equal("1", (string)json["refund_type"]);
+            Assert.Equal("优品家居天猫旗舰店", (string)json["shop_name"]);
+            Assert.Equal("20", (string)json["body"][0]["total_fee"]);
+
+            saved = null;
+            using (FrmRefundVoucher v = NewCard(""))
+            {
+                v.EventMatchRefundOrderHandle += json => saved = json;
+                using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                    v.SaveJsonRef();
+            }
+            Assert.Contains("退款类型不能为空，请检查！", seen);
             Assert.Null(saved);
         }
 
