@@ -55,7 +55,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
              // Refund-consultation lists bind their detail on the UI thread. Every other list type
              // loads the detail on worker threads.
-             if (enumCardType == SelsaRo.U8.OrderCenter.CommonCls.Enum.enumCardType.RefundRefer)
+             if (enumCardType == SelsaRo.U8.OrderCenter.CommonCls.Enum.enumCardType.enumRefundRefTrade)
             {
                 setCheckBox();
                 BindRefTrdeBodyData(mainid);
@@ -481,7 +481,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             DataTable dt = new DataTable();
             enumKV = new Dictionary<string, string>();
 
-            if (this.enumCardType == SelsaRo.U8.OrderCenter.CommonCls.Enum.enumCardType.RefundRefer)
+            if (this.enumCardType == SelsaRo.U8.OrderCenter.CommonCls.Enum.enumCardType.enumRefundRefTrade)
             {
                 // Refund-consultation lists take their columns from GetRefTradeListCol instead of
                 // a saved layout.
@@ -545,7 +545,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 DefineAddFilter deFilter = new DefineAddFilter();
                 deFilter.AddCtrToXml();
                 //未设置条件的情况下，采购采购退货,辅料的过滤条件  
-                if (!string.IsNullOrEmpty(_solutionName)||enumCardType==Enum.enumCardType.RefundRefer)
+                if (!string.IsNullOrEmpty(_solutionName)||enumCardType==Enum.enumCardType.enumRefundRefTrade)
                 { 
                     string path =  Application.StartupPath + "\\ConfigFiles\\SelsaRo.U8.OrderCenter.FltCtrlSet.xml";
                     XMLNewHelper.DeleteXmlNodeByXPath(path, "/root/filter[@filterid =\"UnApprovedDoc\"]/items/item[@name=\"isNotShowEcShipTradeUnShipStatus\"]");
@@ -615,7 +615,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         this.ebFilterCtrl1.isNotShowBtnClear = true;
                         this.ebFilterCtrl1.IsShowAdvCodition = false; ;
                         break;
-                    case Enum.enumCardType.RefundRefer://退款协商退货单
+                    case Enum.enumCardType.enumRefundRefTrade://退款协商退货单
                         FilterId = "RefundRefTrade";
                         this.ebFilterCtrl1.IsShowSolution = false;//售后退回订单取消方案，高级查询
                         this.ebFilterCtrl1.IsShowBatchSearchButton = false;
@@ -645,7 +645,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 }
                 // A refund-consultation list opened for a specific trade id runs its search with
                 // that tid right away.
-                if (this.enumCardType==enumCardType.RefundRefer&&!string.IsNullOrEmpty(TidRef))
+                if (this.enumCardType==enumCardType.enumRefundRefTrade&&!string.IsNullOrEmpty(TidRef))
                 {
                     Dictionary<string, object> dictParams = new Dictionary<string, object>();
                     dictParams.Add("tid", TidRef);
@@ -713,7 +713,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             DefineAddFilter deFilter = new DefineAddFilter();
             deFilter.AddCtrToXml();
             //未设置条件的情况下，采购采购退货,辅料的过滤条件  
-            if (string.IsNullOrEmpty(_solutionName) && enumCardType != Enum.enumCardType.RefundRefer)
+            if (string.IsNullOrEmpty(_solutionName) && enumCardType != Enum.enumCardType.enumRefundRefTrade)
             {
                 //过滤 物流单号为空的来菜鸟物流的订单
                 deFilter.addIsNotShowEcShipTradeUnShipStatusCheck(PubFuncVoucher.ConvertToBoolean(_sysyemSwitches.isTransTradeByCainiaoShip));
@@ -752,7 +752,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             DefineAddFilter deFilter = new DefineAddFilter();
             deFilter.AddCtrToXml();
             //未设置条件的情况下，采购采购退货,辅料的过滤条件  
-            if (string.IsNullOrEmpty(_solutionName) && enumCardType != Enum.enumCardType.RefundRefer)
+            if (string.IsNullOrEmpty(_solutionName) && enumCardType != Enum.enumCardType.enumRefundRefTrade)
             {
                 //过滤 物流单号为空的来菜鸟物流的订单
                 deFilter.addIsNotShowEcShipTradeUnShipStatusCheck(PubFuncVoucher.ConvertToBoolean(_sysyemSwitches.isTransTradeByCainiaoShip));

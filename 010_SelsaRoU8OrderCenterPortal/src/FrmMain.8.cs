@@ -178,14 +178,14 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         /// <summary>
         /// Same read-then-fetch-and-cache pattern as the list columns. The cache key joins the
-        /// group name, the view name and the BackOrderAudit card type, so the fetch and the write
-        /// must use the same key.
+        /// group name, the view name and the 订单审核 card type (the key XtraOrderBase reads), so the
+        /// fetch and the write must use the same key.
         /// </summary>
         private DataTable GetRefTradeBodyCol()
         {
             DataTable uDt = new DataTable();
 
-            uDt = CardFormFunc.ReadXml("ec_tradeorder_body_page_base_dataec_tradeorder_audit" + enumCardType.enumBackOrderAudit.ToString(), @"\SelectFieldInfo\");
+            uDt = CardFormFunc.ReadXml("ec_tradeorder_body_page_base_dataec_tradeorder_audit" + enumCardType.订单审核.ToString(), @"\SelectFieldInfo\");
             if (uDt.Rows.Count == 0)
             {
                 List<string> groupNames = new List<string>() { "ec_tradeorder_body_page_base_data" };
@@ -196,8 +196,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 // form.
                 ds = setColData.GetBodyCloSet(groupNames);
                 uDt = ds.Tables["ec_tradeorder_body_page_base_data"];
-                uDt.TableName = "ec_tradeorder_body_page_base_dataec_tradeorder_audit" + enumCardType.enumBackOrderAudit.ToString();
-                CardFormFunc.WriteXml("ec_tradeorder_body_page_base_dataec_tradeorder_audit" + enumCardType.enumBackOrderAudit.ToString(), @"\SelectFieldInfo\", uDt);
+                uDt.TableName = "ec_tradeorder_body_page_base_dataec_tradeorder_audit" + enumCardType.订单审核.ToString();
+                CardFormFunc.WriteXml("ec_tradeorder_body_page_base_dataec_tradeorder_audit" + enumCardType.订单审核.ToString(), @"\SelectFieldInfo\", uDt);
             }
 
             return uDt;
@@ -691,7 +691,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
             {
                 Thread t = new Thread(() =>
                 {
-                    LoadData(enumCardType, pageSize, pageCurrent, true, true);
+                    // The order-reference list reads its orders as the list data knows it, MergeList.
+                    LoadData(enumCardType == enumCardType.enumRefundRefTrade ? enumCardType.MergeList : enumCardType, pageSize, pageCurrent, true, true);
                     DoActionAfter();
                 });
                 t.Start();

@@ -360,7 +360,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
             List<string> bodyCodes = ConstClass.GetBodyList(_enValue, enumCardType);
             DataTable dt = GetRefTradeBodyCol();
             setds.Tables.Add(dt.Copy());
-            _uOrderBase = new XtraOrderBase(setds, enumCardType, bodyCodes)
+            // The order-reference list shows the order lines as XtraOrderBase's 退货关联订单 (tickable lines).
+            _uOrderBase = new XtraOrderBase(setds, enumCardType == enumCardType.enumRefundRefTrade ? enumCardType.退货关联订单 : enumCardType, bodyCodes)
             {
                 Dock = DockStyle.Fill,
                 Visible = true

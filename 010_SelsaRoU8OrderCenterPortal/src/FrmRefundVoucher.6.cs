@@ -37,7 +37,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     ConstClass.refEnum = RefEnum.Refund;
                     // A single page of up to 1000 rows is requested. The row count decides the
                     // branch below.
-                    DataTable ordertable = OmsBill.OmsBillData.GetListData(enumCardType.SOMain, tidCon, 1000,
+                    DataTable ordertable = OmsBill.OmsBillData.GetListData(enumCardType.MergeList, tidCon, 1000,
                         1, ref pageRecordCount, TradeEnum.订单);
 
                     //还原之前的值
@@ -121,7 +121,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     else if (ordertable != null && ordertable.Rows.Count >= 2)
                     {
                         var m_HttpHelper = new HttpHelper.HttpHelper();
-                        var frm_Voucher = new FrmMain(enumCardType.SOMain);
+                        var frm_Voucher = new FrmMain(enumCardType.enumRefundRefTrade);
                         //设置退款的操作
                         ConstClass.refEnum = RefEnum.Refund;
                         // The same handler is reused, so choosing an order in the list continues
@@ -133,7 +133,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         frm_Voucher.TidRef = ebr.Text.Trim();
                         frm_Voucher.WindowState = FormWindowState.Normal;
                         frm_Voucher.FormBorderStyle = FormBorderStyle.Fixed3D;
-                        frm_Voucher.InitForm(m_HttpHelper, enumCardType.SOMain, "EB07", "eb_tradelist_tradeapprove", "eb_view_tradelist_neweb", "eb_view_tradelist_neweb", "eb_view_orderlist_neweb", "zh-cn", "", "");
+                        frm_Voucher.InitForm(m_HttpHelper, enumCardType.enumRefundRefTrade, "EB07", "eb_tradelist_tradeapprove", "eb_view_tradelist_neweb", "eb_view_tradelist_neweb", "eb_view_orderlist_neweb", "zh-cn", "", "");
                         frm_Voucher.loadFrm();
                         frm_Voucher.WindowState = FormWindowState.Maximized;
                         frm_Voucher.ShowDialog();

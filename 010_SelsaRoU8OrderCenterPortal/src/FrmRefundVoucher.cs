@@ -461,7 +461,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         private void ItemRefTradeOnItemClick(object sender, ItemClickEventArgs itemClickEventArgs)
         {
             SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper http = new SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper();
-            FrmMain fm = new FrmMain(enumCardType.Refund);
+            FrmMain fm = new FrmMain(enumCardType.enumRefundRefTrade);
             // The shared reference mode is set before the order list opens, so the list runs in
             // refund mode.
             ConstClass.refEnum = RefEnum.Refund;
@@ -469,7 +469,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             fm.Text = "订单参照列表";
             fm.WindowState = FormWindowState.Normal;
             fm.FormBorderStyle = FormBorderStyle.Fixed3D;
-            fm.InitForm(http, enumCardType.Refund, "EB07", "eb_tradelist_tradeapprove", "eb_view_tradelist_neweb", "eb_view_tradelist_neweb", "eb_view_orderlist_neweb", "zh-cn",
+            fm.InitForm(http, enumCardType.enumRefundRefTrade, "EB07", "eb_tradelist_tradeapprove", "eb_view_tradelist_neweb", "eb_view_tradelist_neweb", "eb_view_orderlist_neweb", "zh-cn",
                 "", "");
             fm.loadFrm();
             // The form is maximized only after InitForm has finished with the normal window state.

@@ -518,13 +518,13 @@ namespace SelsaRo.U8.OrderCenter.Portal
         private void btn_RefTrade_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper _helper = new SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper();
-            FrmMain dsform = new FrmMain(Enum.enumCardType.relevanceTrade);
+            FrmMain dsform = new FrmMain(Enum.enumCardType.enumRefundRefTrade);
             ConstClass.refEnum = RefEnum.Trade;
             dsform.EventRefundRefTradeOkHandle += DsformOnEventRefundRefTradeOkHandle;
             dsform.Text = "订单参照列表";
             dsform.WindowState = FormWindowState.Normal;
             dsform.FormBorderStyle = FormBorderStyle.Fixed3D;
-            dsform.InitForm(_helper, Enum.enumCardType.relevanceTrade, "EB07", "eb_tradelist_tradeapprove", "eb_view_tradelist_neweb", "eb_view_tradelist_neweb", "eb_view_orderlist_neweb", "zh", "", "");
+            dsform.InitForm(_helper, Enum.enumCardType.enumRefundRefTrade, "EB07", "eb_tradelist_tradeapprove", "eb_view_tradelist_neweb", "eb_view_tradelist_neweb", "eb_view_orderlist_neweb", "zh", "", "");
             dsform.loadFrm();
             dsform.WindowState = FormWindowState.Maximized;
             dsform.ShowDialog();

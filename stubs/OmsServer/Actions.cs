@@ -65,6 +65,8 @@ namespace OmsServer
                     return PrintStatus(r);
                 case "querybillcurrentstock":
                     return Stock(ext);
+                case "refundOrderAddRef":
+                    return RefundAddRef(r, ext);
                 case "resolutionService":
                     return Address(S(r.Json["ids"]));
             }
@@ -100,6 +102,61 @@ namespace OmsServer
                 }
             }
             return Ok(null, Json(new JArray(RunBatch(r, action, def, items))));
+        }
+
+        /// <summary>
+        /// 参照订单生成退换货单：ids 为订单，externalData.bodyIds 为勾选的订单明细；
+        /// data 为草稿数组（订单表头加退换货明细 refundOrderDetail，可退数量为购买数量减去已退数量），不保存，卡片保存时才生成退换货单
+        /// </summary>
+        string RefundAddRef(Req r, JToken ext)
+        {
+            JObject def = (JObject)actions["refundOrderAddRef"];
+            JObject part = Arg(r, "partParam") as JObject;
+            List<string> lineIds = S(ext == null ? null : ext["bodyIds"]).Split(',').ToList();
+            JArray drafts = new JArray();
+            foreach (string id in S(r.Json["ids"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                JObject b = FindBill(id);
+                string error = b == null ? "订单" + id + "不存在或已被删除" : Check(b, def, new JObject(new JProperty("pubts", part == null ? null : part[id])));
+                if (error != null)
+                {
+                    return Fail(error, 999);
+                }
+                JObject draft = Head(b);
+                draft.Remove("id");
+                draft.Remove("pubts");
+                draft["oribillid"] = draft[S(def["link"])] = id;
+                draft["oribillpubts"] = F(b, "pubts");
+                draft["shop_id"] = F(b, "cShopID");
+                draft["shop_name"] = F(b, "cShopName");
+                draft["created"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                MergeInto(draft, def["init"]);
+                foreach (JProperty body in ((JObject)def["body"]).Properties())
+                {
+                    draft[S(body.Value)] = new JArray((b[body.Name] ?? new JArray()).Children<JObject>().Where(x => lineIds.Contains(F(x, "id"))).Select(x =>
+                    {
+                        decimal left = Num(F(x, "num")) - Num(F(x, "onsale_num")) - Num(F(x, "aftersale_num"));
+                        decimal fee = Num(F(x, "num")) == 0 ? 0 : Num(F(x, "payment")) * left / Num(F(x, "num"));
+                        return new JObject(new JProperty(S(def["lineLink"]), F(x, "id")), new JProperty("product_code", F(x, "citemcode")), new JProperty("product_name", F(x, "citemname")),
+                            new JProperty("citemID", F(x, "citemid")), new JProperty("refund_phase", S(def["init"]["refund_phase"])), new JProperty("enableNum", left.ToString("0.##")),
+                            new JProperty("num", left.ToString("0.##")), new JProperty("actualReturnQuantity", "0"), new JProperty("payment", fee.ToString("0.##")),
+                            new JProperty("total_fee", fee.ToString("0.##")), new JProperty("goodtype", F(x, "goodtype")), new JProperty("isGift", F(x, "isGift") == "1" ? "true" : "false"),
+                            new JProperty("Warehouse_code", S(def["init"]["cWhCode"])), new JProperty("Warehouse_name", S(def["init"]["cWhName"])), new JProperty("iWarehouseId", S(def["init"]["cWhCode"])));
+                    }).Where(x => Num(F(x, "enableNum")) > 0));
+                    draft["refund_fee"] = draft[S(body.Value)].Sum(x => Num(F((JObject)x, "total_fee"))).ToString("0.##");
+                }
+                if (draft[S(def["body"].First.First)].HasValues)
+                {
+                    drafts.Add(draft);
+                }
+            }
+            return drafts.Count == 0 ? Ok(null, "勾选的商品已无可退数量") : Ok(Json(drafts));
+        }
+
+        static decimal Num(string v)
+        {
+            decimal x;
+            return decimal.TryParse(v, out x) ? x : 0;
         }
 
         /// <summary>

@@ -129,6 +129,73 @@ namespace OrderCenter.Tests.Portal
         }
 
         [Fact]
+        public void ReferencedOrderFromTheOrderListFillsTheNewRefundOrTheReasonIsShown()
+        {
+            string layouts = System.IO.Path.Combine(Application.StartupPath, "SelectFieldInfo");
+            System.IO.Directory.CreateDirectory(layouts);
+            // 订单明细栏目按本用例的视图取（别的用例留下的本地栏目文件栏目不同）
+            System.IO.File.Delete(System.IO.Path.Combine(layouts, "ec_tradeorder_body_page_base_dataec_tradeorder_audit订单审核.xml"));
+            var kept = System.IO.Directory.GetFiles(layouts);
+            using (var s = new LocalServer())
+            try
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                Func<string, string, string> group = (g, c) => "{\"cGroupCode\":\"" + g + "\",\"controls\":[{\"cName\":\"" + c + "\",\"cItemName\":\"" + c + "\",\"cCaption\":\"" + c + "\",\"cShowCaption\":\"" + c + "\",\"iOrder\":\"1\",\"iColWidth\":\"80\",\"bShowIt\":\"true\",\"bHidden\":\"false\",\"bMustSelect\":\"false\",\"bNeedSum\":\"false\",\"cSubId\":\"EC\",\"bEnum\":\"false\",\"cEnumString\":\"\",\"cControlType\":\"Input\",\"bCanModify\":\"false\",\"iFieldType\":\"1\"}]}";
+                s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[" + group("Table_3", "tid") + "," + group("ec_tradeorder_body_page_base_data", "product_code") + "]}}}}";
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{\"id\":\"112\",\"tradeOrderDetail\":[{\"id\":\"5018\",\"product_code\":\"BD-001\"},{\"id\":\"5019\",\"product_code\":\"GF-900\"}]}}";
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"操作成功\",\"data\":\"[{\\\"tid\\\":\\\"301928376791\\\",\\\"srctype\\\":\\\"5\\\",\\\"refundOrderDetail\\\":[{\\\"cTradeLineId\\\":\\\"5018\\\",\\\"product_code\\\":\\\"BD-001\\\"}]}]\"}";
+                DataTable head = null, body = null;
+                var seen = new List<string>();
+                // 订单参照列表：勾上订单112（两行明细都勾着），确认
+                Action pickOrder = () =>
+                {
+                    var pick = new Timer { Interval = 100 };
+                    pick.Tick += (o, e) =>
+                    {
+                        foreach (FrmMain f in Application.OpenForms.OfType<FrmMain>().ToList())
+                        {
+                            pick.Stop();
+                            var rows = new DataTable();
+                            foreach (string c in new[] { "id", "pubts", "tid", "selcol" }) rows.Columns.Add(c);
+                            rows.Rows.Add("112", "ts112", "301928376791", "1");
+                            typeof(FrmMain).GetField("listTable", Any).SetValue(f, rows);
+                            StartPathRulesTests.Field<DevExpress.XtraGrid.GridControl>(f, "gridControl1").DataSource = rows;
+                            Run(f, "BindRefTrdeBodyData", "112");
+                            Run(f, "itemEvent", "refconfirm");
+                            if (!f.IsDisposed) f.Close();
+                        }
+                    };
+                    using (FrmRefundVoucher v = new FrmRefundVoucher("ec_refundorder_add"))
+                    using (pick)
+                    using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                    {
+                        v.EventRefTradeDataHandle += (h, b) => { head = h; body = b; };
+                        pick.Start();
+                        Run(v, "ItemRefTradeOnItemClick", null, null);
+                    }
+                };
+                pickOrder();
+                Assert.Empty(seen);
+                Assert.Equal("refundOrderAddRef", (string)Action(s)["action"]);
+                Assert.Equal("ts112", (string)Action(s)["partParam"]["112"]);
+                Assert.Equal("5018,5019", (string)Action(s)["externalData"]["bodyIds"]);
+                Assert.Equal("301928376791", head.Rows[0]["tid"]);
+                Assert.Equal("5018", body.Rows[0]["cTradeLineId"]);
+
+                head = null;
+                s.Replies["/billoperation/doaction"] = "{\"code\":999,\"message\":\"单据301928376791已被他人修改，请刷新后再操作\",\"data\":null}";
+                pickOrder();
+                Assert.Contains("单据301928376791已被他人修改，请刷新后再操作", seen);
+                Assert.Null(head);
+            }
+            finally
+            {
+                ConstClass.refEnum = RefEnum.Trade;
+                foreach (string f in System.IO.Directory.GetFiles(layouts).Except(kept)) System.IO.File.Delete(f);
+            }
+        }
+
+        [Fact]
         public void AgreeToRefundAsksThePlatformTypeThenRunsTheRuleOrShowsTheShopError()
         {
             using (var s = new LocalServer())
