@@ -135,6 +135,8 @@ namespace OrderCenter.Tests.Portal
             System.IO.Directory.CreateDirectory(layouts);
             // 订单明细栏目按本用例的视图取（别的用例留下的本地栏目文件栏目不同）
             System.IO.File.Delete(System.IO.Path.Combine(layouts, "ec_tradeorder_body_page_base_dataec_tradeorder_audit订单审核.xml"));
+            // 门户启动时从 _Bak 复制出的筛选配置
+            typeof(FormPortal).GetMethod("FileCopy", Any).Invoke(System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(FormPortal)), null);
             var kept = System.IO.Directory.GetFiles(layouts);
             using (var s = new LocalServer())
             try
