@@ -1,5 +1,5 @@
 // 替身(stand-in)：订单中心服务中订单屏幕另加的接口：赠品/商品调整、手工/批量拆单、手工合单的界面数据（/uiBind/*）及其保存，
-// 自动合单与取消合单，发货明细、物流明细、物流轨迹，老接口导入订单（/trade/Import），订单卡片的新增（tradeaddone）。都由 data/bills.json 的订单和 tables.json 的商品算出。
+// 自动合单与取消合单，发货明细、物流明细、物流轨迹，老接口导入订单（/trade/Import）。都由 data/bills.json 的订单和 tables.json 的商品算出。
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,7 +37,6 @@ namespace OmsServer
             routes["/billoperation/goodsAdjust"] = r => Operate(r, "goodsAdjust", Arg(r, "data"));
             routes["/billoperation/splitByLarge"] = r => Operate(r, "splitByLarge", new JObject(new JProperty("type", S(r.Json["action"])), new JProperty("data", Arg(r, "externalData"))));
             actionRoutes["tradeSplit"] = r => Operate(r, "tradeSplit", Arg(r, "externalData"));
-            actionRoutes["tradeaddone"] = AddOrder;
             routes["/billoperation/combineByHand"] = CombineByHand;
             routes["/billoperation/combineByAuto"] = CombineByAuto;
             routes["/billoperation/cancelCombine"] = CancelCombine;
@@ -128,24 +127,6 @@ namespace OmsServer
             List<JObject> items = S(r.Json["ids"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(id => new JObject(new JProperty("id", id), new JProperty("pubts", part == null ? null : part[id]), new JProperty("ext", ext))).ToList();
             return Ok(null, Json(new JArray(RunBatch(r, action, (JObject)actions[action], items))));
-        }
-
-        /// <summary>
-        /// 新增订单：照常新建，表体存为订单明细（店铺、仓库、快递公司的名称由卡片的参照带回）
-        /// </summary>
-        string AddOrder(Req r)
-        {
-            JObject msg = RunBatch(r, "tradeaddone", (JObject)actions["tradeaddone"], new List<JObject>());
-            foreach (JObject order in msg["externalMap"]["insertIds"].Select(S).Select(FindBill))
-            {
-                //新单的表体没有表名时以 body 为键，存为订单明细
-                if (order["body"] is JArray && order["tradeOrderDetail"] == null)
-                {
-                    order["tradeOrderDetail"] = order["body"];
-                    order.Remove("body");
-                }
-            }
-            return Ok(null, Json(new JArray(msg)));
         }
 
         /// <summary>

@@ -79,14 +79,12 @@ namespace OmsServer
             RegisterLegacy();
             RegisterOrderScreens();
             RegisterRefundScreens();
-            RegisterRefundCard();
             RegisterDeviceScreens();
         }
 
         //订单、退货/原单、称重/验货/打印/首页各屏幕另加的接口，写在各自的文件里
         partial void RegisterOrderScreens();
         partial void RegisterRefundScreens();
-        partial void RegisterRefundCard();
         partial void RegisterDeviceScreens();
 
         /// <summary>
