@@ -1,5 +1,5 @@
 // 替身(stand-in)：订单中心服务中订单屏幕另加的接口：赠品/商品调整、手工/批量拆单、手工合单的界面数据（/uiBind/*）及其保存，
-// 自动合单与取消合单，发货明细、物流明细、物流轨迹，老接口导入订单（/trade/Import）。都由 data/bills.json 的订单和 tables.json 的商品算出。
+// 自动合单与取消合单，发货明细、物流明细、物流轨迹，老接口导入订单或原单（/trade/Import）。都由 data/bills.json 的订单和 tables.json 的商品算出。
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -404,7 +404,8 @@ namespace OmsServer
         #endregion
 
         /// <summary>
-        /// 导入订单（老接口）：Data 为Excel第一个工作表的行，列名为订单列表或明细的字段名或标题；同一平台单号的行合为一张未审核订单
+        /// 导入（老接口）：Data 为Excel第一个工作表的行，同一平台单号的行合为一张单据。列都是原单导入模板（settings.sourceImport：标题 -> 字段）的列时为原单，
+        /// 初始值同下载的原单；否则为订单，列名为订单列表或明细的字段名或标题，初始值同新增的订单。店铺按名称、商品按存货编码（没有时按商品编码）对应
         /// </summary>
         string ImportOrders(Req r)
         {
@@ -418,11 +419,19 @@ namespace OmsServer
             {
                 body[S(c[1])] = body[S(c[0])] = S(c[0]);
             }
+            JToken tpl = settings["sourceImport"];
+            bool source = rows.Children<JObject>().SelectMany(x => x.Properties()).All(p => tpl["head"][p.Name] != null || tpl["body"][p.Name] != null);
+            string kind = source ? "ec_tradevouch" : "ec_tradeorder";
+            if (source)
+            {
+                head = tpl["head"].ToObject<Dictionary<string, string>>();
+                body = tpl["body"].ToObject<Dictionary<string, string>>();
+            }
             List<string> errors = new List<string>();
             int n = 0;
             foreach (IGrouping<string, JObject> order in rows.Children<JObject>().GroupBy(x => S(x["tid"] ?? x["平台单号"])))
             {
-                if (order.Key == "" || bills["ec_tradeorder"].Any(b => F(b, "tid") == order.Key))
+                if (order.Key == "" || bills[kind].Any(b => F(b, "tid") == order.Key))
                 {
                     errors.Add(order.Key == "" ? "有行没有平台单号" : "平台单号" + order.Key + "已存在");
                     continue;
@@ -443,10 +452,11 @@ namespace OmsServer
                             fields[head[p.Name]] = S(p.Value);
                         }
                     }
-                    JObject product = Product(F(line, "citemcode"));
+                    string code = F(line, "citemcode") != "" ? F(line, "citemcode") : F(line, "product_code");
+                    JObject product = Product(code);
                     if (product == null)
                     {
-                        errors.Add("平台单号" + order.Key + "的商品" + F(line, "citemcode") + "不存在");
+                        errors.Add("平台单号" + order.Key + "的商品" + code + "不存在");
                         lines = null;
                         break;
                     }
@@ -454,16 +464,22 @@ namespace OmsServer
                     full.Merge(line);
                     lines.Add(full);
                 }
-                if (lines == null)
+                JObject shop = tables["ec_shop"].Children<JObject>().FirstOrDefault(x => F(x, "shop_name") == F(fields, "cShopName"));
+                if (lines != null && shop == null)
+                {
+                    errors.Add("平台单号" + order.Key + "的店铺" + F(fields, "cShopName") + "不存在");
+                }
+                if (lines == null || shop == null)
                 {
                     continue;
                 }
-                fields["tradeOrderDetail"] = lines;
-                JObject b = NewBill("ec_tradeorder", fields, new JObject(new JProperty("sys_Status", "unapprove")), r);
+                fields["cShopID"] = F(shop, "shop_id");
+                fields[S(Kind(kind)["body"])] = lines;
+                JObject b = NewBill(kind, fields, source ? settings["downloadInit"][kind] : actions["tradeaddone"]["set"], r);
                 OpLog(b, "导入", UserName(r), "");
                 n++;
             }
-            return errors.Count > 0 && n == 0 ? LegacyReply(-1, string.Join("；", errors), null) : LegacyReply(1, string.Join("；", errors), "导入" + n + "张订单");
+            return errors.Count > 0 ? LegacyReply(-1, string.Join("；", errors) + (n > 0 ? "；其余导入" + n + "张" : ""), null) : LegacyReply(1, "", "导入" + n + "张" + (source ? "原单" : "订单"));
         }
     }
 }
