@@ -1002,19 +1002,19 @@ namespace SelsaRo.U8.OrderCenter.Portal
         /// </summary>
         public static string GetRefundBodyList(CommonCls.Enum.enumCardType _enumCardType)
         {
-            if (_enumCardType == CommonCls.Enum.enumCardType.退单界面)
+            if (_enumCardType == CommonCls.Enum.enumCardType.退单界面 || _enumCardType == CommonCls.Enum.enumCardType.refundsource)
             {
                 return RefundSourceBody;
             }
-            else if (_enumCardType == CommonCls.Enum.enumCardType.TM退单界面)
+            else if (_enumCardType == CommonCls.Enum.enumCardType.TM退单界面 || _enumCardType == CommonCls.Enum.enumCardType.TMexchange)
             {
                 return RefundsourceTMBody;
             }
-            else if (_enumCardType == CommonCls.Enum.enumCardType.京东退单界面)
+            else if (_enumCardType == CommonCls.Enum.enumCardType.京东退单界面 || _enumCardType == CommonCls.Enum.enumCardType.refundsourceJD)
             {
                 return RefundSourceJDBody;
             }
-            else if (_enumCardType == CommonCls.Enum.enumCardType.京东已中间库退换货界面)
+            else if (_enumCardType == CommonCls.Enum.enumCardType.京东已中间库退换货界面 || _enumCardType == CommonCls.Enum.enumCardType.refundorderJD)
             {
                 return RefundOrderJDBody;
             }

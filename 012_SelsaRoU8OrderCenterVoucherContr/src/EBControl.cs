@@ -933,6 +933,9 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         /// <param name="bContainDeleted">是否带上已删除的表体行(其_status为Delete)</param>
         public string GetDataSaveJson(bool bContainDeleted)
         {
+            //表体正在编辑的单元格先写回数据表
+            this.ebgridview.CloseEditor();
+            this.ebgridview.UpdateCurrentRow();
             Dictionary<string, object> dicSave = new Dictionary<string, object>();
             if (dtHeadData.Rows.Count > 0)
             {

@@ -1,5 +1,6 @@
 // 替身(stand-in)：订单中心服务中退款原单、退换货单屏幕另用的操作：
-// 转换退换货单先返回草稿（原单表头加退换货明细），卡片确认后以 refundModifySave 保存为新的退换货单；退换货单自身的保存并入原单据。
+// 转换退换货单先返回草稿（原单表头加退换货明细），卡片确认后以 refundModifySave 保存为新的退换货单；退换货单自身的保存（含行拆分）并入原单据。
+// 列表上的转换（退款、京东、天猫原单）生成的新单表体同样改为退换货明细行；入库、取消入库连同表体行的入库标记。
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -23,6 +24,38 @@ namespace OmsServer
             actionRoutes["refundconfirmbackmoney"] = RefundBackLogistics;
             actionRoutes["refundagreemoneyrule"] = r => RefundReply(r, "refundagreemoneyrule");
             actionRoutes["refundGetGifts"] = RefundGifts;
+            //行拆分保存；确认入库、取消入库连同表体行的入库标记
+            actionRoutes["refundSplitLineSave"] = RefundSave;
+            actionRoutes["refundConfirmInbound"] = r => RefundInbound(r, "1");
+            actionRoutes["refundUnInbound"] = r => RefundInbound(r, "0");
+            foreach (string action in new[] { "refundMatchingByAuto", "sourcematch", "convert" })
+            {
+                actionRoutes[action] = RefundConvert;
+            }
+        }
+
+        /// <summary>
+        /// 确认入库、取消入库：按操作表改单据（京东售后原单上为预约取件确认、撤销，操作表中名字后加 JD），
+        /// 成功的单据表体行（externalData.bodyIds，未给时全部）的 isInbound 随之改
+        /// </summary>
+        string RefundInbound(Req r, string inbound)
+        {
+            string action = S(r.Json["action"]);
+            JObject first = FindBill(S(r.Json["ids"]).Split(',')[0]);
+            action += first != null && KindOf(first) == "ec_refundsourceJD" ? "JD" : "";
+            JObject part = Arg(r, "partParam") as JObject ?? new JObject();
+            JToken ext = Arg(r, "externalData");
+            string[] lineIds = S((ext as JObject ?? new JObject())["bodyIds"]).Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+            JObject msg = RunBatch(r, action, (JObject)actions[action], S(r.Json["ids"]).Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)
+                .Select(id => new JObject(new JProperty("id", id), new JProperty("pubts", part[id]), new JProperty("ext", ext))).ToList());
+            foreach (JObject b in ((JObject)msg["sucIdAndPubts"]).Properties().Select(p => FindBill(p.Name)).Where(b => b != null))
+            {
+                foreach (JObject row in (b[S(Kind(KindOf(b))["body"])] ?? new JArray()).Children<JObject>().Where(x => lineIds.Length == 0 || lineIds.Contains(F(x, "id"))))
+                {
+                    row["isInbound"] = inbound;
+                }
+            }
+            return Ok(null, Json(new JArray(msg)));
         }
 
         /// <summary>
@@ -71,6 +104,7 @@ namespace OmsServer
                 foreach (JObject row in (order[S(def["body"]["tradeOrderDetail"])] ?? new JArray()).Children<JObject>())
                 {
                     row["refund_num"] = row["enableNum"] = F(row, "num");
+                    row["isInbound"] = "0";
                     row["refund_fee"] = F(row, "payment");
                     row["cWhCode"] = row["iWarehouseId"] = row["Warehouse_code"] = F(order, "cWhCode");
                 }
@@ -80,7 +114,7 @@ namespace OmsServer
         }
 
         /// <summary>
-        /// 同意退款、同意退货、拒绝退货、拒绝退款：应答 message 为结果文字（成功张数或各单失败原因）
+        /// 同意退款、同意退货、拒绝退货、拒绝退款、退款规则：应答 message 为结果文字（成功张数或各单失败原因）
         /// </summary>
         string RefundReply(Req r, string action)
         {
@@ -88,6 +122,11 @@ namespace OmsServer
             JToken ext = Arg(r, "externalData");
             JObject msg = RunBatch(r, action, (JObject)actions[action], S(r.Json["ids"]).Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)
                 .Select(id => new JObject(new JProperty("id", id), new JProperty("pubts", part[id]), new JProperty("ext", ext))).ToList());
+            //退款成功的单据：操作日志记下退款金额
+            foreach (JObject b in ((JObject)msg["sucIdAndPubts"]).Properties().Select(p => FindBill(p.Name)).Where(b => b != null && S(actions[action]["set"]?["refund_status"]) == "SUCCESS"))
+            {
+                ((JArray)b[S(Kind(KindOf(b))["log"])]).Last["cmemo"] = "退款金额" + F(b, "refund_fee");
+            }
             return S(msg["failCount"]) == "0" ? Ok(null, S(msg["actionName"]) + S(msg["successCount"]) + "张成功") : Fail(S(msg["exceptionMsg"]), 999);
         }
 
@@ -120,33 +159,77 @@ namespace OmsServer
                     JObject row = (JObject)x.DeepClone();
                     row.Remove("id");
                     row.Remove("parentid");
-                    //卡片要的表体：商品编码、退款金额、可退数量、退款阶段、实收数量、换货标记、赠品、仓库、服务商
-                    row["product_code"] = F(row, "citemcode");
-                    row["total_fee"] = F(row, "refund_fee");
-                    row["enableNum"] = F(row, "num");
-                    row["refund_phase"] = F(b, "refund_phase");
-                    row["actualReturnQuantity"] = "0";
-                    row["exchange_lable"] = "";
-                    row["isGift"] = F(row, "goodtype") == "1" ? "true" : "false";
-                    row["iWarehouseId"] = row["Warehouse_code"] = F(row, "cWhCode");
-                    row["provider"] = row["provider_Code"] = "";
-                    return row;
+                    return RefundLine(row, b);
                 }));
             }
             return Ok(Json(draft));
         }
 
         /// <summary>
+        /// 原单明细行改为退换货明细行，卡片与列表要的：商品编码名称、退货数量（原单的退货数量）、退款金额、可退数量（购买数量）、
+        /// 退款阶段、实收数量、入库标记、换货标记、赠品、仓库、服务商
+        /// </summary>
+        JObject RefundLine(JObject row, JObject source)
+        {
+            row["product_code"] = F(row, "citemcode");
+            row["product_name"] = F(row, "citemname");
+            row["total_fee"] = F(row, "refund_fee");
+            row["enableNum"] = F(row, "num");
+            row["num"] = F(row, "refund_num") == "" ? F(row, "num") : F(row, "refund_num");
+            row["refund_phase"] = F(source, "refund_phase");
+            row["actualReturnQuantity"] = row["isInbound"] = "0";
+            row["exchange_lable"] = "";
+            row["isGift"] = F(row, "goodtype") == "1" ? "true" : "false";
+            row["iWarehouseId"] = row["Warehouse_code"] = F(row, "cWhCode");
+            row["Warehouse_name"] = F(tables["WareHouse"].Children<JObject>().FirstOrDefault(w => F(w, "cwhcode") == F(row, "cWhCode")), "cwhname");
+            row["provider"] = row["provider_Code"] = "";
+            return row;
+        }
+
+        /// <summary>
+        /// 列表上的转换（批量转退换货单、转换京东售后单、转换天猫换货单）：按操作表复制为新单，新单表体改为退换货明细行
+        /// </summary>
+        string RefundConvert(Req r)
+        {
+            string action = S(r.Json["action"]);
+            JObject part = Arg(r, "partParam") as JObject ?? new JObject();
+            JObject def = (JObject)actions[action];
+            JObject msg = RunBatch(r, action, def, S(r.Json["ids"]).Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)
+                .Select(id => new JObject(new JProperty("id", id), new JProperty("pubts", part[id]))).ToList());
+            foreach (JObject order in msg["externalMap"]["insertIds"].Select(S).Select(FindBill))
+            {
+                foreach (JObject row in (order[S(def["body"].First.First)] ?? new JArray()).Children<JObject>())
+                {
+                    RefundLine(row, order);
+                }
+            }
+            return Ok(null, Json(new JArray(msg)));
+        }
+
+        /// <summary>
         /// 卡片保存：partParam 为 单据id -> 时间戳，externalData 为卡片数据。
-        /// 原单（转换退换货单的确认）按 refundmatch 生成退换货单并以卡片数据为准；退换货单按 refundModifySave 并入
+        /// 原单（转换退换货单的确认）按 refundmatch 生成退换货单并以卡片数据为准；退换货单按 refundModifySave（行拆分为 refundSplitLineSave）并入
         /// </summary>
         string RefundSave(Req r)
         {
             JObject part = Arg(r, "partParam") as JObject ?? new JObject();
             JToken ext = Arg(r, "externalData");
+            //表体：删除的行（_status 为 Delete）不存，拆分出的行带着原行的 id，重复的 id 另给新 id
+            foreach (JProperty lines in (ext as JObject ?? new JObject()).Properties().Where(p => p.Value is JArray).ToList())
+            {
+                HashSet<string> seen = new HashSet<string>();
+                lines.Value = new JArray(lines.Value.Children<JObject>().Where(x => F(x, "_status") != "Delete").Select(x =>
+                {
+                    if (!seen.Add(F(x, "id")))
+                    {
+                        x.Remove("id");
+                    }
+                    return x;
+                }).ToList());
+            }
             List<JObject> items = part.Properties().Select(p => new JObject(new JProperty("id", p.Name), new JProperty("pubts", p.Value), new JProperty("ext", ext))).ToList();
             JObject b = items.Count == 0 ? null : FindBill(F(items[0], "id"));
-            string action = b != null && KindOf(b) == "ec_refundsource" ? "refundmatch" : "refundModifySave";
+            string action = S(r.Json["action"]) == "refundSplitLineSave" ? "refundSplitLineSave" : b != null && KindOf(b) == "ec_refundsource" ? "refundmatch" : "refundModifySave";
             JObject def = (JObject)actions[action];
             JObject msg = RunBatch(r, action, def, items);
             foreach (string newId in msg["externalMap"]["insertIds"].Select(S))

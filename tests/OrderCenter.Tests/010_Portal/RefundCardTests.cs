@@ -82,6 +82,56 @@ namespace OrderCenter.Tests.Portal
             Assert.Null(saved);
         }
 
+        /// <summary>The grid cells of the card's lines.</summary>
+        static DataGridView Cells(Control c)
+        {
+            return c as DataGridView ?? c.Controls.Cast<Control>().Select(Cells).FirstOrDefault(g => g != null);
+        }
+
+        /// <summary>Types a value into a line cell as a user does, leaving the cell editor open.</summary>
+        static void Type(DataGridView g, int row, string field, string value)
+        {
+            g.CurrentCell = g.Rows[row].Cells.Cast<DataGridViewCell>().First(x => x.OwningColumn.DataPropertyName == field);
+            Assert.True(g.BeginEdit(true));
+            g.EditingControl.Text = value;
+        }
+
+        [Fact]
+        public void LineQuantityAndAmountStillInTheCellAreSavedWithTheRefund()
+        {
+            string saved = null;
+            using (FrmRefundVoucher v = Card("电商部"))
+            {
+                // 表体栏目：退货数量、退款金额可改
+                var body = new DataTable { Columns = { "fieldname", "carditemname", "showit", "canmodify" } };
+                body.Rows.Add("num", "退货数量", "1", "1");
+                body.Rows.Add("total_fee", "退款金额", "1", "1");
+                Ctrl(v).SetVoucherTemplateInfo(null, null, body, null, null);
+                Ctrl(v).ShowVoucher();
+                Ctrl(v).SetVoucherState(EBVoucherState.Edit);
+                // 窗口加载时挂上的单据事件（退货数量带实收数量）
+                typeof(FrmVoucherBase).GetMethod("SetCtrlEvent", Any).Invoke(v, null);
+                // 单据控件单独显示（卡片本身不经列表打开）
+                using (var host = new Form())
+                {
+                    host.Controls.Add(Ctrl(v));
+                    host.Show();
+                    DataGridView g = Cells(Ctrl(v));
+                    Type(g, 0, "num", "1");
+                    g.EndEdit();
+                    // 退款金额输入后未离开单元格，就在转退换货单卡片上保存
+                    Type(g, 0, "total_fee", "88");
+                    v.EventMatchRefundOrderHandle += json => saved = json;
+                    var seen = new List<string>();
+                    using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                        Run(v, "ItemSaveMatchOnItemClick", null, null);
+                    Assert.Empty(seen);
+                }
+            }
+            JObject line = (JObject)JObject.Parse(saved)["body"][0];
+            Assert.Equal(new[] { "1", "88.00" }, new[] { (string)line["num"], (string)line["total_fee"] });
+        }
+
         /// <summary>A new hand-made refund (srctype 3) of one money-only line, with the refund type picked or not.</summary>
         static FrmRefundVoucher NewCard(string refundType)
         {
@@ -263,30 +313,58 @@ namespace OrderCenter.Tests.Portal
         }
 
         [Fact]
-        public void SplitInboundLinesReplaceTheReturnLineAndAreSavedOrTheDialogAsksForLines()
+        public void SplitInboundSplitsTheReturnLineInTwoAndSavesThemOrTheDialogAsksForLines()
         {
             using (var s = new LocalServer())
             {
                 SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
                 var seen = new List<string>();
+                // 拆分窗口的栏目：仓库编码（参照）、仓库、数量可改
+                Func<string, string, string> col = (c, edit) => "{\"cName\":\"" + c + "\",\"cShowCaption\":\"" + c + "\",\"bShowIt\":\"true\",\"bCanModify\":\"" + edit + "\",\"iFieldType\":\"1\",\"cControlType\":\"" + (c == "Warehouse_code" ? "Refer" : "Input") + "\",\"cRefType\":\"aa_warehouseref\"}";
+                s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[{\"cGroupCode\":\"Table_1\",\"controls\":["
+                    + string.Join(",", col("Warehouse_code", "true"), col("Warehouse_name", "false"), col("iWarehouseId", "false"), col("num", "true"), col("total_fee", "false"), col("cTradeLineId", "false")) + "]}]}}}}";
+                s.Replies["/bill/ref/getRefData"] = "{\"code\":200,\"data\":{\"recordList\":[{\"id\":\"01\",\"code\":\"01\",\"name\":\"杭州成品仓\"}],\"recordCount\":1}}";
                 s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"[{\\\"actionName\\\":\\\"行拆分\\\",\\\"isShowMsg\\\":true,\\\"successCount\\\":\\\"1\\\",\\\"failCount\\\":\\\"0\\\"}]\"}";
-                var lines = new List<RefundSplitLineModel>();
-                foreach (string wh in new[] { "01", "09" })
-                    lines.Add(new RefundSplitLineModel { Warehouse_code = wh, iWarehouseId = wh, num = "1", fee = "59", refundNumLine = "1", EnableNumLine = "1", EnableFeeLine = "59", tradeLineId = "5015" });
+                // 行拆分窗口：增行（实收 2 全给一行），改为 1，再增行（余下 1），改仓库 01，确定
+                var split = new Timer { Interval = 100 };
+                FrmSplitInbound dialog = null;
+                split.Tick += (o, e) =>
+                {
+                    foreach (FrmSplitInbound f in Application.OpenForms.OfType<FrmSplitInbound>().ToList())
+                    {
+                        split.Stop();
+                        dialog = f;
+                        DataGridView g = Cells(f);
+                        Run(f, "btnAddLine_ItemClick", null, null);
+                        Type(g, 0, "num", "1");
+                        g.EndEdit();
+                        Run(f, "btnAddLine_ItemClick", null, null);
+                        Type(g, 1, "Warehouse_code", "01");
+                        g.EndEdit();
+                        Run(f, "btnOk_ItemClick", null, null);
+                    }
+                };
                 using (FrmRefundVoucher v = Card("电商部"))
                 {
-                    typeof(FrmRefundVoucher).GetField("splitLineNo", Any).SetValue(v, 0);
+                    // 退货行在表体里（焦点行）
+                    Ctrl(v).ShowVoucher();
+                    using (split)
                     using (ModalForms.Close(seen, ModalForms.IsMessageBox))
-                        Run(v, "FrmSplitInbound_EventRefundSplitOKHandle", lines);
+                    {
+                        split.Start();
+                        Run(v, "SplitLine");
+                    }
+                    dialog.Dispose();
                     Assert.Equal(2, Ctrl(v).GetRowsCount());
-                    Assert.Equal("01", Ctrl(v).GetBodyDataTableValue(0, "Warehouse_code"));
-                    Assert.Equal("09", Ctrl(v).GetBodyDataTableValue(1, "Warehouse_code"));
+                    Assert.Equal(new[] { "09", "1", "01", "1" }, new[] { Ctrl(v).GetBodyDataTableValue(0, "Warehouse_code"), Ctrl(v).GetBodyDataTableValue(0, "num"),
+                        Ctrl(v).GetBodyDataTableValue(1, "Warehouse_code"), Ctrl(v).GetBodyDataTableValue(1, "num") });
                 }
                 Assert.Contains(seen, m => m.Contains("行拆分1张成功"));
                 JObject b = Action(s);
                 Assert.Equal("refundSplitLineSave", (string)b["action"]);
                 Assert.Equal("0", (string)b["cSelfDefineType"]);
                 Assert.Equal("ts312", (string)b["partParam"]["312"]);
+                Assert.Equal(2, JObject.Parse((string)b["externalData"])["body"].Count());
             }
 
             var none = new List<string>();

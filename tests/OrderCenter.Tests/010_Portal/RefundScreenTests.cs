@@ -47,7 +47,9 @@ namespace OrderCenter.Tests.Portal
             }
         }
 
-        const string RefundBodyView = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[{\"cGroupCode\":\"ec_refundorder_body_page_base_data\",\"controls\":[{\"cName\":\"citemcode\",\"cFieldName\":\"citemcode\",\"cItemName\":\"citemcode\",\"cCaption\":\"商品编码\",\"cShowCaption\":\"商品编码\",\"iOrder\":\"10\",\"iColWidth\":\"100\",\"bShowIt\":\"true\",\"bHidden\":\"false\",\"bMustSelect\":\"false\",\"bNeedSum\":\"false\",\"bEnum\":\"false\",\"cEnumString\":\"\",\"cControlType\":\"Input\",\"bCanModify\":\"false\",\"iFieldType\":\"1\"}]}]}}}}";
+        /// <summary>The body group of each refund list (the list asks the view for its own group).</summary>
+        static readonly string RefundBodyView = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[" + string.Join(",", new[] { "ec_refundorder", "ec_refundsource", "ec_refundsourceJD", "ec_refundorderJD", "ec_refundsourceTM" }
+            .Select(g => "{\"cGroupCode\":\"" + g + "_body_page_base_data\",\"controls\":[{\"cName\":\"citemcode\",\"cFieldName\":\"citemcode\",\"cItemName\":\"citemcode\",\"cCaption\":\"商品编码\",\"cShowCaption\":\"商品编码\",\"iOrder\":\"10\",\"iColWidth\":\"100\",\"bShowIt\":\"true\",\"bHidden\":\"false\",\"bMustSelect\":\"false\",\"bNeedSum\":\"false\",\"bEnum\":\"false\",\"cEnumString\":\"\",\"cControlType\":\"Input\",\"bCanModify\":\"false\",\"iFieldType\":\"1\"}]}")) + "]}}}}";
 
         /// <summary>The doaction reply of a batch action: one result, with its failures.</summary>
         static string Reply(string name, int ok, string error = "")
@@ -64,7 +66,7 @@ namespace OrderCenter.Tests.Portal
             s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{}}";
             if (!s.Replies.ContainsKey("/billoperation/doaction")) s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"\",\"data\":\"0\"}";
             string dir = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.StartupPath, "SelectFieldInfo")).FullName;
-            foreach (string f in System.IO.Directory.GetFiles(dir, "ec_refundorder_body_page_base_data*")) System.IO.File.Delete(f);
+            foreach (string f in System.IO.Directory.GetFiles(dir, "ec_refund*_body_page_base_data*")) System.IO.File.Delete(f);
             var frm = new FrmRefundList(card);
             // 下方明细面板收起：刷新后不取焦点行的表体和日志
             typeof(FrmListBase).GetField("falg", Any).SetValue(frm, false);
@@ -117,7 +119,11 @@ namespace OrderCenter.Tests.Portal
             {
                 SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
                 s.Replies["/billoperation/doaction"] = Reply("转换", 1);
-                Assert.Contains("转换1张成功", Click(List(s, enumCardType.refundsourceJD, "321"), "refundmatchjd"));
+                FrmRefundList jd = List(s, enumCardType.refundsourceJD, "321");
+                // 下方明细按京东售后原单自己的表体栏目显示
+                var lines = (DevExpress.XtraGrid.Views.Grid.GridView)typeof(SelsaRo.U8.OrderCenter.Portal.OrderBase.XtraOrderBase).GetField("grvBody", Any).GetValue(typeof(FrmListBase).GetField("_uOrderBase", Any).GetValue(jd));
+                Assert.Equal("商品编码", lines.Columns["citemcode"].Caption);
+                Assert.Contains("转换1张成功", Click(jd, "refundmatchjd"));
                 JObject b = OrderListTests.Body(s, "/billoperation/doaction");
                 Assert.Equal(new[] { "ec_jdrefund", "sourcematch", "321" }, new[] { (string)b["billnum"], (string)b["action"], (string)b["ids"] });
                 Assert.Contains("转换1张成功", Click(List(s, enumCardType.TMexchange, "341"), "refundmatchtm"));
