@@ -2,7 +2,9 @@
 // labels, buttons, panels, split container, message box), written on System.Windows.Forms.
 using System;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Drawing;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DevExpress.Utils;
@@ -25,49 +27,53 @@ namespace DevExpress.XtraEditors
     /// Mono's text measuring (libgdiplus over pango) is not safe on two threads at once. The code builds
     /// forms on worker threads (the portal preloads its lists on BackgroundWorkers) while the UI thread
     /// lays out and paints: a worker that builds a form waits for the other builders and holds the UI
-    /// thread at its message loop until the worker's work item ends.
+    /// thread at its message loop (once it gets there) until the method that built the form returns.
     /// </summary>
     static class FormBuildGate
     {
-        class Hold { public Thread Owner; public int Depth; public readonly ManualResetEventSlim Done = new ManualResetEventSlim(); }
+        class Hold { public Thread Owner; public MethodBase Builder; public int Below; public readonly ManualResetEventSlim Done = new ManualResetEventSlim(); }
 
         static readonly object builders = new object();
         static readonly AsyncLocal<Hold> held = new AsyncLocal<Hold>(Changed);
-        static Thread uiThread;
         static Control ui;
-        static bool uiLoopRuns;
 
         public static void Enter()
         {
-            if (uiThread == null)
+            if (ui == null)
             {
-                uiThread = Thread.CurrentThread;
                 ui = new Control();
                 IntPtr handle = ui.Handle;
-                Application.Idle += delegate { if (Thread.CurrentThread == uiThread) uiLoopRuns = true; };
                 return;
             }
-            if (Thread.CurrentThread == uiThread || !uiLoopRuns || held.Value != null && held.Value.Owner == Thread.CurrentThread)
+            if (!ui.InvokeRequired || held.Value != null && held.Value.Owner == Thread.CurrentThread)
                 return;
             Monitor.Enter(builders);
-            Hold hold = new Hold { Owner = Thread.CurrentThread, Depth = new System.Diagnostics.StackTrace().FrameCount };
+            // the builder: the first frame below the constructors of the form being built
+            StackTrace stack = new StackTrace();
+            int i = 1;
+            while (stack.GetFrame(i).GetMethod() is ConstructorInfo)
+                i++;
+            Hold hold = new Hold { Owner = Thread.CurrentThread, Builder = stack.GetFrame(i).GetMethod(), Below = stack.FrameCount - i };
             ManualResetEventSlim parked = new ManualResetEventSlim();
             ui.BeginInvoke((MethodInvoker)delegate { parked.Set(); hold.Done.Wait(); });
             parked.Wait();
             held.Value = hold;
         }
 
-        // the work item ends: its thread goes back to the context it started with, below the frame that built
-        // the form (callbacks run inside the work item, e.g. of a web request, switch contexts further up)
+        // the thread leaves the hold's context with the builder gone from its stack: the work item has ended
+        // (callbacks run inside it, e.g. of a web request, switch contexts above the builder). A continuation
+        // that carried the hold on can end later on the same pool thread: the hold is let go once.
         static void Changed(AsyncLocalValueChangedArgs<Hold> e)
         {
             Hold hold = e.PreviousValue;
-            if (e.ThreadContextChanged && e.CurrentValue == null && hold != null && hold.Owner == Thread.CurrentThread
-                && new System.Diagnostics.StackTrace().FrameCount < hold.Depth)
-            {
-                hold.Done.Set();
-                Monitor.Exit(builders);
-            }
+            if (!e.ThreadContextChanged || e.CurrentValue != null || hold == null || hold.Owner != Thread.CurrentThread || hold.Done.IsSet)
+                return;
+            StackTrace stack = new StackTrace();
+            int i = stack.FrameCount - hold.Below;
+            if (i >= 0 && Equals(hold.Builder, stack.GetFrame(i).GetMethod()))
+                return;
+            hold.Done.Set();
+            Monitor.Exit(builders);
         }
     }
 

@@ -556,19 +556,41 @@ namespace DevExpress.XtraGrid.Views.Base
         internal virtual void OnCellFormatting(DataGridViewCellFormattingEventArgs e, GridColumn column) { }
         internal virtual void OnCellPainting(DataGridViewCellPaintingEventArgs e, GridColumn column) { }
 
+        /// <summary>导出的内容：可见列的标题一行，再每行一行（单元格的显示文本，勾选列为 True/False）。</summary>
+        IEnumerable<string[]> ExportRows()
+        {
+            GridColumn[] cols = VisibleColumnsOrdered().ToArray();
+            yield return cols.Select(c => c.GetCaption()).ToArray();
+            for (int i = 0; i < RowCount; i++)
+                yield return cols.Select(c => c.ColumnEdit is RepositoryItemCheckEdit chk
+                    ? (chk.GetCheckState(GetRowCellValue(i, c.FieldName)) == CheckState.Checked).ToString() : GetRowCellDisplayText(i, c)).ToArray();
+        }
+
         /// <summary>把可见列与全部行写成文本文件（CSV 或制表符分隔）。</summary>
         internal void Export(string filePath, string separator)
         {
-            GridColumn[] cols = VisibleColumnsOrdered().ToArray();
             Func<string, string> cell = s => separator == "," && (s.Contains(",") || s.Contains("\"") || s.Contains("\n"))
                 ? "\"" + s.Replace("\"", "\"\"") + "\"" : s.Replace(separator, " ").Replace("\r", " ").Replace("\n", " ");
             using (StreamWriter w = new StreamWriter(filePath, false, Encoding.UTF8))
+                foreach (string[] row in ExportRows())
+                    w.WriteLine(string.Join(separator, row.Select(cell)));
+        }
+
+        /// <summary>把可见列与全部行写成 Excel 工作簿（NPOI）：.xlsx 为 Office Open XML，其余为 Excel 97-2003（.xls）。</summary>
+        internal void ExportToExcel(string filePath)
+        {
+            NPOI.SS.UserModel.IWorkbook book = filePath.EndsWith(".xlsx", StringComparison.OrdinalIgnoreCase)
+                ? (NPOI.SS.UserModel.IWorkbook)new NPOI.XSSF.UserModel.XSSFWorkbook() : new NPOI.HSSF.UserModel.HSSFWorkbook();
+            NPOI.SS.UserModel.ISheet sheet = book.CreateSheet("Sheet1");
+            int r = 0;
+            foreach (string[] cells in ExportRows())
             {
-                w.WriteLine(string.Join(separator, cols.Select(c => cell(c.GetCaption()))));
-                for (int i = 0; i < RowCount; i++)
-                    w.WriteLine(string.Join(separator, cols.Select(c => cell(c.ColumnEdit is RepositoryItemCheckEdit chk
-                        ? (chk.GetCheckState(GetRowCellValue(i, c.FieldName)) == CheckState.Checked).ToString() : GetRowCellDisplayText(i, c)))));
+                NPOI.SS.UserModel.IRow row = sheet.CreateRow(r++);
+                for (int c = 0; c < cells.Length; c++)
+                    row.CreateCell(c).SetCellValue(cells[c]);
             }
+            using (FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write))
+                book.Write(fs);
         }
         #endregion
 

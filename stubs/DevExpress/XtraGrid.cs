@@ -88,7 +88,7 @@ namespace DevExpress.XtraGrid
         /// <summary>重新读取数据源（列表的增删改在此之后显示），焦点行尽量保持。</summary>
         public void RefreshDataSource() { (mainView as ColumnView)?.Bind(true); }
 
-        public void ExportToXls(string filePath) { (mainView as ColumnView)?.Export(filePath, "\t"); }
+        public void ExportToXls(string filePath) { (mainView as ColumnView)?.ExportToExcel(filePath); }
         public void ExportToCsv(string filePath, DevExpress.XtraPrinting.CsvExportOptions options) { (mainView as ColumnView)?.Export(filePath, ","); }
 
         protected override void OnContextMenuStripChanged(EventArgs e)

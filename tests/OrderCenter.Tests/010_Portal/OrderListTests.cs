@@ -380,5 +380,56 @@ namespace OrderCenter.Tests.Portal
                 Assert.Equal("平台单号T9已存在", run().errMsg);
             }
         }
+
+        [Fact]
+        public void ExportWritesTheListAsAnExcelFileThatImportReadsBack()
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "export-orders.xls");
+            System.IO.File.Delete(path);
+            var seen = new List<string>();
+            // 保存对话框（Mono 的文件对话框）填上文件名后按保存
+            var save = new Timer { Interval = 100 };
+            save.Tick += (o, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "DialogForm").ToList())
+                {
+                    object dlg = f.GetType().GetField("owner", Any).GetValue(f);
+                    ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(dlg)).Text = path;
+                    typeof(FileDialog).GetMethod("OnClickOpenSaveButton", Any).Invoke(dlg, new object[] { null, EventArgs.Empty });
+                }
+            };
+            using (var s = new LocalServer())
+            using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+            using (save)
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = BodyView;
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{}}";
+                save.Start();
+                var frm = new FrmMain(enumCardType.tradelist);
+                var table = new DataTable();
+                foreach (string c in new[] { "id", "tid", "buyer_nick" }) table.Columns.Add(c);
+                table.Rows.Add("1", "T1", "张三");
+                table.Rows.Add("2", "T2", "李四");
+                typeof(FrmMain).GetField("listTable", Any).SetValue(frm, table);
+                var grid = (DevExpress.XtraGrid.GridControl)typeof(FrmMain).GetField("gridControl1", Any).GetValue(frm);
+                grid.DataSource = table;
+                var view = (DevExpress.XtraGrid.Views.Base.ColumnView)grid.MainView;
+                view.Columns["id"].Visible = false;
+                view.Columns["tid"].Caption = "平台单号";
+                view.Columns["buyer_nick"].Caption = "买家昵称";
+                typeof(FrmMain).GetMethod("itemEvent", Any).Invoke(frm, new object[] { "savefile" });
+            }
+            Assert.Equal(new[] { "保存成功！" }, seen);
+
+            // 如导入读文件：第一张表，首行是列标题
+            string msg;
+            DataSet ds = DealExcel.ExcelToDataSet(path, out msg);
+            Assert.True(ds != null, msg);
+            DataTable read = ds.Tables[0];
+            DealExcel.convertData(read);
+            Assert.Equal(new[] { "平台单号", "买家昵称" }, read.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(new[] { "T1 张三", "T2 李四" }, read.Rows.Cast<DataRow>().Select(r => r[0] + " " + r[1]));
+        }
     }
 }
