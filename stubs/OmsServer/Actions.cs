@@ -11,6 +11,11 @@ namespace OmsServer
 {
     public partial class Server
     {
+        //首页各项数所数的下单时间范围（天），同门户 waitDoTime 默认的 3 个月
+        const int IndexDays = 90;
+        //会话（令牌）切换到的组织
+        readonly Dictionary<string, string> sessionOrgs = new Dictionary<string, string>();
+
         void RegisterActions()
         {
             routes["/billoperation/doaction"] = DoAction;
@@ -42,11 +47,20 @@ namespace OmsServer
                     JToken option = settings["sysOptions"].SelectToken(S(ext["groupCode"]) + "." + S(ext["fieldname"]));
                     return option == null ? Fail("系统参数" + S(ext["fieldname"]) + "不存在") : Ok(S(option));
                 case "getIndexData":
+                    //各项数：首页所开列表的单据范围（卡片类型条件加方案条件），限当前组织（curOrg）和列表打开时的下单时间范围：
+                    //送来的时间（ids）往前 IndexDays 天的零点到当天末（门户 waitDoTime 默认 3 个月，一月按 30 天）
+                    DateTime sent;
+                    if (!DateTime.TryParse(S(r.Json["ids"]), out sent))
+                    {
+                        sent = DateTime.Now;
+                    }
+                    string org = S(ext?["curOrg"]) != "" ? S(ext["curOrg"]) : CurOrg(r);
                     JObject counts = new JObject();
                     foreach (JProperty p in ((JObject)settings["indexCounts"]).Properties())
                     {
                         JObject card = (JObject)cardtypes[S(p.Value)];
-                        counts[p.Name] = bills[S(card["kind"])].Count(b => Match(b, card["where"])).ToString();
+                        IEnumerable<JObject> rows = bills[S(card["kind"])].Where(b => Match(b, card["where"]) && F(b, "orgId") == org);
+                        counts[p.Name] = Where(rows, "created", sent.Date.AddDays(-IndexDays).ToString("yyyy-MM-dd 00:00:00"), sent.ToString("yyyy-MM-dd 23:59:59"), true).Count().ToString();
                     }
                     return Ok(Json(counts));
                 case "gettradecode":
@@ -374,10 +388,23 @@ namespace OmsServer
             {
                 b["created"] = Now();
             }
+            if (F(b, "orgId") == "")
+            {
+                b["orgId"] = CurOrg(r);
+            }
             Set(b, init, null, r);
             b["pubts"] = NewPubts();
             bills[kind].Add(b);
             return b;
+        }
+
+        /// <summary>
+        /// 会话的当前组织：切换过的组织，否则登录用户的组织
+        /// </summary>
+        string CurOrg(Req r)
+        {
+            string org;
+            return sessionOrgs.TryGetValue(r.Query["token"] ?? "", out org) ? org : F(r.User, "orgId");
         }
 
         /// <summary>

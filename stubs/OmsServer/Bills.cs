@@ -222,7 +222,7 @@ namespace OmsServer
         #region 列表、详情
 
         /// <summary>
-        /// 单据列表：按卡片类型、过滤条件、批量条件、系统条件过滤后分页
+        /// 单据列表：当前组织的单据按卡片类型、过滤条件、批量条件、系统条件过滤后分页
         /// </summary>
         string List(Req r)
         {
@@ -235,7 +235,8 @@ namespace OmsServer
             {
                 return Fail("单据[" + billnum + "]不存在");
             }
-            IEnumerable<JObject> rows = bills[kind].Where(b => Match(b, card?["where"]));
+            string org = CurOrg(r);
+            IEnumerable<JObject> rows = bills[kind].Where(b => Match(b, card?["where"]) && F(b, "orgId") == org);
             if (ext != null)
             {
                 foreach (JObject cond in (ext["ebFilterConditions"] ?? new JArray()).Children<JObject>())

@@ -19,12 +19,16 @@ namespace OmsServer
         }
 
         /// <summary>
-        /// 切换组织：orgId 须是登录用户的组织（userOrgs）之一
+        /// 切换组织：orgId 须是登录用户的组织（userOrgs）之一，此后该会话的列表取这个组织的单据
         /// </summary>
-        static string ChangeOrg(Req r)
+        string ChangeOrg(Req r)
         {
             string org = S(r.Json?["orgId"]);
             JToken found = (r.User?["userOrgs"] ?? new JArray()).Children<JObject>().FirstOrDefault(o => S(o["org"]) == org);
+            if (found != null)
+            {
+                sessionOrgs[r.Query["token"] ?? ""] = org;
+            }
             return found == null ? Fail("无权切换到组织" + org) : Ok(null, "已切换到" + S(found["org_name"]));
         }
 

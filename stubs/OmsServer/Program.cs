@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -73,6 +74,7 @@ namespace OmsServer
                 }).ToList();
             }
             logs = Load("logs.json")["logs"].Children<JObject>().ToList();
+            ShiftSampleDates();
             RegisterUsers();
             RegisterBills();
             RegisterActions();
@@ -315,6 +317,49 @@ namespace OmsServer
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// 样例单据与日志的日期整天平移，最晚的下单日落在服务启动当天（列表按默认的最近日期打开即有单据）；
+        /// yyyy-MM-dd 开头的值及单号前缀后的 yyyyMMdd 一并平移
+        /// </summary>
+        void ShiftSampleDates()
+        {
+            DateTime d, last = DateTime.MinValue;
+            List<JObject> all = bills.Values.SelectMany(x => x).ToList();
+            foreach (JObject b in all)
+            {
+                if (IsDate(F(b, "created"), out d) && d > last)
+                {
+                    last = d;
+                }
+            }
+            int shift = last == DateTime.MinValue ? 0 : (DateTime.Today - last).Days;
+            foreach (JValue v in all.Concat(logs).SelectMany(b => b.Descendants()).OfType<JValue>().Where(v => v.Type == JTokenType.String).ToList())
+            {
+                if (IsDate((string)v, out d))
+                {
+                    v.Value = d.AddDays(shift).ToString("yyyy-MM-dd") + ((string)v).Substring(10);
+                }
+            }
+            foreach (KeyValuePair<string, List<JObject>> kind in bills)
+            {
+                string field = S(Kind(kind.Key)["codeField"]), prefix = S(Kind(kind.Key)["codePrefix"]);
+                foreach (JObject b in kind.Value.Where(b => field != "" && F(b, field).StartsWith(prefix) && F(b, field).Length >= prefix.Length + 8))
+                {
+                    string code = F(b, field);
+                    if (DateTime.TryParseExact(code.Substring(prefix.Length, 8), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
+                    {
+                        b[field] = prefix + d.AddDays(shift).ToString("yyyyMMdd") + code.Substring(prefix.Length + 8);
+                    }
+                }
+            }
+        }
+
+        static bool IsDate(string s, out DateTime d)
+        {
+            d = DateTime.MinValue;
+            return s.Length >= 10 && DateTime.TryParseExact(s.Substring(0, 10), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d);
         }
 
         string KindOf(JObject b)
