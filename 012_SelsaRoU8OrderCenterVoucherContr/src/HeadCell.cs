@@ -725,6 +725,8 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         private void BoxCityOnSelectedIndexChanged(object sender, EventArgs eventArgs)
         {
 
+            if (isSetDisplay)
+                return;
             DevExpress.XtraEditors.ComboBoxEdit box = (DevExpress.XtraEditors.ComboBoxEdit)sender;
 
             var value1 = string.Empty;

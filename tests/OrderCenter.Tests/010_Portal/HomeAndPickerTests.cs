@@ -101,7 +101,7 @@ namespace OrderCenter.Tests.Portal
         }
 
         [Fact]
-        public void ProvinceAndCityBoxesListTheChosenPlacesChildrenAndTheProvinceIsSaved()
+        public void ProvinceAndCityBoxesListTheChosenPlacesChildrenAndBothAreSaved()
         {
             using (var s = new LocalServer())
             {
@@ -133,6 +133,11 @@ namespace OrderCenter.Tests.Portal
                 Assert.Equal("33", (string)OrderListTests.Body(s, "/bill/query/region")["parentCode"]);
                 Assert.Equal(new[] { "", "杭州市", "宁波市" }, Items(cells, "receiver_city"));
 
+                s.Replies["/bill/query/region"] = Regions("330106:西湖区", "330108:滨江区");
+                Pick(cells, "receiver_city", "杭州市", true);
+                Assert.Equal("3301", (string)OrderListTests.Body(s, "/bill/query/region")["parentCode"]);
+                Assert.Equal(new[] { "", "西湖区", "滨江区" }, Items(cells, "receiver_district"));
+
                 string json = null;
                 v.eventSaveJson += (j, closed, id, pubts, page, a) => json = j;
                 var seen = new List<string>();
@@ -140,11 +145,7 @@ namespace OrderCenter.Tests.Portal
                     v.SaveVoucherClosePage();
                 Assert.Empty(seen);
                 Assert.Equal("浙江省", (string)JObject.Parse(json)["receiver_state"]);
-
-                s.Replies["/bill/query/region"] = Regions("330106:西湖区", "330108:滨江区");
-                Pick(cells, "receiver_city", "杭州市", false);
-                Assert.Equal("3301", (string)OrderListTests.Body(s, "/bill/query/region")["parentCode"]);
-                Assert.Equal(new[] { "", "西湖区", "滨江区" }, Items(cells, "receiver_district"));
+                Assert.Equal("杭州市", (string)JObject.Parse(json)["receiver_city"]);
             }
         }
     }
