@@ -712,7 +712,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     isSelected++;
                     // If any ticked row is shipped or on hold, the whole unmerge is aborted before
                     // any request is sent.
-                    if (PubFuncVoucher.ConvertToString(gridVch_list.GetDataRow(showIndex)["sys_Status"]) != "ShipConfirm" && !PubFuncVoucher.ConvertToBoolean(gridVch_list.GetDataRow(showIndex)["ishold"]))
+                    if (PubFuncVoucher.ConvertToString(gridVch_list.GetDataRow(showIndex)["sys_Status"]).ToLower() != "shipconfirm" && !PubFuncVoucher.ConvertToBoolean(gridVch_list.GetDataRow(showIndex)["ishold"]))
                     {
                         string ls_style = gridVch_list.GetRowCellValue(showIndex, "id").ToString();
                         tid = gridVch_list.GetRowCellValue(showIndex, "tid").ToString();

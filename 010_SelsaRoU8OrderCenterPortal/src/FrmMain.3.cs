@@ -443,7 +443,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 {
                     // Only orders not yet ship-confirmed and not on hold may be merged; the first
                     // failing row ends the whole operation.
-                    if (PubFuncVoucher.ConvertToString(gridVch_list.GetDataRow(i)["sys_Status"]) != "ShipConfirm" && PubFuncVoucher.ConvertToBoolean(gridVch_list.GetDataRow(i)["ishold"]) == false)
+                    if (PubFuncVoucher.ConvertToString(gridVch_list.GetDataRow(i)["sys_Status"]).ToLower() != "shipconfirm" && PubFuncVoucher.ConvertToBoolean(gridVch_list.GetDataRow(i)["ishold"]) == false)
                     {
                         string autoid = gridVch_list.GetRowCellValue(i, "id").ToString();
                         string pubts = gridVch_list.GetRowCellValue(i, "pubts").ToString();

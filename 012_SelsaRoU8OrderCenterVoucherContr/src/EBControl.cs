@@ -342,7 +342,8 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         }
 
         /// <summary>
-        /// 设置单据状态：增加、编辑、列表编辑状态可编辑，其余状态只能浏览
+        /// 设置单据状态：增加、编辑、列表编辑状态可编辑，其余状态只能浏览；
+        /// 只有表体的列表(对话框)除禁用状态外，按列模板和调用方设置的列、单元格可编辑属性录入
         /// </summary>
         public void SetVoucherState(EBVoucherState state)
         {
@@ -350,7 +351,8 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
             {
                 m_curState = state;
                 bool bEdit = state == EBVoucherState.Add || state == EBVoucherState.Edit || state == EBVoucherState.List || state == EBVoucherState.AddFrm;
-                this.ebgridview.OptionsBehavior.Editable = bEdit;
+                bool bList = (this.LayOutType == EBVoucherLayOutType.NoHeaderOnlyList || this.LayOutType == EBVoucherLayOutType.SummaryOnly) && state != EBVoucherState.Disabled;
+                this.ebgridview.OptionsBehavior.Editable = bEdit || bList;
                 foreach (HeadCell cell in m_headCells)
                     cell.CellState = bEdit ? EBVoucherState.Edit : EBVoucherState.Browse;
             }
@@ -590,10 +592,11 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         }
 
         /// <summary>
-        /// 表体是否有增加、删除或修改的行
+        /// 表体是否有增加、删除或修改的行（网格正在编辑的行先写回数据）
         /// </summary>
         public bool IsBodyAddDelModified()
         {
+            this.ebgridview.UpdateCurrentRow();
             return this.dtBodyData.GetChanges() != null;
         }
 

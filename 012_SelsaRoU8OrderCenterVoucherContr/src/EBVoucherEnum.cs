@@ -82,7 +82,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         /// </summary>
         AddFrm = 7,
         /// <summary>
-        /// 初始、单列、双列、禁用状态(均不可编辑)
+        /// 初始、单列、双列、禁用状态(单据均不可编辑；只有表体的列表除禁用外按列、单元格的可编辑属性录入)
         /// </summary>
         Init = 8,
         OneColumn = 9,

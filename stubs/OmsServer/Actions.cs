@@ -581,7 +581,8 @@ namespace OmsServer
                 case "SFZLtplquery":
                     return Ok(new JObject(new JProperty("Result", "true"), new JProperty("isCancel", "false"), new JProperty("data", settings["sfOptions"][S(r.Json["data"])] ?? new JArray())));
                 case "waybilltplpull":
-                    return Ok(null, "已同步标准模板" + settings["templates"].Count() + "个");
+                    string pulled = "已同步标准模板" + settings["templates"].Count() + "个";
+                    return Ok(pulled, pulled);
                 case "waybillget":
                     string type = S(ext["printType"]);
                     JArray docs = new JArray();

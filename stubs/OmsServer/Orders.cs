@@ -1,5 +1,5 @@
 // 替身(stand-in)：订单中心服务中订单屏幕另加的接口：赠品/商品调整、手工/批量拆单、手工合单的界面数据（/uiBind/*）及其保存，
-// 自动合单与取消合单，发货明细、物流明细、物流轨迹，老接口导入订单（/trade/Import）。都由 data/bills.json 的订单和 tables.json 的商品算出。
+// 自动合单与取消合单，发货明细与批号、物流明细、物流轨迹，老接口导入订单（/trade/Import）。都由 data/bills.json 的订单和 tables.json 的商品算出。
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,8 +28,11 @@ namespace OmsServer
                 new[] { "tid", "cExpressCoName", "cexpresscode", "iweight", "ipackweight", "cweighter", "dweighttime", "dShipTime" }.Select(f => new JProperty(f, F(b, f))))))));
             routes["/uiBind/queryTradeOrderDetail"] = r => Lines(r, (b, l) => new JObject(new JProperty("autoid", F(l, "id")), new JProperty("parentid", F(b, "id")), new JProperty("tid", F(b, "tid")),
                 new JProperty("citemid", F(l, "citemid")), new JProperty("citemcode", F(l, "citemcode")), new JProperty("citemname", F(l, "citemname")), new JProperty("iquantity", F(l, "num")),
+                new JProperty("num", F(l, "num")), new JProperty("onsale_num", F(l, "onsale_num")),
                 new JProperty("cwhcode", F(l, "cWhCode") != "" ? F(l, "cWhCode") : F(b, "cWhCode")), new JProperty("cwhname", F(b, "cWhName"))));
             routes["/uiBind/queryShipDetail"] = ShipDetail;
+            routes["/billoperation/getBatchInfoByCurStock"] = r => Batches(r, false);
+            routes["/billoperation/getBatchInfoByBatchSKU"] = r => Batches(r, true);
             routes["/uiBind/queryTradeSkuInfo"] = r => Ok(new JArray(Orders(r).SelectMany(b => OrderLines(b)).Select(l => F(l, "citemcode")).Distinct()
                 .Select(code => tables["ec_product"].Children<JObject>().FirstOrDefault(p => F(p, "citemcode") == code)).Where(p => p != null)));
             routes["/uiBind/trackQuery"] = Track;
@@ -59,6 +62,14 @@ namespace OmsServer
         }
 
         /// <summary>
+        /// 明细行所在的订单
+        /// </summary>
+        JObject OrderOfLine(string lineId)
+        {
+            return bills["ec_tradeorder"].FirstOrDefault(b => OrderLines(b).Any(l => F(l, "id") == lineId));
+        }
+
+        /// <summary>
         /// 所指订单的明细行逐行换成界面行（null 不列出），data 为行数组的JSON文本
         /// </summary>
         string Lines(Req r, Func<JObject, JObject, JObject> row)
@@ -67,24 +78,44 @@ namespace OmsServer
         }
 
         /// <summary>
-        /// 发货明细：已保存的发货明细，没有时按订单明细一行一行列出
+        /// 发货明细：ids 为订单明细行，列出各行已保存的发货明细，没有时按明细行列出一行；批次、序列号管理取自商品
         /// </summary>
         string ShipDetail(Req r)
         {
             JArray rows = new JArray();
-            foreach (JObject b in Orders(r))
+            foreach (string lineId in S(r.Json["ids"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                foreach (JObject s in b["shipDetail"] != null ? b["shipDetail"].Children<JObject>() : OrderLines(b).Select(l => new JObject(new JProperty("id", F(l, "id")), new JProperty("bodyid", F(l, "id")),
+                JObject b = OrderOfLine(lineId);
+                JObject l = b == null ? null : OrderLines(b).First(x => F(x, "id") == lineId);
+                if (l == null)
+                {
+                    continue;
+                }
+                JObject p = Product(F(l, "citemcode"));
+                List<JObject> saved = (b["shipDetail"] ?? new JArray()).Children<JObject>().Where(s => F(s, "bodyid") == lineId).ToList();
+                foreach (JObject s in saved.Count > 0 ? saved : new List<JObject> { new JObject(new JProperty("id", lineId), new JProperty("bodyid", lineId),
                     new JProperty("citemid", F(l, "citemid")), new JProperty("citemcode", F(l, "citemcode")), new JProperty("citemname", F(l, "citemname")), new JProperty("iquantity", F(l, "num")),
-                    new JProperty("cwhcode", F(b, "cWhCode")), new JProperty("cwhname", F(b, "cWhName")), new JProperty("cbatch", ""), new JProperty("cposcode", ""), new JProperty("cinvsn", ""))))
+                    new JProperty("cwhcode", F(b, "cWhCode")), new JProperty("cwhname", F(b, "cWhName")), new JProperty("cbatch", ""), new JProperty("cposcode", ""), new JProperty("cinvsn", "")) })
                 {
                     JObject row = (JObject)s.DeepClone();
                     row["autoid"] = F(s, "id");
                     row["parentid"] = F(b, "id");
+                    row["isBatchManage"] = F(p, "isBatchManage");
+                    row["isSerialNoManage"] = F(p, "isSerialNoManage");
                     rows.Add(row);
                 }
             }
             return Ok(Json(rows));
+        }
+
+        /// <summary>
+        /// 批号：商品（partParam.productSkuId 为商品id）在仓库（wareHouseId）现存的批次，或按批号（batch）查该商品的批次；批次取自 tables.json 的 ec_batch
+        /// </summary>
+        string Batches(Req r, bool byBatch)
+        {
+            JObject part = Arg(r, "partParam") as JObject ?? new JObject();
+            return Ok(new JArray((tables["ec_batch"] ?? new JArray()).Children<JObject>().Where(x => F(x, "citemid") == F(part, "productSkuId")
+                && (byBatch ? F(x, "batchno") == F(part, "batch") : F(x, "cwhcode") == F(part, "wareHouseId")))));
         }
 
         /// <summary>
@@ -186,6 +217,7 @@ namespace OmsServer
                         int times;
                         line.Merge(ProductLine(p, (decimal.Parse(F(line, "num")) * (int.TryParse(F(g, "times"), out times) && times > 0 ? times : 1)).ToString(), F(line, "goodtype")));
                     }
+                    b["payment"] = Payment(lines);
                     break;
                 case "split":
                 case "large":
@@ -227,8 +259,8 @@ namespace OmsServer
                             decimal price;
                             if (decimal.TryParse(F(line, "price"), out price))
                             {
-                                moved["payment"] = (price * take).ToString();
-                                line["payment"] = (price * (num - take)).ToString();
+                                moved["payment"] = moved["total_fee"] = (price * take).ToString();
+                                line["payment"] = line["total_fee"] = (price * (num - take)).ToString();
                             }
                             part.Add(moved);
                         }
@@ -243,10 +275,12 @@ namespace OmsServer
                         return parts.Count == 0 ? "订单" + F(b, "tid") + "没有可拆出的商品" : "订单" + F(b, "tid") + "拆分后原单必须保留商品";
                     }
                     b["tradeOrderDetail"] = rest;
+                    b["payment"] = Payment(rest);
                     foreach (JArray part in parts)
                     {
                         JObject copy = NewBill(KindOf(b), Head(b), null, r);
                         copy["tradeOrderDetail"] = new JArray(part.Children<JObject>().Select(x => Row(x, F(copy, "id"))));
+                        copy["payment"] = Payment(part);
                         copy["csplitfrom"] = F(b, "id");
                         OpLog(copy, S(def["name"]), UserName(r), "拆自订单 " + F(b, "cTradeCode"));
                         insertIds.Add(F(copy, "id"));
@@ -254,6 +288,14 @@ namespace OmsServer
                     break;
             }
             return null;
+        }
+
+        /// <summary>
+        /// 订单实付：明细行金额之和
+        /// </summary>
+        static string Payment(JToken lines)
+        {
+            return lines.Children<JObject>().Sum(l => Num(F(l, "payment"))).ToString();
         }
 
         JObject Product(string code)
@@ -267,9 +309,10 @@ namespace OmsServer
         static JObject ProductLine(JObject p, string num, string goodtype)
         {
             decimal price = goodtype == "1" ? 0 : decimal.Parse(F(p, "price"));
-            return new JObject(new JProperty("citemid", F(p, "citemid")), new JProperty("citemcode", F(p, "citemcode")), new JProperty("citemname", F(p, "citemname")),
-                new JProperty("num", num), new JProperty("price", price.ToString()), new JProperty("payment", (price * decimal.Parse(num)).ToString()),
-                new JProperty("iweight", F(p, "iweight")), new JProperty("barCode", F(p, "barCode")), new JProperty("goodtype", goodtype));
+            return new JObject(new JProperty("citemid", F(p, "citemid")), new JProperty("citemcode", F(p, "citemcode")), new JProperty("product_code", F(p, "citemcode")),
+                new JProperty("citemname", F(p, "citemname")), new JProperty("num", num), new JProperty("price", price.ToString()), new JProperty("payment", (price * decimal.Parse(num)).ToString()),
+                new JProperty("total_fee", (price * decimal.Parse(num)).ToString()), new JProperty("iweight", F(p, "iweight")), new JProperty("barCode", F(p, "barCode")),
+                new JProperty("goodtype", goodtype), new JProperty("isGift", goodtype == "1" ? "1" : "0"));
         }
 
         #endregion
@@ -277,12 +320,17 @@ namespace OmsServer
         #region 合单
 
         /// <summary>
-        /// 把订单并入主订单：明细行搬到主订单（记来源），并入的订单存入主订单的 combineSource 后删除
+        /// 合单并入的订单：主订单id -> 并入的订单，取消合单时恢复（不放在主订单里，单据详情只有主订单自己的字段和明细）
+        /// </summary>
+        readonly Dictionary<string, JArray> combineSources = new Dictionary<string, JArray>();
+
+        /// <summary>
+        /// 把订单并入主订单：明细行搬到主订单（记来源），并入的订单记入 combineSources 后删除
         /// </summary>
         void Combine(JObject main, List<JObject> others, Req r)
         {
             JArray lines = main["tradeOrderDetail"] as JArray ?? new JArray();
-            JArray sources = main["combineSource"] as JArray ?? new JArray();
+            JArray sources = combineSources.ContainsKey(F(main, "id")) ? combineSources[F(main, "id")] : new JArray();
             foreach (JObject b in others)
             {
                 foreach (JObject l in OrderLines(b))
@@ -295,14 +343,14 @@ namespace OmsServer
                 bills[KindOf(b)].Remove(b);
             }
             main["tradeOrderDetail"] = lines;
-            main["combineSource"] = sources;
-            main["payment"] = lines.Sum(l => decimal.Parse(F((JObject)l, "payment") == "" ? "0" : F((JObject)l, "payment"))).ToString();
+            combineSources[F(main, "id")] = sources;
+            main["payment"] = Payment(lines);
             main["pubts"] = NewPubts();
             OpLog(main, "合单", UserName(r), "并入订单 " + string.Join(",", others.Select(b => F(b, "tid"))));
         }
 
         /// <summary>
-        /// 能否合单：存在、时间戳未变、未发货、未挂起、未审核
+        /// 能否合单：存在、时间戳（送了时）未变、未发货、未挂起、未审核
         /// </summary>
         string CombineError(JObject b, string id, JObject part)
         {
@@ -310,7 +358,7 @@ namespace OmsServer
             {
                 return "订单" + id + "不存在或已被删除";
             }
-            if (part != null && part[id] != null && S(part[id]) != F(b, "pubts"))
+            if (part != null && S(part[id]) != "" && S(part[id]) != F(b, "pubts"))
             {
                 return "订单" + F(b, "tid") + "已被他人修改，请刷新后再操作";
             }
@@ -376,7 +424,7 @@ namespace OmsServer
             {
                 JObject main = FindBill(id);
                 string error = CombineError(main, id, part);
-                if (error == null && !(main["combineSource"] is JArray))
+                if (error == null && !combineSources.ContainsKey(id))
                 {
                     error = "订单" + F(main, "tid") + "不是合并的订单";
                 }
@@ -385,7 +433,7 @@ namespace OmsServer
                     errors.Add(error);
                     continue;
                 }
-                foreach (JObject b in main["combineSource"].Children<JObject>())
+                foreach (JObject b in combineSources[id].Children<JObject>())
                 {
                     b["pubts"] = NewPubts();
                     bills[KindOf(main)].Add(b);
@@ -393,8 +441,8 @@ namespace OmsServer
                     restored++;
                 }
                 main["tradeOrderDetail"] = new JArray(OrderLines(main).Where(l => F(l, "fromid") == ""));
-                main["payment"] = OrderLines(main).Sum(l => decimal.Parse(F(l, "payment") == "" ? "0" : F(l, "payment"))).ToString();
-                main.Remove("combineSource");
+                main["payment"] = Payment(main["tradeOrderDetail"]);
+                combineSources.Remove(id);
                 main["pubts"] = NewPubts();
                 OpLog(main, "取消合单", UserName(r), "");
             }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -86,6 +87,33 @@ namespace OrderCenter.Tests.VoucherControlTests
 
             JToken deleted = JObject.Parse(c.GetDataSaveJson(true))["tradeorderDetail"].Single(r => (string)r["_status"] == "Delete");
             Assert.Equal("sku1", (string)deleted["sku"]);
+        }
+
+        [Fact]
+        public void ListDialogsTakeInputOutsideEditStatesWhileABrowsedCardAndADisabledListDoNot()
+        {
+            var c = Card(out _, out _);
+            using (var f = new Form())
+            {
+                f.Controls.Add(c);
+                f.Show();
+                Application.DoEvents();
+                DataGridView g = c.Controls.OfType<GridControl>().Single().Controls.OfType<DataGridView>().Single();
+                Func<bool> takesInput = () =>
+                {
+                    g.CurrentCell = g.Rows[0].Cells[0];
+                    bool editing = g.BeginEdit(false);
+                    g.EndEdit();
+                    return editing;
+                };
+                c.SetVoucherState(EBVoucherState.Browse);
+                Assert.False(takesInput());
+                c.LayOutType = EBVoucherLayOutType.SummaryOnly;
+                c.SetVoucherState(EBVoucherState.Browse);
+                Assert.True(takesInput());
+                c.SetVoucherState(EBVoucherState.Disabled);
+                Assert.False(takesInput());
+            }
         }
 
         [Fact]
