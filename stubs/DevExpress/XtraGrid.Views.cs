@@ -463,18 +463,6 @@ namespace DevExpress.XtraGrid.Views.Base
                 e.Value = GetDisplayText(c, e.Value);
                 e.FormattingApplied = true;
             };
-            g.CellParsing += (s, e) =>
-            {
-                if (Grid != g || !(g.Columns[e.ColumnIndex].Tag is GridColumn c)) return;
-                if (c.ColumnEdit is RepositoryItemImageComboBox img)
-                {
-                    ImageComboBoxItem item = img.Items.Cast<ImageComboBoxItem>().FirstOrDefault(i => i.Description == (string)e.Value);
-                    if (item == null) return;
-                    e.Value = item.Value;
-                }
-                else return;
-                e.ParsingApplied = true;
-            };
             g.CellBeginEdit += (s, e) =>
             {
                 GridColumn c = g.Columns[e.ColumnIndex].Tag as GridColumn;
@@ -630,6 +618,13 @@ namespace DevExpress.XtraGrid.Views.Base
         /// <summary>下拉列的单元格：列只读时画成文字（不画下拉按钮）。</summary>
         class ComboCell : DataGridViewComboBoxCell
         {
+            // 图像下拉选中的说明文字存为其值（Mono 对下拉单元格不引发 CellParsing）
+            public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+            {
+                ImageComboBoxItem item = ((GridColumn)OwningColumn.Tag).ColumnEdit is RepositoryItemImageComboBox img ? img.Items.Cast<ImageComboBoxItem>().FirstOrDefault(i => i.Description == Convert.ToString(formattedValue)) : null;
+                return item != null ? item.Value : base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
+            }
+
             protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex, DataGridViewElementStates elementState, object value, object formattedValue,
                 string errorText, DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
             {

@@ -553,25 +553,22 @@ namespace OmsServer
         }
 
         /// <summary>
-        /// 保存发货明细：externalData 为发货明细行（数组）或含表体的对象
+        /// 保存发货明细：externalData 为发货明细行（数组），或单据控件的保存json（表体表名 -> 行）；按行的订单明细（bodyid）换掉该明细原有的发货明细
         /// </summary>
         string SaveShipDetail(Req r, JToken ext)
         {
-            JObject b = FindBill(S(r.Json["ids"]).Split(',')[0]);
-            if (b == null)
+            JArray rows = ext as JArray ?? (ext as JObject ?? new JObject()).Properties().Select(p => p.Value).OfType<JArray>().FirstOrDefault() ?? new JArray();
+            foreach (IGrouping<string, JObject> line in rows.Children<JObject>().GroupBy(x => F(x, "bodyid")))
             {
-                return Fail("订单不存在", 999);
+                JObject b = OrderOfLine(line.Key);
+                if (b == null)
+                {
+                    return Fail("订单明细" + line.Key + "不存在", 999);
+                }
+                b["shipDetail"] = new JArray((b["shipDetail"] ?? new JArray()).Children<JObject>().Where(x => F(x, "bodyid") != line.Key).Concat(line.Select(x => Row(x, F(b, "id")))));
+                b["pubts"] = NewPubts();
+                OpLog(b, "发货明细修改", UserName(r), "");
             }
-            if (ext is JArray)
-            {
-                b["shipDetail"] = new JArray(ext.Children<JObject>().Select(x => Row(x, F(b, "id"))));
-            }
-            else
-            {
-                MergeInto(b, ext);
-            }
-            b["pubts"] = NewPubts();
-            OpLog(b, "发货明细修改", UserName(r), "");
             return Ok(null, "修改完成");
         }
 
