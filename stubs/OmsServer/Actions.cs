@@ -174,6 +174,16 @@ namespace OmsServer
         }
 
         /// <summary>
+        /// 逐张执行的单据：ids 的每个 id 带上它在 partParam 中的时间戳和 ext
+        /// </summary>
+        List<JObject> Items(Req r, JToken ext)
+        {
+            JObject part = Arg(r, "partParam") as JObject ?? new JObject();
+            return S(r.Json["ids"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(id => new JObject(new JProperty("id", id), new JProperty("pubts", part[id]), new JProperty("ext", ext))).ToList();
+        }
+
+        /// <summary>
         /// 逐张执行操作，返回 MsgModelList 形式的结果（应答的 message 为结果数组的JSON文本）
         /// </summary>
         JObject RunBatch(Req r, string action, JObject def, List<JObject> items)

@@ -154,10 +154,7 @@ namespace OmsServer
         /// </summary>
         string Operate(Req r, string action, JToken ext)
         {
-            JObject part = Arg(r, "partParam") as JObject;
-            List<JObject> items = S(r.Json["ids"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
-                .Select(id => new JObject(new JProperty("id", id), new JProperty("pubts", part == null ? null : part[id]), new JProperty("ext", ext))).ToList();
-            return Ok(null, Json(new JArray(RunBatch(r, action, (JObject)actions[action], items))));
+            return Ok(null, Json(new JArray(RunBatch(r, action, (JObject)actions[action], Items(r, ext)))));
         }
 
         /// <summary>

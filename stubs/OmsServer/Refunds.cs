@@ -43,11 +43,9 @@ namespace OmsServer
             string action = S(r.Json["action"]);
             JObject first = FindBill(S(r.Json["ids"]).Split(',')[0]);
             action += first != null && KindOf(first) == "ec_refundsourceJD" ? "JD" : "";
-            JObject part = Arg(r, "partParam") as JObject ?? new JObject();
             JToken ext = Arg(r, "externalData");
             string[] lineIds = S((ext as JObject ?? new JObject())["bodyIds"]).Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
-            JObject msg = RunBatch(r, action, (JObject)actions[action], S(r.Json["ids"]).Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)
-                .Select(id => new JObject(new JProperty("id", id), new JProperty("pubts", part[id]), new JProperty("ext", ext))).ToList());
+            JObject msg = RunBatch(r, action, (JObject)actions[action], Items(r, ext));
             foreach (JObject b in ((JObject)msg["sucIdAndPubts"]).Properties().Select(p => FindBill(p.Name)).Where(b => b != null))
             {
                 foreach (JObject row in (b[S(Kind(KindOf(b))["body"])] ?? new JArray()).Children<JObject>().Where(x => lineIds.Length == 0 || lineIds.Contains(F(x, "id"))))
@@ -69,10 +67,8 @@ namespace OmsServer
             {
                 return Ok(null, "仓库编码" + S(ext["iWarehouseId"]) + "不存在");
             }
-            JObject part = Arg(r, "partParam") as JObject ?? new JObject();
             JObject set = new JObject(new JProperty("cWhCode", F(wh, "cwhcode")), new JProperty("cWhName", F(wh, "cwhname")));
-            JObject msg = RunBatch(r, "refundBatchUpdateWarehouse", (JObject)actions["refundBatchUpdateWarehouse"], S(r.Json["ids"]).Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)
-                .Select(id => new JObject(new JProperty("id", id), new JProperty("pubts", part[id]), new JProperty("ext", set))).ToList());
+            JObject msg = RunBatch(r, "refundBatchUpdateWarehouse", (JObject)actions["refundBatchUpdateWarehouse"], Items(r, set));
             foreach (JObject b in ((JObject)msg["sucIdAndPubts"]).Properties().Select(p => FindBill(p.Name)).Where(b => b != null))
             {
                 foreach (JObject row in (b[S(Kind(KindOf(b))["body"])] ?? new JArray()).Children<JObject>())
@@ -118,10 +114,7 @@ namespace OmsServer
         /// </summary>
         string RefundReply(Req r, string action)
         {
-            JObject part = Arg(r, "partParam") as JObject ?? new JObject();
-            JToken ext = Arg(r, "externalData");
-            JObject msg = RunBatch(r, action, (JObject)actions[action], S(r.Json["ids"]).Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)
-                .Select(id => new JObject(new JProperty("id", id), new JProperty("pubts", part[id]), new JProperty("ext", ext))).ToList());
+            JObject msg = RunBatch(r, action, (JObject)actions[action], Items(r, Arg(r, "externalData")));
             //退款成功的单据：操作日志记下退款金额
             foreach (JObject b in ((JObject)msg["sucIdAndPubts"]).Properties().Select(p => FindBill(p.Name)).Where(b => b != null && S(actions[action]["set"]?["refund_status"]) == "SUCCESS"))
             {
@@ -192,10 +185,8 @@ namespace OmsServer
         string RefundConvert(Req r)
         {
             string action = S(r.Json["action"]);
-            JObject part = Arg(r, "partParam") as JObject ?? new JObject();
             JObject def = (JObject)actions[action];
-            JObject msg = RunBatch(r, action, def, S(r.Json["ids"]).Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries)
-                .Select(id => new JObject(new JProperty("id", id), new JProperty("pubts", part[id]))).ToList());
+            JObject msg = RunBatch(r, action, def, Items(r, null));
             foreach (JObject order in msg["externalMap"]["insertIds"].Select(S).Select(FindBill))
             {
                 foreach (JObject row in (order[S(def["body"].First.First)] ?? new JArray()).Children<JObject>())
