@@ -242,6 +242,11 @@ namespace OmsServer
                             }));
                         }
                         copy[S(def["link"])] = id;
+                        //back：原单记下新单的字段（原单字段 -> 新单字段），如退换货单号
+                        foreach (JProperty p in ((JObject)def["back"] ?? new JObject()).Properties())
+                        {
+                            b[p.Name] = F(copy, S(p.Value));
+                        }
                         OpLog(copy, name, UserName(r), "来源单据 " + F(b, "tid"));
                         insertIds.Add(F(copy, "id"));
                         break;

@@ -32,6 +32,15 @@ namespace OmsServer
             {
                 actionRoutes[action] = RefundConvert;
             }
+            //自动登记明细：上表为所选退换货单的退货明细，下表为一行退货明细的登记明细；保存经 refundModifySave（见 RefundSave）
+            actionRoutes["refundShipDetail"] = r => Ok(Json(new JArray(S(r.Json["ids"]).Split(',').Select(FindBill).Where(b => b != null)
+                .SelectMany(b => (b["refundOrderDetail"] ?? new JArray()).Children<JObject>().Select(l => Row(l, F(b, "id")))))));
+            actionRoutes["refundShipDetailDown"] = RefundShipLines;
+            //样例原单记下以它为来源（cSourceId）的退换货单的单号（单号已随样例日期平移）
+            foreach (JObject order in bills.Values.SelectMany(x => x).Where(x => F(x, "cSourceId") != "" && F(x, "refundCode") != "" && FindBill(F(x, "cSourceId")) != null))
+            {
+                FindBill(F(order, "cSourceId"))["refundCode"] = F(order, "refundCode");
+            }
         }
 
         /// <summary>
@@ -74,13 +83,15 @@ namespace OmsServer
                 foreach (JObject row in (b[S(Kind(KindOf(b))["body"])] ?? new JArray()).Children<JObject>())
                 {
                     row["cWhCode"] = row["iWarehouseId"] = row["Warehouse_code"] = F(wh, "cwhcode");
+                    row["Warehouse_name"] = F(wh, "cwhname");
                 }
             }
             return Ok(null, Json(new JArray(msg)));
         }
 
         /// <summary>
-        /// 批量生成退货入库单：ids 为交易编号，每个订单生成一张退换货单，表体为订单明细（退货数量、退款金额取购买数量、实付）
+        /// 批量生成退货入库单：ids 为交易编号，每个订单生成一张退换货单，表体为订单明细（退货数量、退款金额取购买数量、实付，
+        /// 商品名称、退款阶段、仓库取自新单）；店铺名称、客户取自订单
         /// </summary>
         string RefundAddByTid(Req r)
         {
@@ -100,10 +111,15 @@ namespace OmsServer
                 foreach (JObject row in (order[S(def["body"]["tradeOrderDetail"])] ?? new JArray()).Children<JObject>())
                 {
                     row["refund_num"] = row["enableNum"] = F(row, "num");
-                    row["isInbound"] = "0";
+                    row["actualReturnQuantity"] = row["isInbound"] = "0";
                     row["refund_fee"] = F(row, "payment");
                     row["cWhCode"] = row["iWarehouseId"] = row["Warehouse_code"] = F(order, "cWhCode");
+                    row["Warehouse_name"] = F(order, "cWhName");
+                    row["product_name"] = F(row, "citemname");
+                    row["refund_phase"] = F(order, "refund_phase");
                 }
+                order["shop_name"] = F(order, "cShopName");
+                order["customer"] = F(order, "customer_name");
                 order["refund_fee"] = (order[S(def["body"]["tradeOrderDetail"])] ?? new JArray()).Sum(x => (decimal?)x["payment"] ?? 0).ToString("0.##");
             }
             return Ok(null, Json(new JArray(msg)));
@@ -199,7 +215,8 @@ namespace OmsServer
 
         /// <summary>
         /// 卡片保存：partParam 为 单据id -> 时间戳，externalData 为卡片数据。
-        /// 原单（转换退换货单的确认）按 refundmatch 生成退换货单并以卡片数据为准；退换货单按 refundModifySave（行拆分为 refundSplitLineSave）并入
+        /// 原单（转换退换货单的确认）按 refundmatch 生成退换货单并以卡片数据为准；退换货单按 refundModifySave（行拆分为 refundSplitLineSave）并入，
+        /// 已审核的按 refundAuditedSave 只存名字含其 fields 之一的字段（表头的，及表体中 id 对上的行的）
         /// </summary>
         string RefundSave(Req r)
         {
@@ -220,7 +237,8 @@ namespace OmsServer
             }
             List<JObject> items = part.Properties().Select(p => new JObject(new JProperty("id", p.Name), new JProperty("pubts", p.Value), new JProperty("ext", ext))).ToList();
             JObject b = items.Count == 0 ? null : FindBill(F(items[0], "id"));
-            string action = S(r.Json["action"]) == "refundSplitLineSave" ? "refundSplitLineSave" : b != null && KindOf(b) == "ec_refundsource" ? "refundmatch" : "refundModifySave";
+            string action = S(r.Json["action"]) == "refundSplitLineSave" ? "refundSplitLineSave" : b != null && KindOf(b) == "ec_refundsource" ? "refundmatch"
+                : F(b, "isAuditing") == "1" ? "refundAuditedSave" : "refundModifySave";
             JObject def = (JObject)actions[action];
             JObject msg = RunBatch(r, action, def, items);
             foreach (string newId in msg["externalMap"]["insertIds"].Select(S))
@@ -231,7 +249,52 @@ namespace OmsServer
                 MergeInto(order, ext);
                 MergeInto(order, keep);
             }
+            //已审核的：表头及表体中 id 对上的行只存 fields 所列的字段；自动登记明细的行（bodyid 为退货明细行）换掉该行原有的登记明细
+            JObject head = ext as JObject ?? new JObject();
+            List<JObject> rows = head.Properties().Select(p => p.Value).OfType<JArray>().SelectMany(a => a.Children<JObject>()).ToList();
+            foreach (JObject saved in ((JObject)msg["sucIdAndPubts"]).Properties().Select(p => FindBill(p.Name)).Where(x => x != null && def["fields"] != null))
+            {
+                JArray body = saved[S(Kind(KindOf(saved))["body"])] as JArray ?? new JArray();
+                foreach (JObject to in new[] { saved }.Concat(body.Children<JObject>()))
+                {
+                    JObject from = to == saved ? head : rows.FirstOrDefault(x => F(x, "id") == F(to, "id"));
+                    foreach (JProperty p in (from ?? new JObject()).Properties().Where(p => !(p.Value is JContainer) && def["fields"].Any(f => p.Name.IndexOf(S(f), System.StringComparison.OrdinalIgnoreCase) >= 0)))
+                    {
+                        to[p.Name] = S(p.Value);
+                    }
+                }
+                foreach (IGrouping<string, JObject> line in rows.Where(x => body.Any(l => F((JObject)l, "id") == F(x, "bodyid"))).GroupBy(x => F(x, "bodyid")))
+                {
+                    saved["refundShipDetail"] = new JArray((saved["refundShipDetail"] ?? new JArray()).Children<JObject>().Where(x => F(x, "bodyid") != line.Key).Concat(line.Select(x => Row(x, F(saved, "id")))));
+                }
+            }
             return Ok(null, Json(new JArray(msg)));
+        }
+
+        /// <summary>
+        /// 登记明细：ids 为退货明细行，列出该行已存的登记明细（退换货单的 refundShipDetail），没有时按该行的实收数量、仓库列出一行；批次、序列号管理取自商品
+        /// </summary>
+        string RefundShipLines(Req r)
+        {
+            string lineId = S(r.Json["ids"]);
+            JObject b = bills.Values.SelectMany(x => x).FirstOrDefault(x => (x["refundOrderDetail"] ?? new JArray()).Any(l => F((JObject)l, "id") == lineId));
+            JObject line = b == null ? null : b["refundOrderDetail"].Children<JObject>().First(l => F(l, "id") == lineId);
+            if (line == null)
+            {
+                return Ok(Json(new JArray()));
+            }
+            JObject p = Product(F(line, "product_code"));
+            List<JObject> saved = (b["refundShipDetail"] ?? new JArray()).Children<JObject>().Where(x => F(x, "bodyid") == lineId).ToList();
+            return Ok(Json(new JArray((saved.Count > 0 ? saved : new List<JObject> { new JObject(new JProperty("bodyid", lineId),
+                new JProperty("citemcode", F(line, "product_code")), new JProperty("citemname", F(line, "product_name")), new JProperty("iquantity", F(line, "actualReturnQuantity")),
+                new JProperty("iWarehouseId", F(line, "iWarehouseId")), new JProperty("Warehouse_code", F(line, "Warehouse_code")), new JProperty("Warehouse_name", F(line, "Warehouse_name")),
+                new JProperty("sBatchNo", ""), new JProperty("dProduceDate", ""), new JProperty("dInvalidDate", ""), new JProperty("sn", "")) }).Select(x =>
+                {
+                    JObject row = Row(x, F(b, "id"));
+                    row["isBatchManage"] = F(p, "isBatchManage");
+                    row["isSerialNoManage"] = F(p, "isSerialNoManage");
+                    return row;
+                }))));
         }
 
         /// <summary>
@@ -262,7 +325,7 @@ namespace OmsServer
         }
 
         /// <summary>
-        /// 订单赠品：ids 为平台单号，message 为是否取到，data 为订单的赠品行（或原因）
+        /// 订单赠品：ids 为平台单号，message 为是否取到，data 为订单的赠品行（加平台单号、商品名称、订单的仓库），或原因
         /// </summary>
         string RefundGifts(Req r)
         {
@@ -273,6 +336,9 @@ namespace OmsServer
                 {
                     JObject row = (JObject)x.DeepClone();
                     row["tid"] = tid;
+                    row["product_name"] = F(x, "citemname");
+                    row["cWhCode"] = row["Whouse_Code"] = F(trade, "cWhCode");
+                    row["Whouse_Name"] = F(trade, "cWhName");
                     return row;
                 }));
             return gifts.Count == 0 ? Ok("订单" + tid + "没有赠品", "false") : Ok(Json(gifts), "true");
