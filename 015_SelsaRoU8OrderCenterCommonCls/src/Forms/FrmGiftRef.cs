@@ -13,6 +13,9 @@ namespace SelsaRo.U8.OrderCenter.CommonCls
         public event GetDtSelectedHandle EventGetDtSelected;
 
         private const string SelCol = "selcol";
+        //显示的栏目（字段、标题），选择在前；其余栏目不显示
+        private static readonly string[][] GiftCols = { new[] { SelCol, "选择" }, new[] { "tid", "平台单号" }, new[] { "product_code", "商品编码" }, new[] { "product_name", "商品名称" },
+            new[] { "num", "数量" }, new[] { "price", "单价" }, new[] { "payment", "金额" } };
         private DataTable dtGift;
         private DevExpress.XtraGrid.GridControl gridControl1;
         private DevExpress.XtraGrid.Views.Grid.GridView gridView1;
@@ -32,10 +35,12 @@ namespace SelsaRo.U8.OrderCenter.CommonCls
             this.gridControl1.DataSource = this.dtGift;
             foreach (DevExpress.XtraGrid.Columns.GridColumn col in this.gridView1.Columns)
             {
+                int i = Array.FindIndex(GiftCols, c => c[0] == col.FieldName);
                 col.OptionsColumn.AllowEdit = col.FieldName == SelCol;
+                col.Visible = i >= 0;
+                col.VisibleIndex = i;
+                col.Caption = i >= 0 ? GiftCols[i][1] : col.Caption;
             }
-            this.gridView1.Columns[SelCol].Caption = "选择";
-            this.gridView1.Columns[SelCol].VisibleIndex = 0;
         }
 
         private void btnOK_Click(object sender, EventArgs e)

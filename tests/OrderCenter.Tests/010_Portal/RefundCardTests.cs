@@ -132,6 +132,55 @@ namespace OrderCenter.Tests.Portal
             Assert.Equal(new[] { "1", "88.00" }, new[] { (string)line["num"], (string)line["total_fee"] });
         }
 
+        [Fact]
+        public void AuditedRefundOpensWithOnlyTheReceivedQuantityEditableAndSavesIt()
+        {
+            // 卡片栏目（本地缓存的模板）：表头退款原因，表体退货数量、实收数量，都标为可改
+            var files = new[] { "voucherHeadTemplate_", "voucherBodyTemplate_", "voucherModelHeadTemplate_", "voucherModelBodyTemplate_" }
+                .Select(t => System.IO.Path.Combine(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.StartupPath, "SelectFieldInfo")).FullName, t + "ec_refundorder.xml")).ToList();
+            foreach (string file in files)
+            {
+                var dt = new DataTable("t") { Columns = { "fieldname", "carditemname", "showit", "canmodify", "cardformula1", "isnull" } };
+                foreach (string f in file.Contains("Head") ? new[] { "reason" } : new[] { "num", "actualReturnQuantity" }) dt.Rows.Add(f, f, "1", "1", "", "");
+                dt.WriteXml(file, XmlWriteMode.WriteSchema);
+            }
+            string saved = null;
+            var seen = new List<string>();
+            bool admin = PubFuncYH.bAdmin;
+            using (var s = new LocalServer())
+            try
+            {
+                // 管理员打开（不按单据权限只读）
+                PubFuncYH.bAdmin = true;
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{\"id\":\"312\",\"pubts\":\"ts312\",\"tid\":\"2841726354019945\",\"shop_name\":\"优品家居天猫旗舰店\",\"department\":\"电商部\",\"customer\":\"天猫零售客户\",\"refund_type\":\"2\",\"srctype\":\"1\",\"reason\":\"尺寸不合适\",\"isAuditing\":\"1\",\"inbound_status\":\"0\","
+                    + "\"refundOrderDetail\":[{\"id\":\"5030\",\"citemID\":\"502\",\"product_code\":\"BD-002\",\"goodtype\":\"0\",\"refund_phase\":\"aftersale\",\"num\":\"1\",\"enableNum\":\"1\",\"actualReturnQuantity\":\"0\",\"payment\":\"59\",\"total_fee\":\"59\",\"iWarehouseId\":\"09\",\"Warehouse_code\":\"09\"}]}}";
+                using (var v = new FrmRefundVoucher("ec_refundorder") { m_autoid = "312" })
+                using (var host = new Form())
+                using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                {
+                    host.Controls.Add(Ctrl(v));
+                    host.Show();
+                    typeof(FrmVoucherBase).GetMethod("FrmVoucher_Load", Any).Invoke(v, new object[] { null, EventArgs.Empty });
+                    Application.DoEvents();
+                    DataGridView g = Cells(Ctrl(v));
+                    g.CurrentCell = g.Rows[0].Cells.Cast<DataGridViewCell>().First(x => x.OwningColumn.DataPropertyName == "num");
+                    Assert.False(g.BeginEdit(true));
+                    Type(g, 0, "actualReturnQuantity", "1");
+                    v.EventMatchRefundOrderHandle += json => saved = json;
+                    Assert.True((bool)Run(v, "SaveVoucher"), string.Join("|", seen));
+                }
+            }
+            finally
+            {
+                PubFuncYH.bAdmin = admin;
+                foreach (string file in files) System.IO.File.Delete(file);
+            }
+            Assert.Empty(seen);
+            JObject line = (JObject)JObject.Parse(saved)["refundOrderDetail"][0];
+            Assert.Equal(new[] { "1", "1" }, new[] { (string)line["num"], (string)line["actualReturnQuantity"] });
+        }
+
         /// <summary>A new hand-made refund (srctype 3) of one money-only line, with the refund type picked or not.</summary>
         static FrmRefundVoucher NewCard(string refundType)
         {
@@ -281,12 +330,14 @@ namespace OrderCenter.Tests.Portal
                 SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
                 var seen = new List<string>();
                 s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"true\",\"data\":\"[{\\\"id\\\":\\\"5016\\\",\\\"citemID\\\":\\\"590\\\",\\\"product_code\\\":\\\"GF-900\\\",\\\"product_name\\\":\\\"收纳袋（赠品）\\\",\\\"num\\\":\\\"1\\\",\\\"isGift\\\":\\\"1\\\",\\\"goodtype\\\":\\\"1\\\"}]\"}";
-                // 赠品窗口：勾上第一行，确定
+                // 赠品窗口：记下栏目标题，勾上第一行，确定
+                string[] captions = null;
                 var pick = new Timer { Interval = 100 };
                 pick.Tick += (o, e) =>
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f is FrmGiftRef).ToList())
                     {
+                        captions = Cells(f).Columns.Cast<DataGridViewColumn>().OrderBy(c => c.DisplayIndex).Select(c => c.HeaderText).ToArray();
                         ((DataTable)typeof(FrmGiftRef).GetField("dtGift", Any).GetValue(f)).Rows[0]["selcol"] = true;
                         Run(f, "btnOK_Click", null, EventArgs.Empty);
                         f.Close();
@@ -302,6 +353,7 @@ namespace OrderCenter.Tests.Portal
                     Assert.Equal("GF-900", Ctrl(v).GetBodyDataTableValue(1, "product_code"));
                     Assert.Equal("5016", Ctrl(v).GetBodyDataTableValue(1, "cTradeLineId"));
                 }
+                Assert.Equal(new[] { "选择", "商品编码", "商品名称", "数量" }, captions);
                 Assert.Equal("2841726354019945", (string)Action(s)["ids"]);
 
                 s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"false\",\"data\":\"订单2841726354019945没有赠品\"}";
