@@ -15,6 +15,8 @@ namespace OmsServer
         const int IndexDays = 90;
         //会话（令牌）切换到的组织
         readonly Dictionary<string, string> sessionOrgs = new Dictionary<string, string>();
+        //网页的暂存参数（writeCachePatam）
+        readonly Dictionary<string, string> webCache = new Dictionary<string, string>();
 
         void RegisterActions()
         {
@@ -58,11 +60,19 @@ namespace OmsServer
                     JObject counts = new JObject();
                     foreach (JProperty p in ((JObject)settings["indexCounts"]).Properties())
                     {
-                        JObject card = (JObject)cardtypes[S(p.Value)];
-                        IEnumerable<JObject> rows = bills[S(card["kind"])].Where(b => Match(b, card["where"]) && F(b, "orgId") == org);
+                        //卡片类型名，或直接写出的 {kind, where}；没有单据的种类数为0
+                        JObject card = p.Value as JObject ?? (JObject)cardtypes[S(p.Value)];
+                        IEnumerable<JObject> rows = (bills.ContainsKey(S(card["kind"])) ? bills[S(card["kind"])] : new List<JObject>()).Where(b => Match(b, card["where"]) && F(b, "orgId") == org);
                         counts[p.Name] = Where(rows, "created", sent.Date.AddDays(-IndexDays).ToString("yyyy-MM-dd 00:00:00"), sent.ToString("yyyy-MM-dd 23:59:59"), true).Count().ToString();
                     }
                     return Ok(Json(counts));
+                case "writeCachePatam":
+                    //首页 WMS 各项打开网页前暂存查询参数：键 -> 参数JSON文本
+                    foreach (JProperty p in ((JObject)ext).Properties())
+                    {
+                        webCache[p.Name] = S(p.Value);
+                    }
+                    return Ok(null);
                 case "gettradecode":
                     return Ok(NewCode("ec_tradeorder"));
                 case "getTradeOperation":
@@ -269,8 +279,14 @@ namespace OmsServer
                         break;
                 }
                 Set(b, def["set"], ext, r);
+                //弃审、解挂重审勾了清除发货状态：发货单号和发货单打印状态清空
+                if (S((ext as JObject)?["bClearShipStatus"]) == "1")
+                {
+                    b["cshipcode"] = "";
+                    b["cShipPrintStatus"] = "0";
+                }
                 b["pubts"] = NewPubts();
-                OpLog(b, name, UserName(r), "");
+                OpLog(b, name, UserName(r), S((ext as JObject)?["cUnApproveReason"]));
                 sucIdAndPubts[id] = F(b, "pubts");
             }
             JObject msg = new JObject(
@@ -401,6 +417,12 @@ namespace OmsServer
             if (F(b, "orgId") == "")
             {
                 b["orgId"] = CurOrg(r);
+            }
+            //店铺默认值（settings.shopDefaults）：没有时取该店铺已有单据的值
+            JObject same = bills[kind].FirstOrDefault(x => F(x, "cShopID") == F(b, "cShopID"));
+            foreach (string field in (settings["shopDefaults"]?[kind] ?? new JArray()).Select(S).Where(f => same != null && F(b, f) == ""))
+            {
+                b[field] = F(same, field);
             }
             Set(b, init, null, r);
             b["pubts"] = NewPubts();
@@ -533,12 +555,12 @@ namespace OmsServer
         }
 
         /// <summary>
-        /// 扫描验货：单号、订单号、快递单号、发货单号对应的订单id数组
+        /// 扫描验货：当前组织的订单中单号、订单号、快递单号、发货单号对应的订单id数组
         /// </summary>
         string ExamOrder(Req r)
         {
             string code = S(r.Json["id"]);
-            return Json(new JArray(bills["ec_tradeorder"].Where(b => code != "" && new[] { "id", "tid", "cTradeCode", "cexpresscode", "cshipcode" }.Any(f => F(b, f) == code)).Select(b => F(b, "id"))));
+            return Json(new JArray(bills["ec_tradeorder"].Where(b => code != "" && F(b, "orgId") == CurOrg(r) && new[] { "id", "tid", "cTradeCode", "cexpresscode", "cshipcode" }.Any(f => F(b, f) == code)).Select(b => F(b, "id"))));
         }
 
         string Exam(Req r)
@@ -547,7 +569,7 @@ namespace OmsServer
             foreach (JObject d in Arg(r, "data").Children<JObject>())
             {
                 JObject b = FindBill(F(d, "id"));
-                string error = b == null ? "订单不存在" : (F(d, "pubts") != F(b, "pubts") ? "订单已被他人修改，请重新扫描" : (F(b, "dinspectstatus") == "1" ? "订单已验货" : null));
+                string error = b == null || F(b, "orgId") != CurOrg(r) ? "订单不存在" : (F(d, "pubts") != F(b, "pubts") ? "订单已被他人修改，请重新扫描" : (F(b, "dinspectstatus") == "1" ? "订单已验货" : null));
                 if (error != null)
                 {
                     failed.Add(new JObject(new JProperty("code", "999"), new JProperty("actionName", "验货"), new JProperty("externalMap", new JObject(new JProperty("id", F(d, "id")), new JProperty("msg", error)))));
@@ -674,7 +696,7 @@ namespace OmsServer
         #region 下载、日志
 
         /// <summary>
-        /// 从平台下载：data/download/店铺.json 中该店铺时间段内（或指定单号）的原单/退单，已有则更新，没有则新增
+        /// 从平台下载：data/download/店铺.json 中该店铺时间段内（或指定单号）的原单/退单，已有则更新，没有则新增；样例日期同单据样例平移
         /// </summary>
         string Download(Req r, string what)
         {
@@ -689,7 +711,9 @@ namespace OmsServer
             string[] orders = S(r.Json["orderId"]).Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
             string start = S(r.Json["startTime"]) + S(r.Json["applyTimeBegin"]), end = S(r.Json["endTime"]) + S(r.Json["applyTimeEnd"]);
             int inserted = 0, updated = 0;
-            foreach (JObject t in (source[what] ?? new JArray()).Children<JObject>().Where(t => S(t["kind"]) == "" || S(t["kind"]) == kind))
+            ShiftDates(new[] { source });
+            //没有 kind 的行为普通原单/退款单
+            foreach (JObject t in (source[what] ?? new JArray()).Children<JObject>().Where(t => S(t["kind"] ?? (what == "trades" ? "ec_tradevouch" : "ec_refundsource")) == kind))
             {
                 bool wanted = codes.Length > 0 || orders.Length > 0 ? codes.Contains(F(t, key)) || orders.Contains(F(t, "tid"))
                     : string.CompareOrdinal(F(t, "created"), start) >= 0 && string.CompareOrdinal(F(t, "created"), end) <= 0

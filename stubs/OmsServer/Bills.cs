@@ -127,7 +127,8 @@ namespace OmsServer
                     new JProperty("cShowCaption", S(def[1])),
                     new JProperty("iOrder", order.ToString()),
                     new JProperty("iColWidth", S(def[2])),
-                    new JProperty("bShowIt", opt["hide"] == null ? "true" : "false"),
+                    //是否显示：True/False（栏目设置窗体按此文本勾选）
+                    new JProperty("bShowIt", opt["hide"] == null ? "True" : "False"),
                     new JProperty("bHidden", "false"),
                     new JProperty("bMustSelect", "false"),
                     new JProperty("bNeedSum", opt["sum"] == null ? "false" : "true"),
@@ -151,8 +152,8 @@ namespace OmsServer
                     {
                         if (F(set, key) != "")
                         {
-                            //是否显示按位存：客户端送 1/0 或 true/false，取回时为 true/false
-                            c[key] = key == "bShowIt" ? (F(set, key) == "1" || F(set, key).ToLower() == "true" ? "true" : "false") : F(set, key);
+                            //是否显示按位存：客户端送 1/0 或 true/false，取回时为 True/False
+                            c[key] = key == "bShowIt" ? (F(set, key) == "1" || F(set, key).ToLower() == "true" ? "True" : "False") : F(set, key);
                         }
                     }
                 }
@@ -267,7 +268,7 @@ namespace OmsServer
         }
 
         /// <summary>
-        /// 一个条件：字段不在单据上时忽略（自定义SQL条件）；范围输入比较上下限，否则逗号分隔的任一值相等或包含
+        /// 一个条件：字段不在单据上时按空值比较（同首页数的条件）；范围输入比较上下限，否则逗号分隔的任一值相等或包含
         /// </summary>
         static IEnumerable<JObject> Where(IEnumerable<JObject> rows, string field, string v1, string v2, bool range)
         {
@@ -281,12 +282,10 @@ namespace OmsServer
                 {
                     v2 += " 23:59:59";
                 }
-                return rows.Where(b => b.GetValue(field, StringComparison.OrdinalIgnoreCase) == null
-                    || ((v1 == "" || Compare(F(b, field), v1) >= 0) && (v2 == "" || Compare(F(b, field), v2) <= 0)));
+                return rows.Where(b => (v1 == "" || Compare(F(b, field), v1) >= 0) && (v2 == "" || Compare(F(b, field), v2) <= 0));
             }
             string[] values = v1.Split(',');
-            return rows.Where(b => b.GetValue(field, StringComparison.OrdinalIgnoreCase) == null
-                || values.Any(v => F(b, field) == v || F(b, field).IndexOf(v, StringComparison.OrdinalIgnoreCase) >= 0));
+            return rows.Where(b => values.Any(v => F(b, field) == v || F(b, field).IndexOf(v, StringComparison.OrdinalIgnoreCase) >= 0));
         }
 
         static int Compare(string a, string b)
@@ -300,13 +299,13 @@ namespace OmsServer
         }
 
         /// <summary>
-        /// 单据详情：表头字段加各表体（明细、日志……）
+        /// 单据详情：表头字段加各表体（明细、日志……）；限当前组织的单据
         /// </summary>
         string VouchDetail(Req r)
         {
             string id = S(r.Json["id"]);
-            JObject b = id != "" ? FindBill(id) : bills.Values.SelectMany(x => x).FirstOrDefault(x => F(x, "cshipcode") == S(r.Json["cshipcode"]));
-            if (b == null)
+            JObject b = id != "" ? FindBill(id) : bills.Values.SelectMany(x => x).FirstOrDefault(x => F(x, "cshipcode") == S(r.Json["cshipcode"]) && F(x, "orgId") == CurOrg(r));
+            if (b == null || F(b, "orgId") != CurOrg(r))
             {
                 return Fail("单据不存在或已被删除", 999);
             }

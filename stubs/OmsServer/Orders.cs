@@ -1,5 +1,5 @@
 // 替身(stand-in)：订单中心服务中订单屏幕另加的接口：赠品/商品调整、手工/批量拆单、手工合单的界面数据（/uiBind/*）及其保存，
-// 自动合单与取消合单，发货明细与批号、物流明细、物流轨迹，老接口导入订单或原单（/trade/Import）。都由 data/bills.json 的订单和 tables.json 的商品算出。
+// 自动合单与取消合单，发货明细与批号、物流明细、物流轨迹、经销价，老接口导入订单或原单（/trade/Import）。都由 data/bills.json 的订单和 tables.json 的商品算出。
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +28,7 @@ namespace OmsServer
                 new[] { "tid", "cExpressCoName", "cexpresscode", "iweight", "ipackweight", "cweighter", "dweighttime", "dShipTime" }.Select(f => new JProperty(f, F(b, f))))))));
             routes["/uiBind/queryTradeOrderDetail"] = r => Lines(r, (b, l) => new JObject(new JProperty("autoid", F(l, "id")), new JProperty("parentid", F(b, "id")), new JProperty("tid", F(b, "tid")),
                 new JProperty("citemid", F(l, "citemid")), new JProperty("citemcode", F(l, "citemcode")), new JProperty("citemname", F(l, "citemname")), new JProperty("iquantity", F(l, "num")),
+                new JProperty("cinvcode", F(l, "citemcode")), new JProperty("cinvname", F(l, "citemname")), new JProperty("productName", F(l, "citemname")),
                 new JProperty("num", F(l, "num")), new JProperty("onsale_num", F(l, "onsale_num")),
                 new JProperty("cwhcode", F(l, "cWhCode") != "" ? F(l, "cWhCode") : F(b, "cWhCode")), new JProperty("cwhname", F(b, "cWhName"))));
             routes["/uiBind/queryShipDetail"] = ShipDetail;
@@ -36,6 +37,7 @@ namespace OmsServer
             routes["/uiBind/queryTradeSkuInfo"] = r => Ok(new JArray(Orders(r).SelectMany(b => OrderLines(b)).Select(l => F(l, "citemcode")).Distinct()
                 .Select(code => tables["ec_product"].Children<JObject>().FirstOrDefault(p => F(p, "citemcode") == code)).Where(p => p != null)));
             routes["/uiBind/trackQuery"] = Track;
+            routes["/bill/query/dealPrice"] = DealPrice;
             routes["/billoperation/giftAdjust"] = r => Operate(r, "giftAdjust", Arg(r, "data"));
             routes["/billoperation/goodsAdjust"] = r => Operate(r, "goodsAdjust", Arg(r, "data"));
             routes["/billoperation/splitByLarge"] = r => Operate(r, "splitByLarge", new JObject(new JProperty("type", S(r.Json["action"])), new JProperty("data", Arg(r, "externalData"))));
@@ -95,7 +97,7 @@ namespace OmsServer
                 List<JObject> saved = (b["shipDetail"] ?? new JArray()).Children<JObject>().Where(s => F(s, "bodyid") == lineId).ToList();
                 foreach (JObject s in saved.Count > 0 ? saved : new List<JObject> { new JObject(new JProperty("id", lineId), new JProperty("bodyid", lineId),
                     new JProperty("citemid", F(l, "citemid")), new JProperty("citemcode", F(l, "citemcode")), new JProperty("citemname", F(l, "citemname")), new JProperty("iquantity", F(l, "num")),
-                    new JProperty("cwhcode", F(b, "cWhCode")), new JProperty("cwhname", F(b, "cWhName")), new JProperty("cbatch", ""), new JProperty("cposcode", ""), new JProperty("cinvsn", "")) })
+                    new JProperty("cinvcode", F(l, "citemcode")), new JProperty("cinvname", F(l, "citemname")), new JProperty("cwhcode", F(b, "cWhCode")), new JProperty("cwhname", F(b, "cWhName")), new JProperty("cbatch", ""), new JProperty("cposcode", ""), new JProperty("cinvsn", "")) })
                 {
                     JObject row = (JObject)s.DeepClone();
                     row["autoid"] = F(s, "id");
@@ -143,6 +145,15 @@ namespace OmsServer
             }
             return Ok(new JObject(new JProperty("trackdata", new JObject(new JProperty("Success", reason == "" ? "true" : "false"), new JProperty("Reason", reason),
                 new JProperty("Traces", new JArray(traces.OrderBy(t => S(t["AcceptTime"]))))))));
+        }
+
+        /// <summary>
+        /// 经销价：商品（skuId 为商品id）的单价乘数量
+        /// </summary>
+        string DealPrice(Req r)
+        {
+            JObject p = tables["ec_product"].Children<JObject>().FirstOrDefault(x => F(x, "citemid") == S(r.Json["skuId"]));
+            return p == null ? Fail("商品" + S(r.Json["skuId"]) + "不存在", 999) : Ok((Num(F(p, "price")) * Num(S(r.Json["quantity"]))).ToString("0.##"));
         }
 
         #endregion
@@ -340,6 +351,11 @@ namespace OmsServer
                 bills[KindOf(b)].Remove(b);
             }
             main["tradeOrderDetail"] = lines;
+            //合并后的订单有发货单号，取消合单按它找合并的订单
+            if (F(main, "cshipcode") == "")
+            {
+                main["cshipcode"] = "FH" + DateTime.Now.ToString("yyMMdd") + NewId();
+            }
             combineSources[F(main, "id")] = sources;
             main["payment"] = Payment(lines);
             main["pubts"] = NewPubts();
@@ -439,6 +455,7 @@ namespace OmsServer
                 }
                 main["tradeOrderDetail"] = new JArray(OrderLines(main).Where(l => F(l, "fromid") == ""));
                 main["payment"] = Payment(main["tradeOrderDetail"]);
+                main["cshipcode"] = "";
                 combineSources.Remove(id);
                 main["pubts"] = NewPubts();
                 OpLog(main, "取消合单", UserName(r), "");

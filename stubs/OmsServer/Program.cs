@@ -28,6 +28,8 @@ namespace OmsServer
         public JToken Json;
         public JObject User;
         public HttpListenerResponse Response;
+        //客户端的连接（地址:端口）
+        public string Client;
     }
 
     public partial class Server
@@ -47,6 +49,11 @@ namespace OmsServer
         //单据：kind -> 单据列表
         readonly Dictionary<string, List<JObject>> bills = new Dictionary<string, List<JObject>>();
         List<JObject> logs;
+        //连接 -> 该连接上最近一次带的令牌；最近一次带的令牌
+        readonly Dictionary<string, string> connTokens = new Dictionary<string, string>();
+        string lastToken = "";
+        //样例日期平移的天数
+        int dateShift;
         int seq = 90000;
         DateTime lastTs = DateTime.MinValue;
 
@@ -125,6 +132,7 @@ namespace OmsServer
             r.Method = ctx.Request.HttpMethod;
             r.Query = ctx.Request.QueryString;
             r.Response = ctx.Response;
+            r.Client = ctx.Request.RemoteEndPoint.ToString();
             //客户端有时拼出双斜杠（/uiBind//queryShipDetail）
             r.Path = "/" + string.Join("/", ctx.Request.Url.AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries));
             string reply;
@@ -180,6 +188,10 @@ namespace OmsServer
             Handler h;
             if (legacy)
             {
+                //老接口的请求不带令牌：取同一连接上次带的令牌（新连接取最近一次的令牌），新单据记到该会话的用户和组织
+                string last;
+                r.Query = new NameValueCollection { { "token", connTokens.TryGetValue(r.Client, out last) ? last : lastToken } };
+                r.User = sessions.ContainsKey(r.Query["token"]) ? sessions[r.Query["token"]] : null;
                 return legacyRoutes.TryGetValue(r.Path, out h) ? h(r) : LegacyReply(-1, "服务替身未提供接口 " + r.Path, null);
             }
             if (routes.TryGetValue(r.Path, out h))
@@ -188,6 +200,7 @@ namespace OmsServer
                 if (token != null && sessions.ContainsKey(token))
                 {
                     r.User = sessions[token];
+                    connTokens[r.Client] = lastToken = token;
                 }
                 if (r.User == null && !publicPaths.Contains(r.Path))
                 {
@@ -226,13 +239,14 @@ namespace OmsServer
         }
 
         /// <summary>
-        /// 菜单里的网页入口（omsWebUrl 指回本服务）：一张说明页
+        /// 菜单里的网页入口（omsWebUrl 指回本服务）：一张说明页；参数值为暂存的键（writeCachePatam）时列出暂存的参数
         /// </summary>
         string WebPage(Req r)
         {
+            string cached;
             string html = "<html><head><meta charset=\"utf-8\"><title>" + WebUtility.HtmlEncode(r.Path) + "</title></head><body><h3>订单中心网页（服务替身）</h3><p>"
                 + WebUtility.HtmlEncode(r.Path) + "</p><p>用户：" + WebUtility.HtmlEncode(r.User == null ? "（令牌无效）" : UserName(r)) + "</p><p>"
-                + WebUtility.HtmlEncode(string.Join("&", r.Query.AllKeys.Where(k => k != "token" && k != "yht_access_token").Select(k => k + "=" + r.Query[k]))) + "</p></body></html>";
+                + WebUtility.HtmlEncode(string.Join("&", r.Query.AllKeys.Where(k => k != "token" && k != "yht_access_token").Select(k => k + "=" + (webCache.TryGetValue(r.Query[k] ?? "", out cached) ? cached : r.Query[k])))) + "</p></body></html>";
             Write(r.Response, html, "text/html; charset=utf-8", false);
             return null;
         }
@@ -334,14 +348,8 @@ namespace OmsServer
                     last = d;
                 }
             }
-            int shift = last == DateTime.MinValue ? 0 : (DateTime.Today - last).Days;
-            foreach (JValue v in all.Concat(logs).SelectMany(b => b.Descendants()).OfType<JValue>().Where(v => v.Type == JTokenType.String).ToList())
-            {
-                if (IsDate((string)v, out d))
-                {
-                    v.Value = d.AddDays(shift).ToString("yyyy-MM-dd") + ((string)v).Substring(10);
-                }
-            }
+            dateShift = last == DateTime.MinValue ? 0 : (DateTime.Today - last).Days;
+            ShiftDates(all.Concat(logs));
             foreach (KeyValuePair<string, List<JObject>> kind in bills)
             {
                 string field = S(Kind(kind.Key)["codeField"]), prefix = S(Kind(kind.Key)["codePrefix"]);
@@ -350,8 +358,23 @@ namespace OmsServer
                     string code = F(b, field);
                     if (DateTime.TryParseExact(code.Substring(prefix.Length, 8), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
                     {
-                        b[field] = prefix + d.AddDays(shift).ToString("yyyyMMdd") + code.Substring(prefix.Length + 8);
+                        b[field] = prefix + d.AddDays(dateShift).ToString("yyyyMMdd") + code.Substring(prefix.Length + 8);
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// yyyy-MM-dd 开头的值平移 dateShift 天（下载的样例也用）
+        /// </summary>
+        void ShiftDates(IEnumerable<JObject> tokens)
+        {
+            DateTime d;
+            foreach (JValue v in tokens.SelectMany(b => b.Descendants()).OfType<JValue>().Where(v => v.Type == JTokenType.String).ToList())
+            {
+                if (IsDate((string)v, out d))
+                {
+                    v.Value = d.AddDays(dateShift).ToString("yyyy-MM-dd") + ((string)v).Substring(10);
                 }
             }
         }
