@@ -129,6 +129,26 @@ namespace OrderCenter.Tests.Portal
         }
 
         [Fact]
+        public void UnmergeSendsOnlyTheTickedOrdersThatCarryAShipCode()
+        {
+            using (var s = new LocalServer())
+            {
+                FrmMain frm = List(s, new[] { "tid" }, "101,ts101,1,unapprove,0,0,0,1001,C1,T1", "104,ts104,1,unapprove,0,0,0,1001,C4,T4");
+                var table = (DataTable)typeof(FrmMain).GetField("listTable", Any).GetValue(frm);
+                table.Columns.Add("cshipcode");
+                Assert.Equal(new[] { "所选单据没有已合并订单,无需取消合并!" }, Run<FrmSimpleList>(frm, "tradeUnMerge", f => { }));
+                Assert.False(s.Requests.ContainsKey("/billoperation/cancelCombine"));
+
+                table.Rows[1]["cshipcode"] = "FH2405200104";
+                s.Replies["/billoperation/cancelCombine"] = "{\"code\":200,\"message\":\"取消合单完成\",\"data\":null}";
+                Assert.Contains(Run<FrmSimpleList>(frm, "tradeUnMerge", f => { }), m => m.StartsWith("取消合单完成") && m.Contains("没有发货单号"));
+                JObject b = OrderListTests.Body(s, "/billoperation/cancelCombine");
+                Assert.Equal("104", (string)b["ids"]);
+                Assert.Equal("ts104", (string)b["partParam"]["104"]);
+            }
+        }
+
+        [Fact]
         public void HandSplitSendsTheQuantityTypedForTheTickedLine()
         {
             using (var s = new LocalServer())
