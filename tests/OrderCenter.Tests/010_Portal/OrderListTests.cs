@@ -382,6 +382,34 @@ namespace OrderCenter.Tests.Portal
         }
 
         [Fact]
+        public void LogTabShowsTheOrdersLogRowsUnderTheirCaptions()
+        {
+            EBFilterTests.EBFilterTests.PortalConfigFiles();
+            string layouts = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.StartupPath, "SelectFieldInfo")).FullName;
+            var kept = System.IO.Directory.GetFiles(layouts);
+            using (var s = new LocalServer())
+            try
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[" + string.Join(",", new[] { "base", "promotion" }.Select(g => "{\"cGroupCode\":\"ec_tradeorder_body_page_" + g
+                    + "_data\",\"controls\":[{\"cName\":\"product_code\",\"cItemName\":\"product_code\",\"cCaption\":\"商品编码\",\"cShowCaption\":\"商品编码\",\"iOrder\":\"1\",\"iColWidth\":\"80\",\"bShowIt\":\"true\",\"bNeedSum\":\"false\",\"bEnum\":\"false\",\"cEnumString\":\"\"}]}")) + "]}}}}";
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{\"id\":\"101\",\"tradeOrderOperation\":[{\"id\":\"9\",\"parentid\":\"101\",\"cuser\":\"系统管理员\",\"action\":\"订单新增\",\"dtime\":\"2024-06-01 10:00:00\",\"cmemo\":\"\"}]}}";
+                var frm = new FrmMain(enumCardType.tradeaudit);
+                typeof(FrmMain).GetMethod("InitTableBody", Any).Invoke(frm, null);
+                var detail = (SelsaRo.U8.OrderCenter.Portal.OrderBase.XtraOrderBase)typeof(FrmMain).GetField("_uOrderBase", Any).GetValue(frm);
+                IntPtr shown = detail.Handle;
+                typeof(FrmMain).GetMethod("bindctr", Any).Invoke(frm, new object[] { "101" });
+                var log = (DevExpress.XtraGrid.Views.Grid.GridView)typeof(SelsaRo.U8.OrderCenter.Portal.OrderBase.XtraOrderBase).GetField("grvLog", Any).GetValue(detail);
+                Assert.Equal(new[] { "操作人", "操作", "操作时间", "说明" }, log.Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().Where(c => c.Visible).Select(c => c.Caption));
+                Assert.Equal("订单新增", log.GetRowCellValue(0, "action"));
+            }
+            finally
+            {
+                foreach (string f in System.IO.Directory.GetFiles(layouts).Except(kept)) System.IO.File.Delete(f);
+            }
+        }
+
+        [Fact]
         public void ExportWritesTheListAsAnExcelFileThatImportReadsBack()
         {
             string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "export-orders.xls");
