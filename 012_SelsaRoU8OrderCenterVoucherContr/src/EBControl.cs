@@ -519,7 +519,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         }
 
         /// <summary>
-        /// 选了省(市)后，按其编码重新取得市(区)栏目的可选项
+        /// 选了省(市)后，按其编码重新取得市(区)栏目的可选项，并清空市(区)的旧值；省改了时区也清空，等选了市再取
         /// </summary>
         /// <param name="level">地区级次</param>
         /// <param name="parentcode">上级地区编码</param>
@@ -528,12 +528,14 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         {
             foreach (HeadCell cell in m_headCells)
             {
-                if (cell.RefID.ToLower() != flag || !(cell.ctrlFieldValue is ComboBoxEdit))
+                bool below = flag == "city" && cell.RefID.ToLower() == "district";
+                if (cell.RefID.ToLower() != flag && !below || !(cell.ctrlFieldValue is ComboBoxEdit))
                     continue;
                 ComboBoxEdit box = cell.ctrlFieldValue as ComboBoxEdit;
                 box.Properties.Items.Clear();
                 box.Properties.Items.Add("");
-                string strResult = PubFuncVoucher.GetAreaData(level, parentcode);
+                SetHeadValue_NoTrigger(cell.FieldName, "", ref errInfo);
+                string strResult = below ? "" : PubFuncVoucher.GetAreaData(level, parentcode);
                 if (strResult.Contains("200") && strResult.Contains("level"))
                 {
                     foreach (DataItem dataItem in JsonConvert.DeserializeObject<AreaDataModel>(strResult).data)

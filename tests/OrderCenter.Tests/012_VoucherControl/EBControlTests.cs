@@ -6,12 +6,14 @@ using System.Windows.Forms;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using Newtonsoft.Json.Linq;
+using OrderCenter.Tests.HttpHelperTests;
 using SelsaRo.U8.OrderCenter.VoucherControl;
 using Xunit;
 
 namespace OrderCenter.Tests.VoucherControlTests
 {
     /// <summary>The voucher control (EBControl) as the portal's cards drive it: templates, data, edits and the save JSON.</summary>
+    [Collection("HttpHelper")]
     public class EBControlTests
     {
         static DataTable Template(params string[] fields)
@@ -127,6 +129,56 @@ namespace OrderCenter.Tests.VoucherControlTests
             Assert.False(c.SetBodyValue_NoTrigger(5, "sku", "v", ref err));
             Assert.NotEqual("", err);
             Assert.Null(head.GetChanges());
+        }
+    
+
+        /// <summary>Region list reply of the order server: code:name pairs.</summary>
+        static string Regions(params string[] codeAndName)
+        {
+            return new JObject(new JProperty("code", 200), new JProperty("data", new JArray(codeAndName.Select(x => new JObject(
+                new JProperty("id", x.Split(':')[0]), new JProperty("code", x.Split(':')[0]), new JProperty("name", x.Split(':')[1]), new JProperty("level", "1")))))).ToString();
+        }
+
+        [Fact]
+        public void ANewProvinceEmptiesCityAndDistrictAndANewCityTheDistrict()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/query/region"] = Regions("33:浙江省", "44:广东省");
+                var head = new DataTable("data") { Columns = { "receiver_state", "receiver_city", "receiver_district" } };
+                head.Rows.Add("浙江省", "深圳市", "南山区");
+                // 省、市、区为地区下拉（字段类型10），参照标识 state、city、district
+                var template = new DataTable { Columns = { "fieldname", "showit", "canmodify", "fieldtype", "refid" } };
+                template.Rows.Add("receiver_state", "True", "True", "10", "state");
+                template.Rows.Add("receiver_city", "True", "True", "10", "city");
+                template.Rows.Add("receiver_district", "True", "True", "10", "district");
+                var c = new EBControl { Width = 1000 };
+                c.SetVoucherTemplateInfo(null, template, Template("sku"), null, null);
+                c.SetVoucherDataInfo(head, new DataTable("body") { Columns = { "sku" } }, null, null);
+                c.ShowVoucher();
+                c.SetVoucherState(EBVoucherState.AddNew);
+                var boxes = c.Controls.OfType<Panel>().Single().Controls.OfType<HeadCell>().ToDictionary(h => h.FieldName, h => (DevExpress.XtraEditors.ComboBoxEdit)h.ctrlFieldValue);
+                // 如用户所做：选中一项，再离开下拉框
+                Action<string, string> pick = (field, text) =>
+                {
+                    boxes[field].SelectedIndex = boxes[field].Properties.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf(text);
+                    typeof(Control).GetMethod("OnLostFocus", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(boxes[field], new object[] { EventArgs.Empty });
+                };
+
+                s.Replies["/bill/query/region"] = Regions("4401:广州市", "4403:深圳市");
+                pick("receiver_state", "广东省");
+                Assert.Equal(new[] { "广东省", "", "" }, new[] { "receiver_state", "receiver_city", "receiver_district" }.Select(c.GetHeadValue));
+                Assert.Equal("", boxes["receiver_city"].Text);
+                Assert.Equal("", boxes["receiver_district"].Text);
+
+                s.Replies["/bill/query/region"] = Regions("440305:南山区");
+                pick("receiver_city", "深圳市");
+                pick("receiver_district", "南山区");
+                pick("receiver_city", "广州市");
+                Assert.Equal(new[] { "广东省", "广州市", "" }, new[] { "receiver_state", "receiver_city", "receiver_district" }.Select(c.GetHeadValue));
+                Assert.Equal("", boxes["receiver_district"].Text);
+            }
         }
     }
 }
