@@ -38,24 +38,30 @@ namespace SelsaRo.U8.OrderCenter.Portal
             switch (cardType)
             {
                 case enumCardType.cReview:////订单客审
+                case enumCardType.tradeaudit:
                     pageName = "订单客审单据";
                     ParentName = "订单客审";
                     break;
                 case enumCardType.fReview: ////订单财审
+                case enumCardType.tradefin:
                     pageName = "订单财审单据";
                     ParentName = "订单财审";
                     break;
                 case enumCardType.printVoucher: ////订单打印
+                case enumCardType.tradeprint:
                     pageName = "单据打印单据";
                     ParentName = "单据打印";
                     break;
                 case enumCardType.sendVoucher: ////订单发货
                 // Return orders share the shipping page and its parent name.
                 case enumCardType.backVoucher: //退货单
+                case enumCardType.tradeship:
+                case enumCardType.ShippedDoc:
                     pageName = "订单发货单据";
                     ParentName = "订单发货";
                     break;
                 case enumCardType.queryVoucher: ////订单查询
+                case enumCardType.tradelist:
                     pageName = "订单列表单据";
                     ParentName = "订单列表";
                     break;

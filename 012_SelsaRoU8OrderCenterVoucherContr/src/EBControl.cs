@@ -277,11 +277,29 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
                     cell.EventAreaDataHandle += new HeadCell.AreaDataHandle(HeadCell_EventAreaDataHandle);
                     this.headpanel.Controls.Add(cell);
                     cell.LayOutHeadCell(false);
+                    ShowPopRefDisplay(cell);
                     m_headCells.Add(cell);
                 }
             }
             this.headpanel.Visible = index > 0;
             this.headpanel.Height = ((index + cols - 1) / cols) * mCellHeight + 10;
+        }
+
+        /// <summary>
+        /// 本地配置的弹出参照选定后框里显示参照的显示列（如店铺名称），栏目值是返回列（店铺编码）：
+        /// 已有单据也显示栏目 cRefRetId 里带回显示列的那个表头字段的值
+        /// </summary>
+        private void ShowPopRefDisplay(HeadCell cell)
+        {
+            System.Xml.XmlNode refNode = null;
+            if (!(cell.ctrlFieldValue is PopRefCtrl) || string.IsNullOrEmpty(cell.cellInfo.cRefRetId)
+                || !CommonCls.Config.RefConfig.ReturnReflist().Contains(cell.cellInfo.refid) || !Common.LoadConfig(ref refNode, cell.cellInfo.refid))
+                return;
+            foreach (KeyValuePair<string, string> item in JsonConvert.DeserializeObject<Dictionary<string, string>>(cell.cellInfo.cRefRetId))
+            {
+                if (item.Value == refNode.Attributes["displayfield"].Value && item.Key != cell.FieldName)
+                    (cell.ctrlFieldValue as PopRefCtrl).DisplayText = GetHeadValue(item.Key);
+            }
         }
 
         /// <summary>
