@@ -277,11 +277,29 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
                     cell.EventAreaDataHandle += new HeadCell.AreaDataHandle(HeadCell_EventAreaDataHandle);
                     this.headpanel.Controls.Add(cell);
                     cell.LayOutHeadCell(false);
+                    ShowPopRefDisplay(cell);
                     m_headCells.Add(cell);
                 }
             }
             this.headpanel.Visible = index > 0;
             this.headpanel.Height = ((index + cols - 1) / cols) * mCellHeight + 10;
+        }
+
+        /// <summary>
+        /// 本地配置的弹出参照选定后框里显示参照的显示列（如店铺名称），栏目值是返回列（店铺编码）：
+        /// 已有单据也显示栏目 cRefRetId 里带回显示列的那个表头字段的值
+        /// </summary>
+        private void ShowPopRefDisplay(HeadCell cell)
+        {
+            System.Xml.XmlNode refNode = null;
+            if (!(cell.ctrlFieldValue is PopRefCtrl) || string.IsNullOrEmpty(cell.cellInfo.cRefRetId)
+                || !CommonCls.Config.RefConfig.ReturnReflist().Contains(cell.cellInfo.refid) || !Common.LoadConfig(ref refNode, cell.cellInfo.refid))
+                return;
+            foreach (KeyValuePair<string, string> item in JsonConvert.DeserializeObject<Dictionary<string, string>>(cell.cellInfo.cRefRetId))
+            {
+                if (item.Value == refNode.Attributes["displayfield"].Value && item.Key != cell.FieldName)
+                    (cell.ctrlFieldValue as PopRefCtrl).DisplayText = GetHeadValue(item.Key);
+            }
         }
 
         /// <summary>
@@ -519,7 +537,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         }
 
         /// <summary>
-        /// 选了省(市)后，按其编码重新取得市(区)栏目的可选项
+        /// 选了省(市)后，按其编码重新取得市(区)栏目的可选项，并清空市(区)的旧值；省改了时区也清空，等选了市再取
         /// </summary>
         /// <param name="level">地区级次</param>
         /// <param name="parentcode">上级地区编码</param>
@@ -528,12 +546,14 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         {
             foreach (HeadCell cell in m_headCells)
             {
-                if (cell.RefID.ToLower() != flag || !(cell.ctrlFieldValue is ComboBoxEdit))
+                bool below = flag == "city" && cell.RefID.ToLower() == "district";
+                if (cell.RefID.ToLower() != flag && !below || !(cell.ctrlFieldValue is ComboBoxEdit))
                     continue;
                 ComboBoxEdit box = cell.ctrlFieldValue as ComboBoxEdit;
                 box.Properties.Items.Clear();
                 box.Properties.Items.Add("");
-                string strResult = PubFuncVoucher.GetAreaData(level, parentcode);
+                SetHeadValue_NoTrigger(cell.FieldName, "", ref errInfo);
+                string strResult = below ? "" : PubFuncVoucher.GetAreaData(level, parentcode);
                 if (strResult.Contains("200") && strResult.Contains("level"))
                 {
                     foreach (DataItem dataItem in JsonConvert.DeserializeObject<AreaDataModel>(strResult).data)
