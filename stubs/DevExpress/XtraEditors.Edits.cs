@@ -931,6 +931,17 @@ namespace DevExpress.XtraEditors
         internal override RepositoryItem CreateRepositoryItem() { return new RepositoryItemLookUpEditBase(); }
         public new RepositoryItemLookUpEditBase Properties { get { return (RepositoryItemLookUpEditBase)base.Properties; } }
         internal override bool TextEditable { get { return false; } }
+
+        /// <summary>设为某行的显示文字：值取该行的 ValueMember（没有这一行时值即文字）</summary>
+        public override string Text
+        {
+            get { return base.Text; }
+            set
+            {
+                object row = Properties.GetRows().Cast<object>().FirstOrDefault(r => Convert.ToString(RepositoryItemLookUpEditBase.GetField(r, Properties.DisplayMember)) == value);
+                EditValue = row == null ? value : RepositoryItemLookUpEditBase.GetField(row, Properties.ValueMember);
+            }
+        }
     }
 
     public class LookUpEdit : LookUpEditBase

@@ -80,6 +80,29 @@ namespace OrderCenter.Tests.Portal
             }
         }
 
+        [Fact]
+        public void AfterReLoginTheHomeCountsAreAskedForTheLoginOrganisation()
+        {
+            string contionRef = SelsaRo.U8.OrderCenter.HttpHelper.PubParams.ContionRef, curOrg = PubFuncYH.curOrg;
+            using (var s = new LocalServer())
+            try
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"data\":\"{}\"}";
+                // 重新登录：组织框选中登录时的组织（不是第一个）
+                var org = new SelsaRo.U8.OrderCenter.UserOrgCtrl { LoginOrgId = "2" };
+                org.SetDataSource("[{\"org\":\"1\",\"org_name\":\"杭州总部\"},{\"org\":\"2\",\"org_name\":\"宁波分公司\"}]");
+                Assert.Equal("宁波分公司", org.OrgName);
+                PubFuncYH.GetIndexData(ConstClass.ActionGetIndexData, "2024-06-01 10:00:00");
+                Assert.Equal("2", (string)OrderListTests.Body(s, "/billoperation/doaction")["externalData"]["curOrg"]);
+            }
+            finally
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.PubParams.ContionRef = contionRef;
+                PubFuncYH.curOrg = curOrg;
+            }
+        }
+
         static string Regions(params string[] codeAndName)
         {
             return new JObject(new JProperty("code", 200), new JProperty("data", new JArray(codeAndName.Select(x => new JObject(
