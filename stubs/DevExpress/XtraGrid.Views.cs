@@ -97,7 +97,7 @@ namespace DevExpress.XtraGrid.Views.Base
         IList rows;
         int focused = GridControl.InvalidRowHandle;
         readonly List<int> selected = new List<int>();
-        bool sync, layoutPending, viewSorted;
+        bool sync, layoutPending, viewSorted, posting;
         string filter = "";
         GridControl attached;
         object editValue;
@@ -157,6 +157,8 @@ namespace DevExpress.XtraGrid.Views.Base
 
         void OnListChanged(object sender, ListChangedEventArgs e)
         {
+            // 代码改了正在编辑的那一行：编辑框跟着数据源，结束编辑时不把打开时的旧值写回去
+            if (e.ListChangedType == ListChangedType.ItemChanged && e.NewIndex == Grid?.CurrentCell?.RowIndex) RefreshEditor();
             if (e.ListChangedType != ListChangedType.Reset && e.ListChangedType != ListChangedType.ItemAdded && e.ListChangedType != ListChangedType.ItemDeleted) return;
             // 行数变了：焦点行落回有效范围
             int prev = focused;
@@ -264,20 +266,22 @@ namespace DevExpress.XtraGrid.Views.Base
             if (Grid != null && Grid.SortedColumn != null && rows is DataView dv) dv.Sort = "";
         }
 
-        public override void RefreshData() { Grid?.Invalidate(); }
+        /// <summary>按数据源重画；正在编辑的单元格，其编辑框也显示数据源里的值。</summary>
+        public override void RefreshData()
+        {
+            RefreshEditor();
+            Grid?.Invalidate();
+        }
         public void BeginDataUpdate() { }
         public void EndDataUpdate() { RefreshData(); }
         #endregion
 
         #region 编辑
-        public void CloseEditor() { Grid?.EndEdit(); }
+        /// <summary>结束编辑：编辑框的值写回数据源，当前行的修改随即生效（不等离开该行）。</summary>
+        public void CloseEditor() { Grid?.EndEdit(); (GetRow(focused) as IEditableObject)?.EndEdit(); }
         public void PostEditor() { Grid?.CommitEdit(DataGridViewDataErrorContexts.Commit); }
         /// <summary>结束编辑并把当前行的修改写回数据源。</summary>
-        public void UpdateCurrentRow()
-        {
-            CloseEditor();
-            (GetRow(focused) as IEditableObject)?.EndEdit();
-        }
+        public void UpdateCurrentRow() { CloseEditor(); }
 
         bool CanEdit(GridColumn column)
         {
@@ -466,16 +470,16 @@ namespace DevExpress.XtraGrid.Views.Base
             g.CellBeginEdit += (s, e) =>
             {
                 GridColumn c = g.Columns[e.ColumnIndex].Tag as GridColumn;
+                posting = false;
                 e.Cancel = c == null || !CanEdit(c);
                 editValue = e.Cancel ? null : GetRowCellValue(e.RowIndex, c.FieldName);
             };
-            g.EditingControlShowing += (s, e) =>
-            {
-                // 编辑框里是值本身，不是显示文字
-                if (e.Control is TextBox tb && g.CurrentCell.OwningColumn.Tag is GridColumn c && c.ColumnEdit == null) tb.Text = Convert.ToString(editValue);
-            };
+            g.EditingControlShowing += (s, e) => { if (g.CurrentCell.OwningColumn.Tag is GridColumn c) ShowEditValue(e.Control, c); };
+            // 编辑框的值正写回数据源（其间的 ItemChanged 是这次写回）：到 CellValueChanged 为止
+            g.CellValidated += (s, e) => posting = true;
             g.CellValueChanged += (s, e) =>
             {
+                posting = false;
                 if (Grid != g || e.RowIndex < 0 || !(g.Columns[e.ColumnIndex].Tag is GridColumn c)) return;
                 object value = GetRowCellValue(e.RowIndex, c.FieldName);
                 if (Equals(value, editValue)) return;
@@ -498,6 +502,24 @@ namespace DevExpress.XtraGrid.Views.Base
                 OnRowClick(new RowClickEventArgs(new MouseEventArgs(e.Button, e.Clicks, p.X, p.Y, 0), e.RowIndex));
             };
             g.CellPainting += (s, e) => { if (Grid == g && !sync) OnCellPainting(e, e.ColumnIndex >= 0 ? g.Columns[e.ColumnIndex].Tag as GridColumn : null); };
+        }
+
+        /// <summary>正在编辑的单元格在数据源里的值变了：编辑框换成这个值。</summary>
+        void RefreshEditor()
+        {
+            DataGridView g = Grid;
+            if (g == null || posting || g.EditingControl == null || !(g.CurrentCell.OwningColumn.Tag is GridColumn c)) return;
+            object value = GetRowCellValue(g.CurrentCell.RowIndex, c.FieldName);
+            if (Equals(value, editValue)) return;
+            editValue = value;
+            g.RefreshEdit();
+            ShowEditValue(g.EditingControl, c);
+        }
+
+        /// <summary>编辑框里是值本身，不是显示文字。</summary>
+        void ShowEditValue(Control editor, GridColumn column)
+        {
+            if (editor is TextBox tb && column.ColumnEdit == null) tb.Text = Convert.ToString(editValue);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using OrderCenter.Tests.HttpHelperTests;
@@ -180,6 +181,35 @@ namespace OrderCenter.Tests.Portal
                     Assert.Contains("\"action\":\"ordertradeexam\"", s.Requests["/billoperation/doaction"]);
                     Assert.Equal("验货成功！", Ctl(f, "labelControl1").Text);
                 }
+            }
+        }
+
+        [Fact]
+        public void AddedPackageCountTypedInGoesToThePrintJob()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"data\":\"{\\\"shopId\\\":\\\"1001\\\",\\\"waybillType\\\":\\\"0\\\",\\\"expressName\\\":\\\"圆通速递\\\",\\\"cpCode\\\":\\\"YTO\\\"}\"}";
+                var orders = new System.Data.DataTable { Columns = { "id", "tid", "cshipcode", "pubts" } };
+                orders.Rows.Add("106", "2841726354019919", "FH2405210006", "p");
+                System.Data.DataTable printed = null;
+                var seen = new System.Collections.Generic.List<string>();
+                using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                using (var f = new FrmPackageModify(orders))
+                {
+                    // 追加打印：包裹数改成 2 后直接点打印，打印取所选订单的副本
+                    f.additionalPackageInfoHandleEvent += (dt, ids) => printed = new FrmCaiNiaoPrint(dt).DtPrint;
+                    f.Show();
+                    Application.DoEvents();
+                    var grid = Ctl(f, "gridControl1").Controls.OfType<DataGridView>().Single();
+                    grid.CurrentCell = grid.Rows[0].Cells.Cast<DataGridViewCell>().Single(c => c.OwningColumn.DataPropertyName == "addpackagecount");
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = "2";
+                    ((Button)Ctl(f, "btnOK")).PerformClick();
+                }
+                Assert.Empty(seen);
+                Assert.Equal("2", printed.Rows[0]["addpackagecount"].ToString());
             }
         }
     }

@@ -248,5 +248,64 @@ namespace OrderCenter.Tests.Portal
                 Assert.Contains("订单新增1张成功", post.GetMsgPop());
             }
         }
+
+        static DataTable Skus(params string[] codeAndName)
+        {
+            var t = new DataTable { Columns = { "citemcode", "citemname", "price" } };
+            foreach (string x in codeAndName) t.Rows.Add(x.Split(':')[0], x.Split(':')[1], "79");
+            return t;
+        }
+
+        [Fact]
+        public void ProductsPickedIntoTheLineBeingEditedStayWhenTheUserMovesOn()
+        {
+            EBFilterTests.EBFilterTests.PortalConfigFiles();
+            using (var s = new LocalServer())
+            using (var host = new Form())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/query/dealPrice"] = "{\"code\":200,\"data\":\"70\"}";
+                var head = new DataTable { Columns = { "cShopID" } };
+                head.Rows.Add("1001");
+                var body = new DataTable { Columns = { "product_code", "citemname", "price", "num" } };
+                body.Rows.Add();
+                var v = new FrmVoucher { bAdd = true, Action = "tradeaddone" };
+                // 模板：商品编码为商品参照（带回名称、单价），数量可录
+                var bodyTemplate = new DataTable { Columns = { "fieldname", "showit", "refid", "refertype", "cRefRetId", "canmodify" } };
+                bodyTemplate.Rows.Add("product_code", "true", "ec_productskuref", "1", "{\"product_code\":\"citemcode\",\"citemname\":\"citemname\",\"price\":\"price\"}", "true");
+                bodyTemplate.Rows.Add("citemname", "true", "", "0", "", "false");
+                bodyTemplate.Rows.Add("num", "true", "", "0", "", "true");
+                typeof(FrmVoucher).GetField("dtBodyTemplate", Any).SetValue(v, bodyTemplate);
+                var ctrl = (EBControl)typeof(FrmVoucher).GetField("EBCtrl", Any).GetValue(v);
+                ctrl.SetVoucherTemplateInfo(null, new DataTable { Columns = { "fieldname" } }, bodyTemplate, null, null);
+                ctrl.SetVoucherDataInfo(head, body, null, null);
+                ctrl.ShowVoucher(false);
+                ctrl.SetVoucherState(EBVoucherState.Add);
+                typeof(FrmVoucher).GetMethod("SetCtrlEvent", Any).Invoke(v, null);
+                ctrl.Dock = DockStyle.Fill;
+                host.Controls.Add(ctrl);
+                host.Show();
+                Application.DoEvents();
+                var grid = ((Control)typeof(EBControl).GetField("ebgrid", Any).GetValue(ctrl)).Controls.OfType<DataGridView>().Single();
+                var seen = new List<string>();
+                using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                {
+                    // 空行的商品编码格正在编辑时，用参照选一个商品，再点到数量
+                    grid.CurrentCell = grid.Rows[0].Cells[0];
+                    grid.BeginEdit(true);
+                    v.Frm_eventFrmReferOKClicked("ec_productskuref", false, 0, "product_code", Skus("TW-010:全棉浴巾 70x140"), "");
+                    grid.CurrentCell = grid.Rows[0].Cells[2];
+                    // 新增一行，同时选两个商品：第二个另起一行
+                    ctrl.AddLine();
+                    grid.CurrentCell = grid.Rows[1].Cells[0];
+                    grid.BeginEdit(true);
+                    v.Frm_eventFrmReferOKClicked("ec_productskuref", false, 1, "product_code", Skus("BD-002:纯棉枕套一对", "KT-201:不锈钢保温杯 500ml"), "");
+                    grid.CurrentCell = grid.Rows[1].Cells[2];
+                }
+                Assert.Empty(seen);
+                Assert.Equal(new[] { "TW-010:全棉浴巾 70x140", "BD-002:纯棉枕套一对", "KT-201:不锈钢保温杯 500ml" },
+                    body.Rows.Cast<DataRow>().Select(r => r["product_code"] + ":" + r["citemname"]).ToArray());
+            }
+        }
     }
 }
