@@ -1164,6 +1164,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
         /// <param name="nTotalCount"> 总记录数 </param>
         protected void ResetPageInfo(int nTotalCount)
         {
+            //分页栏在界面线程上更新（由加载数据的线程调用）
+            if (bdnInfo.InvokeRequired) { bdnInfo.Invoke(new MethodInvoker(() => ResetPageInfo(nTotalCount))); return; }
             LoggerUtils.Logger("******************ResetPageInfo开始*********************");
             // Page count is total divided by page size, rounded up. For example, 2500 records at
             // 1000 per page gives 2 full pages plus a remainder of 500, so 3 pages. With 0 records

@@ -67,7 +67,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 listCondition.Add("searchFromServicecustomerDoc", "true");
             }
             iSelectedRowCount = 0;
-            toolStripSelectCount.Text = string.Format("已选择{0}条记录", iSelectedRowCount);
+            bdnInfo.Invoke(new MethodInvoker(() => toolStripSelectCount.Text = string.Format("已选择{0}条记录", iSelectedRowCount)));
             try
             {
                 LoggerUtils.Logger("******************加载列表数据开始[" + DateTime.Now + "]");
@@ -180,7 +180,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         }
 
                         iSelectedRowCount = count;
-                        toolStripSelectCount.Text = string.Format("已选择{0}条记录", iSelectedRowCount < 0 ? 0 : count);
+                        bdnInfo.Invoke(new MethodInvoker(() => toolStripSelectCount.Text = string.Format("已选择{0}条记录", iSelectedRowCount < 0 ? 0 : count)));
                     }
 
                     AddTableToDs(listTable, "list");

@@ -97,6 +97,8 @@ namespace DevExpress.XtraEditors
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
+            // Mono raises Load before it notes the creating thread, so Invoke from a worker started in Load ran on the worker itself.
+            typeof(Control).GetField("creator_thread", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(this, Thread.CurrentThread);
             if (TopLevel && WindowState == FormWindowState.Maximized && !X11.WindowManagerRuns())
             {
                 WindowState = FormWindowState.Normal;

@@ -144,13 +144,15 @@ namespace DevExpress.XtraGrid.Views.Base
             if (prev != focused) RaiseFocusedRowChanged();
         }
 
-        /// <summary>按数据源的字段建列（视图还没有列时）。</summary>
+        /// <summary>按数据源的字段建列（视图还没有列时），逻辑型字段为勾选框。</summary>
         internal void PopulateColumns(IList list)
         {
             foreach (PropertyDescriptor pd in ListBindingHelper.GetListItemProperties(list))
             {
                 GridColumn col = Columns.AddField(pd.Name);
                 col.Name = "col" + pd.Name;
+                //逻辑型字段默认用勾选框
+                if (pd.PropertyType == typeof(bool)) col.ColumnEdit = new RepositoryItemCheckEdit();
                 col.Visible = true;
             }
         }

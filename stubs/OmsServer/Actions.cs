@@ -665,13 +665,16 @@ namespace OmsServer
                         }
                         string doc = type == "0" ? F(b, "cexpresscode") : F(b, "tid") + "_" + type;
                         outParams[F(b, "cshipcode") != "" ? F(b, "cshipcode") : id] = outParams.Count + 1;
-                        docs.Add(new JObject(new JProperty("documentID", doc), new JProperty("contents", new JArray(new JObject(
-                            new JProperty("templateURL", S(settings["templates"].Children<JObject>().FirstOrDefault(t => F(t, "templateType") == type)?["templateUrl"])),
-                            new JProperty("data", new JObject(new JProperty("waybillCode", F(b, "cexpresscode")), new JProperty("cpCode", S(ext["cpCode"])),
-                                new JProperty("recipient", new JObject(new JProperty("name", F(b, "receiver_name")), new JProperty("mobile", F(b, "receiver_mobile")),
-                                    new JProperty("address", new JObject(new JProperty("province", F(b, "receiver_state")), new JProperty("city", F(b, "receiver_city")),
-                                        new JProperty("district", F(b, "receiver_district")), new JProperty("detail", F(b, "receiver_address")))))),
-                                new JProperty("items", b["tradeOrderDetail"] ?? new JArray()))))))));
+                        //追加打印：每张订单按 additionalInfo 里的包裹数各出一张
+                        int packs = S(ext["isAdditionalPrint"]) == "1" ? Math.Max(1, (int)Num(S(ext["additionalInfo"]?[id]))) : 1;
+                        for (int k = 1; k <= packs; k++)
+                            docs.Add(new JObject(new JProperty("documentID", packs > 1 ? doc + "-" + k : doc), new JProperty("contents", new JArray(new JObject(
+                                new JProperty("templateURL", S(settings["templates"].Children<JObject>().FirstOrDefault(t => F(t, "templateType") == type)?["templateUrl"])),
+                                new JProperty("data", new JObject(new JProperty("waybillCode", F(b, "cexpresscode")), new JProperty("cpCode", S(ext["cpCode"])),
+                                    new JProperty("recipient", new JObject(new JProperty("name", F(b, "receiver_name")), new JProperty("mobile", F(b, "receiver_mobile")),
+                                        new JProperty("address", new JObject(new JProperty("province", F(b, "receiver_state")), new JProperty("city", F(b, "receiver_city")),
+                                            new JProperty("district", F(b, "receiver_district")), new JProperty("detail", F(b, "receiver_address")))))),
+                                    new JProperty("items", b["tradeOrderDetail"] ?? new JArray()))))))));
                     }
                     return Ok(new JObject(new JProperty("Result", "true"), new JProperty("isCancel", "false"), new JProperty("data", Json(docs)), new JProperty("outParams", outParams)));
             }

@@ -758,7 +758,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
             // are kept.
             iSelectedRowCount = 0;
             Control.CheckForIllegalCrossThreadCalls = false;
-            toolStripSelectCount.Text = string.Format("已选择{0}条记录", iSelectedRowCount);
+            bdnInfo.Invoke(new MethodInvoker(() => toolStripSelectCount.Text = string.Format("已选择{0}条记录", iSelectedRowCount)));
             try
             {
                 try
@@ -821,7 +821,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
                                 }
                             }
                             iSelectedRowCount = checkedCount;
-                            toolStripSelectCount.Text = string.Format("已选择{0}条记录", checkIds.Count < 0 ? 0 : checkedCount);
+                            bdnInfo.Invoke(new MethodInvoker(() => toolStripSelectCount.Text = string.Format("已选择{0}条记录", checkIds.Count < 0 ? 0 : checkedCount)));
                         }
                         
                         AddTableToDs(listTable, "list", "");

@@ -209,6 +209,8 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
 
         private void ResetPageInfo(int nTotalCount)
         {
+            //分页栏在界面线程上更新（由加载数据的线程调用）
+            if (bdnInfo.InvokeRequired) { bdnInfo.Invoke(new MethodInvoker(() => ResetPageInfo(nTotalCount))); return; }
             LoggerUtils.Logger("******************ResetPageInfo开始*********************");
             // Ceiling division: for example, 45 rows at 20 per page give 45/20 = 2, and the
             // remainder 5 makes it 3 pages. Zero rows give 0 pages.
