@@ -536,6 +536,10 @@ namespace OmsServer
                     continue;
                 }
                 fields["cShopID"] = F(shop, "shop_id");
+                if (F(fields, "payment") == "")
+                {
+                    fields["payment"] = Payment(lines);
+                }
                 fields[S(Kind(kind)["body"])] = lines;
                 JObject b = NewBill(kind, fields, source ? settings["downloadInit"][kind] : actions["tradeaddone"]["set"], r);
                 OpLog(b, "导入", UserName(r), "");
