@@ -152,8 +152,7 @@ namespace OmsServer
                 draft["oribillid"] = draft[S(def["link"])] = id;
                 draft["oribillpubts"] = F(b, "pubts");
                 draft["shop_id"] = F(b, "cShopID");
-                draft["shop_name"] = F(b, "cShopName");
-                draft["customer"] = F(b, "customer_name");
+                RefundCustomer(draft, b);
                 draft["created"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 MergeInto(draft, def["init"]);
                 foreach (JProperty body in ((JObject)def["body"]).Properties())

@@ -118,8 +118,7 @@ namespace OmsServer
                     row["product_name"] = F(row, "citemname");
                     row["refund_phase"] = F(order, "refund_phase");
                 }
-                order["shop_name"] = F(order, "cShopName");
-                order["customer"] = F(order, "customer_name");
+                RefundCustomer(order, FindBill(F(order, S(def["link"]))));
                 order["refund_fee"] = (order[S(def["body"]["tradeOrderDetail"])] ?? new JArray()).Sum(x => (decimal?)x["payment"] ?? 0).ToString("0.##");
             }
             return Ok(null, Json(new JArray(msg)));
@@ -156,11 +155,7 @@ namespace OmsServer
             JObject draft = Head(b);
             draft.Remove("id");
             draft.Remove("pubts");
-            //卡片要的表头：店铺名称，店铺的部门、客户
-            JObject shop = tables["ec_shop"].Children<JObject>().FirstOrDefault(x => F(x, "shop_id") == F(b, "cShopID"));
-            draft["shop_name"] = F(b, "cShopName");
-            draft["department"] = F(shop, "department");
-            draft["customer"] = F(shop, "customer");
+            RefundCustomer(draft, bills["ec_tradeorder"].FirstOrDefault(x => F(x, "tid") == F(b, "tid")));
             foreach (JProperty body in ((JObject)def["body"]).Properties())
             {
                 draft[S(body.Value)] = new JArray((b[body.Name] ?? new JArray()).Children<JObject>().Select(x =>
@@ -196,6 +191,17 @@ namespace OmsServer
         }
 
         /// <summary>
+        /// 卡片要的表头：店铺名称，部门、客户（取自订单，没有订单时取自店铺）
+        /// </summary>
+        void RefundCustomer(JObject refund, JObject order)
+        {
+            JObject shop = tables["ec_shop"].Children<JObject>().FirstOrDefault(x => F(x, "shop_id") == F(refund, "cShopID"));
+            refund["shop_name"] = F(refund, "cShopName");
+            refund["department"] = order == null ? F(shop, "department") : F(order, "department");
+            refund["customer"] = order == null ? F(shop, "customer") : F(order, "customer_name");
+        }
+
+        /// <summary>
         /// 列表上的转换（批量转退换货单、转换京东售后单、转换天猫换货单）：按操作表复制为新单，新单表体改为退换货明细行
         /// </summary>
         string RefundConvert(Req r)
@@ -209,6 +215,7 @@ namespace OmsServer
                 {
                     RefundLine(row, order);
                 }
+                RefundCustomer(order, bills["ec_tradeorder"].FirstOrDefault(x => F(x, "tid") == F(order, "tid")));
             }
             return Ok(null, Json(new JArray(msg)));
         }
@@ -265,6 +272,13 @@ namespace OmsServer
                 }
                 foreach (IGrouping<string, JObject> line in rows.Where(x => body.Any(l => F((JObject)l, "id") == F(x, "bodyid"))).GroupBy(x => F(x, "bodyid")))
                 {
+                    //增行的登记明细没有商品：取其退货明细行的商品
+                    JObject returnLine = body.Children<JObject>().First(l => F(l, "id") == line.Key);
+                    foreach (JObject detail in line.Where(x => F(x, "citemcode") == ""))
+                    {
+                        detail["citemcode"] = F(returnLine, "product_code");
+                        detail["citemname"] = F(returnLine, "product_name");
+                    }
                     saved["refundShipDetail"] = new JArray((saved["refundShipDetail"] ?? new JArray()).Children<JObject>().Where(x => F(x, "bodyid") != line.Key).Concat(line.Select(x => Row(x, F(saved, "id")))));
                 }
             }
