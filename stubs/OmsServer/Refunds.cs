@@ -274,10 +274,10 @@ namespace OmsServer
                 {
                     //增行的登记明细没有商品：取其退货明细行的商品
                     JObject returnLine = body.Children<JObject>().First(l => F(l, "id") == line.Key);
-                    foreach (JObject detail in line.Where(x => F(x, "citemcode") == ""))
+                    foreach (JObject detail in line.Where(x => F(x, "product_code") == ""))
                     {
-                        detail["citemcode"] = F(returnLine, "product_code");
-                        detail["citemname"] = F(returnLine, "product_name");
+                        detail["product_code"] = F(returnLine, "product_code");
+                        detail["product_name"] = F(returnLine, "product_name");
                     }
                     saved["refundShipDetail"] = new JArray((saved["refundShipDetail"] ?? new JArray()).Children<JObject>().Where(x => F(x, "bodyid") != line.Key).Concat(line.Select(x => Row(x, F(saved, "id")))));
                 }
@@ -300,7 +300,7 @@ namespace OmsServer
             JObject p = Product(F(line, "product_code"));
             List<JObject> saved = (b["refundShipDetail"] ?? new JArray()).Children<JObject>().Where(x => F(x, "bodyid") == lineId).ToList();
             return Ok(Json(new JArray((saved.Count > 0 ? saved : new List<JObject> { new JObject(new JProperty("bodyid", lineId),
-                new JProperty("citemcode", F(line, "product_code")), new JProperty("citemname", F(line, "product_name")), new JProperty("iquantity", F(line, "actualReturnQuantity")),
+                new JProperty("product_code", F(line, "product_code")), new JProperty("product_name", F(line, "product_name")), new JProperty("iquantity", F(line, "actualReturnQuantity")),
                 new JProperty("iWarehouseId", F(line, "iWarehouseId")), new JProperty("Warehouse_code", F(line, "Warehouse_code")), new JProperty("Warehouse_name", F(line, "Warehouse_name")),
                 new JProperty("sBatchNo", ""), new JProperty("dProduceDate", ""), new JProperty("dInvalidDate", ""), new JProperty("sn", "")) }).Select(x =>
                 {
