@@ -102,6 +102,7 @@ namespace DevExpress.XtraGrid.Views.Base
         GridControl attached;
         object editValue;
         DevExpress.XtraEditors.CheckEdit inplaceCheck;
+        Action postCheck;
 
         public ColumnView()
         {
@@ -280,8 +281,8 @@ namespace DevExpress.XtraGrid.Views.Base
 
         #region 编辑
         /// <summary>结束编辑：编辑框的值写回数据源，当前行的修改随即生效（不等离开该行）。</summary>
-        public void CloseEditor() { Grid?.EndEdit(); (GetRow(focused) as IEditableObject)?.EndEdit(); }
-        public void PostEditor() { Grid?.CommitEdit(DataGridViewDataErrorContexts.Commit); }
+        public void CloseEditor() { postCheck?.Invoke(); Grid?.EndEdit(); (GetRow(focused) as IEditableObject)?.EndEdit(); }
+        public void PostEditor() { postCheck?.Invoke(); Grid?.CommitEdit(DataGridViewDataErrorContexts.Commit); }
         /// <summary>结束编辑并把当前行的修改写回数据源。</summary>
         public void UpdateCurrentRow() { CloseEditor(); }
 
@@ -535,12 +536,19 @@ namespace DevExpress.XtraGrid.Views.Base
             FocusedRowHandle = rowHandle;
             if (inplaceCheck == null) inplaceCheck = new DevExpress.XtraEditors.CheckEdit();
             inplaceCheck.Checked = check;
-            edit.RaiseCheckedChanged(inplaceCheck, EventArgs.Empty);
-            edit.RaiseCheckStateChanged(inplaceCheck, EventArgs.Empty);
+            // 处理程序里 CloseEditor/PostEditor 把勾选框的值先写回单元格
+            bool posted = false;
+            postCheck = () => { posted = true; SetRowCellValue(rowHandle, column.FieldName, edit.GetValue(inplaceCheck.CheckState)); };
+            try
+            {
+                edit.RaiseCheckedChanged(inplaceCheck, EventArgs.Empty);
+                edit.RaiseCheckStateChanged(inplaceCheck, EventArgs.Empty);
+            }
+            finally { postCheck = null; }
             // a handler may set the box back (e.g. a failed lock): the cell takes the box's final state
             object value = edit.GetValue(inplaceCheck.CheckState);
             RaiseCellValueChanged(CellValueChanging, rowHandle, column, value);
-            SetRowCellValue(rowHandle, column.FieldName, value);
+            if (!posted || edit.GetCheckState(GetRowCellValue(rowHandle, column.FieldName)) != inplaceCheck.CheckState) SetRowCellValue(rowHandle, column.FieldName, value);
         }
 
         /// <summary>点了单元格里的按钮：列可编辑时以就地 ButtonEdit（值为单元格值）为 sender 发列编辑器的 ButtonClick。</summary>
