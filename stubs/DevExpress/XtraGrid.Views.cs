@@ -537,8 +537,7 @@ namespace DevExpress.XtraGrid.Views.Base
             if (inplaceCheck == null) inplaceCheck = new DevExpress.XtraEditors.CheckEdit();
             inplaceCheck.Checked = check;
             // 处理程序里 CloseEditor/PostEditor 把勾选框的值先写回单元格
-            bool posted = false;
-            postCheck = () => { posted = true; SetRowCellValue(rowHandle, column.FieldName, edit.GetValue(inplaceCheck.CheckState)); };
+            postCheck = () => SetRowCellValue(rowHandle, column.FieldName, edit.GetValue(inplaceCheck.CheckState));
             try
             {
                 edit.RaiseCheckedChanged(inplaceCheck, EventArgs.Empty);
@@ -548,7 +547,7 @@ namespace DevExpress.XtraGrid.Views.Base
             // a handler may set the box back (e.g. a failed lock): the cell takes the box's final state
             object value = edit.GetValue(inplaceCheck.CheckState);
             RaiseCellValueChanged(CellValueChanging, rowHandle, column, value);
-            if (!posted || edit.GetCheckState(GetRowCellValue(rowHandle, column.FieldName)) != inplaceCheck.CheckState) SetRowCellValue(rowHandle, column.FieldName, value);
+            SetRowCellValue(rowHandle, column.FieldName, value);
         }
 
         /// <summary>点了单元格里的按钮：列可编辑时以就地 ButtonEdit（值为单元格值）为 sender 发列编辑器的 ButtonClick。</summary>
