@@ -314,7 +314,7 @@ namespace DSDDInstallShell
                     System.Diagnostics.Process.Start(processStartInfo).WaitForExit();
                 }
                 #endregion
-                // On success the failed link is hidden and the overall result is set to true. On
+                // On success the failed link is hidden and the overall result follows the old-module check. On
                 // failure the link stays visible so the user can try again.
                 if (this.Install.isSuccessInstalledNET452() == true)
                 {
@@ -322,7 +322,7 @@ namespace DSDDInstallShell
                     setPictures(this.pictureBoxNetFrameWork, 1);
                     picNetType = 1;
                     this.linkLabelNetFrameWork.Visible = false;
-                    EnviromentForm.isEnvChekced = true;
+                    EnviromentForm.isEnvChekced = picInstallType == 1;
                     this.isRemove = false;
                 }
                 else
@@ -449,7 +449,7 @@ namespace DSDDInstallShell
                 setPictures(this.pictureBoxInstallDSDD, 1);
                 picInstallType = 1;
                 this.linkLabelInstallPath.Visible = false;
-                EnviromentForm.isEnvChekced = true;
+                EnviromentForm.isEnvChekced = picNetType == 1;
             }
             else
             {
@@ -462,13 +462,15 @@ namespace DSDDInstallShell
                 EnviromentForm.isEnvChekced = false;
                 if (MessageBox.Show("卸载失败", "电商订单中心", MessageBoxButtons.RetryCancel, MessageBoxIcon.Hand) == DialogResult.Retry)
                 {
+                    Thread previous = this.thread;
                     this.UnInstallMsi();
-                    this.RunProgressBar();//启动进度条动作
+                    if (this.thread == previous)
+                        this.RunProgressBar();//启动进度条动作
                 }
             }
             // IIS is started in both branches, after removal or after failure.
             cm.StartIIS();
-            this.thread.Abort();
+            Thread.CurrentThread.Abort();
         }
 
         private void labelEnviroment_Click(object sender, EventArgs e)
