@@ -757,7 +757,7 @@ namespace DSDDInstallShell
             {
                 // The password is wrapped in double quotes so that characters such as ';' inside
                 // it are not read as a new connection-string key.
-                connstring = "data source=" + textBoxDataDemo.Text.Trim() + ";Current Language=Simplified Chinese;user id=SA;password=\"" + textBoxSaPassword.Text.Trim() + "\";initial catalog=master";
+                connstring = "data source=" + textBoxDataDemo.Text.Trim() + ";Current Language=Simplified Chinese;user id=SA;password=\"" + textBoxSaPassword.Text.Trim().Replace("\"", "\"\"") + "\";initial catalog=master";
             }
             return connstring;
         }
