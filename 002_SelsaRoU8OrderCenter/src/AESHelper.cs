@@ -59,7 +59,9 @@ namespace SelsaRo.U8.OrderCenter
             {
                 using (CryptoStream csEncrypt = new CryptoStream(msEncrypt, symAlg.CreateDecryptor(), CryptoStreamMode.Read))
                 {
-                    csEncrypt.Read(bytes, 0, bytes.Length);
+                    int total = 0, read;
+                    while (total < bytes.Length && (read = csEncrypt.Read(bytes, total, bytes.Length - total)) > 0)
+                        total += read;
                     csEncrypt.Close();
                     msEncrypt.Close();
                 }
