@@ -1264,6 +1264,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
             XmlNode xmlItem;
             foreach (HeadCell cell in headCells.Values)
             {
+                value1 = value2 = text1 = text2 = returnvalue1 = returnvalue2 = "";
                 xmlItem = xmlDoc.SelectSingleNode("/root/filter/items/item[@name=\"" + cell.cellInfo.EdtName + "\"]");
                 if (xmlItem != null)
                 {
@@ -1279,6 +1280,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
             }
             foreach (AdvCondition adv in headCellAdvs.Values)
             {
+                value1 = value2 = text1 = text2 = returnvalue1 = returnvalue2 = "";
                 xmlItem = mXmlCondition.SelectSingleNode("/root/filter/items/advitem[@item=\"" + adv.AdvName + "\"]");
                 if (xmlItem != null)
                 {
@@ -1526,7 +1528,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                 case "firstdayofmonth":
                     return new DateTime(_Now.Year, _Now.Month, 1);
                 case "lastdayofmonth":
-                    return _Now.AddMonths(1).AddDays(-1);
+                    return _Now.AddDays(DateTime.DaysInMonth(_Now.Year, _Now.Month) - _Now.Day);
                 case "":
                     return default(Nullable<DateTime>);
                 // Any other text is read as a day offset. "-30" gives 30 days ago, and text that
