@@ -536,7 +536,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                     // current clock time.
                     return new DateTime(dtNow.Year, dtNow.Month, 1);
                 case "lastdayofmonth":
-                    return dtNow.AddMonths(1).AddDays(-1);
+                    return dtNow.AddDays(DateTime.DaysInMonth(dtNow.Year, dtNow.Month) - dtNow.Day);
                 case "":
                     return null;
                 // Any other text is read as a day offset, so "-3" means three days ago. Text that
@@ -630,9 +630,9 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                 box.Properties.Items.AddRange(cmbDataSource.ToArray());
                 foreach (CheckedListBoxItem item in box.Properties.GetItems())  //获取对应的box的初始化
              {
-                 // An item is checked when its value appears anywhere inside DefaultValue, for
-                 // example "2" within "1,2".
-                 if (!string.IsNullOrEmpty(cellInfo.DefaultValue) && cellInfo.DefaultValue.Contains(((CheckedListBoxItem)item).Value.ToString()))
+                 // An item is checked when its value is one of the comma-separated values in
+                 // DefaultValue, for example "2" in "1,2".
+                 if (!string.IsNullOrEmpty(cellInfo.DefaultValue) && cellInfo.DefaultValue.Split(',').Select(s => s.Trim()).Contains(((CheckedListBoxItem)item).Value.ToString()))
                  {
                      item.CheckState =  CheckState.Checked;
                  }
