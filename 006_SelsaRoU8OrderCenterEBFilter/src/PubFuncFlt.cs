@@ -428,9 +428,9 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                     {
                         foreach (DevExpress.XtraEditors.Controls.CheckedListBoxItem item2 in cc.Properties.GetItems())
                         {
-                            // Membership is a substring test against the whole strVal string, not
-                            // a match against a split list of values.
-                            if (strVal.Contains(item2.Value.ToString()))
+                            // An item is checked when its value is one of the comma-separated
+                            // values in strVal.
+                            if (Array.Exists(strVal.Split(','), v => v.Trim() == item2.Value.ToString()))
                             {
                                 item2.CheckState = CheckState.Checked;
                             }
@@ -686,7 +686,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
             }
             else
             {
-                retVal = ctrl;
+                retVal = ctrl == null ? null : ctrl.Text;
             }
             string strRet = retVal == null ? "" : retVal.ToString();
             return strRet;
