@@ -535,9 +535,9 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
                         // Only hidden="1" hides a column. Any other value, or no attribute, shows
                         // it.
                         gridColumn.Visible = xmlNodeA.Attributes["hidden"] == null || (xmlNodeA.Attributes["hidden"].Value != "1") ? true : false;
-                        // Without a hidden attribute the column gets index 1. When the attribute
-                        // is present, its iOrder attribute sets the position.
-                        gridColumn.VisibleIndex = xmlNodeA.Attributes["hidden"] == null ? 1 : Convert.ToInt32(xmlNodeA.Attributes["iOrder"].Value);
+                        // A hidden column keeps index -1. Without a hidden or iOrder attribute the
+                        // column gets index 1. Otherwise its iOrder attribute sets the position.
+                        gridColumn.VisibleIndex = !gridColumn.Visible ? -1 : (xmlNodeA.Attributes["hidden"] == null || xmlNodeA.Attributes["iOrder"] == null ? 1 : Convert.ToInt32(xmlNodeA.Attributes["iOrder"].Value));
                     }
                 }
             }
