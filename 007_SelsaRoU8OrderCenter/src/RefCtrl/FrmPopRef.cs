@@ -210,12 +210,12 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
                         ownerType = "";
                     }
                 }
-                else
+                else if (_cellInfo != null)
                 {//参照编号是定死为cRefRetId，也是idloreftemp表的
                     string refjson = _cellInfo.cRefRetId;
 
                     var refinfos = new Dictionary<string, string>();
-                    refinfos = JsonConvert.DeserializeObject<Dictionary<string, string>>(refjson);
+                    refinfos = string.IsNullOrEmpty(refjson) ? refinfos : (JsonConvert.DeserializeObject<Dictionary<string, string>>(refjson) ?? refinfos);
 
                     #region 表头自定义参照参照，返回的值根据具体的自定义项来确定，并添加2个配置项、自定义项、displayname到【refinfos】中【作用等同ufida编码与名称里的返回值与显示值模式一样】
                     //表头自定义项参照参照
@@ -392,14 +392,14 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
                 }
                 else if (result.Rows.Count > 1)
                 {
-                    result.DefaultView.RowFilter = this.m_fieldname + " = '" + orignalFillterString + "'";
-                    if (result.Rows.Count >= 1)
+                    result.DefaultView.RowFilter = this.m_fieldname + " = '" + orignalFillterString.Replace("'", "''") + "'";
+                    if (result.DefaultView.Count >= 1)
                         return result;
-                    result.DefaultView.RowFilter = "citemcode = '" + orignalFillterString + "'";
-                    if (result.Rows.Count >= 1)
+                    result.DefaultView.RowFilter = "citemcode = '" + orignalFillterString.Replace("'", "''") + "'";
+                    if (result.DefaultView.Count >= 1)
                         return result;
-                    result.DefaultView.RowFilter = "citemname = '" + orignalFillterString + "'";
-                    if (result.Rows.Count >= 1)
+                    result.DefaultView.RowFilter = "citemname = '" + orignalFillterString.Replace("'", "''") + "'";
+                    if (result.DefaultView.Count >= 1)
                         return result;
                 }
                 return result;
@@ -421,12 +421,15 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
                 }
                 else if (result.Rows.Count > 1)
                 {
-                    result.DefaultView.RowFilter = this.ValueMember + " = '" + orignalFillterString + "'";
-                    if (result.Rows.Count >= 1)
+                    result.DefaultView.RowFilter = this.ValueMember + " = '" + orignalFillterString.Replace("'", "''") + "'";
+                    if (result.DefaultView.Count >= 1)
                         DataResult = result;
-                    result.DefaultView.RowFilter = this.DisplayMember + " = '" + orignalFillterString + "'";
-                    if (result.Rows.Count >= 1)
-                        DataResult = result;
+                    else
+                    {
+                        result.DefaultView.RowFilter = this.DisplayMember + " = '" + orignalFillterString.Replace("'", "''") + "'";
+                        if (result.DefaultView.Count >= 1)
+                            DataResult = result;
+                    }
                 }
                 return result;
             }
