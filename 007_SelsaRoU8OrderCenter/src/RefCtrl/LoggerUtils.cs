@@ -42,6 +42,7 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl{
                 p.StartInfo.RedirectStandardError = true;
                 p.StartInfo.CreateNoWindow = true;
                 p.Start();
+                p.BeginErrorReadLine();
                 p.StandardOutput.ReadToEnd();
                 return "执行成功！";
             }
@@ -50,10 +51,10 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl{
                 throw new Exception(ex.ToString());
             }
         }
-        //文件授权：只授全权为F
+        //文件授权：追加授权，users为C，其余为F
         private static void filegrant(string filename)
         {
-            String stext = " echo Y|cacls " + filename + " /G users:F administrator:F system:F";
+            String stext = " echo Y|cacls " + filename + " /E /G users:C administrator:F system:F";
             RunCmd(stext);
         }
         //创建日志文件
