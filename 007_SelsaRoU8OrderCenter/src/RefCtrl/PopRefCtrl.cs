@@ -163,6 +163,7 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
         private string mOldValue = "";
         private string mOldRetVal = "";
         private string mEditValue = "";
+        private bool mIsSettingResult = false;
         /// <summary>
         /// 参照匹配的值，如果多个，则用逗号隔开
         /// </summary>
@@ -348,7 +349,7 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
         {
             this.EditValue = this.DisplayText;
             this.ReturnValue = this.DisplayText;
-            if (!string.IsNullOrEmpty(this.EditValue))
+            if (!string.IsNullOrEmpty(this.EditValue) && !mIsSettingResult && !buttonEdit1.ContainsFocus)
             {
                 DataValidating(true);
             }
@@ -439,7 +440,15 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
 
                 }
             }
-            buttonEdit1.EditValue = edittxt;
+            mIsSettingResult = true;
+            try
+            {
+                buttonEdit1.EditValue = edittxt;
+            }
+            finally
+            {
+                mIsSettingResult = false;
+            }
             this.EditValue = editValue;
             this.ReturnValue = valuestr;
             this.DataResult = dtReturn;
