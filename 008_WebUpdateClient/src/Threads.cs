@@ -97,7 +97,7 @@ namespace WebUpdateClient
 					upd.TimeOut=900000; //15 minutes
                     string requestType = CommonFunction.GetRequesType();
                     UpdateInfos updBin = upd.GetFileCompressed(updinfo.targetpath,updinfo.filepath.Replace("\\","/"),requestType );
-                    if (updinfo.filepath.ToUpper() != "\\webupdateself.EXE".ToLower() &&
+                    if (updinfo.filepath.ToUpper() != "\\WEBUPDATESELF.EXE" &&
                         updinfo.filepath.ToUpper() != "\\SHARPZIPLIB.DLL" &&
                         updinfo.filepath.ToUpper() != "\\COMPRESSIONEXTENSION.DLL")
                     {//强制更新服务器端的客户端软件以免卡死。
@@ -210,7 +210,7 @@ namespace WebUpdateClient
                     if (Detect3264() == "32")
                     {
                         RK = Registry.LocalMachine;
-                        RK = RK.OpenSubKey(@"SOFTWARE\DSDDServer\CurrentInstPath", true);
+                        RK = RK.OpenSubKey(@"SOFTWARE\DSDDServer\CurrentInstPath", false);
                         if (RK != null)
                         {
                             s = RK.GetValue("").ToString();
@@ -226,7 +226,7 @@ namespace WebUpdateClient
                     if (Detect3264() == "64")
                     {
                         RK = Registry.LocalMachine;
-                        RK = RK.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDDServer\CurrentInstPath", true);
+                        RK = RK.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDDServer\CurrentInstPath", false);
                         if (RK != null)
                         {
                             s = RK.GetValue("").ToString();
@@ -245,7 +245,7 @@ namespace WebUpdateClient
                     if (Detect3264() == "32")
                     {
                         RK = Registry.LocalMachine;
-                        RK = RK.OpenSubKey(@"SOFTWARE\DSDD\CurrentInstPath", true);
+                        RK = RK.OpenSubKey(@"SOFTWARE\DSDD\CurrentInstPath", false);
                         if (RK != null)
                         {
                             s = RK.GetValue("").ToString();
@@ -261,7 +261,7 @@ namespace WebUpdateClient
                     if (Detect3264() == "64")
                     {
                         RK = Registry.LocalMachine;
-                        RK = RK.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDD\CurrentInstPath", true);
+                        RK = RK.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDD\CurrentInstPath", false);
                         if (RK != null)
                         {
                             s = RK.GetValue("").ToString();
@@ -292,6 +292,10 @@ namespace WebUpdateClient
 
         private static bool IsUnderFolder(string folder, string path)
         {
+            if (string.IsNullOrEmpty(folder) || folder.Trim().Length == 0)
+            {
+                return false;
+            }
             string root = Path.GetFullPath(folder + "\\");
             if (!root.EndsWith("\\"))
             {
