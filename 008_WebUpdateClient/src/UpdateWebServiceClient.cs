@@ -21,7 +21,7 @@ namespace WebUpdateClient
             }
             set {
                 timeout = value;
-                service.Timeout = -1;
+                service.Timeout = value;
             }
         }
 
@@ -158,7 +158,7 @@ namespace WebUpdateClient
 			{
 				case 1:
                     LogManager.WriteLogFile("SetProxy 不使用代理 _Method==1 ");
-					service.Proxy = System.Net.WebRequest.DefaultWebProxy;
+					service.Proxy = new System.Net.WebProxy();
 					break;
 				case 2:
 					LogManager.WriteLogFile("SetProxy 使用用户设置的代理 _Method==2 ");
