@@ -211,7 +211,7 @@ namespace WebUpdateClient
                     if (Detect3264() == "32")
                     {
                         RK = Microsoft.Win32.Registry.LocalMachine;
-                        RK = RK.OpenSubKey(@"SOFTWARE\DSDDServer\CurrentInstPath", true);
+                        RK = RK.OpenSubKey(@"SOFTWARE\DSDDServer\CurrentInstPath", false);
                         if (RK != null)
                         {
                             s = RK.GetValue("").ToString();
@@ -227,7 +227,7 @@ namespace WebUpdateClient
                     if (Detect3264() == "64")
                     {
                         RK = Microsoft.Win32.Registry.LocalMachine;
-                        RK = RK.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDDServer\CurrentInstPath", true);
+                        RK = RK.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDDServer\CurrentInstPath", false);
                         if (RK != null)
                         {
                             s = RK.GetValue("").ToString();
@@ -246,7 +246,7 @@ namespace WebUpdateClient
                     if (Detect3264() == "32")
                     {
                         RK = Microsoft.Win32.Registry.LocalMachine;
-                        RK = RK.OpenSubKey(@"SOFTWARE\DSDD\CurrentInstPath", true);
+                        RK = RK.OpenSubKey(@"SOFTWARE\DSDD\CurrentInstPath", false);
                         if (RK != null)
                         {
                             s = RK.GetValue("").ToString();
@@ -262,7 +262,7 @@ namespace WebUpdateClient
                     if (Detect3264() == "64")
                     {
                         RK = Microsoft.Win32.Registry.LocalMachine;
-                        RK = RK.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDD\CurrentInstPath", true);
+                        RK = RK.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDD\CurrentInstPath", false);
                         if (RK != null)
                         {
                             s = RK.GetValue("").ToString();
@@ -369,8 +369,8 @@ namespace WebUpdateClient
             }
             else
             {
-                progressBar1.Value = current;
                 progressBar1.Maximum = total;
+                progressBar1.Value = current;
             }
 
         }
