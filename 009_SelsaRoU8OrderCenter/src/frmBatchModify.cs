@@ -408,12 +408,11 @@ namespace SelsaRo.U8.OrderCenter
                         strVal = PubFuncFlt.GetCtrlValByType(cell.Ctrl1, cell.cellInfo.RefType);
                     }
 
-                    // The first head cell with an empty value ends the scan and returns what has
-                    // been gathered so far. Values in later cells are not read, even if they are
-                    // filled in.
+                    // A head cell with an empty value is skipped, and the scan goes on to read
+                    // the later cells.
                     if (string.IsNullOrEmpty(strVal))
                     {
-                        return dicHead;
+                        continue;
                     }
                     // Dictionary.Add throws if two cells use the same FieldName.
                     dicHead.Add(cell.cellInfo.FieldName, strVal);
