@@ -494,16 +494,16 @@ namespace SelsaRo.U8.OrderCenter.Portal.CloudPrint
                 }
 
                 // This runs even if no printer was returned. In that case SelectedItem is null and
-                // the ToString calls below throw.
+                // the fields below are left null.
                 cmbPrintShip.SelectedIndex = 0;
                 cmbPrintExp.SelectedIndex = 0;
                 cmbPrintSaleOut.SelectedIndex = 0;
 
                 // These fields are refreshed again from the boxes at print time. The values here
                 // only mirror the first printer.
-                selectPrintShip = cmbPrintShip.SelectedItem.ToString();
-                selectPrintExp = cmbPrintExp.SelectedItem.ToString();
-                selectPrintSaleOut = cmbPrintSaleOut.SelectedItem.ToString();
+                selectPrintShip = cmbPrintShip.SelectedItem?.ToString();
+                selectPrintExp = cmbPrintExp.SelectedItem?.ToString();
+                selectPrintSaleOut = cmbPrintSaleOut.SelectedItem?.ToString();
             }
             else
             {
@@ -1112,7 +1112,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.CloudPrint
                                 _msgList.Add(Msg);
                             }
                             CloseWaitDailog(true);
-                        });
+                        }).ContinueWith(t => CloseWaitDailog(true), TaskContinuationOptions.OnlyOnFaulted);
                         // The modal wait dialog blocks here until the task calls CloseWaitDailog.
                         // This makes each batch finish before the next step starts.
                         ShowWaitDialog("拣货单", true);
@@ -1308,7 +1308,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.CloudPrint
                                     _msgList.Add(Msg);
                                 }
                                 CloseWaitDailog(true);
-                            });
+                            }).ContinueWith(t => CloseWaitDailog(true), TaskContinuationOptions.OnlyOnFaulted);
                             ShowWaitDialog(i.ToString(), "快递单", true);
                         }
                     }
@@ -1426,7 +1426,12 @@ namespace SelsaRo.U8.OrderCenter.Portal.CloudPrint
                                     ids.Clear();
                                     partParam.Clear();
                                     CloseWaitDailog(true);
-                                });
+                                }).ContinueWith(t =>
+                                {
+                                    ids.Clear();
+                                    partParam.Clear();
+                                    CloseWaitDailog(true);
+                                }, TaskContinuationOptions.OnlyOnFaulted);
 
                                 ShowWaitDialog(j.ToString(), "发货单", true);
 
@@ -1488,7 +1493,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.CloudPrint
                                 }
 
                                 CloseWaitDailog(true);
-                            });
+                            }).ContinueWith(t => CloseWaitDailog(true), TaskContinuationOptions.OnlyOnFaulted);
 
                             ShowWaitDialog(j.ToString(), "发货单", true);
                         }
@@ -1808,10 +1813,11 @@ namespace SelsaRo.U8.OrderCenter.Portal.CloudPrint
         {
             try
             {
-                if (mWaitDailog != null)
+                if (mWaitDailog != null || InvokeRequired)
                 {
                     RunMethod(() =>
                     {
+                        if (mWaitDailog == null) return;
                         if (isDailog)
                         {
                             // Setting DialogResult ends the ShowDialog call that is blocking
