@@ -80,10 +80,11 @@ namespace SelsaRo.U8.OrderCenter.Portal.CloudPrint
             // The "N" format gives 32 hex digits with no hyphens, used to tag this request.
             string requestID = Guid.NewGuid().ToString("N");
             string cmd = "{\"cmd\":\"getPrinters\",\"requestID\":\"" + requestID + "\",\"version\":\"1.0\"}";
+            resultMsg = null;
             ExcutePrinterCmd(cmd);
 
             PrinterList model = new PrinterList();
-            // An empty result means no component answered and no earlier reply was kept.
+            // An empty result means no component answered.
             if (string.IsNullOrEmpty(resultMsg))
             {
                 throw new Exception("没有检查到打印机，若已安装拼多多组件，请先运行拼多多组件并重启OMS系统！");
