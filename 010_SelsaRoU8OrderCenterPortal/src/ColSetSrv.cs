@@ -236,8 +236,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         else {
                             if (cQryField.Length == 0) {
                                 // This branch runs only when cQryField is empty, so with bwithAs
-                                // the output is " as alias" with nothing before it.
-                                if (bwithAs) columnstr.Append(cQryField + " as " + (isAsCaption ? cCaption : cfld) + ",");
+                                // the field name itself is used before the alias.
+                                if (bwithAs) columnstr.Append(cfld + " as " + (isAsCaption ? cCaption : cfld) + ",");
                                 else columnstr.Append((isAsCaption ? cCaption : cfld) + ",");
                             }
                             else {
