@@ -52,7 +52,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.CommonMethod
             // 设置线程池中的最大线程数量为25
             ThreadPool.SetMaxThreads(25, 25);
             // 向线程池申请线程
-            for (int i = 1; i <= runningWorkers; i++)
+            for (int i = 1; i <= _groupDic.Keys.Count; i++)
             {
                 ThreadPool.QueueUserWorkItem(Go, i);
             }
