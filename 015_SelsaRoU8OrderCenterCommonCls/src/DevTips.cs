@@ -127,20 +127,23 @@ namespace SelsaRo.U8.OrderCenter.CommonCls
             switch (msgType)
             {
                 case MsgType.OK:
-                    return Show(msg, "信息", MessageBoxButtons.OK);
+                    return Show(owner, msg, "信息", MessageBoxButtons.OK);
 
                 case MsgType.Question:
-                    return Question(msg, "确认", MessageBoxButtons.OKCancel, MessageBoxDefaultButton.Button2);
+                    return XtraMessageBox.Show(owner, msg, "确认", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 
                 case MsgType.Warning:
-                    return Warning(msg, "警告", MessageBoxButtons.OK);
+                    return Show(owner, msg, "警告", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 
                 case MsgType.Exception:
-                    Exception(msg);
+                    Show(owner, msg, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     return DialogResult.OK;
 
                 case MsgType.YesNoCancel:
-                    return Information(msg, "请选择", MessageBoxButtons.YesNoCancel, MessageBoxDefaultButton.Button3);
+                    return XtraMessageBox.Show(owner, msg, "请选择", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button3);
+
+                case MsgType.YesNo:
+                    return XtraMessageBox.Show(owner, msg, "请选择", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button2);
             }
 
             return DialogResult.Cancel;
