@@ -73,11 +73,11 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         System.Windows.Forms.MessageBoxButtons.OKCancel);
                     if (dr == System.Windows.Forms.DialogResult.OK)
                     {
-                        // On OK every other same-named process is killed, including those in other
-                        // sessions, since the loop checks only the process id.
+                        // On OK every other same-named process in the current session is killed;
+                        // copies in other sessions are left running.
                         foreach (System.Diagnostics.Process eachProcess in allLongEbProcess)
                         {
-                            if (currentLongEbProcess.Id != eachProcess.Id)
+                            if (currentLongEbProcess.Id != eachProcess.Id && eachProcess.SessionId == indentifyOfSession)
                             {
                                 this.KillProcess(eachProcess);
                             }
