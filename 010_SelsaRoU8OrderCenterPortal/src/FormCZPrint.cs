@@ -188,7 +188,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
             dt = this.GetSqlData(strSql.ToString());
 
-            if (dt.Rows != null && dt.Rows.Count > 0)
+            if (dt != null && dt.Rows != null && dt.Rows.Count > 0)
             {
                 strPrinter = dt.Rows[0]["cExpressPrinter"].ToString();
                 this.cexpresscoid = dt.Rows[0]["oid"].ToString();
@@ -207,7 +207,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 + " eb_trade where isnull(cshiplot,'')<>'' and "
                 + " cexpresscode='" + QuoteSql(cexpresscode) + "' and bmainorder =1;";
             DataTable dt = this.GetSqlData(strSql);
-            if (dt.Rows != null && dt.Rows.Count > 0)
+            if (dt != null && dt.Rows != null && dt.Rows.Count > 0)
             {
                 shiplotList.Add(dt.Rows[0]["autoid"].ToString());
                 shipAutoDic.Add(dt.Rows[0]["autoid"].ToString(), dt.Rows[0]["cshiplot"].ToString());
@@ -258,7 +258,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             {
                 if (this._postErr.ToString().Trim() == "success")
                 {
-                    retData = this._postResult.ToString();
+                    retData = Convert.ToString(this._postResult);
                 }
                 else
                 {
@@ -291,7 +291,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             DataTable dt = null;
             if (this._postResult != null)
             {
-                dt = (DataTable)this._postResult;
+                dt = this._postResult as DataTable;
             }
             return dt;
         }
@@ -624,7 +624,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                                     }
                                     else
                                     {
-                                        msgerr = _postErr.ToString();
+                                        msgerr = "分配单号失败" + retData;
                                     }
                                 }
                                 else
@@ -635,7 +635,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                                     }
                                     else
                                     {
-                                        msgerr = _postErr.ToString();
+                                        msgerr = "分配单号失败" + retData;
                                     }
                                 }
                             }
@@ -785,7 +785,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         strarr = _strData.Split(new string[] { "##@@" }, StringSplitOptions.RemoveEmptyEntries);
                         strHead = strarr[0];
                         strBody = strarr[1];
-                        string sShiftGuidFile = PubFuncYH.StartupPath + @"/SelectFieldInfo/printSetting_ex.xml";
+                        string sShiftGuidFile = PubFuncYH.StartupPath + @"/SelectFieldInfo/ckPrintSetting_ex.xml";
                         if (System.IO.File.Exists(sShiftGuidFile))
                         {
                             printSetting.Load(sShiftGuidFile);
@@ -820,9 +820,9 @@ namespace SelsaRo.U8.OrderCenter.Portal
                             this.axPrintControl1.PrintPreview();// 打印预览
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    return null; ;
+                    return "打印失败:" + ex.Message;
                 }
 
             }
