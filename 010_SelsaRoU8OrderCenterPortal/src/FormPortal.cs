@@ -794,7 +794,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         {
             // A click may already have cached a form for this key while the worker was running. In
             // that case the worker's form is discarded and the cached one stays.
-            if (!refundCardFrm.ContainsKey(enumCardType.refundorderTMExchange.ToString()))
+            if (e.Error == null && !refundCardFrm.ContainsKey(enumCardType.refundorderTMExchange.ToString()))
             {
                 FrmRefundList frmCard;
                 frmCard = e.Result as FrmRefundList;
@@ -822,7 +822,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         private void RefundOrderJD_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!refundCardFrm.ContainsKey(enumCardType.refundorderJD.ToString()))
+            if (e.Error == null && !refundCardFrm.ContainsKey(enumCardType.refundorderJD.ToString()))
             {
                 FrmRefundList frmCard;
                 frmCard = e.Result as FrmRefundList;
@@ -844,7 +844,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         private void RefundSourceJDThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!refundCardFrm.ContainsKey(enumCardType.refundsourceJD.ToString()))
+            if (e.Error == null && !refundCardFrm.ContainsKey(enumCardType.refundsourceJD.ToString()))
             {
                 FrmRefundList frmCard;
                 frmCard = e.Result as FrmRefundList;
@@ -866,7 +866,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         private void RefundList_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!refundCardFrm.ContainsKey(enumCardType.refundorder.ToString()))
+            if (e.Error == null && !refundCardFrm.ContainsKey(enumCardType.refundorder.ToString()))
             {
                 FrmRefundList frmCard;
                 frmCard = e.Result as FrmRefundList;
@@ -888,7 +888,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         private void RefundsourceThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!refundCardFrm.ContainsKey(enumCardType.refundsource.ToString()))
+            if (e.Error == null && !refundCardFrm.ContainsKey(enumCardType.refundsource.ToString()))
             {
                 FrmRefundList frmCard;
                 frmCard = e.Result as FrmRefundList;
@@ -910,6 +910,11 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         private void TradeYDThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                WriteLogMsg.Write("原单管理预加载异常：" + e.Error.StackTrace);
+                return;
+            }
             if (!ydCardFrm.ContainsKey(enumCardType.on.ToString()))
             {
                 FrmYD frmCard;
@@ -934,7 +939,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         //称重
         private void WeightThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!WeightCardFrm.ContainsKey(enumCardType.WeightBill.ToString()))
+            if (e.Error == null && !WeightCardFrm.ContainsKey(enumCardType.WeightBill.ToString()))
             {
                 FrmWeight frmWeight;
                 frmWeight = e.Result as FrmWeight;
@@ -977,7 +982,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         /// </summary>
         private void ServicecustomerSearchThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!cardFrm.ContainsKey(enumCardType.ServicecustomerSearchTrade.ToString()))
+            if (e.Error == null && !cardFrm.ContainsKey(enumCardType.ServicecustomerSearchTrade.ToString()))
             {
                 FrmMain frmCard;
                 frmCard = e.Result as FrmMain;
@@ -1006,7 +1011,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         /// <param name="e"></param>
         private void AllDocThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!cardFrm.ContainsKey(enumCardType.tradelist.ToString()))
+            if (e.Error == null && !cardFrm.ContainsKey(enumCardType.tradelist.ToString()))
             {
                 FrmMain frmCard;
                 frmCard = e.Result as FrmMain;
@@ -1028,7 +1033,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         private void ShippedDocThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!cardFrm.ContainsKey(enumCardType.ShippedDoc.ToString()))
+            if (e.Error == null && !cardFrm.ContainsKey(enumCardType.ShippedDoc.ToString()))
             {
                 FrmMain frmCard;
                 frmCard = e.Result as FrmMain;
@@ -1051,7 +1056,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         private void UnShippedDocThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!cardFrm.ContainsKey(enumCardType.tradeship.ToString()))
+            if (e.Error == null && !cardFrm.ContainsKey(enumCardType.tradeship.ToString()))
             {
                 FrmMain frmCard;
                 frmCard = e.Result as FrmMain;
@@ -1073,7 +1078,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         private void PrintDocThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!cardFrm.ContainsKey(enumCardType.tradeprint.ToString()))
+            if (e.Error == null && !cardFrm.ContainsKey(enumCardType.tradeprint.ToString()))
             {
                 FrmMain frmCard;
                 frmCard = e.Result as FrmMain;
@@ -1095,7 +1100,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         private void UnFinApprovedDocThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!cardFrm.ContainsKey(enumCardType.tradefin.ToString()))
+            if (e.Error == null && !cardFrm.ContainsKey(enumCardType.tradefin.ToString()))
             {
                 FrmMain frmCard;
                 frmCard = e.Result as FrmMain;
@@ -1129,7 +1134,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         private void UnBizApprovedDocThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!cardFrm.ContainsKey(enumCardType.tradeaudit.ToString()))
+            if (e.Error == null && !cardFrm.ContainsKey(enumCardType.tradeaudit.ToString()))
             {
                 FrmMain frmCard;
                 frmCard = e.Result as FrmMain;
@@ -2066,13 +2071,26 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     xTpCardTjd = outerTabControl.TabPages[i];
                     if (xTpCardTjd.Name == name)
                     {
-                        // Only these captions get DoActionBefore, and each page's first control is
-                        // cast to FrmMain. A cast failure is caught and logged below.
+                        // Only these captions get DoActionBefore. Each page's first control is
+                        // cast to FrmMain, or, for a two-page tab, each inner page's form is used.
+                        // A cast failure is caught and logged below.
                         if (name == "订单客审" || name == "订单列表" || name == "订单财审" || name == "单据打印" || name == "订单发货")
                         {
                             Control cTearOutTargetHostControl = xTpCardTjd.Controls[0];
-                            FrmMain frm = (FrmMain)cTearOutTargetHostControl;
-                            frm.DoActionBefore();
+                            if (cTearOutTargetHostControl is XtraTabControl)
+                            {
+                                foreach (XtraTabPage innerPage in ((XtraTabControl)cTearOutTargetHostControl).TabPages)
+                                {
+                                    FrmMain innerFrm = innerPage.Controls.Count > 0 ? innerPage.Controls[0] as FrmMain : null;
+                                    if (innerFrm != null)
+                                        innerFrm.DoActionBefore();
+                                }
+                            }
+                            else
+                            {
+                                FrmMain frm = (FrmMain)cTearOutTargetHostControl;
+                                frm.DoActionBefore();
+                            }
                         }
                     }
                 }
