@@ -81,12 +81,13 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         /// <summary>
         /// Constructor that takes an HTTP helper, source URL, key and query. It binds the given
-        /// columns but leaves groupsColSet unset.
+        /// columns and starts groupsColSet empty.
         /// </summary>
         public FrmColset(DataTable dtCol, SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper httphelper, string oriUrl, string ckey, string strSql, params string[] colName)
             : this()
         {
             simpleButton1.Visible = false;
+            this.groupsColSet = new List<string>();
             this.helper = httphelper;
             this.oriUrl = oriUrl;
             this.mQuerySql = strSql;
@@ -396,7 +397,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 if (cnt == 2)
                 {
                     tempRow["iOrder"] = "1";
-                    CalcuteColPos(dt, 1);
+                    CalcuteColPos(dt, 0);
                 }
                 else if (cnt == 3)
                 {
