@@ -246,6 +246,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 MessageBox.Show(flag);
                 return;
             }
+            try
+            {
             #region 获取参数
             string iCompanyId = string.Empty;
             string iCompanyCode = string.Empty;
@@ -366,6 +368,11 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 MessageBox.Show("请选择订单!");
             }
             #endregion
+            }
+            finally
+            {
+                TaskFree("EB102055");
+            }
         }
 
         private void tradeLogisticTrace()
@@ -506,7 +513,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                                 {
                                     MessageBox.Show("分配单号成功!");
                                 }
-                                else MessageBox.Show("分配单号成功!");
+                                else MessageBox.Show("分配单号失败" + strRet);
                             }
                             else
                             {
@@ -516,7 +523,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                                 }
                                 else
                                 {
-                                    MessageBox.Show(_postErr.ToString());
+                                    MessageBox.Show("分配单号失败" + strRet);
                                 }
                             }
                         }
@@ -703,7 +710,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         private void gridVch_list_MasterRowExpanding(object sender, MasterRowCanExpandEventArgs e)
         {
-            string autoid = gridVch_list.GetFocusedDataRow()["autoid"].ToString();
+            string autoid = gridVch_list.GetDataRow(e.RowHandle)["autoid"].ToString();
             if (autoidList.ContainsKey(autoid))
                 return;
             GetPostResult(autoid);
