@@ -126,9 +126,9 @@ namespace SelsaRo.U8.OrderCenter.Portal
         //排序
         private void gridVch_list_StartSorting(object sender, EventArgs e)
         {
-            // The sort field comes from the focused column, which is always set to ascending.
-            SortFildKey = gridVch_list.FocusedColumn.FieldName;
-            gridVch_list.Columns[SortFildKey].SortOrder = ColumnSortOrder.Ascending;
+            // The sort field comes from the first sorted column, keeping the order the user chose.
+            if (gridVch_list.SortInfo.Count > 0)
+                SortFildKey = gridVch_list.SortInfo[0].Column.FieldName;
         }
         #endregion
 
