@@ -412,19 +412,19 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 DataSet dataset = new DataSet();
                 if (_postResult != null)
                     dataset = (DataSet)_postResult;
-                vchTable_body = dataset.Tables[0].Copy();
+                vchTable_body = dataset.Tables.Count > 0 ? dataset.Tables[0].Copy() : vchTable_body;
                 if (vchTable_log != null)
                 {
-                    vchTable_log = dataset.Tables[1].Copy();
+                    vchTable_log = dataset.Tables.Count > 1 ? dataset.Tables[1].Copy() : null;
 
                 }
                 if (vchTable_promotion != null)
                 {
-                    vchTable_promotion = dataset.Tables[2].Copy();
+                    vchTable_promotion = dataset.Tables.Count > 2 ? dataset.Tables[2].Copy() : null;
                 }
-                if (vchTable_log.Rows.Count > 0)
+                if (vchTable_log != null && vchTable_log.Rows.Count > 0)
                     vchTable_log.Columns["orderid"].ColumnMapping = MappingType.Hidden;
-                if (vchTable_promotion.Rows.Count > 0)
+                if (vchTable_promotion != null && vchTable_promotion.Rows.Count > 0)
                 {
                     vchTable_promotion.Columns["itradeid"].ColumnMapping = MappingType.Hidden;
                     vchTable_promotion = dataset.Tables[2].Copy();
