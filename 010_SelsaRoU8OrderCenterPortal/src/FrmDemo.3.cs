@@ -142,7 +142,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     string guid = System.Guid.NewGuid().ToString();
                     string fetchableName = "tempdb..[bhb_" + guid.ToString().Replace('-', '_') + "]";
                     string fetchableName2 = "tempdb..[lastbhb_" + guid.ToString().Replace('-', '_') + "]";
-                    string speClause2 = speClause.Replace("eb_view_tradelist_neweb", fetchableName);
+                    string speClause2 = speClause.Replace("eb_view_tradelist_neweb", "aa");
                     string sqlStr = "if exists(select * from tempdb..sysobjects where id=object_id('" + fetchableName + "')) "
                         + " drop table " + fetchableName + "  ;select autoid into " + fetchableName + " from eb_view_tradelist_neweb where " + ualWhereClasuse + " and " + defaultFilter
                         + " create index ix_test123 on " + fetchableName + "(autoid);"
@@ -167,7 +167,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     {
                         string fetchableName4 = fetchableName2;
                         tableNames = fetchableName4 + " aa ";
-                        whereClause = speClause2.Replace("eb_view_tradelist_neWEB", fetchableName4);
+                        whereClause = speClause2.Replace("eb_view_tradelist_neWEB", "aa");
                     }
                     else
                     {
@@ -451,7 +451,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 }
                 else
                 {
-                    MessageBox.Show(trueMsg.Replace(":", "!"));
+                    MessageBox.Show(falseMsg.Replace(":", "!"));
                 }
                 if (errNeedRef)
                 {
@@ -492,6 +492,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
             {
                 Task t = System.Threading.Tasks.Task.Run(new Action(() =>
                 {
+                  try
+                  {
                     List<string> shopid = frmdl.cShopid;
                     string shopname = frmdl.cShopname;
                     string starttime = frmdl.start_created;
@@ -519,7 +521,16 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         paras.Add("Status", status);
                     string aa = JsonConvert.SerializeObject(paras);
                     PostData(aa, convertType.toDictionary);
+                  }
+                  catch (Exception ex)
+                  {
+                    LoggerUtils.Logger("*********订单下载异常：[" + ex.Message + ";" + ex.StackTrace + "]*********");
+                    _postResult = null;
+                  }
+                  finally
+                  {
                     CloseWaitDailog(true);
+                  }
                 }));
                 ShowWaitDialog(true);
           
