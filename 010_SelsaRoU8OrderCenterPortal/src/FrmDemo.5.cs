@@ -670,19 +670,26 @@ namespace SelsaRo.U8.OrderCenter.Portal
             }
             else
             {
-                Import form = new Import();
-                form.strUrl = oriUrl;
-                form.SessionKey = PubFuncYH.SessionId;
-                form.m_Helper = PubFuncYH.helper;
-                form.ShowDialog();
-                if (form.bclosed)
+                try
                 {
-                    if (form.errMsg != null && form.errMsg.Trim() != "")
+                    Import form = new Import();
+                    form.strUrl = oriUrl;
+                    form.SessionKey = PubFuncYH.SessionId;
+                    form.m_Helper = PubFuncYH.helper;
+                    form.ShowDialog();
+                    if (form.bclosed)
                     {
-                        MessageBox.Show(form.errMsg);
+                        if (form.errMsg != null && form.errMsg.Trim() != "")
+                        {
+                            MessageBox.Show(form.errMsg);
+                        }
                     }
+                    RefreshData();
                 }
-                RefreshData();
+                finally
+                {
+                    TaskFree("EB101020");
+                }
             }
         }
         private void ebFilterCtrl1_SearchClick(object sender, EventArgs e)
