@@ -717,8 +717,10 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 }
                 #endregion
             }
-            catch
+            catch (Exception ex)
             {
+                bSuccess = false;
+                MessageBox.Show(ex.Message);
             }
 
         }
