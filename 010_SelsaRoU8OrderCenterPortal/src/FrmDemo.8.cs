@@ -243,13 +243,15 @@ namespace SelsaRo.U8.OrderCenter.Portal
         {
 
             // This takes the task lock "EB102015". A non-empty message means it is held elsewhere
-            // and the action stops. This method never calls TaskFree.
+            // and the action stops. Once taken, the lock is freed when the method ends.
             string _errmsg = TaskApply("EB102015");
             if (_errmsg.Trim() != "") {
 
                 MessageBox.Show(_errmsg.Trim());
                 return;
             }
+            try
+            {
             string focusedMainId = "";
             string pkVal = "";
             Dictionary<string, string> selectedDic = new Dictionary<string, string>();
@@ -296,6 +298,11 @@ namespace SelsaRo.U8.OrderCenter.Portal
             else
             {
                 MessageBox.Show("请勾选数据再进行操作！");
+            }
+            }
+            finally
+            {
+                TaskFree("EB102015");
             }
         }
 
