@@ -416,7 +416,14 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 Task t = Task.Run(() =>
                 {
 
-                   result= PubFuncYH.OmsDownLoad(paras);
+                    try
+                    {
+                        result = PubFuncYH.OmsDownLoad(paras);
+                    }
+                    catch (Exception er)
+                    {
+                        result = er.Message;
+                    }
                     CloseWaitDailog(true);
                 });
 
@@ -980,11 +987,16 @@ namespace SelsaRo.U8.OrderCenter.Portal
         {
             try
             {
-                // When the box is already null, nothing runs, so calling this twice is harmless.
-                if (mWaitDailog != null)//否则可能重复打开
+                // When the box is already null, the close does nothing, so calling this twice is harmless.
+                // A background close is queued to the UI thread, which runs it once the modal box is shown.
+                if (mWaitDailog != null || isDailog)//否则可能重复打开
                 {
                     RunMethod(new Action(() =>
                     {
+                        if (mWaitDailog == null)
+                        {
+                            return;
+                        }
                         if (isDailog)
                         {
                             mWaitDailog.DialogResult = DialogResult.OK;
