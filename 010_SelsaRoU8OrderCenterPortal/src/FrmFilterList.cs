@@ -234,15 +234,22 @@ namespace SelsaRo.U8.OrderCenter.Portal
             if (dtHeadData == null) { dtHeadData = new DataTable(); };
             // The filter control is read from this worker thread; the constructor disables the
             // cross-thread check that would otherwise throw here.
-            ListFormServices.ParamsDic = GetParams();
-            ListFormServices.SetTemplateAndData(m_enumListType, strFilter, ref dtBodyTemplate, ref dtBodyData, bOnlyData, 1, "");
-            // Only the first load fetches templates; every later refresh requests data alone and
-            // keeps the body template.
-            bOnlyData = true;
-            if (dtBodyData != null && dtBodyData.Rows.Count > 0)
+            try
             {
-                // Needs a "time" column, and is skipped when there are no rows.
-                dtBodyData.DefaultView.Sort = "time desc";
+                ListFormServices.ParamsDic = GetParams();
+                ListFormServices.SetTemplateAndData(m_enumListType, strFilter, ref dtBodyTemplate, ref dtBodyData, bOnlyData, 1, "");
+                // Only the first load fetches templates; every later refresh requests data alone and
+                // keeps the body template.
+                bOnlyData = true;
+                if (dtBodyData != null && dtBodyData.Rows.Count > 0)
+                {
+                    // Needs a "time" column, and is skipped when there are no rows.
+                    dtBodyData.DefaultView.Sort = "time desc";
+                }
+            }
+            catch (Exception ex)
+            {
+                LogErr("ERR: ex.Message = " + ex.Message + " ex.StackTrace = " + ex.StackTrace);
             }
             RefreshCallBack refresh = o as RefreshCallBack;
             refresh();
@@ -405,10 +412,11 @@ namespace SelsaRo.U8.OrderCenter.Portal
         {
             try
             {
-                if (mWaitDailog != null)
+                if (isDailog || mWaitDailog != null)
                 {
                     this.RunMethod(new Action(() =>
                     {
+                        if (mWaitDailog == null) return;
                         // For a modal dialog, setting DialogResult ends ShowDialog in RefreshData
                         // before the dialog is disposed.
                         if (isDailog)
