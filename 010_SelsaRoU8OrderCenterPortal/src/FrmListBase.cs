@@ -413,7 +413,6 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         else
                         {
                             gridVch_list.SetRowCellValue(hit.RowHandle, "selcol", true);
-                            gridVch_list.SetRowCellValue(hit.RowHandle, "selcol", false);
                             if (ConstClass.EnumCardType == Enum.enumCardType.退货单)
                             {
                                 iSelectedRowCount++;
@@ -992,12 +991,13 @@ namespace SelsaRo.U8.OrderCenter.Portal
         {
             try
             {
-                if (_mWaitDailog != null)
+                if (isDailog || _mWaitDailog != null)
                 {
                     // Closing goes through RunMethod because the worker thread started by
                     // RefreshData may call this method.
                     RunMethod(new Action(() =>
                     {
+                        if (_mWaitDailog == null) return;
                         // A modal dialog is ended by setting DialogResult, which returns from
                         // ShowDialog in ShowWaitDialog, and is then disposed. A modeless one is
                         // simply closed.
@@ -1654,9 +1654,13 @@ namespace SelsaRo.U8.OrderCenter.Portal
             string postResultJson = string.Empty;
 
             // The helper signals a transport failure with the literal string "error". In that case
-            // neither _postResult nor _postErr is changed, so they keep values from an earlier
-            // call.
+            // _postResult is cleared and _postErr holds that string.
             postResultJson = helper.post(postUrl, "", jsonpara);
+            if (postResultJson == "error")
+            {
+                _postResult = null;
+                _postErr = postResultJson;
+            }
             if (postResultJson != "error")
             {
                 try
