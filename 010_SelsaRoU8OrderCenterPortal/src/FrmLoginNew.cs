@@ -146,6 +146,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 			ILog log = LogManager.GetLogger(declaringType);
 			log.Debug("LoginSys begin ...");
 			FrmWait WaitBeforeLogin = null;
+			System.Threading.ManualResetEventSlim loginFinished = new System.Threading.ManualResetEventSlim(false);
 			XmlDocument xmlDocument = new XmlDocument();
 			string fileName = System.Windows.Forms.Application.StartupPath + "\\EBSpusConfig.xml";
 			log.Debug("get client Login URL from EBSpusConfig.xml path=【" + fileName + "】need NodeInfo【/configuration/EBServerCSC/loginsetting/clienturl】");
@@ -181,8 +182,9 @@ namespace SelsaRo.U8.OrderCenter.Portal
 				try
 				{
 					// The wait dialog is shown modally on a pool thread so it does not block this
-					// form's thread. It is closed only by setting its DialogResult through
-					// RunMethod. The finally block does this again on every path, so a branch that
+					// form's thread. It is closed by setting its DialogResult through RunMethod,
+					// or when it appears after sign-in has already finished. The finally block
+					// sets the DialogResult again on every path, so a branch that
 					// skips it still leaves no dialog hanging.
 					if (WaitBeforeLogin == null)
 					{
@@ -193,6 +195,13 @@ namespace SelsaRo.U8.OrderCenter.Portal
 							// LoginSys re-enters from the account picker.
 							lock (obj)
 							{
+								WaitBeforeLogin.Shown += delegate
+								{
+									if (loginFinished.IsSet)
+									{
+										WaitBeforeLogin.DialogResult = DialogResult.OK;
+									}
+								};
 								WaitBeforeLogin.ShowDialog();
 							}
 						});
@@ -339,6 +348,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 			}
 			finally
 			{
+				loginFinished.Set();
 				RunMethod(delegate
 				{
 					WaitBeforeLogin.DialogResult = DialogResult.OK;
@@ -475,9 +485,14 @@ namespace SelsaRo.U8.OrderCenter.Portal
 			}
 			// Both versions are parsed as numbers. For example, a local "2.3" and a server "2.4"
 			// start the updater, while equal or older versions return. Text that is not numeric
-			// throws here, outside the try block.
-			double num = double.Parse(text);
-			double num2 = double.Parse(text2);
+			// skips the update.
+			double num;
+			double num2;
+			if (!double.TryParse(text, out num) || !double.TryParse(text2, out num2))
+			{
+				log.Info("版本号无法解析，退出更新");
+				return;
+			}
 			if (!(num < num2))
 			{
 				if (num > num2)
