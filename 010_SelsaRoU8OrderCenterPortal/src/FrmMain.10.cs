@@ -603,8 +603,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         /// <summary>
         /// Handles the child form's save for the current list type. Each type validates its own
-        /// input and sets bSuccess to false on failure. The final catch swallows every exception,
-        /// so a failure there leaves bSuccess unchanged and shows no message.
+        /// input and sets bSuccess to false on failure. The final catch shows the exception
+        /// message and sets bSuccess to false.
         /// </summary>
         private void Frm_eventSaveClicked(string saveJson, string strFilter, string strParaXML, ref bool bSuccess)
         {
@@ -722,7 +722,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
                     XmlNode cNode = null;
                     // Assumes strParaXML has a root element with a splitstyle child. If the node
-                    // is missing, InnerText throws, and the catch below swallows it.
+                    // is missing, InnerText throws, and the catch below reports it.
                     cNode = node.SelectSingleNode("splitstyle");
                     string splitstyle = cNode.InnerText;
                     if (splitstyle == "")
@@ -775,9 +775,10 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 }
                 #endregion
             }
-            catch
+            catch (Exception ex)
             {
-
+                DevTips.ShowMsgBox(ex.Message, "电商通", DevTips.MsgType.Warning);
+                bSuccess = false;
             }
         }
 
