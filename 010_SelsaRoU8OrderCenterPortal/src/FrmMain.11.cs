@@ -81,8 +81,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
             {
                 postUrl = oriUrl + "/trade/AutoMakePositionAndBatchByBP";
                 Dictionary<string, object> dic = new Dictionary<string, object>();
-                // The posted body is built from an empty dictionary, so the collected autoIdDic
-                // values are not part of this request.
+                dic.Add("AutoidUtfsDic", autoIdDic);
+                dic.Add("SessionKey", PubFuncYH.SessionId);
                 string postJson = JsonConvert.SerializeObject(dic);
                 PostData(postJson, convertType.toBoolean);
                 MessageBox.Show("自动指定批号货位完成!");
@@ -704,10 +704,10 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     }
                     if (_auditTotal > 0)
                     {
-                        // First throws when there is no group named 订单客审. That exception is not
-                        // caught here, so this tick ends without repainting the ball.
-                        var tempbox = tempProcessRate.Where(x => x.actionname == "订单客审").ToList().First();
-                        countRateAll += (tempbox.sucCount + tempbox.failCount);
+                        // When there is no group named 订单客审, this key adds nothing to the count.
+                        var tempbox = tempProcessRate.Where(x => x.actionname == "订单客审").ToList().FirstOrDefault();
+                        if (tempbox != null)
+                            countRateAll += (tempbox.sucCount + tempbox.failCount);
                         minifrom.bigFormBallControl(tempProcessRate);
                     }
 
