@@ -589,11 +589,11 @@ namespace SelsaRo.U8.OrderCenter.Portal
             {
                 if (IsRowSelected(i))
                 {
-                    // listTable is indexed by the grid row handle i, so this assumes grid rows and
-                    // table rows are in the same order.
-                    if (listTable.Columns.Contains("order_type") && (listTable.Rows[i]["order_type"] != null))
+                    // The order type is read from the data row behind grid row handle i, so it
+                    // stays correct when the grid is sorted or filtered.
+                    if (listTable.Columns.Contains("order_type") && (gridVch_list.GetDataRow(i)["order_type"] != null))
                     {
-                        if (listTable.Rows[i]["order_type"].ToString() == "plat_code_URETAIL")
+                        if (gridVch_list.GetDataRow(i)["order_type"].ToString() == "plat_code_URETAIL")
                         {
                             DevTips.ShowMsg("友零售的订单不允许拆单！", DevTips.MsgType.Error);
                             return;
@@ -668,9 +668,9 @@ namespace SelsaRo.U8.OrderCenter.Portal
             {
                 if (IsRowSelected(i))
                 {
-                    if (listTable.Columns.Contains("order_type") && (listTable.Rows[i]["order_type"] != null))
+                    if (listTable.Columns.Contains("order_type") && (gridVch_list.GetDataRow(i)["order_type"] != null))
                     {
-                        if (listTable.Rows[i]["order_type"].ToString() == "plat_code_URETAIL")
+                        if (gridVch_list.GetDataRow(i)["order_type"].ToString() == "plat_code_URETAIL")
                         {
                             DevTips.ShowMsg("友零售的订单不允许拆单！", DevTips.MsgType.Error);
                             return;
