@@ -302,6 +302,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 // postUrl is a shared field read by PostData, so it has to be set before the call.
                 postUrl = oriUrl + "/trade/AutoMakeBatch4Trade";
                 Dictionary<string, object> _sendParam = new Dictionary<string, object>();
+                _sendParam.Add("AutoidUtfsDic", dicUtfsIds);
+                _sendParam.Add("SessionKey", PubFuncYH.SessionId);
                 string strParam = JsonConvert.SerializeObject(_sendParam);
                 this.PostData(strParam, convertType.toString);
                 // ReturnInfo reads the _postResult and _postErr fields that PostData has just
@@ -342,6 +344,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 // postUrl is set before PostData because the post reads it from the field.
                 postUrl = oriUrl + "/trade/AutoMakePosition4Trade";
                 Dictionary<string, object> _sendParam = new Dictionary<string, object>();
+                _sendParam.Add("AutoidUtfsDic", dicUtfsIds);
+                _sendParam.Add("SessionKey", PubFuncYH.SessionId);
                 string strParam = JsonConvert.SerializeObject(_sendParam);
                 this.PostData(strParam, convertType.toString);
                 ReturnInfo(_postResult, _postErr, "指定货位成功", "指定货位失败:", false, true);
