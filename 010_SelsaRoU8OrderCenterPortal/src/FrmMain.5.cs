@@ -83,6 +83,8 @@ namespace SelsaRo.U8.OrderCenter.Portal {
             jsonParam.Add("externalData", externalData);
             string url = "/api/billoperation/apiaction";
             string strJsonResp = HttpHelper.HttpHelper.OMSPostReturnJson("", url, jsonParam);
+            DevTips.ShowMsg(strJsonResp, DevTips.MsgType.Info);
+            RefreshData();
         }
         #endregion
 
@@ -355,6 +357,18 @@ namespace SelsaRo.U8.OrderCenter.Portal {
         private void Bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
 
             TradeLocReturnInfo tradeLockModel = new TradeLocReturnInfo();
+            if (e.Error != null) {
+                WriteLogMsg.Write("订单锁定解锁出现异常：" + e.Error.Message);
+                _bws.Remove(sender as BackgroundWorker);
+                if (_bws.Count == 0) {
+                    this._loadingShow.HideMessage();
+                    if (_failCount > 0) {
+                        DevTips.ShowMsg("有" + _failCount + "张单据锁定,请稍后重试！", DevTips.MsgType.Info);
+                    }
+                    _failCount = 0;
+                }
+                return;
+            }
             Dictionary<string, object> returndata = JsonConvert.DeserializeObject<Dictionary<string, object>>(e.Result.ToString());
             tradeLockModel = JsonConvert.DeserializeObject<TradeLocReturnInfo>(returndata["tradeLockModel"].ToString());
             var currentStatus = PubFuncVoucher.ConvertToBoolean(returndata["currentStatus"]);
