@@ -254,8 +254,9 @@ namespace SelsaRo.U8.OrderCenter.Portal {
                         // The text is made transparent so that only the image shows. The image
                         // file is loaded from disk on every paint of this cell.
                         e.Appearance.ForeColor = Color.Transparent;
-                        System.Drawing.Image image = System.Drawing.Image.FromFile(_imagesFolder);
-                        e.Cache.DrawImage(image, new Point(e.Bounds.X + 3, e.Bounds.Y + 3));
+                        using (System.Drawing.Image image = System.Drawing.Image.FromFile(_imagesFolder)) {
+                            e.Cache.DrawImage(image, new Point(e.Bounds.X + 3, e.Bounds.Y + 3));
+                        }
                     }
 
                 }
@@ -552,16 +553,20 @@ namespace SelsaRo.U8.OrderCenter.Portal {
         }
         private void GridVch_list_CustomDrawCell(object sender, DevExpress.XtraGrid.Views.Base.RowCellCustomDrawEventArgs e) {
             // Icons are drawn only on the audit and wait-deliver pages. Here the file is opened
-            // without an existence check, so a missing image throws during painting.
+            // only when it exists, so a missing image is skipped.
             if (e.Column.FieldName == "lablecolumn" && (this.enumCardType == enumCardType.AuditPage || this.enumCardType == enumCardType.WaitDeliverPage)) {
                 string labelTxt = e.DisplayText;
                 string picNmae = string.Empty;
                 if (String.IsNullOrEmpty(labelTxt)) return;
                 picNmae = GetPicName(labelTxt);
                 if (picNmae != "0000000000000") {
-                    e.Appearance.ForeColor = Color.Transparent;
-                    System.Drawing.Image image = System.Drawing.Image.FromFile(PubFuncYH.StartupPath + @"\SelectFieldInfo\" + picNmae + ".png");
-                    e.Cache.DrawImage(image, e.Bounds.Location);
+                    string _imagesFolder = PubFuncYH.StartupPath + @"\SelectFieldInfo\" + picNmae + ".png";
+                    if (File.Exists(_imagesFolder)) {
+                        e.Appearance.ForeColor = Color.Transparent;
+                        using (System.Drawing.Image image = System.Drawing.Image.FromFile(_imagesFolder)) {
+                            e.Cache.DrawImage(image, e.Bounds.Location);
+                        }
+                    }
                 }
             }
         }
@@ -587,12 +592,12 @@ namespace SelsaRo.U8.OrderCenter.Portal {
             }
         }
         /// <summary>
-        /// This has the same single-choice effect, but follows the focused data-source row instead
+        /// This has the same single-choice effect, but follows the focused row instead
         /// of an edited cell.
         /// </summary>
         private void setCheckBox() {
             for (int i = 0; i < gridVch_list.DataRowCount; i++) {
-                if (i != gridVch_list.GetFocusedDataSourceRowIndex()) {
+                if (i != gridVch_list.FocusedRowHandle) {
                     this.gridVch_list.GetDataRow(i)["selcol"] = "0";
                 } else {
                     this.gridVch_list.GetDataRow(i)["selcol"] = "1";
@@ -646,9 +651,9 @@ namespace SelsaRo.U8.OrderCenter.Portal {
         }
 
         private void _uOrderBase_memo_changed_event(object sender, EventArgs e, string sellerMemo, string buyerMsg) {
-            // The memo is applied to the data-source index of the focused row, so it must be read
-            // while that row is still focused.
-            updateSellerMemoAndBuyerMsg(gridVch_list.GetFocusedDataSourceRowIndex(), sellerMemo, buyerMsg);
+            // The memo is applied to the focused row handle, so it must be read while that row is
+            // still focused.
+            updateSellerMemoAndBuyerMsg(gridVch_list.FocusedRowHandle, sellerMemo, buyerMsg);
         }
 
         private void Tab_SelectedPageChanged(object sender, DevExpress.XtraTab.TabPageChangedEventArgs e) {
