@@ -189,7 +189,14 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     string httpReturnStr = string.Empty;
                     Task.Run(() =>
                         {
-                            httpReturnStr = PubFuncYH.PostTradeUpDateMemo("tradeUpDateMemo", id, paramPubts, externalData);
+                            try
+                            {
+                                httpReturnStr = PubFuncYH.PostTradeUpDateMemo("tradeUpDateMemo", id, paramPubts, externalData);
+                            }
+                            catch (Exception er)
+                            {
+                                httpReturnStr = er.Message;
+                            }
                             CloseWaitDailog(true);
                         });
                     ShowWaitDialog(true);
@@ -428,7 +435,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         try
                         {
                             string id = this.gridVch_list.GetRowCellValue(i, "id").ToString();
-                            TradeLock(id, false);
+                            TradeLock(id, true);
                             this.gridVch_list.SetRowCellValue(i, "selcol", true);
                             iSelectedRowCount++;
                         }
