@@ -228,7 +228,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         public void InitForm(SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper helper, enumCardType enumcardType, string cardNumber,
                              string listKey, string listviewName, string headviewName, string bodyviewName, string localeId, string oriUrl, string speVoucher = "")
         {
-            if (enumCardType != enumCardType.enumRefundRefTrade)    //非存在参考可以在load时获取数据
+            if (enumcardType != enumCardType.enumRefundRefTrade)    //非存在参考可以在load时获取数据
             {
                 Load += FrmDemo_Load;
             }
@@ -432,7 +432,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         private void riCheckEdit_QueryCheckStateByValue(object sender, QueryCheckStateByValueEventArgs e)
         {
             string strv;
-            if (e.Value != null)
+            if (e.Value != null && e.Value != DBNull.Value)
             {
                 strv = e.Value.ToString();
             }
@@ -466,7 +466,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         {
             try
             {
-                if (mWaitDailog != null)
+                if (isDailog || mWaitDailog != null)
                 {
 
                     // RunMethod is handed this form so the close runs against the UI. The modal
@@ -474,6 +474,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     // dialog.
                     RunMethod(new Action(() =>
                     {
+                        if (mWaitDailog == null) return;
                         if (isDailog)
                         {
                             mWaitDailog.DialogResult = DialogResult.OK;
@@ -571,6 +572,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         public void PostData(string jsonpara, convertType ctype)
         {
             string res = string.Empty;
+            _postResult = null;
             res = helper.post(postUrl, "", jsonpara);
 
             if (res != "error")
@@ -656,8 +658,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 }
                 catch (Exception)
                 {
-                    // A parse failure sets only the error text. _postResult keeps its earlier
-                    // value.
+                    // A parse failure sets only the error text. _postResult stays cleared.
                     _postErr = "返回数据转换失败，请检查调用是否出错";
                 }
             }
