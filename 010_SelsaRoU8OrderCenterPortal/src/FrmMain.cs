@@ -293,9 +293,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 var result = PubFuncYH.PostRefundHandle(ids, "refundOrderAddRef", mainIdType);
                 PubFuncYH.refundParamsDic = new Dictionary<string, object>();
                 // The response is classified by substring, so "200" or "999" appearing anywhere in
-                // the text matches. A response containing neither code falls through with refMain
-                // and refBody left as empty tables. The handler then still receives those empty
-                // tables.
+                // the text matches. A response containing neither code is shown to the user and
+                // the handler is not called.
                 if (result.Contains("200"))
                 {
                     var resultObj = JsonConvert.DeserializeObject<ResultMsg>(result);
@@ -324,6 +323,11 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 {
                     var resultObj = JsonConvert.DeserializeObject<ResultMsg>(result);
                     DevTips.ShowMsg(resultObj.message);
+                    return;
+                }
+                else
+                {
+                    DevTips.ShowMsg(result, DevTips.MsgType.Warning);
                     return;
                 }
 
