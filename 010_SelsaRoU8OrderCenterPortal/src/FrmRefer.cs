@@ -835,13 +835,15 @@ namespace SelsaRo.U8.OrderCenter.Portal
         {
             // An empty field list means the column dialog was cancelled, so the current layout and
             // data stay as they are.
-            ColSet(HEAD_COLUMN_KEY, HEAD_CACHEFILE, ref dtList1Template, out strFields1);
-            if (string.IsNullOrEmpty(strFields1))
+            string fields;
+            ColSet(HEAD_COLUMN_KEY, HEAD_CACHEFILE, ref dtList1Template, out fields);
+            if (string.IsNullOrEmpty(fields))
             {
                 return;
             }
             else
             {
+                strFields1 = fields;
                 // After a layout change the list reloads empty with the new columns, because the
                 // old data table no longer matches the template.
                 string sqlHead = GetDataSql(strFields1, HEAD_VIEW, "1=2");
@@ -858,13 +860,15 @@ namespace SelsaRo.U8.OrderCenter.Portal
         /// <param name="e"></param>
         private void btnColSetBody_ItemClick(object sender, ItemClickEventArgs e)
         {
-            ColSet(BODY_COLUMN_KEY, BODY_CACHEFILE, ref dtList2Template, out strFields2);
-            if (string.IsNullOrEmpty(strFields2))
+            string fields;
+            ColSet(BODY_COLUMN_KEY, BODY_CACHEFILE, ref dtList2Template, out fields);
+            if (string.IsNullOrEmpty(fields))
             {
                 return;
             }
             else
             {
+                strFields2 = fields;
                 string sqlHead = GetDataSql(strFields2, BODY_VIEW, "1=2", true);
                 dtList2Data = PubFuncList.GetDataTable(sqlHead, "body");
 
