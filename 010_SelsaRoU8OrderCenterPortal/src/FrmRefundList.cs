@@ -75,6 +75,10 @@ namespace SelsaRo.U8.OrderCenter.Portal
         private int _failCount;
         private Dictionary<string, string> _tmppara;
         private string _errMsg;
+        /// <summary>
+        /// Id of the most recently requested head/body load. Only a reply for this id is bound.
+        /// </summary>
+        private volatile string _bindId;
 
         private System.ComponentModel.IContainer components = null;
 
@@ -227,6 +231,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             if (this._enumcardType == enumCardType.converttm || this._enumcardType == enumCardType.deletetm)
             {
                 string TradeOperationId = gridVch_list.GetFocusedDataRow() == null ? "0" : PubFuncVoucher.ConvertToString(gridVch_list.GetFocusedDataRow()[Field_AutoID]);
+                _bindId = TradeOperationId;
 
                 Thread thbindTmOPer = new Thread(() =>
                 {
@@ -341,6 +346,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     // The id is read on the UI thread before the worker starts, so the thread
                     // never touches the grid.
                     string mainid = gridVch_list.GetFocusedDataRow() == null ? "0" : PubFuncVoucher.ConvertToString(gridVch_list.GetFocusedDataRow()[Field_AutoID]);
+                    _bindId = mainid;
                     Thread thbind = new Thread(() =>
                     {
                         bindctr(mainid);
@@ -362,7 +368,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         private void bindctr(string id)
         {
             string jsonStr = PubFuncYH.OmsGetHeadAndBodyData(id, RefundVoucherBillnum);
-            _uOrderBase.Invoke(new MethodInvoker(() => { _uOrderBase.BindData(jsonStr); }));
+            _uOrderBase.Invoke(new MethodInvoker(() => { if (id == _bindId) _uOrderBase.BindData(jsonStr); }));
         }
 
         #region 双击修改
@@ -2452,9 +2458,10 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         // Without a badge file the text shows as usual.
                         e.Appearance.ForeColor = Color.Transparent;
 
-                        Image img = Image.FromFile(imagepath);
-
-                        e.Cache.DrawImage(img, e.Bounds.X + 3, e.Bounds.Y + 3);
+                        using (Image img = Image.FromFile(imagepath))
+                        {
+                            e.Cache.DrawImage(img, e.Bounds.X + 3, e.Bounds.Y + 3);
+                        }
 
                     }
                 }
