@@ -355,9 +355,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 GetTemplateData();
 
                 // In add mode, referenced head and body tables are used only when both have rows.
-                // If both are non-null but either is empty, the head stays an empty table with no
-                // columns and no row. A blank head row is built only when a reference table is
-                // null.
+                // Otherwise a blank head row is built.
                 if (bAdd)
                 {
                     dtHeadData = new DataTable();
@@ -368,6 +366,10 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         {
                             dtHeadData = dtHeadRef;
                             dtBodyData = dtbodyRef;
+                        }
+                        else
+                        {
+                            AddLineDataHead();
                         }
                     }
                     else
