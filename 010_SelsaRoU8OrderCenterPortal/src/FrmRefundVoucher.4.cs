@@ -970,9 +970,12 @@ namespace SelsaRo.U8.OrderCenter.Portal
             // srctype 6 documents skip the save check.
             if (Voucher.GetHeadValue("srctype") != null && Voucher.GetHeadValue("srctype").ToString() != "6")
             {
-                // The loading message shown above is not hidden on this return.
+                // The loading message shown above is hidden before this return.
                 if (!SaveMatchCheck())
+                {
+                    _loading.HideMessage();
                     return;
+                }
             }
             Dictionary<string, string> dictAutoId_pubts = new Dictionary<string, string>();
             dictAutoId_pubts.Add(m_autoid, Voucher.GetHeadValue("pubts"));
