@@ -551,8 +551,13 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 {
                     if (fieldName.Trim() == "isplitnum")
                     {
-                        // decimal.Parse throws a FormatException on text that is not numeric. That
-                        // exception reaches the outer catch, gets logged and is rethrown.
+                        // Text that is not numeric is rejected before decimal.Parse runs.
+                        if (!VoucherControl.PubFuncVoucher.IsCanConvertToDecimal(fieldValue))
+                        {
+                            MessageBox.Show("拆分数量要大于零而且小于等于原单数量。");
+                            ret = 0;
+                            return;
+                        }
                         int afternum = VoucherControl.PubFuncVoucher.ConvertToInt32(decimal.Parse(fieldValue));
                         int num = VoucherControl.PubFuncVoucher.ConvertToInt32(decimal.Parse(EBCtrl.GetBodyValue(row, "iorinum")));
                         if (afternum <= 0 || afternum > num)
@@ -606,14 +611,14 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     DataTable dt = EBCtrl.BodyData;
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        // The duplicate check only applies to the procode column. The return here
-                        // skips the logging below, and ret is left unchanged, so the duplicate
-                        // value is still accepted.
-                        if (dt.Rows[i][fieldName].ToString() == fieldValue && fieldName == "procode")
+                        // The duplicate check only applies to the procode column and skips the
+                        // edited row itself. The return here skips the logging below, and ret is
+                        // set to 0, so the duplicate value is rejected.
+                        if (i != row && dt.Rows[i][fieldName].ToString() == fieldValue && fieldName == "procode")
                         {
 
                             DevTips.ShowMsg($"SKU[{fieldValue}]已存在", DevTips.MsgType.ERROR);
-
+                            ret = 0;
                             return;
 
                         }
@@ -994,7 +999,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     returnFields = GetReturnFields(fieldname);
                 }
                 //参照比例维护返回
-                if (refid == "ec_scaleMaintainref")
+                if (string.Equals(refid, "ec_scaleMaintainref", StringComparison.OrdinalIgnoreCase))
                 {
                         returnFields = GetReturnFields(fieldname);
                 }
@@ -1007,7 +1012,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 {
                      returnFields = GetReturnFields(fieldname);
                 }
-                if (refid == "ec_scaleMaintainref")
+                if (string.Equals(refid, "ec_scaleMaintainref", StringComparison.OrdinalIgnoreCase))
                 {
                         returnFields = GetReturnFields(fieldname);
                 }
@@ -1088,6 +1093,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             catch (Exception ee)
             {
                 this.LogErr("ERR: e2.Message = " + ee.Message + " e2.StackTrace = " + ee.StackTrace);
+                VoucherControl.PubFuncVoucher.MsgBox(ee.Message);
             }
         }
 
