@@ -419,9 +419,9 @@ namespace SelsaRo.U8.OrderCenter.Portal
             // the proposed value.
             string orignValue = e.Row[columnName].ToString();
             bool invalidValue = false;
-            if (e.Column.ColumnName == "cardformula1" && proposedValue.Length > 30) invalidValue = true;
-            if (e.Column.ColumnName == "groupid" && proposedValue.Length > 1) invalidValue = true;
-            if (e.Column.ColumnName == "colWidth" && proposedValue.Length > 5) invalidValue = true;
+            if (e.Column.ColumnName == "cShowCaption" && proposedValue.Length > 30) invalidValue = true;
+            if (e.Column.ColumnName == "iBillTplGroupId" && proposedValue.Length > 1) invalidValue = true;
+            if (e.Column.ColumnName == "iColWidth" && proposedValue.Length > 5) invalidValue = true;
             if (invalidValue)
             {
                 DevTips.ShowMsg("长度超长。", DevTips.MsgType.mtMessageBox);
@@ -430,11 +430,11 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 e.ProposedValue = orignValue;
                 return;
             }
-            if (e.Column.ColumnName == "showit")
+            if (e.Column.ColumnName == "bShowIt")
             {
                 // A row flagged as system-controlled keeps its visibility value whatever the user
                 // picks.
-                if (PubFuncVoucher.ConvertToBoolean(e.Row["cannotselect"].ToString()))
+                if (e.Row.Table.Columns.Contains("bMustSelect") && PubFuncVoucher.ConvertToBoolean(e.Row["bMustSelect"].ToString()))
                 {
                     DevTips.ShowMsg("系统控制不可修改。", DevTips.MsgType.mtMessageBox);
                     e.ProposedValue = orignValue;
@@ -453,8 +453,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 // The filter applies to each table's DefaultView, which is what the grids display.
                 // The underlying rows, including filtered-out ones, are still what SaveSetting
                 // walks and posts.
-                dtHead.DefaultView.RowFilter = "showit=1";
-                dtBody.DefaultView.RowFilter = "showit=1";
+                dtHead.DefaultView.RowFilter = "bShowIt in ('1','true')";
+                dtBody.DefaultView.RowFilter = "bShowIt in ('1','true')";
             }
             else
             {
