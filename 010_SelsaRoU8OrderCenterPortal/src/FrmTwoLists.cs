@@ -2098,10 +2098,14 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     PubFuncVoucher.MsgBox("不可存在商品为空的行。");
                     bProcess = false;
                 }
-                else if (dv.ToTable(true, new string[] { "cprecode" }).Rows.Count < dv.Count)
+                else
                 {
-                    PubFuncVoucher.MsgBox("不可存在商品重复行。");
-                    bProcess = false;
+                    dv.RowFilter = "";
+                    if (dv.ToTable(true, new string[] { "precode" }).Rows.Count < dv.Count)
+                    {
+                        PubFuncVoucher.MsgBox("不可存在商品重复行。");
+                        bProcess = false;
+                    }
                 }
             }
             return bProcess;
