@@ -455,7 +455,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 name = "cExpressCoID";
                 if (dtHead.Columns.Contains(name))
                 {
-                    dtHead.Rows[0][name] = null;
+                    dtHead.Rows[0][name] = DBNull.Value;
                 }
 
                 // The platform discount is rebuilt as the sum of the three coupon columns. Any
@@ -715,17 +715,17 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     name = "cWhCode";
                     if (dtBody.Columns.Contains(name))
                     {
-                        dr[name] = null;
+                        dr[name] = DBNull.Value;
                     }
                     name = "Whouse_Code";
                     if (dtBody.Columns.Contains(name))
                     {
-                        dr[name] = null;
+                        dr[name] = DBNull.Value;
                     }
                     name = "Whouse_Name";
                     if (dtBody.Columns.Contains(name))
                     {
-                        dr[name] = null;
+                        dr[name] = DBNull.Value;
                     }
                 }
                 // The body was changed in place. It is also handed back through the ref parameter.
@@ -1058,7 +1058,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
         /// <summary>
         /// Closing goes through SaveBeforeClose. When it returns false the close is cancelled and
-        /// the form stays open. When it returns true, OnClosed is raised here directly.
+        /// the form stays open. When it returns true, the closing goes on as usual.
         /// </summary>
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e) //关闭动作 重写 直接在界面上调用动作
         {
@@ -1066,7 +1066,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
             if (this.SaveBeforeClose())
             {
-                this.OnClosed(e);
+                base.OnClosing(e);
             }
             else
             {
