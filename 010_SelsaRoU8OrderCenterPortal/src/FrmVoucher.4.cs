@@ -121,6 +121,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         EBCtrl.SetBodyValue_NoTrigger(i, "payment", (RowPayment - RowPostFee).ToString("#0.00"), ref errInfo);
                         EBCtrl.SetHeadValue_NoTrigger("post_fee", (HeadPostFee - RowPostFee).ToString("#0.00"), ref errInfo);
                         EBCtrl.SetHeadValue_NoTrigger("payment", (HeadPayment - RowPostFee).ToString("#0.00"), ref errInfo);
+                        HeadPostFee -= RowPostFee;
+                        HeadPayment -= RowPostFee;
                     }
                 }
                 //表体赠品行
@@ -237,9 +239,9 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         }
                         if (suitSkuSame > 1)
                         {
-                            // Only a Yes answer lets the save continue; any other answer returns
-                            // false.
-                            if (DevTips.Question("订单表体存在编码相同的套件商品行【" + suitSkuCode + "】，会影响买赠促销活动计算，是否返回修改订单商品行？", "提示", MessageBoxButtons.YesNo) != DialogResult.Yes)
+                            // A Yes answer returns false so the rows can be edited; any other
+                            // answer lets the save continue.
+                            if (DevTips.Question("订单表体存在编码相同的套件商品行【" + suitSkuCode + "】，会影响买赠促销活动计算，是否返回修改订单商品行？", "提示", MessageBoxButtons.YesNo) == DialogResult.Yes)
                             {
                                 return false;
                             }
