@@ -237,7 +237,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 {
                     if (fieldvalue == "")
                     {
-                        FillBodyAfterReferMultiLine(row, fieldname, null, GetRefReturnFields(refid, fieldname), true);
+                        FillBodyAfterReferMultiLine(row, fieldname, null, GetRefReturnFieldsForRef(refid, fieldname), true);
                     }
                     else
                     {
