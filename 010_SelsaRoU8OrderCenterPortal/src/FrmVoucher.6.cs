@@ -105,9 +105,9 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 {
                     if (bHeader)
                     {
-                        // Non-simple header lookups need a row to read from. An empty result is
-                        // logged and the method returns before errInfo is shown.
-                        if (dt.Rows.Count == 0)
+                        // Apart from shop and logistics, non-simple header lookups need a row to read
+                        // from. An empty result is logged and the method returns before errInfo is shown.
+                        if (dt.Rows.Count == 0 && refId != "ref_expressco" && refId != "ec_allshopref")
                         {
                             SelsaRo.U8.OrderCenter.VoucherControl.Logger.LogErr("取数失败，dt.Rows.Count == 0，EBCtrl_eventReferDataSelected！");
                             return;
@@ -442,8 +442,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
         #region 关闭或刷新当前窗口前检测
         /// <summary>
         /// Asks whether to save before the window closes. The return value tells the caller whether
-        /// closing may go on: Cancel returns false. Yes returns true whether or not the save
-        /// succeeds, and bclosed is set only when it succeeds. No returns true and leaves bclosed
+        /// closing may go on: Cancel returns false. Yes returns true and sets bclosed only when the
+        /// save succeeds, and returns false when it fails. No returns true and leaves bclosed
         /// false.
         /// </summary>
         private bool SaveBeforeClose()
@@ -460,6 +460,10 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     {
                         ret = true;
                         bclosed = true;//设置为true后，this.DataIsChange()方法会返回false
+                    }
+                    else
+                    {
+                        ret = false;
                     }
                 }
                 else if (res == DialogResult.No)
