@@ -393,6 +393,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         public void PostData(string jsonpara, convertType ctype, string flag = "")
         {
             string strResult = string.Empty;
+            _postResult = null;
 
             strResult = helper.post(postUrl, "", jsonpara);
             if (strResult != "error")
@@ -466,7 +467,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         protected override void OnClosing(CancelEventArgs e)
         {
             if (SaveBeforeClose())
-                base.OnClosed(e);
+                base.OnClosing(e);
             else
                 e.Cancel = true;
         }
@@ -477,7 +478,6 @@ namespace SelsaRo.U8.OrderCenter.Portal
         /// <returns>true:关闭窗体</returns>
         private bool SaveBeforeClose()
         {
-            this.Close();
             return true;
         }
         //根据数据是否发生变化来决定能否关闭之前是否弹出提示
