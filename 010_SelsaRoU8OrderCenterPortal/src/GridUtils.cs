@@ -60,10 +60,10 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     col.Visible = false;
                 }
                 // Any field whose name contains "time" gets a date format and filters on its
-                // displayed text. "hh" is the 12-hour clock.
+                // displayed text. "HH" is the 24-hour clock.
                 if (col_fld.ToLower().Contains("time"))
                 {
-                    col.DisplayFormat.FormatString = "yyyy-MM-dd hh:mm:ss";
+                    col.DisplayFormat.FormatString = "yyyy-MM-dd HH:mm:ss";
                     col.FilterMode = DevExpress.XtraGrid.ColumnFilterMode.DisplayText;
                 }
             }
