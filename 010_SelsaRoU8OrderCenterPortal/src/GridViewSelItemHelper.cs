@@ -252,7 +252,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         private static void riCheckEdit_QueryCheckStateByValue(object sender, DevExpress.XtraEditors.Controls.QueryCheckStateByValueEventArgs e)
         {
             string sValue = "";
-            if (e.Value != null)
+            if (e.Value != null && e.Value != DBNull.Value)
             {
                 sValue = e.Value.ToString();
             }
