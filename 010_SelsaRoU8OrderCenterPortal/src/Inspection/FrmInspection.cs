@@ -182,9 +182,9 @@ namespace SelsaRo.U8.OrderCenter.Portal.Inspection
                     if (usedBodyData.Rows[j]["id"].ToString() == id)
                     {
                         // After a successful batch save in the dialog, the whole line is taken as
-                        // inspected, with inspectionNum set to num, even though other paths treat
-                        // num minus onsale_num as the amount due.
-                        usedBodyData.Rows[j]["inspectionNum"] = usedBodyData.Rows[j]["num"];
+                        // inspected, with inspectionNum set to num minus onsale_num, the amount
+                        // due used by the other paths.
+                        usedBodyData.Rows[j]["inspectionNum"] = int.Parse(usedBodyData.Rows[j]["num"].ToString()) - int.Parse(usedBodyData.Rows[j]["onsale_num"].ToString() == "" ? "0" : usedBodyData.Rows[j]["onsale_num"].ToString());
                         usedBodyData.Rows[j]["inspectionStatus"] = "2";
                     }
                     num += usedBodyData.Rows[j]["inspectionNum"].ToString() == "" ? 0 : int.Parse(usedBodyData.Rows[j]["inspectionNum"].ToString());
@@ -529,7 +529,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.Inspection
                         {
                             childdt.Columns.Add("batch", typeof(string));
                         }
-                        for (int j = 0; j < childdt.Rows.Count; j++)
+                        for (int j = childdt.Rows.Count - 1; j >= 0; j--)
                         {
                             //表体过滤退货，已下发数量 = 0 的行
                             string refund = childdt.Rows[j]["cRefundState"].ToString() == "" ? "" : childdt.Rows[j]["cRefundState"].ToString();
@@ -540,11 +540,9 @@ namespace SelsaRo.U8.OrderCenter.Portal.Inspection
                             int onsale_num = childdt.Rows[j]["onsale_num"].ToString() == "" ? 0 : int.Parse(childdt.Rows[j]["onsale_num"].ToString());
                             if (refund == "1" || num - onsale_num <= 0)
                             {
-                                // Rows are only marked Deleted here, not removed, so they stay in
-                                // Rows.Count. Later loops that read their fields throw
-                                // DeletedRowInaccessibleException, and merged copies still carry
-                                // them as deleted rows.
-                                childdt.Rows[j].Delete();
+                                // Rows are removed outright while walking backwards, so later
+                                // loops and merged copies never see them.
+                                childdt.Rows.RemoveAt(j);
                             }
                         }
                         // allBodyData is keyed by the head id of dt, so an order whose response
@@ -721,12 +719,12 @@ namespace SelsaRo.U8.OrderCenter.Portal.Inspection
                     // stay before HandleData.
                     yiYanNum += usedBodyData.Rows[i]["inspectionNum"].ToString() == "" ? 0 : int.Parse(usedBodyData.Rows[i]["inspectionNum"].ToString());
                     // Lines with realProductAttribute 2 or num 0 are counted as fully inspected at
-                    // once, so their num is added to yiYanNum a second time on top of the
+                    // once, so yiYanNum is raised by the rest of their due amount beyond the
                     // inspectionNum added on the line above.
                     if (usedBodyData.Rows[i]["realProductAttribute"].ToString() == "2" || int.Parse(usedBodyData.Rows[i]["num"].ToString()) == 0)
                     {
-                        yiYanNum += usedBodyData.Rows[i]["num"].ToString() == "" ? 0 : int.Parse(usedBodyData.Rows[i]["num"].ToString());
-                        usedBodyData.Rows[i]["inspectionNum"] = usedBodyData.Rows[i]["num"];
+                        yiYanNum += num - onsale_num - (usedBodyData.Rows[i]["inspectionNum"].ToString() == "" ? 0 : int.Parse(usedBodyData.Rows[i]["inspectionNum"].ToString()));
+                        usedBodyData.Rows[i]["inspectionNum"] = num - onsale_num;
                         usedBodyData.Rows[i]["inspectionStatus"] = "2";
                     }
                 }
@@ -853,7 +851,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.Inspection
                     int onsale_num = dt.Rows[i]["onsale_num"].ToString() == "" ? 0 : int.Parse(dt.Rows[i]["onsale_num"].ToString());
                     // Non-batch lines are always counted. A batch line is counted only while the
                     // last batch check passed, and never beyond num minus onsale_num.
-                    if ((batch == "false" || batchUpdataInspecNum) && inspectionNum < finsihNum - onsale_num)
+                    if ((batch != "true" || batchUpdataInspecNum) && inspectionNum < finsihNum - onsale_num)
                     {
                         int ii = inspectionNum + 1;
                         dt.Rows[i]["inspectionNum"] = ii;
