@@ -96,7 +96,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         try
                         {
                             //ADO.NET对不同类型返回的df均是不同的，归一处理，类型按照实体属性类型来
-                            object o=Convert.ChangeType(row[pi.Name], pi.PropertyType);
+                            object o=Convert.ChangeType(row[pi.Name], Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType);
                             pi.SetValue(t, o, null);
                         }
                         catch (Exception)
