@@ -44,6 +44,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 process.StartInfo.RedirectStandardError = true;  // 重定向标准错误输出
                 process.StartInfo.CreateNoWindow = true;     // 不显示程序窗口
                 process.Start();
+                process.BeginErrorReadLine();
 
                 // Reading to the end waits until the command closes its output.
                 string output = process.StandardOutput.ReadToEnd();
@@ -60,17 +61,17 @@ namespace SelsaRo.U8.OrderCenter.Portal
         }
 
         /// <summary>
-        /// Grants full control to users, administrator and system on the given path; "Y" is written
-        /// to standard input to answer the confirmation prompt.
+        /// Adds to the given path's permissions change rights for users and full control for
+        /// administrator and system; "Y" is written to standard input to answer the confirmation prompt.
         /// </summary>
         private static void filegrant(String filename)
         {
-            //给filename 用户与administrator 完全操作的权限，直接调用 cacls，不经过 cmd 解析路径
+            //给filename 追加授权：users 为修改，administrator 与 system 为完全控制，直接调用 cacls，不经过 cmd 解析路径
             try
             {
                 System.Diagnostics.Process process = new System.Diagnostics.Process();
                 process.StartInfo.FileName = "cacls.exe";
-                process.StartInfo.Arguments = filename + " /G users:F administrator:F system:F";
+                process.StartInfo.Arguments = filename + " /E /G users:C administrator:F system:F";
                 process.StartInfo.UseShellExecute = false;
                 process.StartInfo.RedirectStandardInput = true;
                 process.StartInfo.RedirectStandardOutput = true;
