@@ -771,11 +771,22 @@ namespace SelsaRo.U8.OrderCenter.Portal.OrderBase
                 dt_cLog = GetDataTableBySort(dt_cLog);
                 gridControl4.DataSource = dt_cLog;
                 gridControl4.RefreshDataSource();
+                if (tempDs.Tables.Contains("data")
+                    && tempDs.Tables["data"].Rows.Count > 0
+                    && tempDs.Tables["data"].Columns.Contains("receiver_mobile")
+                    && tempDs.Tables["data"].Rows[0]["receiver_mobile"] != null)
+                {
+                    ReceiverMobile = tempDs.Tables["data"].Rows[0]["receiver_mobile"].ToString();
+                }
+                else
+                {
+                    ReceiverMobile = string.Empty;
+                }
             }
             else
             {
                 // Only orders fetch stock; every other type falls back to BindData, which also
-                // sets ReceiverMobile. The order branch here does not.
+                // sets ReceiverMobile. The order branch here sets it as well.
                 BindData(jsonStr, enValue);
             }
         }
@@ -1054,10 +1065,10 @@ namespace SelsaRo.U8.OrderCenter.Portal.OrderBase
                 }
                 else
                 {
-                    // The mobile number is not read from the base row. It comes from
+                    // Unless masked in the base row, the mobile number comes from
                     // ReceiverMobile, which BindData fills, so BindData must run before BindBase.
                     // Otherwise this cell shows an empty or earlier value.
-                    if (valueList1[i] == "receiver_mobile")
+                    if (valueList1[i] == "receiver_mobile" && baseDt.Rows[0][valueList1[i]].ToString() != "*******")
                     {
                         val = ReceiverMobile;
                     }
