@@ -313,6 +313,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.Refund
                 }
             }
 
+            ReCalActualNum();
             // If nothing is left to split, no row is added. actulNum here is the remainder worked
             // out by the last recalculation.
             if (actulNum <= 0)
