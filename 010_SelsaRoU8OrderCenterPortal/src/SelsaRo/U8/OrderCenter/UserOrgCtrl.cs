@@ -146,7 +146,11 @@ namespace SelsaRo.U8.OrderCenter
                 {
                     // On failure the editor is reset and the message is shown. The reset runs with
                     // the change handler detached, so it does not trigger another switch.
-                    SetLookUpEdit(selectedId, selectedName);
+                    selectedId = lookUpEdit1.OldEditValue.ToString();
+                    selectedName = lookUpEdit1.Properties.GetDisplayText(lookUpEdit1.OldEditValue);
+                    lookUpEdit1.EditValueChanged -= new EventHandler(this.lookUpEdit1_EditValueChanged);
+                    lookUpEdit1.EditValue = selectedId;
+                    lookUpEdit1.EditValueChanged += new EventHandler(this.lookUpEdit1_EditValueChanged);
                     SelsaRo.U8.OrderCenter.CommonCls.DevTips.ShowMsg(msg, CommonCls.DevTips.MsgType.MsgError);
                 }
             }
