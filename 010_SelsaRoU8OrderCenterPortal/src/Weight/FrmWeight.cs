@@ -594,6 +594,8 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
         private void SearchbyExpressNo(string expressNo)
         {
             lblTips.Text = string.Empty;
+            bMoreIpackagecnt = false;
+            weights.Clear();
             if (!bBatchCW)
             {
                 // In batch mode the last weight is kept, so it can be reused for the next parcel.
@@ -896,15 +898,18 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
         /// </summary>
         void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (dtCurrent == null || dtCurrent.Rows.Count == 0)
+            if (e.Error != null)
                 return;
-            dtTotal = DataTableHelper.MergeDataTable(dtTotal, dtCurrent);
+            DataTable dtResult = e.Result as DataTable;
+            if (dtResult == null || dtResult.Rows.Count == 0)
+                return;
+            dtTotal = DataTableHelper.MergeDataTable(dtTotal, dtResult);
             this.gridControl1.DataSource = dtTotal;
             this.gridControl1.RefreshDataSource();
         }
 
         /// <summary>
-        /// Runs off the UI thread and only replaces dtCurrent. Controls must not be touched here.
+        /// Runs off the UI thread and only sets the result. Controls must not be touched here.
         /// </summary>
         void Worker_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -918,7 +923,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
             condjsonObj.Add("ebFilterConditions", ebFilterConditions);
             condjsonObj.Add("ebBatchConditions", ebBatchConditions);
             int total = 0;
-            dtCurrent = OmsBillData.GetListData(enumCardType, condjsonObj, 1000, 1, ref total, TradeEnum.订单);
+            e.Result = OmsBillData.GetListData(enumCardType, condjsonObj, 1000, 1, ref total, TradeEnum.订单);
         }
 
         /// <summary>
