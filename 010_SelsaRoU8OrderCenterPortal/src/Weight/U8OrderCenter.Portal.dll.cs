@@ -56,17 +56,20 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
         {
             // The query runs on a pool thread so the modal wait dialog shown below can block the
             // UI; the task closes that dialog when it finishes, which lets ShowDialog return.
+            int currentPage = this.pageControl1.CurrentPage;
             Task.Run(() => {
                 // The same handler serves both the search and batch search buttons, and it
                 // requests the pager's current page rather than resetting to page one.
-                this.LoadData(this._enumCardType, this.pageSize, this.pageControl1.CurrentPage, true, true);
-                this.pageControl1.Record = this.totalNum;
-                this.pageControl1.PageSize = this.pageSize;
+                this.LoadData(this._enumCardType, this.pageSize, currentPage, true, true);
+                this.RunMethod(() => {
+                    this.pageControl1.Record = this.totalNum;
+                    this.pageControl1.PageSize = this.pageSize;
+                }, this);
                 this.CloseWaitDailog(true);
             });
-            // ShowDialog blocks here until CloseWaitDailog(true) runs from the task. If the task
-            // finishes first, mWaitDailog is still null at close time and the dialog created here
-            // stays open.
+            // ShowDialog blocks here until CloseWaitDailog(true) runs from the task. The close is
+            // marshalled to the UI thread, so it only takes effect once the modal loop is pumping
+            // and the dialog created here exists.
             this.ShowWaitDialog(true);
         }
 
@@ -74,11 +77,15 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
         {
             try
             {
-                if (this.mWaitDailog != null)
+                if (this.mWaitDailog != null || base.InvokeRequired)
                 {
                     // The dialog belongs to the UI thread, so closing it from the background task
                     // is marshalled through RunMethod.
                     this.RunMethod(() => {
+                        if (this.mWaitDailog == null)
+                        {
+                            return;
+                        }
                         if (isDailog)
                         {
                             // In modal mode, setting DialogResult ends ShowDialog in
@@ -288,15 +295,15 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
 
         private void LoadData(enumCardType _enumCardType, int pageSize, int current, bool reCreateColumns, bool needRefresh = false)
         {
-            // Stays 0 if the query throws, yet it is copied to totalNum only on success, so after
-            // a failure the pager keeps the previous total.
+            // Stays 0 if the query throws; totalNum is then reset to 0 in the catch block.
             int total = 0;
             try
             {
                 List<OmsBill.SystemCondition> systemConditions = new List<OmsBill.SystemCondition>();
                 Dictionary<string, object> ebBatchConditions = new Dictionary<string, object>();
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
-                List<Dictionary<string, object>> ebFilterConditions = this.ebFilterCtrl1.GetConditions();
+                List<Dictionary<string, object>> ebFilterConditions = null;
+                this.RunMethod(() => ebFilterConditions = this.ebFilterCtrl1.GetConditions(), this);
                 parameters.Add("systemConditions", systemConditions);
                 parameters.Add("ebFilterConditions", ebFilterConditions);
                 parameters.Add("ebBatchConditions", ebBatchConditions);
@@ -304,16 +311,23 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
                 parameters.Add("weightFromSearch", "1");
                 DataTable dtSource = OmsBill.OmsBillData.GetListData(_enumCardType, parameters, pageSize, current, ref total, TradeEnum.订单);
                 this.totalNum = total;
-                // This assigns the grid's data source from the background task that calls
-                // LoadData, not from the UI thread.
-                this.gridControl1.DataSource = dtSource;
-                this.gridControl1.RefreshDataSource();
+                // The grid's data source is assigned on the UI thread through RunMethod.
+                this.RunMethod(() => {
+                    this.gridControl1.DataSource = dtSource;
+                    this.gridControl1.RefreshDataSource();
+                }, this);
             }
             catch (Exception ex)
             {
-                // Failures are only logged. The grid keeps its old rows and the caller still
-                // closes the wait dialog.
+                // Failures are logged and shown; the grid and total are cleared, and the caller
+                // still closes the wait dialog.
                 WriteLogMsg.Write(ex.Message);
+                this.totalNum = 0;
+                this.RunMethod(() => {
+                    this.gridControl1.DataSource = null;
+                    this.gridControl1.RefreshDataSource();
+                    DevTips.ShowMsg("查询出错：" + ex.Message, DevTips.MsgType.Error);
+                }, this);
             }
         }
 
@@ -323,9 +337,10 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
             // size and arms the flag, so no query runs before the user searches.
             if (this.isLoaddata)
             {
+                int currentPage = this.pageControl1.CurrentPage;
                 Task.Run(() => {
-                    this.LoadData(this._enumCardType, this.pageSize, this.pageControl1.CurrentPage, false, true);
-                    this.pageControl1.Record = this.totalNum;
+                    this.LoadData(this._enumCardType, this.pageSize, currentPage, false, true);
+                    this.RunMethod(() => this.pageControl1.Record = this.totalNum, this);
                     this.CloseWaitDailog(true);
                 });
                 this.ShowWaitDialog(true);
