@@ -38,7 +38,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
         {
             try
             {
-                if (mWaitDailog != null)
+                if (isDailog || mWaitDailog != null)
                 {
                     // The dialog is touched through RunMethod because the worker threads call this
                     // method and the form is owned by the UI thread.
@@ -241,7 +241,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
                 Thread thread = new Thread(() =>
                 {
                     LoadData(_enumcardType, this.pageSize, pageCurrent, true, true);
-                    CloseWaitDailog(true);
+                    CloseWaitDailogOnUiThread();
                 });
                 thread.Start();
                 // ShowDialog blocks here until the worker closes the dialog, so the checkbox, edit
@@ -283,6 +283,18 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
         private void callback()
         {
             CloseWaitDailog(true);
+        }
+
+        /// <summary>
+        /// Posts the close to the UI thread, where it runs once the modal wait dialog is showing.
+        /// Before the form has a handle nothing can be posted, so it closes at once.
+        /// </summary>
+        private void CloseWaitDailogOnUiThread()
+        {
+            if (IsHandleCreated)
+                this.BeginInvoke(new Action(() => CloseWaitDailog(true)));
+            else
+                CloseWaitDailog(true);
         }
 
         #region 状态/生命周期事件
@@ -518,8 +530,14 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
                     // dialog.
                     Task.Run(() =>
                     {
-                        rtnInfo = PubFuncYH.OmsPostTemplateFile("ec_tradevouch");
-                        CloseWaitDailog(true);
+                        try
+                        {
+                            rtnInfo = PubFuncYH.OmsPostTemplateFile("ec_tradevouch");
+                        }
+                        finally
+                        {
+                            CloseWaitDailogOnUiThread();
+                        }
                     });
                     ShowWaitDialog(true);
                     if (rtnInfo != null && rtnInfo.Length > 0)
@@ -636,7 +654,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
         /// <returns></returns>
         private byte[] getTemplateFile(string filePath)
         {
-            FileStream files = new FileStream(filePath, FileMode.Open);
+            FileStream files = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             BinaryReader r = new BinaryReader(files);
             // The length is cast to int, so the whole file is read in one call; the template must
             // be smaller than 2 GB.
@@ -858,8 +876,14 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
                     // result message is read only after the worker has closed the dialog.
                     Task.Run(() =>
                     {
-                        comnonAction.RequestHttpServiceIdMethod(ServiceIdEnum.Sourcetradedelete, ids, partParam, null);
-                        CloseWaitDailog(true);
+                        try
+                        {
+                            comnonAction.RequestHttpServiceIdMethod(ServiceIdEnum.Sourcetradedelete, ids, partParam, null);
+                        }
+                        finally
+                        {
+                            CloseWaitDailogOnUiThread();
+                        }
                     });
 
                     ShowWaitDialog(true);
