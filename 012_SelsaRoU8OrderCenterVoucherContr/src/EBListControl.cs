@@ -781,7 +781,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         private void Checkedit_QueryCheckStateByValue(object sender, QueryCheckStateByValueEventArgs e)
         {
             string val = "";
-            if (e.Value != null)
+            if (e.Value != null && e.Value != DBNull.Value)
             {
                 val = e.Value.ToString();
             }
@@ -834,6 +834,10 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
                 mSelectedRowIndex = row;
                 if (this.RowSelected != null)
                     this.RowSelected();
+            }
+            else if (check.Checked)
+            {
+                this.SetBodyValue_NoTrigger(row, "selcol", "true", ref errinfo);
             }
             else
             {
