@@ -387,7 +387,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         {
             try
             {
-                int i = ConvertToInt32(o);
+                int i = Convert.ToInt32(o);
                 return true;
             }
             catch (Exception e)
