@@ -96,6 +96,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             List<string> attrCodes = new List<string>();
             xmlDataDoc.AppendChild(xmlElem);
             int rowscount = ds.Tables[0].Rows.Count;
+            if (rowscount == 0)
+                return "未找到对应商品: " + cEBItemCode;
             //单规格
 
             DataRow dr = ds.Tables[0].Rows[0];
@@ -295,7 +297,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
             if (result.Length == 0)
             {
-                string sql = "update EB_ItemInvContrapose set approve_status = N'onSale' where citemcode in(     select item.cItemCode from eb_item item  inner join inventory inv  on inv.cInvCode =item.cInvCode   inner join EB_ItemInvContrapose i on item.OID = i.cItemOID  where  i.cItemCode  = N'" + EscapeSql(cEBItemCode) + "') and cshopoid = " + this.ObjParam.ShopID;
+                string sql = "update EB_ItemInvContrapose set approve_status = N'onSale' where citemcode in(     select item.cItemCode from eb_item item  inner join inventory inv  on inv.cInvCode =item.cInvCode   inner join EB_ItemInvContrapose i on item.OID = i.cItemOID  where  i.cEBItemCode  = N'" + EscapeSql(cEBItemCode) + "') and cshopoid = " + this.ObjParam.ShopID;
 
                 SqlDB.OpenConn();
                 SqlDB.ExecuteNonQuery(sql);
