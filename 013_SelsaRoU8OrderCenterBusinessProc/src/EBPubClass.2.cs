@@ -41,7 +41,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             else
             {
                 if (sqlConn != null) result = SqlDB.ExecuteScalar(sqlTrans, sqlConn, strSql);
-                else result = SqlDB.ExecuteScalar(sqlConn, strSql);
+                else result = SqlDB.ExecuteScalar(sqlTrans, sqlTrans.Connection, strSql);
             }
             // Both a missing row and a NULL value give an empty string here instead of null.
             if (result == null)
