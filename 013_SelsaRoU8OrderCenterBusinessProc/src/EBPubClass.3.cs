@@ -151,9 +151,9 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                                                                                          inner join eb_trade t on t.autoid = o.parentid
                                                                                                          inner join eb_shop p on p.oid = t.cshopid
                                                                                                          inner join eb_item i on o.citemid = i.oid
-                                                                                                         inner join ComputationUnit u with(nolock) on  u.cComunitCode = i.cebunitid 
-                                                                                                         inner join ComputationUnit ufx with(nolock) on  ufx.cComunitCode = i.cebfxunitid 
-                                                                                                         where o.parentid = " + tmpparentID);
+                                                                                                         left join ComputationUnit u with(nolock) on  u.cComunitCode = i.cebunitid 
+                                                                                                         left join ComputationUnit ufx with(nolock) on  ufx.cComunitCode = i.cebfxunitid 
+                                                                                                         where o.autoid = " + JoinIDs(new List<string> { r["autoID"].ToString() }));
                             if (itemSetDataSet != null && itemSetDataSet.Tables[0].Rows.Count > 0)
                             {
                                 foreach (DataRow y in itemSetDataSet.Tables[0].Rows)
