@@ -43,8 +43,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 string updSql = "update EB_Trade set trade_memo = trade_memo where autoid = " + autoid + " and  ltrim(rtrim(CONVERT(CHAR, CONVERT(MONEY, utfs),2))) = N'" + ufts.Trim().Replace("'", "''") + "';select @@rowCount;";
 
                 object objStatus = SqlDB.ExecuteScalar(tran, SqlDB.Conn, updSql);
-                // The exception leaves the try block without a commit.
-                if (objStatus == null || (int)objStatus == 0) { errMsg = "订单已被修改或删除,无法进行拆单!"; throw new Exception(errMsg); };
+                // The transaction is rolled back and the method returns without a commit.
+                if (objStatus == null || (int)objStatus == 0) { errMsg = "订单已被修改或删除,无法进行拆单!"; tran.Rollback(); return result; };
                 string sql = "select dbo.EB_GetSplitCode(cTradeCode) as cTradeCode,isnull(post_fee,0) as post_fee,isnull(iebplatdiscount,0) as iebplatdiscount from EB_Trade where autoid = " + autoid + ";";
                 sql += "select autoid,parentid,isnull(payment,0) as payment,isnull(discount_fee,0) as discount_fee,isnull(adjust_fee,0) as adjust_fee  from eb_order where parentid = " + autoid + " and isdiscount = 1 ;";
                 sql += "SELECT SUM(isnull(payment,0)) AS payment FROM  EB_Order where parentid = " + autoid + " and isnull(isdiscount,0) = 0 and isnull(ispostfee,0) = 0 and isnull(isservice,0) = 0 and isnull(isebplatdiscount,0) = 0;";
