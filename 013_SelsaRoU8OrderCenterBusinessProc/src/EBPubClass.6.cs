@@ -334,7 +334,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 decimal itotalpayment = decimal.Round(curtotal_fee * cQuantity * iExchRateCrRate, 2, MidpointRounding.AwayFromZero);   //总价	
                                 // A child quantity of 0 makes this division throw
                                 // DivideByZeroException. The outer catch then logs the error and
-                                // returns null.
+                                // returns the incoming ids.
                                 decimal iprice = System.Convert.ToDecimal(itotalpayment / inum);
                                 // The line payment is total − storage discount − discount +
                                 // adjustment − ipost. ipost stays 0 throughout this method. The
@@ -446,7 +446,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     }
                 }
                 // The method returns the failed trade ids, or null when none failed. Null is also
-                // returned for empty input and after an exception.
+                // returned for empty input. After an exception all incoming ids are returned.
                 if (lPTOParentNO.Count > 0)
                     return lPTOParentNO;
 
@@ -461,7 +461,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 else
                     SelsaRo.U8.EB.BusinessDB.SqlDB.ExecuteNonQuery("insert into EB_ErrLog (tid, cErrLog, cAction, time) values (N'',N'" + ToSqlText(ex.Message) + "',N'套件拆解',getdate())");
                 LogHelper.Logger("套件拆解失败行ID:" + string.Join(",", autoidlist.ToArray()));
-                return null;
+                return autoidlist;
             }
         }
         /// <summary>
