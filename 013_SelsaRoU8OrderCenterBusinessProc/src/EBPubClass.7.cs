@@ -71,7 +71,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             vType = typeof(System.Int32);
                             break;
                         case DataTypeEnum.adChar: // 字符串类型
-                            vType = typeof(System.Char);
+                            vType = typeof(string);
                             break;
                         case DataTypeEnum.adNumeric: // 数值（十进制）类型
                             vType = typeof(System.Decimal);
@@ -263,7 +263,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             vType = typeof(System.Int32);
                             break;
                         case DataTypeEnum.adChar: // 字符串类型
-                            vType = typeof(System.Char);
+                            vType = typeof(string);
                             break;
                         case DataTypeEnum.adNumeric: // 数值（十进制）类型
                             vType = typeof(System.Decimal);
@@ -441,7 +441,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             vType = typeof(System.Int32);
                             break;
                         case DataTypeEnum.adChar: // 字符串类型
-                            vType = typeof(System.Char);
+                            vType = typeof(string);
                             break;
                         case DataTypeEnum.adNumeric: // 数值（十进制）类型
                             vType = typeof(System.Decimal);
