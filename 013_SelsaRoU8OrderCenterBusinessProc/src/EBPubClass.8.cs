@@ -467,14 +467,18 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
         public static void MatchPtoChildItemsForRefundOrder(List<string> rIds, LoginInfo login, SqlConnection sqlconn = null)
         {
             string strCmd = "";
-            // The caller's connection is used for the temporary ID table and the setup statement,
-            // before the null check on sqlconn below.
-            string tmpTable = CreateTempBulkTablebyIdList(rIds, "tmpids", sqlconn);
-            // The ID table has a fixed name in the current database and is dropped and rebuilt on
-            // each call. Only IDs that exist in eb_refundorder are kept, once each.
-            strCmd = "if  exists(select * from sysobjects where name='tempEB_MatchPtoItems_rIdsTable') drop table tempEB_MatchPtoItems_rIdsTable;select distinct autoid as rid into tempEB_MatchPtoItems_rIdsTable from eb_refundorder where autoid in(select autoid from " + tmpTable + ")";
-            SqlDB.ExecuteNonQuery(sqlconn, strCmd);
-            DropTable(tmpTable, null, sqlconn);
+            // The caller's connection, or a new one when none is given, is used for the temporary
+            // ID table and the setup statement.
+            SqlConnection conn = sqlconn ?? new SqlConnection(login.ConnectionStringForNet);
+            if (sqlconn == null) conn.Open();
+            string tmpTable = CreateTempBulkTablebyIdList(rIds, "tmpids", conn);
+            // The ID table has a name unique to this call in the current database and is dropped
+            // after the procedure. Only IDs that exist in eb_refundorder are kept, once each.
+            string rIdsTable = "tempEB_MatchPtoItems_rIdsTable_" + System.Guid.NewGuid().ToString("N");
+            strCmd = "select distinct autoid as rid into " + rIdsTable + " from eb_refundorder where autoid in(select autoid from " + tmpTable + ")";
+            SqlDB.ExecuteNonQuery(conn, strCmd);
+            DropTable(tmpTable, null, conn);
+            if (sqlconn == null) conn.Dispose();
             SqlCommand sqlcomm = new SqlCommand();
             if (sqlconn != null)
                 sqlcomm.Connection = sqlconn;
@@ -489,8 +493,12 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             sqlcomm.CommandType = CommandType.StoredProcedure;
             sqlcomm.CommandText = "EB_PROC_MatchPtoChildItemsForRefundOrder";
             // The procedure receives the table name, not the IDs.
-            SqlParameter param = SqlDB.BuildInParameter("rIdsTable", SqlDbType.NVarChar, 100, "tempEB_MatchPtoItems_rIdsTable");
+            SqlParameter param = SqlDB.BuildInParameter("rIdsTable", SqlDbType.NVarChar, 100, rIdsTable);
             sqlcomm.Parameters.Add(param);
+            sqlcomm.ExecuteNonQuery();
+            sqlcomm.Parameters.Clear();
+            sqlcomm.CommandType = CommandType.Text;
+            sqlcomm.CommandText = "if  exists(select * from sysobjects where name='" + rIdsTable + "') drop table " + rIdsTable;
             sqlcomm.ExecuteNonQuery();
             // Only a connection opened here is closed; the caller's connection stays open.
             if (sqlconn == null) sqlcomm.Connection.Close();
