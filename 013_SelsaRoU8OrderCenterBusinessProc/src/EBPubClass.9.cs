@@ -172,9 +172,9 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                                 string tableIDALL = CreateRanTableName("EBMERGEID_ALL",param.LoginInfo);//创建随机表名
                                 if (sqlTrans != null)
-                                    SqlDB.ExecuteNonQuery(sqlTrans, sqlConn, "select distinct autoid as tradeid into " + tableIDALL + "from eb_view_tradelist_neweb where " + param.WhereStr);
+                                    SqlDB.ExecuteNonQuery(sqlTrans, sqlConn, "select distinct autoid as tradeid into " + tableIDALL + " from eb_view_tradelist_neweb where " + param.WhereStr);
                                 else
-                                    SqlDB.ExecuteNonQuery(sqlConn, "select distinct autoid as tradeid into " + tableIDALL + "from eb_view_tradelist_neweb where " + param.WhereStr);
+                                    SqlDB.ExecuteNonQuery(sqlConn, "select distinct autoid as tradeid into " + tableIDALL + " from eb_view_tradelist_neweb where " + param.WhereStr);
 
                                 string mergeSql2 = mergeSql.Replace("(", "(t.");
                                 string mergeSql3 = mergeSql.Replace("(", "(tt.");
@@ -271,7 +271,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         else
                             tradeDS = SqlDB.ExecuteDataSet(sqlConn, builder.ToString());
 
-                        paramCShipLot = string.IsNullOrEmpty(paramCShipLot) ? tradeDS.Tables[0].Rows[0]["autoid"].ToString() : paramCShipLot;
+                        paramCShipLot = (!isHandMerge || string.IsNullOrEmpty(paramCShipLot)) ? tradeDS.Tables[0].Rows[0]["autoid"].ToString() : paramCShipLot;
                         paramCExpressCoID = tradeDS.Tables[0].Rows[0]["cexpresscoid"].ToString();
                         paramCExpressCode = tradeDS.Tables[0].Rows[0]["cexpresscode"].ToString();
                         paramIPackageCnt = tradeDS.Tables[0].Rows[0]["ipackagecnt"].ToString();
