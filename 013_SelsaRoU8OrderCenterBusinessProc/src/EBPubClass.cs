@@ -306,6 +306,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 if (autoIDList1.Count > 0)
                 {
                     strUpdata = " Update EB_Trade Set cApproveLog = N'" + strLog + "',cApproveFlag = N'' where autoID in (" + string.Join(",", autoIDList1.ToArray()) + ");";
+                    SqlDB.ExecuteNonQuery(myConn, strUpdata);
                 }
             }
             else
