@@ -215,8 +215,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             {
                 foreach (var order in trade.Orders)
                 {
-                    // The payment base leaves out discount and service lines. The loop below still
-                    // allocates to service lines, so shares can sum past the base.
+                    // The payment base leaves out discount and service lines. The loop below
+                    // allocates only to the lines in the base.
                     if (!order.IsDiscount && !order.isService)
                     {
                         order.Total_fee = order.Price * order.Num;
@@ -235,7 +235,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 FstorageDiscountSum = trade.fStorageDiscountSum;
                 for (i = 0; i <= length - 1; i++)
                 {
-                    if (!trade.Orders[i].IsDiscount)
+                    if (!trade.Orders[i].IsDiscount && !trade.Orders[i].isService)
                     {
                         pyofsum = decimal.Round((trade.fStorageOffsetSum) * trade.Orders[i].Payment / payment_sum, 2, MidpointRounding.AwayFromZero);
                         pydisctsum = decimal.Round((trade.fStorageDiscountSum) * trade.Orders[i].Payment / payment_sum, 2, MidpointRounding.AwayFromZero);
