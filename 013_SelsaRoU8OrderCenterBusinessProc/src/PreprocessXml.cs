@@ -136,6 +136,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         title.AppendChild(tTitle);
                         num.AppendChild(tnum);
                         isGift.AppendChild(isGiftTextValue);
+                        belongProductsPromoID.AppendChild(belongProductsPromoIDValue);
 
                         // Each trade that reaches this point needs an "orders" child, since the
                         // gift line is appended there next to the purchased items.
