@@ -139,7 +139,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess {
 
                         Dictionary<string, string> dictErrorLog = new Dictionary<string, string>();
                         bool b_1 = EBPubClass.CommitOutQuantity(false, this.ObjParam.User_Token, idid, ref errMsg, ref dictErrorLog, optsHoldStyle, conn, null, null, null);
-                        if (!string.IsNullOrEmpty(errMsg)) {
+                        if (dictErrorLog.ContainsKey(autoid)) {
                             string sqlError = "insert into EB_ErrLog (tid, cErrLog, cAction, time) select tid,N'" + dictErrorLog[autoid].Replace("'", "''") + "',N'退款审核',getdate() from eb_trade where autoid=" + autoid;
                             sqlError += "update eb_trade set cApproveLog=N'" + dictErrorLog[autoid].Replace("'", "''") + "' where autoid=" + autoid + ";";
                             conn.Execute(sqlError, out o);
