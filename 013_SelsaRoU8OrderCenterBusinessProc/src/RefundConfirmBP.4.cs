@@ -404,6 +404,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                             // 更新退款单审核人和审核时间
                             DBConn.Execute("update EB_RefundOrder set cAuditer = N'" + strUserName + "',dAuditTime = GETDATE() where AutoID = " + strtradeid + ";", out _Variable, -1);
+                            DBConn.CommitTrans();
                         }
                         else
                         {
