@@ -72,7 +72,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess{
                             type1 = typeof(long);
                             break;
                         case DataTypeEnum.adBinary:
-                            type1 = typeof(string);
+                            type1 = typeof(byte[]);
                             break;
                         case DataTypeEnum.adBoolean:
                             type1 = typeof(int);
@@ -80,7 +80,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess{
                         case DataTypeEnum.adChapter:
                             throw new Exception("未知类型");
                         case DataTypeEnum.adChar:
-                            type1 = typeof(char);
+                            type1 = typeof(string);
                             break;
                         case DataTypeEnum.adCurrency:
                             type1 = typeof(decimal);
@@ -230,7 +230,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess{
                 {
                     // Stop date is left empty, so the new class has no stop date and passes the
                     // existence check above on any later date.
-                    saveString = "<aa_requirementclass><crclasscode>" + keyCode + "</crclasscode><crclassname>" + keyName + "</crclassname><dstopdate></dstopdate></aa_requirementclass>";
+                    saveString = "<aa_requirementclass><crclasscode>" + System.Security.SecurityElement.Escape(keyCode) + "</crclasscode><crclassname>" + System.Security.SecurityElement.Escape(keyName) + "</crclassname><dstopdate></dstopdate></aa_requirementclass>";
                     strTableNames = "aa_requirementclass";
                     if (!aaRequClass.Add(ref saveString, ref strTableNames, ref strError))
                     {
