@@ -335,11 +335,11 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         // the view has no row for the oid.
                         SqlDB.ExecuteNonQuery(_connection, "update EB_RefundDetails set Num_iid = b.num_iid, Sku_id = b.sku_id,cItemOID = b.citemID,Refund_Num = b.Num,  Num = b.Num,  Total_fee = b.Total_fee,Discount_fee = b.discount_fee,Adjust_fee = b.adjust_fee, payment = b.payment from EB_RefundDetails a left join EB_View_FeeByOID b on a.oid = b.oid inner join EB_Order o on o.oid=a.oid and o.isptosplit=0 inner join " + temptablename + " tmp on tmp.autoid = a.parentid ");
                         SqlDB.ExecuteNonQuery(_connection, "update EB_RefundDetails set cwhcode = o.cwhcode from EB_RefundDetails rd inner join EB_Order o on rd.oid = o.oid inner join " + temptablename + " tmp on tmp.autoid = rd.parentid ");
-                        SqlDB.ExecuteNonQuery(_connection, "update EB_RefundOrder set Refund_Num = b.Refund_Num from EB_RefundOrder a inner join EB_RefundDetails b on a.autoid = b.parentid inner join " + temptablename + " tmp on tmp.autoid = a.autoid ");
-                        SqlDB.ExecuteNonQuery(_connection, "update EB_Order set cRefundState = 1 from EB_Order a inner join EB_RefundDetails b on a.OID = b.OID  and a.citemid= b.cItemOID inner join " + temptablename + " tmp on tmp.autoid=b.parentid ");
                         // A refund whose reason is freight only ('退运费') has no goods to return, so
                         // its line quantity is forced to 0 after the copy above.
                         SqlDB.ExecuteNonQuery(_connection, "update EB_RefundDetails set Refund_Num =0 from EB_RefundDetails  b inner join EB_RefundOrder a on a.autoid = b.parentid and a.reason='退运费'  inner join " + temptablename + " tmp on tmp.autoid = b.parentid");
+                        SqlDB.ExecuteNonQuery(_connection, "update EB_RefundOrder set Refund_Num = b.Refund_Num from EB_RefundOrder a inner join EB_RefundDetails b on a.autoid = b.parentid inner join " + temptablename + " tmp on tmp.autoid = a.autoid ");
+                        SqlDB.ExecuteNonQuery(_connection, "update EB_Order set cRefundState = 1 from EB_Order a inner join EB_RefundDetails b on a.OID = b.OID  and a.citemid= b.cItemOID inner join " + temptablename + " tmp on tmp.autoid=b.parentid ");
                         string tmpTable = EBPubClass.CreateRanTableName("RefundAddPost", this.ObjParam.LoginInfo);
                         SqlCommand dbCmd = new SqlCommand();
                         dbCmd.Connection = _connection;
@@ -373,8 +373,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         // Only for trades with a stored-value offset above 0. The discount share
                         // is pro-rated by the refund amount, for example Refund_fee 50, offset 200
                         // and discount 20 give 50/200*20 = 5. A zero offset gives a NULL division
-                        // result (with ANSI warnings off), which isnull turns into 0.
-                        SqlDB.ExecuteNonQuery(_connection, "update EB_RefundDetails set fStorageOffsetMoney = isnull(od.fStorageOffsetMoney,0),fStorageDiscountMoney = isnull(od.fStorageDiscountMoney,0) ,fStorageDiscountRefundMoney = isnull(re.Refund_fee/od.fStorageOffsetMoney*od.fStorageDiscountMoney,0),fStorageRefundMoney =  isnull(re.Refund_fee,0) from EB_RefundDetails re inner join EB_Order od on re.oid =od.oid  and od.num_iid =re.Num_iid inner join EB_Trade t on t.autoID = od.parentID and isnull(t.fStorageOffsetSum,0) >0  inner join " + temptablename + " tmp on tmp.autoid = re.parentid");
+                        // result (through nullif), which isnull turns into 0.
+                        SqlDB.ExecuteNonQuery(_connection, "update EB_RefundDetails set fStorageOffsetMoney = isnull(od.fStorageOffsetMoney,0),fStorageDiscountMoney = isnull(od.fStorageDiscountMoney,0) ,fStorageDiscountRefundMoney = isnull(re.Refund_fee/nullif(od.fStorageOffsetMoney,0)*od.fStorageDiscountMoney,0),fStorageRefundMoney =  isnull(re.Refund_fee,0) from EB_RefundDetails re inner join EB_Order od on re.oid =od.oid  and od.num_iid =re.Num_iid inner join EB_Trade t on t.autoID = od.parentID and isnull(t.fStorageOffsetSum,0) >0  inner join " + temptablename + " tmp on tmp.autoid = re.parentid");
                         // Must follow the previous statement: the refund fee becomes the
                         // stored-value refund minus its discount share, for example 50 − 5 = 45.
                         SqlDB.ExecuteNonQuery(_connection, "update EB_RefundDetails set Refund_fee =(isnull(re.fStorageRefundMoney ,0)- isnull(re.fStorageDiscountRefundMoney,0))  from EB_RefundDetails re inner join EB_Order od on re.oid =od.oid  and od.num_iid =re.Num_iid inner join EB_Trade t on t.autoID = od.parentID and isnull(t.fStorageOffsetSum,0) >0 inner join " + temptablename + " tmp on tmp.autoid = re.parentid");
