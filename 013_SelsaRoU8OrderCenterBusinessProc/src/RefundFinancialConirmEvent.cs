@@ -57,8 +57,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             RefundFinancialConirmBP refundMergeConfirmBP = new RefundFinancialConirmBP();
             refundMergeConfirmBP.IsSysRequest = IsSysRequest;
             refundMergeConfirmBP.ObjParam = this.ObjParam;
-            // The BP result is discarded here, so EventSuccessd always stays false for this event.
-            refundMergeConfirmBP.Do();
+            // The BP returns "" on success, any other text is the error.
+            EventSuccessd = refundMergeConfirmBP.Do().Length == 0;
         }
     }
 }
