@@ -65,9 +65,9 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     {
                         continue;
                     }
-                    // The column is listed before its type is checked, so a type that falls into
-                    // one of the empty cases below adds a column with no value and the column and
-                    // value counts stop matching.
+                    // The column is listed before its type is checked and is taken off again
+                    // below when no value is added for it.
+                    int lenBefore = strBuqian.Length;
                     strFldNamesccn += strFldName + ",";
                     switch (((_Recordset)rectemp).Fields[i].Type)
                     {
@@ -109,10 +109,10 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         case DataTypeEnum.adSingle:
                         case DataTypeEnum.adTinyInt:
                             {
-                                // Convert.ToInt32 rounds adSingle values and throws on values
-                                // outside the int range.
+                                // adSingle values keep their fraction; Convert.ToInt32 throws on
+                                // values outside the int range.
                                 if (((_Recordset)rectemp).Fields[i].Value.ToString() == "") strValue = "0";
-                                else strValue = Convert.ToInt32(((_Recordset)rectemp).Fields[i].Value).ToString(); 
+                                else strValue = ((_Recordset)rectemp).Fields[i].Type == DataTypeEnum.adSingle ? Convert.ToDouble(((_Recordset)rectemp).Fields[i].Value).ToString() : Convert.ToInt32(((_Recordset)rectemp).Fields[i].Value).ToString(); 
                                 strBuqian += strValue + ",";
                                 break;
                             }
@@ -153,6 +153,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 break;
                             }
                     }
+                    if (strBuqian.Length == lenBefore) strFldNamesccn = strFldNamesccn.Remove(strFldNamesccn.Length - strFldName.Length - 1);
                 }              
                 // Each row adds one statement ending in a semicolon, so the result is a single
                 // batch of inserts.
@@ -238,7 +239,9 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     {
                         continue;
                     }
+                    int lenBefore = strUpadteSql.Length;
                     strUpadteSql.Append(strFldName + " = ");
+                    int lenAfterName = strUpadteSql.Length;
                     switch (((_Recordset)rectemp).Fields[i].Type)
                     {
                         case DataTypeEnum.adChar:
@@ -277,7 +280,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         case DataTypeEnum.adTinyInt:
                             {
                                 if (((_Recordset)rectemp).Fields[i].Value.ToString() == "") strValue = "0";
-                                else strValue = Convert.ToInt32(((_Recordset)rectemp).Fields[i].Value).ToString(); 
+                                else strValue = ((_Recordset)rectemp).Fields[i].Type == DataTypeEnum.adSingle ? Convert.ToDouble(((_Recordset)rectemp).Fields[i].Value).ToString() : Convert.ToInt32(((_Recordset)rectemp).Fields[i].Value).ToString(); 
                                 strUpadteSql.Append(strValue + ",");
                                 break;
                             }
@@ -318,6 +321,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 break;
                             }
                     }
+                    if (strUpadteSql.Length == lenAfterName) strUpadteSql.Length = lenBefore;
                 }
                 // Removes the comma after the last assignment. If no column matched, this removes
                 // the space after set and leaves invalid SQL.
