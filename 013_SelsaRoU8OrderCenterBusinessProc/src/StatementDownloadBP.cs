@@ -101,7 +101,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 // Walks backwards so that removing an item does not shift indices not yet visited.
                 for (int i = accountstatements.Count - 1; i >= 0; i--)
                 {
-                    if (ConfirmMatch.ContainsKey(accountstatements[i].CFinancialNo))
+                    if (accountstatements[i].CFinancialNo != null && ConfirmMatch.ContainsKey(accountstatements[i].CFinancialNo))
                     {
 
                         //处理
