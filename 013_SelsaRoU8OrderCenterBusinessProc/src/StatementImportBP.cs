@@ -266,9 +266,17 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 else
                 {
                     errLog.Append("成功导入对账单[" + 0 + "]个;\r\n");
-                    // The repeat count is not written on this path; the empty-import check below
-                    // reads whatever ObjParam holds.
+                    // The repeat count is written on this path too, so the empty-import check below
+                    // sees rows that were all repeats.
                     this.ObjParam.AccountstatementCount = 0;
+                    repeatFcode.AddRange(repeatUp.Select(t => t.CFinancialNo).ToList());
+                    RepeatCount = repeatFcode.Count;
+                    this.ObjParam.AccountmentRepeatCount = RepeatCount;
+                    if (RepeatCount != 0)
+                    {
+                        errLog.Append("重复导入对账单[" + RepeatCount + "]个,财务流水号如下(财务流水号不能相同);\r\n");
+                        errLog.Append(string.Join(",", repeatFcode.ToArray()) + "\r\n");
+                    }
                 }
 
                 if (loseContSum != 0)
