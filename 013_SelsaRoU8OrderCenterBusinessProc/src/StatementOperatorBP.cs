@@ -322,6 +322,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             {
                 if (tradeWlb.Length > 0)
                     EBPubClass.DropTable(tradeWlb, null, objConn);
+                objConn.Dispose();
                 // Errors are returned, not thrown. An empty string means success.
                 return ex.Message;
             }
@@ -378,6 +379,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             {
                 if (tradeWlb.Length > 0)
                     EBPubClass.DropTable(tradeWlb, null, objConn);
+                objConn.Dispose();
                 return ex.Message;
             }
             objConn.Close();
@@ -440,7 +442,10 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 // ecCode for every row.
                 object objEcCodeCount = SqlDB.ExecuteScalar(objConn, "select top 1 s.oid from eb_shop s inner join eb_switch_shopsetting p on s.oid = p.ishopid and p.iauthstatus = 1 where s.bwlbshop = 1");
                 if (objEcCodeCount == null || objEcCodeCount.ToString() == "")
+                {
+                    objConn.Dispose();
                     return "系统未设置开通云栈电子面单的店铺，或开通云栈电子面单的店铺未授权";
+                }
                 ecCode = objEcCodeCount.ToString();
 
                 tradeWlb = EBPubClass.CreateRanTableName("wlb", _objParam.LoginInfo);
@@ -493,6 +498,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 + tradeWlb
                                 + " a inner join eb_trade b on a.cshiplot = b.cshiplot and b.sysstatus in (N'shipped',N'shipconfirm')";
                         objCommand.ExecuteNonQuery();
+                        EBPubClass.DropTable(tradeWlb, null, objConn);
+                        objConn.Dispose();
                         return "";
                     }
                     string companyCode = objectCompanyCode.ToString();
@@ -596,6 +603,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             {
                 if (tradeWlb.Length > 0)
                     EBPubClass.DropTable(tradeWlb, null, objConn);
+                objConn.Dispose();
                 return ex.Message;
             }
             objConn.Close();
