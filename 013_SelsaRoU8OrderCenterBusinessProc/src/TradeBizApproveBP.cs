@@ -126,14 +126,13 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
               DetailTidlist = idlist;
 
                 // System requests are recorded under the shop's cOperator rather than the
-                // logged-in user; ExecuteScalar returns null when the shop has no row, so ToString
-                // would throw here.
+                // logged-in user; when the shop has no row, the logged-in user is taken instead.
                 if (IsSysRequest == true)
                 {
                     string approver_SQL = "select top 1 cOperator from EB_Shop where oid = @oid;";
                     SqlCommand cmdApprover = new SqlCommand(approver_SQL, myConnectionSql);
                     cmdApprover.Parameters.AddWithValue("@oid", ObjParam.ShopID);
-                    cUser = cmdApprover.ExecuteScalar().ToString();
+                    cUser = Convert.ToString(cmdApprover.ExecuteScalar() ?? this.ObjParam.LoginInfo.UserInfo.UserName);
                     cmdApprover.Dispose();
                 }
                 else
@@ -421,7 +420,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             getUDHIDSql.Remove(0, getUDHIDSql.Length);
                             //发货号
 
-                            getUDHIDSql.Append("select distinct autoid from eb_trade where cshiplot in(select cshiplot from eb_trade where autoid in(select parentid from " + rndSTTempItemPromo + " where isnull(iCheck,0) = 0)) and autoid not in(select parentid from " + rndSTTempItemPromo + " where isnull(iCheck,0) = 0)");
+                            getUDHIDSql.Append("select distinct autoid from eb_trade where isnull(cshiplot,'')<>'' and cshiplot in(select cshiplot from eb_trade where autoid in(select parentid from " + rndSTTempItemPromo + " where isnull(iCheck,0) = 0)) and autoid not in(select parentid from " + rndSTTempItemPromo + " where isnull(iCheck,0) = 0)");
                             DataSet dsStockErrIds = SqlDB.ExecuteDataSet(tran, myConnectionSql, getUDHIDSql.ToString());
                             getUDHIDSql.Remove(0, getUDHIDSql.Length);
                             List<string> listErrStockId = dsStockErrIds.Tables[0].AsEnumerable().Select(p => p["autoid"].ToString()).ToList();
