@@ -171,9 +171,11 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         sq += "exec EB_BatchCommitStockForModify  ' "+ tempTable1 + " ',0,1,'" + spid.ToString() + "';";
                         SqlDB.ExecuteNonQuery(sqlTransaction, sqlConnection, sq);
                         Dictionary<string, string> dictstocklist = new Dictionary<string, string>();
-                        // In the batch path the result is stored but never checked, so the
-                        // transaction commits even when CommitOutQuantity returns false.
+                        // In the batch path a false result throws, so the catch below rolls back
+                        // the whole batch.
                         flag = EBPubClass.CommitOutQuantity(true, this.ObjParam.User_Token, spid.ToString(), ref lossEditRef, ref dictstocklist, dictionary, null, null, sqlTransaction, sqlConnection);
+                        if (!flag)
+                            throw new Exception(string.IsNullOrEmpty(lossEditRef) ? "CommitOutQuantity failed" : lossEditRef);
                         //2073900 
                         //更新委托代办报表
                         SqlDB.ExecuteNonQuery(sqlTransaction, sqlConnection, "exec usp_ebsaveinposition '" + tempTable1 + "', '0'");
