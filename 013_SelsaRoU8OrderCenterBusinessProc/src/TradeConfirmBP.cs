@@ -48,7 +48,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             bool blnIsFenxiao = false; //是否分销系统
             bool blnNeedReSync = false;
 
-            SqlConnection comConn = new SqlConnection(this.ObjParam.LoginInfo.ConnectionStringForNet);
+            using (SqlConnection comConn = new SqlConnection(this.ObjParam.LoginInfo.ConnectionStringForNet))
+            {
             comConn.Open();
 
             try
@@ -393,6 +394,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                                 SqlDB.ExecuteNonQuery(comConn,"insert into EB_ErrLog (tid, cErrLog, cAction, time) select b.tid,N'批量匹配促销赠品失败导致匹配不成功',N'自动匹配',getdate() from " + sTradeTable + " a inner join eb_trade b on a.autoid = b.autoid");
                                                 EBPubClass.DropTable(sTradeTable, null, comConn);
                                                 EBPubClass.DropTable(tmpPromoTable, null, comConn);
+                                                this.ObjParam.AutoIDList = new List<string>();
+                                                this.ObjParam.ConfirmCount = this.ObjParam.AutoIDList.Count;
                                             }
                                             //------增加促销赠品结束
                                         }
@@ -411,6 +414,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                     else
                                     {
                                         SqlDB.ExecuteNonQuery(comConn, "insert into EB_ErrLog (tid, cErrLog, cAction, time) select b.tid,N'批量匹配促销赠品失败导致匹配不成功',N'自动匹配',getdate() from " + sTradeTable + " a inner join eb_trade b on a.autoid = b.autoid");
+                                        this.ObjParam.AutoIDList = new List<string>();
                                         this.ObjParam.ConfirmCount = this.ObjParam.AutoIDList.Count; //重新获取
                                     }
                                     //----批量促销匹配过程结束
@@ -832,7 +836,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                             if (cTidNoWhList.Count > 0)
                             {
-                                SqlDB.ExecuteNonQuery(comConn, "insert into EB_ErrLog (tid, cErrLog, cAction, time) values('" + string.Join(",", cTidNoWhList.ToArray()) + "',N'未找到菜鸟仓对应的U8仓库', '自动匹配' , getdate())");
+                                SqlDB.ExecuteNonQuery(comConn, "insert into EB_ErrLog (tid, cErrLog, cAction, time) values('" + string.Join(",", cTidNoWhList.ToArray()).Replace("'", "''") + "',N'未找到菜鸟仓对应的U8仓库', '自动匹配' , getdate())");
                             }
                         }
                     }
@@ -1304,6 +1308,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             comConn.Dispose();
 
             return true;
+            }
         }
     }
 }
