@@ -69,7 +69,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
         
 
-            SqlConnection sqlconn = new SqlConnection(this.ObjParam.LoginInfo.ConnectionStringForNet);
+            using (SqlConnection sqlconn = new SqlConnection(this.ObjParam.LoginInfo.ConnectionStringForNet))
+            {
             sqlconn.Open();
             string platformCode = SqlDB.ExecuteScalar(sqlconn, "select cebplatform from eb_shop where oid = " + this.ObjParam.ShopID).ToString();
             string _errorMsg = "";
@@ -128,7 +129,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     // rest go through usp_ebtradetosaorder in a single call. Only SqlException is
                     // caught. The finally closes and disposes sqlconn on every exit, and every
                     // exit leaves Do here.
-                    SqlTransaction trans = sqlconn.BeginTransaction();
+                    SqlTransaction trans = null;
                     try
                     {
 
@@ -191,6 +192,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             return true;
                         }
 
+                        trans = sqlconn.BeginTransaction();
                         SqlCommand cmd = new SqlCommand();
                         cmd.Connection = sqlconn;
                         cmd.Transaction = trans;
@@ -252,7 +254,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     }
                     catch (System.Data.SqlClient.SqlException sqlE)
                     {
-                        trans.Rollback();
+                        if (trans != null)
+                            trans.Rollback();
                         trans = null;
                         this.ObjParam.SingleShipFCount = this.ObjParam.AutoIDList.Count;
                         var dicErrLogs = new Dictionary<string, string>();
@@ -1031,6 +1034,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 var logEnd = "**EB_Log[TradeEffectiveBP-订单生效]：订单生效结束[" + DateTime.Now + "]，用时[" + tsEffeData.TotalSeconds + "]秒，生效成功订单数量：[" + this.ObjParam.EffectiveCount + "]*****************";
                 LogHelper.Logger(logEnd);
                 return true;
+            }
         }
 
 
@@ -1209,8 +1213,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 }
                 //用needthis 不适用,dstopdate 这种取当前日期的赋值方式
                 sBusObj="<aa_requirementclass>" +
-                     "<crclasscode>" + keyCode + "</crclasscode>" +
-                     "<crclassname>" + keyName + "</crclassname>" +
+                     "<crclasscode>" + System.Security.SecurityElement.Escape(keyCode) + "</crclasscode>" +
+                     "<crclassname>" + System.Security.SecurityElement.Escape(keyName) + "</crclassname>" +
                      "<dstopdate></dstopdate></aa_requirementclass>";
                 sElement = "aa_requirementclass";
                 if(!objCommonAA.Add(ref sBusObj,ref sElement,ref Opera)){
