@@ -75,14 +75,14 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
 
                 // For system requests the approver is the operator kept on the order's shop;
-                // ExecuteScalar gives null when no shop row matches, so ToString would throw.
+                // ExecuteScalar gives null when no shop row matches, which is read as an empty name.
                 if (IsSysRequest)//邮件系统   要求 必须有财审人  ，取订单店铺 维护时候的操作员
                 {
                     string strsql = "select top 1 cOperator from EB_Shop where oid = @shopId;";
                     using (SqlCommand shopCmd = new SqlCommand(strsql, sqlConn))
                     {
                         shopCmd.Parameters.AddWithValue("@shopId", (object)this.ObjParam.ShopID ?? DBNull.Value);
-                        _username_ = shopCmd.ExecuteScalar().ToString();
+                        _username_ = Convert.ToString(shopCmd.ExecuteScalar());
                     }
                 }
                 else
