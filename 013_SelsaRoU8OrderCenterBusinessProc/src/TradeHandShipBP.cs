@@ -173,10 +173,11 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             WriteErrLog(_objParam.AutoIDList, errMsg);
                             ObjParam.SingleShipFCount = ObjParam.SingleShipFCount + _objParam.AutoIDList.Count;
                             conn.RollbackTrans();
+                            conn.Close();
+                            ObjParam.errMsg = errMsg;
+                            return true;
                         }
                        
-                        // Convert.ToDateTime turns a DBNull value into DateTime.MinValue rather
-                        // than throwing.
                         DateTime dtTime = Convert.ToDateTime(Trans_Time_obj);
                         drTrade = dsTrade.Tables[0].Rows[0];
                         dtDetail = dsTrade.Tables[1];
@@ -341,9 +342,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         IXMLDOMNode domOrderData = DomSaleOut.selectSingleNode("//rs:data");
                         domOrderData.appendChild(domOrderRow);
 
-                        // blPlatDisc is only changed in the zero-quantity branch of the main
-                        // detail loop, and its value carries over to later rows until another
-                        // zero-quantity row sets it again.
+                        // blPlatDisc is reset for each row of the main detail loop and is set
+                        // only in its zero-quantity branch.
                         bool blPlatDisc = false;
 
                         // The discount voucher head is copied from the finished sales head, so
@@ -658,6 +658,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         {
                             rowNo += 1;
                             drDetail = dtDetail.Rows[k];
+                            blPlatDisc = false;
                             IXMLDOMElement domDetailRow = DomSaleOut_SubGift.createElement("z:row");
 
                             domDetailRow.setAttribute("bsaleprice", "1");
