@@ -403,6 +403,10 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     EBPubClass.DropTable(tes2, null, null);
                     return false;
                 }
+                finally
+                {
+                    con2.Close();
+                }
 
             }
             #endregion
@@ -543,7 +547,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         string returnTradeID = "";
                         if (oParamReturnID.Value != null) returnString = oParamReturnID.Value.ToString();
                         if (oParamReturnTradeID.Value != null) returnTradeID = oParamReturnTradeID.Value.ToString();
-                        if (returnString == "fasle")
+                        if (returnString == "false")
                         {
                             throw new Exception("增加线下促销赠品失败，无法发货。");
                         }
@@ -608,7 +612,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                     }
                                     z_rowpg.setAttribute("cgroupcode", row["cGroupCode"].ToString());
                                     z_rowpg.setAttribute("itaxrate", expiTaxrate.ToString());
-                                    z_rowpg.setAttribute("isum", mPayment.ToString());
+                                    z_rowpg.setAttribute("isum", "0");
                                     z_rowpg.setAttribute("itax", "0");
                                     z_rowpg.setAttribute("imoney", "0");
                                     z_rowpg.setAttribute("inatmoney", "0");
@@ -1122,6 +1126,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                         irowno++;
                         crow = invTable.Rows[i];
+                        isDisGiftData = false;
 
                         z_row = dom2.createElement("z:row");
                         z_row.setAttribute("bsaleprice", "1");
@@ -1732,8 +1737,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 else
                 {
                     strXML = "<aa_requirementclass>"
-                            + "<crclasscode>" + keyCode + "</crclasscode>"
-                            + "<crclassname>" + keyName + "</crclassname>"
+                            + "<crclasscode>" + System.Security.SecurityElement.Escape(keyCode) + "</crclasscode>"
+                            + "<crclassname>" + System.Security.SecurityElement.Escape(keyName) + "</crclassname>"
                             + "<dstopdate></dstopdate>"
                             + "</aa_requirementclass>";
                     istrTableName = "aa_requirementclass";
