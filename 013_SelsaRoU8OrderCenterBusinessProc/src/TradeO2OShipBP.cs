@@ -92,6 +92,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             //定义U8连接
             ADODB.Connection CN = new ADODB.ConnectionClass();
             CN.Open(_objParam.LoginInfo.ConnectionStringForCom, "", "", -1);
+            try
+            {
 
 	        //获取快递公司及快递号
             XmlNode couponid = xmlDoc.SelectSingleNode("ufinterface/o2o_ship/header/cExpressCoID");
@@ -144,6 +146,11 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             }
 
             return "";
+            }
+            finally
+            {
+                CN.Close();
+            }
         }
 
         private DataSet GetTrade(XmlDocument doc)
@@ -482,7 +489,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             // 查询发货单body
             MSXML2.IXMLDOMDocument2 domBody = new MSXML2.DOMDocumentClass();
             ADODB.Recordset rs = new ADODB.RecordsetClass();
-            string sSql = "select idlsid,d.isosid,isnull(d.cchildcode,N'') as cchildcode,icorrowno from dispatchlists d inner join so_sodetails sd on d.isosid = sd.isosid where dlid = " + lngID + " and isnull(d.cparentcode,N'') = N''";
+            string sSql = "select idlsid,d.isosid,isnull(d.cchildcode,N'') as childcode,icorrowno from dispatchlists d inner join so_sodetails sd on d.isosid = sd.isosid where dlid = " + lngID + " and isnull(d.cparentcode,N'') = N''";
             rs.Open(sSql, CN, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockOptimistic, -1);
             rs.Save(domBody, PersistFormatEnum.adPersistXML);
             // 保存序列号信息
@@ -528,7 +535,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         if (eleData.attributes.getNamedItem("childcode") == null || (eleData.attributes.getNamedItem("childcode").nodeValue).ToString() == "")
                             list = domSN.documentElement.selectNodes("//row[@lineid='" + (eleData.attributes.getNamedItem("icorrowno").nodeValue).ToString() + "' and @pid='']");
                         else
-                            list = domSN.documentElement.selectNodes("//row[@lineid='" + (eleData.attributes.getNamedItem("icorrowno").nodeValue).ToString() + "' and @pid<>'']");
+                            list = domSN.documentElement.selectNodes("//row[@lineid='" + (eleData.attributes.getNamedItem("icorrowno").nodeValue).ToString() + "' and @pid!='']");
                         foreach (MSXML2.IXMLDOMElement element in list)
                         {
                             element.setAttribute("saleautoid", eleData.attributes.getNamedItem("idlsid").nodeValue);
