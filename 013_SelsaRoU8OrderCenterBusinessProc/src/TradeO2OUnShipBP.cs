@@ -110,7 +110,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 // Only top-level lines (empty cparentcode) are read. lineid joins the inventory
                 // code and the ten free items with "||", so "A01", "red" and nine blanks give
                 // "A01||red||||||||||||||||||". SaveSN matches serial rows on this exact string.
-                sb.Append(" select idlsid,d.isosid,isnull(d.cchildcode,N'') as cchildcode,icorrowno,");
+                sb.Append(" select idlsid,d.isosid,isnull(d.cchildcode,N'') as childcode,icorrowno,");
                 sb.Append(" isnull(d.cinvcode,'')+'||'+isnull(d.cfree1,'')+'||'+isnull(d.cfree2,'')+'||'+isnull(d.cfree3,'')+'||'+isnull(d.cfree4,'')+'||'+isnull(d.cfree5,'')+'||'+isnull(d.cfree6,'')+'||'+isnull(d.cfree7,'')+'||'+isnull(d.cfree8,'')+'||'+isnull(d.cfree9,'')+'||'+isnull(d.cfree10,'') as lineid");
                 sb.Append(" from dispatchlists d");
                 sb.Append(" inner join so_sodetails sd on d.isosid = sd.isosid");
@@ -402,7 +402,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 						
 						if(row.attributes.getNamedItem("childcode")==null || row.attributes.getNamedItem("childcode").nodeValue.ToString()=="" )
 							strWhere="//row[@lineid='"+row.attributes.getNamedItem("lineid").nodeValue.ToString()+"' and @pid='']";
-						else strWhere="//row[@lineid='"+row.attributes.getNamedItem("lineid").nodeValue.ToString()+"' and @pid<>'']";
+						else strWhere="//row[@lineid='"+row.attributes.getNamedItem("lineid").nodeValue.ToString()+"' and @pid!='']";
 						
 						MSXML2.IXMLDOMNodeList domSNList=domSN.documentElement.selectNodes(strWhere);
 
