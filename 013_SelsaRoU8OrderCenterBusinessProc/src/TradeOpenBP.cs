@@ -298,6 +298,8 @@ N'bNormalOnDispatch',N'bNormalOnTransWay',N'bNormalOnTransOut',N'bTopLowByWh',N'
                             SqlDB.ExecuteNonQuery(sqlConn, strSql);
 
                         }
+                        if (!(IsSuccess & ischeckSuccess))
+                            return false;
                     }
                     else
                     {
