@@ -68,7 +68,11 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 // The period check runs before any temp table is created. A closed month therefore
                 // throws without leaving tables to drop.
                 if (!EBPubClass.CheckAccountMonth(_objLogin.CurDate.ToString(), _objLogin, sqlconn, false))
+                {
+                    sqlconn.Close();
+                    sqlconn.Dispose();
                     throw new Exception("当前会计月销售模块已经结账!");
+                }
                 #endregion
 
                 _objLogin = null;
@@ -109,6 +113,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 {
                     EBPubClass.DropTable(autoIDList_table, null, sqlconn);
                     this.ObjParam.TransToSaFCount = check.Count;
+                    sqlconn.Close();
+                    sqlconn.Dispose();
                     return false;
                 }
                 #endregion
@@ -193,11 +199,15 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             List<string> checkstock = dsrel.Tables[0].AsEnumerable().Select(p => p["parentid"].ToString()).ToList();
                             // Failed orders are taken out of the in-memory list so the empty check
                             // can see when nothing is left to post.
-                            autoIDList = autoIDList.Except(checkstock).ToList();
+                            autoIDList = autoIDList.Except(checkstock).Except(check).ToList();
                             if (autoIDList.Count == 0)
                             {
-                                this.ObjParam.TransToSaFCount = checkstock.Count;
+                                this.ObjParam.TransToSaFCount = checkstock.Count + check.Count;
                                 dsrel.Dispose();
+                                EBPubClass.DropTable(strtemptableCheckStock, null, sqlconn);
+                                EBPubClass.DropTable(autoIDList_table, null, sqlconn);
+                                sqlconn.Close();
+                                sqlconn.Dispose();
                                 return false;
                             }
                         }
