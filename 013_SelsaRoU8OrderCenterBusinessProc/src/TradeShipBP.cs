@@ -158,8 +158,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                      //检查处理是否有组合分组
                         cmdmerge.CommandType = CommandType.Text;
                         cmdmerge.CommandText = "select distinct groupKey from " + MergeTradeTableName;
-                        // These reads share the command's connection, which is closed only on the
-                        // "true" branch.
+                        // These reads share the command's connection, which every branch closes.
                         SqlDataReader drMerge = cmdmerge.ExecuteReader();
                         while (drMerge.Read())
                         {
@@ -171,9 +170,11 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     else if (paraReturn.Value != null && paraReturn.Value.ToString() == "none")
                     {
                         bPage = false;
+                        cmdmerge.Connection.Close();
                     }
                     else
                     {
+                        cmdmerge.Connection.Close();
                         //添加失败原因到日志
                         SqlDB.ExecuteNonQuery("insert into EB_ErrLog (tid, cErrLog, cAction, time) select b.tid,N'批量匹配促销赠品失败导致合并发货不成功',N'确认',getdate() from " + TradeTableName + " a inner join eb_trade b on a.autoid = b.autoid");
                         this.ObjParam.SingleShipCount = 0;
@@ -300,6 +301,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         // When over-stock shipping is not allowed, usp_checkstockqty marks the
                         // rows it accepts through iCheck. Trades with unmarked rows are logged as
                         // short of stock, and their rows are removed.
+                        int iStockFCount = 0;
                         if (!EBPubClass.GetAccInfo("bEBOverStock"))
                         {
                             cmdDispatch.CommandType = CommandType.StoredProcedure;
@@ -315,6 +317,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 cmdDispatch.CommandText = "insert into EB_ErrLog (tid, cErrLog, cAction, time) select distinct tid,N'可用量不足',N'发货',getdate() from #sotodisp where isnull(iCheck,0) = 0  ";
                                 cmdDispatch.ExecuteNonQuery();
                                 this.ObjParam.SingleShipFCount = icount;
+                                iStockFCount = icount;
 
                                 // Only the rows with iCheck unset or 0 are deleted. Rows of the
                                 // same trade that passed the check stay in the staging table.
@@ -482,7 +485,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                         // The success count is whatever is left after the stock failures counted
                         // above.
-                        this.ObjParam.SingleShipCount = this.ObjParam.AutoIDList.Count - this.ObjParam.SingleShipFCount;
+                        this.ObjParam.SingleShipCount = this.ObjParam.AutoIDList.Count - iStockFCount;
                         tran.Commit();
                         _InTrans = false;
                         if (dicErrLog.Count > 0)
@@ -503,6 +506,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         else
                         {
                             tran.Rollback();
+                            _InTrans = false;
                         }
                         this.ObjParam.SingleShipFCount = this.ObjParam.AutoIDList.Count;
                         Dictionary<string, string> dicErrInfos = new Dictionary<string, string>();
@@ -510,6 +514,15 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         WriteErrLog(dicErrInfos);
                         return false;
                         #endregion
+                    }
+                    finally
+                    {
+                        if (_InTrans && tran != null)
+                        {
+                            tran.Rollback();
+                            _InTrans = false;
+                        }
+                        conn.Close();
                     }
                 }
                 else //正常单张流程或者批量发货但无合并发货要求
@@ -686,7 +699,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 // Any return value other than the exact text compared here,
                                 // including "true" without a trade ID, carries on without adding
                                 // gifts.
-                                if (strReturn == "fasle")
+                                if (strReturn == "false")
                                 {
                                     throw new Exception("增加线下促销赠品失败，无法发货。");
                                 }
@@ -772,11 +785,9 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                             }
                                             rowDomPro.setAttribute("cgroupcode", drPro["cGroupCode"].ToString());
                                             rowDomPro.setAttribute("itaxrate", itaxrate.ToString());
-                                            // Gift rows carry zero price, tax and money, kl is
-                                            // fixed at 100 and bgift is 1. isum is written from
-                                            // timoney, which is still 0 here unless an earlier
-                                            // trade's order-line pricing changed it.
-                                            rowDomPro.setAttribute("isum", timoney.ToString());
+                                            // Gift rows carry zero price, tax, money and sum, kl
+                                            // is fixed at 100 and bgift is 1.
+                                            rowDomPro.setAttribute("isum", "0");
                                             rowDomPro.setAttribute("itax", "0");
                                             rowDomPro.setAttribute("imoney", "0");
                                             rowDomPro.setAttribute("inatmoney", "0");
@@ -878,10 +889,11 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             #region 获取交易头和表体数据供销售订单生成销售发货单
                             DataSet dsSon = SqlDB.ExecuteDataSet(this.ObjParam.LoginInfo.ConnectionStringForNet, SqlSon);//查询订单数据
                             // With no normal lines, the trade is skipped. Its opened transaction
-                            // is neither committed nor rolled back here, and it is counted neither
+                            // is rolled back here, and it is counted neither
                             // as shipped nor as failed.
                             if (dsSon == null || dsSon.Tables[0].Rows.Count == 0)
                             {
+                                cn.RollbackTrans();
                                 continue;//空数据集
                             }
                             dtDispHvParam = dsSon.Tables[0];
@@ -1345,6 +1357,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                     continue;
                                 }
                                 isChild = true;
+                                isTbRow = false;
                                 IXMLDOMElement rowparentDom = domdetail.createElement("z:row");
                                 rowparentDom.setAttribute("bsaleprice", "1");
                                 rowparentDom.setAttribute("cinvcode", rowParent["cInvCode"].ToString());
@@ -1532,9 +1545,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 // A refund-supplement row (isTbRow) is always written as a plain
                                 // row, even when its order line has bundle children. This keeps a
                                 // zero-quantity row from expanding into child rows. isTbRow is
-                                // only reset on the zero-quantity branch, so a value set by an
-                                // earlier row of the same trade carries into later rows that take
-                                // the original-price branch or have a non-zero quantity.
+                                // reset at the start of each row.
                                 if (isTbRow || !dicSubrows.ContainsKey(rowParent["iOrderID"].ToString()))
                                 {
                                     rowparentDom.setAttribute("bptomodel", "否");
@@ -1802,6 +1813,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             // loop continues with the next trade. Each tid keeps only its first
                             // error message in dicErrLog.
                             cn.RollbackTrans();
+                            dicAutoIDDlid.Remove((long)dr["autoID"]);
                             this.ObjParam.SingleShipFCount += 1;
                             if (!dicErrLog.ContainsKey(dr["tid"].ToString()))
                                 dicErrLog.Add(dr["tid"].ToString(), ex.Message);
@@ -2090,9 +2102,9 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 }
 
 
-                // The code and name are placed into the XML without escaping. An empty dstopdate
-                // leaves the class open-ended.
-                xmlData = "<aa_requirementclass><crclasscode>" + keyCode + "</crclasscode><crclassname>" + keyName + "</crclassname><dstopdate></dstopdate></aa_requirementclass>";
+                // The code and name are escaped for the XML. An empty dstopdate leaves the class
+                // open-ended.
+                xmlData = "<aa_requirementclass><crclasscode>" + System.Security.SecurityElement.Escape(keyCode) + "</crclasscode><crclassname>" + System.Security.SecurityElement.Escape(keyName) + "</crclassname><dstopdate></dstopdate></aa_requirementclass>";
                 sTag = "aa_requirementclass";
                 U8SrvTrans.IClsCommon c = pComn;
                 string _xmlData = xmlData;
