@@ -40,6 +40,11 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
         }
 
         /// <summary>
+        /// 过滤后的发货ID
+        /// </summary>
+        private List<string> _shipIdList;
+
+        /// <summary>
         /// 业务处理
         /// </summary>
         /// <returns>处理结果</returns>
@@ -179,6 +184,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     CallPluginAfter(autoIDFinddata,sqlconn);
                 }
 
+                _shipIdList = autoIdList;
                 UpdateExpressDetail(sqlconn);
                 return true;
             }
@@ -246,10 +252,9 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
         private void UpdateExpressDetail(SqlConnection sqlconn)
         {
-            // This uses ObjParam.AutoIDList, the full list passed in, not the filtered autoIdList
-            // from Do, so the store orders skipped there are also covered by the express detail
-            // rebuild and the bCreatePost flag below.
-            string queryIdTableName = EBPubClass.CreateTempBulkTablebyIdList(this.ObjParam.AutoIDList, "EBUpdExDetail", sqlconn);
+            // This uses the filtered autoIdList from Do, so the store orders skipped there are not
+            // covered by the express detail rebuild and the bCreatePost flag below.
+            string queryIdTableName = EBPubClass.CreateTempBulkTablebyIdList(_shipIdList, "EBUpdExDetail", sqlconn);
             StringBuilder updExDetailSQL = new StringBuilder();
 
             //清理旧数据
