@@ -90,6 +90,12 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 tradeHasUDH = dsUDH.Tables[0].AsEnumerable().Select(p => p["autoid"].ToString()).ToList();
                 // Ids not found by the query above stay in the ordinary path.
                 tradeAutoIDNoUDH = tradeAutoIDList.Except(tradeHasUDH).ToList();
+                sql = "select e.autoid from eb_trade e inner join " + tmptblname + " tmp on tmp.autoid=e.autoid where isnull(isblend,0)=1;";
+                DataSet dsBlendNoUDH = SqlDB.ExecuteDataSet(udhConnection, sql);
+                List<string> tradeBlendNoUDH = dsBlendNoUDH.Tables[0].AsEnumerable().Select(p => p["autoid"].ToString()).Intersect(tradeAutoIDNoUDH).ToList();
+                dsBlendNoUDH.Dispose();
+                tradeAutoIDNoUDH = tradeAutoIDNoUDH.Except(tradeBlendNoUDH).ToList();
+                tradeBlend.AddRange(tradeBlendNoUDH);
 
                 dsUDH.Dispose();
 
@@ -104,24 +110,23 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     DataSet adsHasUDH = SqlDB.ExecuteDataSet(udhConnection, sql);
                     if (adsHasUDH != null && adsHasUDH.Tables[0].Rows.Count > 0)
                     {
-                        tradeBlend = adsHasUDH.Tables[0].AsEnumerable().Select(p => p["autoid"].ToString()).ToList();
+                        tradeBlend.AddRange(adsHasUDH.Tables[0].AsEnumerable().Select(p => p["autoid"].ToString()));
                         tradeHasUDH = tradeHasUDH.Except(tradeBlend).ToList();
                     }
                     EBPubClass.DropTable(udhtmptblname, null, udhConnection);
 
                     //增加易商城订单
                     udhtmptblname = EBPubClass.CreateTempBulkTablebyIdList(tradeHasUDH, "unaudit_udhIDList", udhConnection);
-                    // This reads the full input table, not the UDH one built just above, so any
-                    // input trade with o2o_status 1 is dropped from the UDH set and becomes the
-                    // blocked set.
-                    sql = "select e.autoid from eb_trade e inner join " + tmptblname + " tmp on tmp.autoid=e.autoid where isnull(e.o2o_status,0) = 1;";
+                    // This reads the UDH table built just above, so any UDH trade with
+                    // o2o_status 1 is dropped from the UDH set and joins the blocked set.
+                    sql = "select e.autoid from eb_trade e inner join " + udhtmptblname + " tmp on tmp.autoid=e.autoid where isnull(e.o2o_status,0) = 1;";
 
                     DataSet adsHasUDH1 = SqlDB.ExecuteDataSet(udhConnection, sql);
                     if (adsHasUDH1 != null && adsHasUDH1.Tables[0].Rows.Count > 0)
                     {
-                        // tradeBlend is reassigned here, not appended to, so only this last
-                        // query's ids reach the error log.
-                        tradeBlend = adsHasUDH1.Tables[0].AsEnumerable().Select(p => p["autoid"].ToString()).ToList();
+                        // tradeBlend is appended to here, so the ids of every query reach the
+                        // error log.
+                        tradeBlend.AddRange(adsHasUDH1.Tables[0].AsEnumerable().Select(p => p["autoid"].ToString()));
                         tradeHasUDH = tradeHasUDH.Except(tradeBlend).ToList();
                     }
                     EBPubClass.DropTable(udhtmptblname, null, udhConnection);
@@ -159,8 +164,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                 NoUDHTmpName = EBPubClass.CreateTempBulkTablebyIdList(tradeAutoIDNoUDH, "unaudit_noudhtmpids", udhConnection);
                 // Trades sharing a ship lot with the chosen ones are pulled in when they are not
-                // posted, are audited, and are neither closed nor held. A lot cannot be partly
-                // unapproved.
+                // posted, are audited, and are neither closed nor held. A lot is not partly
+                // unapproved, except for blocked trades and trades of the other path.
                 string chksql = "select distinct autoid from eb_trade where isnull(bTradePosted,0)=0 and isnull(cshiplot,'')<>'' and cshiplot in (select cshiplot from eb_trade t inner join "
                     + NoUDHTmpName + " tmp on tmp.autoid=t.autoid) and (isnull(cBizAuditer,'')<>'' or isnull(cFinAuditer,'')<>'') and isnull(isclosed,0)=0 and isnull(ishold,0)=0;";
                 DataSet dsChkNoUDH = SqlDB.ExecuteDataSet(udhConnection, chksql);
@@ -172,7 +177,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 EBPubClass.DropTable(NoUDHTmpName, null, udhConnection);
 
                 // Distinct removes input ids that the lot query also returned.
-                tradeAutoIDNoUDH2 = tradeAutoIDNoUDH2.Distinct().ToList();
+                tradeAutoIDNoUDH2 = tradeAutoIDNoUDH2.Distinct().Except(tradeBlend).Except(tradeHasUDH).ToList();
 
                 tradeAutoIDNoUDH = tradeAutoIDNoUDH2;
                 NoUDHTmpName = EBPubClass.CreateTempBulkTablebyIdList(tradeAutoIDNoUDH2, "unaudit_noudhtmptbl", udhConnection);
@@ -192,19 +197,19 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                 EBPubClass.DropTable(UDHTmpName, null, udhConnection);
 
-                tradeAutoIDUDH2 = tradeAutoIDUDH2.Distinct().ToList();
+                tradeAutoIDUDH2 = tradeAutoIDUDH2.Distinct().Except(tradeBlend).Except(tradeAutoIDNoUDH).ToList();
 
                 tradeHasUDH = tradeAutoIDUDH2;
                 UDHTmpName = EBPubClass.CreateTempBulkTablebyIdList(tradeAutoIDUDH2, "unaudit_udhtmptbl", udhConnection);
             }
 
             // The rest of the work runs in one ambient transaction and only commits when OtherDo
-            // is true. If stock commit fails, nothing is written, yet the method still returns
-            // true.
+            // is true. If stock commit fails, nothing is written and the method returns false.
             using (TransactionScope sc = new TransactionScope())
             {
                 try
                 {
+                    udhConnection.EnlistTransaction(System.Transactions.Transaction.Current);
                     if (tradeAutoIDNoUDH.Count > 0)
                     {
                         Dictionary<string, bool> optionDict = new Dictionary<string, bool>();
@@ -265,7 +270,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             + " inner join " + NoUDHTmpName + " tmp on tmp.autoid=t.autoid;";
                         SqlDB.ExecuteNonQuery(udhConnection, sql);
 
-                        if (EBPubClass.GetAccInfo("bMergeJoinPromo"))
+                        if (EBPubClass.GetAccInfo("bMergeJoinPromo", udhConnection))
                         {
                             sql = "exec EB_PROC_DelTradePromotion_NewEB  '" + NoUDHTmpName + "', '1' ";
                             SqlDB.ExecuteNonQuery(udhConnection, sql);
@@ -331,6 +336,10 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     {
                         sc.Complete();
                     }
+                    else
+                    {
+                        this.ObjParam.EffectiveCount = 0;
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -348,7 +357,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 }
 
             }
-            return true;
+            return OtherDo;
         }
     }
 }
