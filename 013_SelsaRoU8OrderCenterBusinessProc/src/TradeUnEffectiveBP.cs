@@ -167,11 +167,13 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                     // The order reset runs on the same connection before commit, so the sales
                     // order deletion and the order reset succeed or roll back together.
-                    WriteBack(this.ObjParam.ShopID, dicErrLog[sotableid], cnn);
+                    string[] soAutoIDs = dicErrLog[sotableid].Split(',');
+                    foreach (string soAutoID in soAutoIDs)
+                        WriteBack(this.ObjParam.ShopID, soAutoID, cnn);
 
                     cnn.CommitTrans();
 
-                    count = count + 1;
+                    count = count + soAutoIDs.Length;
 
                 }
                 catch (Exception err)
@@ -181,7 +183,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     cnn.RollbackTrans();
                     if (!dicErrSaveLog.ContainsKey(dicSOIDs[sotableid]))
                         dicErrSaveLog.Add(dicSOIDs[sotableid], err.Message);
-                    ObjParam.EffectiveFCount++;
+                    ObjParam.EffectiveFCount += dicErrLog[sotableid].Split(',').Length;
                 }
                 finally
                 {
@@ -408,8 +410,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
             foreach (DataRow dr in dsSOID.Tables[0].Rows)
             {
-                // Several orders sharing one sales order id keep only the first order's tid and
-                // autoid, so only that order is reset through WriteBack.
+                // Several orders sharing one sales order id keep only the first order's tid; their
+                // autoids are collected comma-joined so each order is reset through WriteBack.
                 if (!dicSOIDs.ContainsKey(dr[0].ToString()))
                 {
                     dicSOIDs.Add(dr[0].ToString(), dr[1].ToString());
@@ -417,6 +419,10 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 if (!dicSoAutoIDs.ContainsKey(dr[0].ToString()))
                 {
                     dicSoAutoIDs.Add(dr[0].ToString(), dr[2].ToString());
+                }
+                else
+                {
+                    dicSoAutoIDs[dr[0].ToString()] += "," + dr[2].ToString();
                 }
             }
             return dicSOIDs;
