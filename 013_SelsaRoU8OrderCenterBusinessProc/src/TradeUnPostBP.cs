@@ -77,7 +77,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 using (SqlCommand shopCmd = new SqlCommand(strShop, sqlconn))
                 {
                     shopCmd.Parameters.AddWithValue("@shopId", this.ObjParam.ShopID);
-                    cShop = shopCmd.ExecuteScalar().ToString();
+                    cShop = Convert.ToString(shopCmd.ExecuteScalar());
                 }
             }
             else
@@ -126,6 +126,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                 EBPubClass.DropTable(tempIdTbl1, null, sqlconn);
                 ObjParam.TransToSaFCount = autoIdLst.Count;
+                sqlconn.Close();
+                sqlconn.Dispose();
                 return false;
             }
             string tid = "";
@@ -157,6 +159,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 {
                     sqlTran.Rollback();
                     sqlTran.Dispose();
+                    EBPubClass.DropTable(tempIdTbl1, null, sqlconn);
                     sqlconn.Close();
                     sqlconn.Dispose();
                     sqlComm.Dispose();
@@ -255,7 +258,10 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 sqlComm.Dispose();
                 // The id table is dropped on every path after the transaction began, including
                 // success and failure.
-                EBPubClass.DropTable(tempIdTbl1, null, sqlconn);
+                if (sqlconn.State == ConnectionState.Open)
+                {
+                    EBPubClass.DropTable(tempIdTbl1, null, sqlconn);
+                }
                 sqlconn.Close();
                 sqlconn.Dispose();
             }
