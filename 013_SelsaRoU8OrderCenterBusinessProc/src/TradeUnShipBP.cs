@@ -342,7 +342,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             else if (idlist.Count != orgidlist.Count)
             {
                 // orgidlist is narrowed to the IDs removed by the upload check. The confirmation
-                // check below uses it as its baseline.
+                // check below uses a copy of the remaining IDs as its baseline.
                 var list = orgidlist.Except(idlist);
                 orgidlist = list.ToList();
                 this.ObjParam.UnShipFCount += orgidlist.Count;
@@ -352,18 +352,18 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             #region 检查是否已确认发货单
             if (idlist.Count > 0)
             {
+                List<string> cfmBaseList = new List<string>(idlist);
                 List<string> confirmList = EBPubClass.CheckShipConfirmList(ref idlist, this.ObjParam.ShopID);
                 if (idlist.Count == 0)
                 {
-                    this.ObjParam.UnShipFCount += orgidlist.Count;
-                    WriteErrLogCfm(orgidlist, confirmList);
+                    this.ObjParam.UnShipFCount += cfmBaseList.Count;
+                    WriteErrLogCfm(cfmBaseList, confirmList);
                 }
-                else if (idlist.Count != orgidlist.Count)
+                else if (idlist.Count != cfmBaseList.Count)
                 {
-                    // The rejected set here is computed against orgidlist, which after the upload
-                    // check may hold only the IDs rejected earlier. So this count may not equal
-                    // the IDs removed in this step.
-                    var list = orgidlist.Except(idlist);
+                    // The rejected set here is computed against the IDs that passed the upload
+                    // check, so this count equals the IDs removed in this step.
+                    var list = cfmBaseList.Except(idlist);
                     this.ObjParam.UnShipFCount += list.Count();
                     WriteErrLogCfm(list.ToList(), confirmList);
                 }
