@@ -118,7 +118,10 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     //  U订货走单独的上传流程
                     if (ping.ToString().ToLower() == "udh")
                     {
-                        return DoUdhDeliver(listAutoID, sqlconn);
+                        bool udhResult = DoUdhDeliver(listAutoID, sqlconn);
+                        sqlconn.Close();
+                        sqlconn.Dispose();
+                        return udhResult;
                     }
                     #endregion
 
@@ -260,10 +263,14 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 TimeSpan ts = dfEnd.Subtract(dfStart);
                 strLog = "**EB_Log[TradeUploadBP-订单上传]：订单上传结束[" + DateTime.Now.ToString() + "]，用时[" + ts.TotalSeconds + "]秒，上传成功订单数量：[" + this.ObjParam.UploadCount  + "]*****************";
                 LogHelper.Logger(strLog);
-                // Any caught error is thrown again here. When that happens the Close and Dispose
-                // calls below are not reached.
+                // Any caught error is thrown again here, after the connection is closed and
+                // disposed.
                 if (strError != "")
+                {
+                    sqlconn.Close();
+                    sqlconn.Dispose();
                     throw new Exception(strError);
+                }
 
                 sqlconn.Close();
                 sqlconn.Dispose();
