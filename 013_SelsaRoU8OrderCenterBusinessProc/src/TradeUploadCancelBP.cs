@@ -106,6 +106,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             finally
             {
                 SqlDB.CloseConn();
+                cn.Close();
             }
             this.ObjParam.errMsg = infoMessage;
             //当前时间
