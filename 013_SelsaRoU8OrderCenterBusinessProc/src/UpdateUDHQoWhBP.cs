@@ -178,7 +178,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 // success.
                                 if (node_data != null && node_data.ChildNodes != null && node_data.ChildNodes.Count > 0)
                                 {
-                                    rStr += s_key + "上传U订货存量部分失败 \r\n";
+                                    rStr = s_key + "上传U订货存量部分失败 \r\n";
                                     foreach (XmlNode node_item in node_data.ChildNodes)
                                     {
                                         rStr += "    " + node_item.InnerText + "\r\n";
@@ -186,7 +186,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 }
                                 else
                                 {
-                                    rStr += s_key + "上传U订货存量成功 \r\n";
+                                    rStr = s_key + "上传U订货存量成功 \r\n";
                                 }
                             }
                             infoMessage += rStr + "\r\n";
