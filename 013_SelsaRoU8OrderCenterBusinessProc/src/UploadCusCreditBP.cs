@@ -144,7 +144,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     credit = credit.Substring(0, credit.Length - 2);
                 s_Sql = "select c.cCusCode as cErpCode,isnull(c.iCusCreLine,0) as iCusCreLine," + credit + " as iCreditworthiness from SA_CreditSum s right join customer c on s.cCusCode = c.cCusCode and s.iType = 1 where (isnull(c.iCusCreLine,0) > 0  or (" + credit + ") != 0)";
                 if (lstErpCode.Count > 0)
-                    s_Sql += " and s.cCusCode in ('" + string.Join("','", lstErpCode.Select(c => c.Replace("'", "''")).ToArray()) + "')";
+                    s_Sql += " and c.cCusCode in ('" + string.Join("','", lstErpCode.Select(c => c.Replace("'", "''")).ToArray()) + "')";
                 logContent = "*****查询客户信用额度：" + s_Sql + "***********************";
                 LogHelper.Logger(logContent);
                 ds = SqlDB.ExecuteDataSet(s_Sql);
@@ -160,6 +160,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 xmlbox.DocumentElement.SelectSingleNode("method_type").InnerText = "post";
                 StringBuilder jsonSB = new StringBuilder();
                 int iCount = 0;
+                string failMessage = "";
                 if (ds.Tables[0].Rows.Count >= 1)
                 {
                     for (int j = 0; j < ds.Tables[0].Rows.Count; j++)
@@ -197,11 +198,14 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 XmlNode node_message = xmlReturn.DocumentElement.SelectSingleNode("message");
                                 if (node_message != null)
                                     infoMessage = node_message.InnerText;
+                                failMessage += infoMessage + "；";
                             }
                             else
                                 infoMessage = "上传U订货客户信用额度成功";
                         }
                     }
+                    if (failMessage.Length > 0)
+                        infoMessage = failMessage;
                 }
             }
             return infoMessage;
