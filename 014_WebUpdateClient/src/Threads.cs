@@ -253,6 +253,10 @@ namespace WebUpdateClient
         {
             try
             {
+                if (string.IsNullOrEmpty(basePath) || basePath.Trim().Length == 0)
+                {
+                    return false;
+                }
                 string root = Path.GetFullPath(basePath + "\\");
                 string target = Path.GetFullPath(fullpath);
                 return target.StartsWith(root, StringComparison.OrdinalIgnoreCase);
@@ -278,7 +282,7 @@ namespace WebUpdateClient
                     if (Detect3264() == "32")
                     {
                         theKey = Registry.LocalMachine;
-                        theKey = theKey.OpenSubKey(@"SOFTWARE\DSDDServer\CurrentInstPath", true);
+                        theKey = theKey.OpenSubKey(@"SOFTWARE\DSDDServer\CurrentInstPath", false);
                         if (theKey != null)
                         {
                             InstallLocation = theKey.GetValue("").ToString();
@@ -293,7 +297,7 @@ namespace WebUpdateClient
                     if (Detect3264() == "64")
                     {
                         theKey = Registry.LocalMachine;
-                        theKey = theKey.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDDServer\CurrentInstPath", true);
+                        theKey = theKey.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDDServer\CurrentInstPath", false);
                         if (theKey != null)
                         {
                             InstallLocation = theKey.GetValue("").ToString();
@@ -314,7 +318,7 @@ namespace WebUpdateClient
                     if (Detect3264() == "32")
                     {
                         theKey = Registry.LocalMachine;
-                        theKey = theKey.OpenSubKey(@"SOFTWARE\DSDD\CurrentInstPath", true);
+                        theKey = theKey.OpenSubKey(@"SOFTWARE\DSDD\CurrentInstPath", false);
                         if (theKey != null)
                         {
                             InstallLocation = theKey.GetValue("").ToString();
@@ -330,7 +334,7 @@ namespace WebUpdateClient
                     if (Detect3264() == "64")
                     {
                         theKey = Registry.LocalMachine;
-                        theKey = theKey.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDD\CurrentInstPath", true);
+                        theKey = theKey.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDD\CurrentInstPath", false);
                         if (theKey != null)
                         {
                             InstallLocation = theKey.GetValue("").ToString();
