@@ -18,7 +18,7 @@ namespace WebUpdateClient
             set
             {
                 timeout = value;
-                service.Timeout = -1;
+                service.Timeout = value;
             }
         }
         private int timeout = -1;
@@ -177,7 +177,7 @@ namespace WebUpdateClient
             {
                 case 1:
                     LogManager.WriteLogFile("SetProxy 不使用代理 _Method==1 ");
-                    service.Proxy = System.Net.WebRequest.DefaultWebProxy;
+                    service.Proxy = new WebProxy();
                     break;
                 case 2:
                     LogManager.WriteLogFile("SetProxy 使用用户设置的代理 _Method==2 ");
