@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using System.Xml;
 using DevExpress.XtraEditors;
 using SelsaRo.U8.OrderCenter.EBFilter;
 using Xunit;
@@ -110,6 +111,39 @@ namespace OrderCenter.Tests.EBFilterTests
         }
 
         [Fact]
+        public void ACellWithoutAnItemInTheSolutionTakesNoValueOfAnotherCell()
+        {
+            string name = "t" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string file = Path.Combine(Application.StartupPath, "Solutions", "RefundDoc__" + name + ".xml");
+            try
+            {
+                var f = Filter("RefundDoc");
+                ((TextEdit)f.DicCells["refund_id"].Ctrl1).EditValue = "R1";
+                OnDialog<FrmSaveSolution>(d =>
+                {
+                    d.Controls.OfType<TextEdit>().Single().Text = name;
+                    d.Controls.OfType<SimpleButton>().First().PerformClick();
+                });
+                Click(f, "btnSaveSolution_Click");
+                // a solution saved before the tid cell was configured
+                var doc = new XmlDocument();
+                doc.Load(file);
+                XmlNode tid = doc.SelectSingleNode("//item[@name=\"tid\"]");
+                tid.ParentNode.RemoveChild(tid);
+                doc.Save(file);
+
+                var g = Filter("RefundDoc");
+                Click(g.Controls.Find(name, true).OfType<LblSolution>().Single(), "linkLabel1_LinkClicked");
+                Assert.Equal("R1", g.GetConditions().Single(c => ((CellInfo)c["cellInfo"]).FieldName == "refund_id")["value1"]);
+                Assert.DoesNotContain(g.GetConditions(), c => ((CellInfo)c["cellInfo"]).FieldName == "tid");
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void BatchSearchHandsOnTheOrderNumbersUntilTheNextNormalSearch()
         {
             var f = Filter();
@@ -145,6 +179,7 @@ namespace OrderCenter.Tests.EBFilterTests
         [InlineData(CellRefType.Text, "f", "0", "", CmpEnum.NotEqual, "O'N", null, " AND f <>  'O''N'")]
         [InlineData(CellRefType.Number, "f", "1", "", CmpEnum.Equal, "", "2.50", " AND f <= 2.50")]
         [InlineData(CellRefType.Text, "x in ([###])", "0", "string", CmpEnum.Equal, "A,B", null, " AND x in ('A','B')")]
+        [InlineData(CellRefType.Time, "f", "0", "", CmpEnum.Equal, "08:30:00", null, " AND f =  '08:30:00'")]
         public void WhereClauseFollowsTheCellsTypeRangeAndTemplate(CellRefType type, string field, string range, string fieldType, CmpEnum op, string v1, string v2, string expected)
         {
             var c = Cell(type, field, range, fieldType);
@@ -153,6 +188,20 @@ namespace OrderCenter.Tests.EBFilterTests
             var sb = new StringBuilder();
             PubFuncFlt.GetCellWhere(sb, c, op);
             Assert.Equal(expected, sb.ToString());
+        }
+
+        [Fact]
+        public void MultiSelectDefaultChecksOnlyTheListedValues()
+        {
+            var c = new HeadCell();
+            c.cellInfo.EdtName = "f";
+            c.cellInfo.FieldName = "f";
+            c.cellInfo.RefType = CellRefType.CheckCombo;
+            c.cellInfo.RangeInput = "0";
+            c.cellInfo.EnumExpression = "1{#}10{##}一{#}十";
+            c.cellInfo.DefaultValue = "10";
+            c.GenerateCellControl();
+            Assert.Equal("10", PubFuncFlt.GetCellCtrlValue(c));
         }
 
         [Fact]

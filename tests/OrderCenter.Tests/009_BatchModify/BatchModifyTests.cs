@@ -73,6 +73,25 @@ namespace OrderCenter.Tests.BatchModifyTests
         }
 
         [Fact]
+        public void AHeadCellFilledAfterAnEmptyOneIsStillCollected()
+        {
+            EBFilterTests.EBFilterTests.PortalConfigFiles();
+            Templates("tradeOrderCustomItem1");
+            using (var s = new LocalServer())
+            {
+                s.Replies["/bill/query/region"] = "{\"code\":\"200\",\"data\":[{\"code\":\"11\",\"id\":11,\"name\":\"北京\",\"level\":1}]}";
+                Helper.URL = s.Url;
+                using (var f = new frmBatchModify())
+                {
+                    f.Show();
+                    Set(f, "batchModifyCell1", "seller_memo", "");
+                    Set(f, "batchModifyCell2", "tradeOrderCustomItem1", "C1");
+                    Assert.Equal(new Dictionary<string, string> { { "tradeOrderCustomItem1", "C1" } }, f.GetHeaDictionary());
+                }
+            }
+        }
+
+        [Fact]
         public void WithoutTheOrderCardColumnTemplatesTheDialogRefusesToOpen()
         {
             EBFilterTests.EBFilterTests.PortalConfigFiles();

@@ -83,6 +83,27 @@ namespace OrderCenter.Tests.Portal
         }
 
         [Fact]
+        public void WaybillScannedButNotWeighedIsNotPostedWithTheNextOne()
+        {
+            using (var s = new LocalServer())
+            using (var f = new FrmWeight())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"[{\\\"actionName\\\":\\\"称重\\\",\\\"isShowMsg\\\":true,\\\"successCount\\\":\\\"1\\\",\\\"failCount\\\":\\\"0\\\"}]\"}";
+                s.Replies["/bill/list"] = List("5", "");
+                Call(f, "SearchbyExpressNo", "YT5");
+                s.Replies["/bill/list"] = List("6", "");
+                Ctl(f, "txtSearch").Text = "YT6";
+                Call(f, "SearchbyExpressNo", "YT6");
+                Ctl(f, "txtWeight").Text = "2.5";
+                Call(f, "txtWeight_KeyDown", null, new KeyEventArgs(Keys.Enter));
+                string posted = s.Requests["/billoperation/doaction"];
+                Assert.Contains("\"parentid\":\"6\"", posted);
+                Assert.DoesNotContain("\"parentid\":\"5\"", posted);
+            }
+        }
+
+        [Fact]
         public void UnknownWaybillIsReportedAndNothingPosted()
         {
             using (var s = new LocalServer())
@@ -180,6 +201,32 @@ namespace OrderCenter.Tests.Portal
                     Scan(f, "textBox2", "692");
                     Assert.Contains("\"action\":\"ordertradeexam\"", s.Requests["/billoperation/doaction"]);
                     Assert.Equal("验货成功！", Ctl(f, "labelControl1").Text);
+                }
+            }
+        }
+
+        [Fact]
+        public void RefundedLinesAreLeftOutOfTheInspection()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[{\"cGroupCode\":\"c\",\"containers\":[{\"cGroupCode\":\"ec_tradeorder_head\",\"controls\":[" + Ctl1
+                    + "]}]},{\"cGroupCode\":\"ec_tradeorder_body_page_base_data\",\"controls\":[" + Ctl1 + "]}]}}}}";
+                s.Replies["/billoperation/getExamOrder"] = "[\"11\"]";
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{\"id\":\"11\",\"pubts\":\"p\",\"cShipMode\":\"企业发货\",\"sys_Status\":\"bizapprove\",\"isHold\":\"0\",\"isClosed\":\"0\",\"dinspectstatus\":\"0\",\"tradeorderDetail\":["
+                    + "{\"id\":\"21\",\"parentid\":\"11\",\"product_skucode\":\"SKU1\",\"num\":\"1\",\"cRefundState\":\"1\",\"batch\":\"false\",\"realProductAttribute\":\"1\"},"
+                    + "{\"id\":\"22\",\"parentid\":\"11\",\"product_skucode\":\"SKU2\",\"num\":\"1\",\"cRefundState\":\"1\",\"batch\":\"false\",\"realProductAttribute\":\"1\"},"
+                    + "{\"id\":\"23\",\"parentid\":\"11\",\"product_skucode\":\"SKU3\",\"num\":\"1\",\"cRefundState\":\"0\",\"batch\":\"false\",\"realProductAttribute\":\"1\"}]}}";
+                s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"验货成功\"}";
+                s.Replies["/uiBind//queryTradeOrderDetail"] = s.Replies["/uiBind//queryShipDetail"] = "{\"code\":200,\"message\":\"\",\"data\":\"[]\"}";
+                using (var f = new FrmInspection())
+                {
+                    f.Show();
+                    Scan(f, "textBox1", "T11");
+                    Assert.Equal("1", Ctl(f, "labelControl7").Text);
+                    Scan(f, "textBox2", "SKU3");
+                    Assert.Contains("\"action\":\"ordertradeexam\"", s.Requests["/billoperation/doaction"]);
                 }
             }
         }

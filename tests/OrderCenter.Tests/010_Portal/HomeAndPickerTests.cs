@@ -103,6 +103,33 @@ namespace OrderCenter.Tests.Portal
             }
         }
 
+        [Fact]
+        public void RefusedOrganisationSwitchKeepsTheFormerOneChosen()
+        {
+            string contionRef = SelsaRo.U8.OrderCenter.HttpHelper.PubParams.ContionRef, curOrg = PubFuncYH.curOrg;
+            using (var s = new LocalServer())
+            try
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/user/changeOrgOrShop"] = "{\"code\":500,\"message\":\"无权切换\"}";
+                var org = new SelsaRo.U8.OrderCenter.UserOrgCtrl { LoginOrgId = "1" };
+                org.SetDataSource("[{\"org\":\"1\",\"org_name\":\"杭州总部\"},{\"org\":\"2\",\"org_name\":\"宁波分公司\"}]");
+                var box = (DevExpress.XtraEditors.LookUpEdit)typeof(SelsaRo.U8.OrderCenter.UserOrgCtrl).GetField("lookUpEdit1", Any).GetValue(org);
+                var seen = new List<string>();
+                using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                    box.EditValue = "2";
+                Assert.Equal(new[] { "切换失败！" }, seen);
+                Assert.Equal("1", box.EditValue);
+                Assert.Equal("1", org.OrgId);
+                Assert.Equal("杭州总部", org.OrgName);
+            }
+            finally
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.PubParams.ContionRef = contionRef;
+                PubFuncYH.curOrg = curOrg;
+            }
+        }
+
         static string Regions(params string[] codeAndName)
         {
             return new JObject(new JProperty("code", 200), new JProperty("data", new JArray(codeAndName.Select(x => new JObject(

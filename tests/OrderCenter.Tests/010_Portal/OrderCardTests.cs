@@ -195,6 +195,58 @@ namespace OrderCenter.Tests.Portal
         }
 
         [Fact]
+        public void FreightOfSeveralGoodsLinesIsAllTakenOffTheHead()
+        {
+            var head = new DataTable();
+            foreach (string c in new[] { "tid", "cShopID", "created", "receiver_name", "receiver_mobile", "isInvoice", "cShipMode", "department", "customer_name", "payment", "post_fee" }) head.Columns.Add(c);
+            head.Rows.Add("T112", "1002", "2024-05-23 08:05:51", "赵一鸣", "18657198820", "0", "企业发货", "电商部", "线上零售客户", "220", "20");
+            var body = new DataTable();
+            foreach (string c in new[] { "product_code", "num", "payment", "total_fee", "post_fee", "discount_fee", "isGift", "goodtype" }) body.Columns.Add(c);
+            body.Rows.Add("KT-202", "1", "110", "100", "10", "0", "0", "0");
+            body.Rows.Add("KT-201", "1", "110", "100", "10", "0", "0", "0");
+            var v = new FrmVoucher();
+            foreach (string t in new[] { "dtHeadTemplate", "dtBodyTemplate" })
+                typeof(FrmVoucher).GetField(t, Any).SetValue(v, new DataTable { Columns = { "fieldname", "cardformula1", "isnull" } });
+            var ctrl = (EBControl)typeof(FrmVoucher).GetField("EBCtrl", Any).GetValue(v);
+            ctrl.SetVoucherDataInfo(head, body, null, null);
+            var seen = new List<string>();
+            using (Dialogs(seen))
+                Assert.False((bool)typeof(FrmVoucher).GetMethod("SaveCheck", Any).Invoke(v, null));
+            Assert.Contains(seen, m => m.Contains("普通商品行不能录入运费信息"));
+            Assert.Equal("0.00", ctrl.GetHeadValue("post_fee"));
+            Assert.Equal("200.00", ctrl.GetHeadValue("payment"));
+        }
+
+        [Fact]
+        public void ClosingWithASaveThatFailsKeepsTheCardOpen()
+        {
+            var head = new DataTable { Columns = { "tid", "created", "department" } };
+            head.Rows.Add("T113", "2024-05-23 08:05:51", "电商部");
+            var body = new DataTable { Columns = { "product_code" } };
+            body.Rows.Add("KT-202");
+            var v = new FrmVoucher { bHasAuth = true };
+            var ctrl = (EBControl)typeof(FrmVoucher).GetField("EBCtrl", Any).GetValue(v);
+            ctrl.SetVoucherDataInfo(head, body, null, null);
+            // 用户清空了部门，关闭时答"是"保存，保存检查不过
+            head.Rows[0]["department"] = "";
+            var seen = new List<string>();
+            var t = new Timer { Interval = 100 };
+            t.Tick += (o, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(ModalForms.IsMessageBox).ToList())
+                {
+                    seen.Add((string)f.GetType().GetField("msgbox_text", Any).GetValue(f));
+                    Button yes = f.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "Yes");
+                    if (yes != null) yes.PerformClick(); else f.Close();
+                }
+            };
+            t.Start();
+            using (t)
+                Assert.False((bool)typeof(FrmVoucher).GetMethod("SaveBeforeClose", Any).Invoke(v, null));
+            Assert.Equal(new[] { "是否保存当前单据？", "部门不能为空！" }, seen);
+        }
+
+        [Fact]
         public void NewOrderTakesTheShopFromTheHeaderPickerAndPostsTradeAddOne()
         {
             using (var s = new LocalServer())

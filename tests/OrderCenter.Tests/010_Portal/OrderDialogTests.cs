@@ -173,6 +173,25 @@ namespace OrderCenter.Tests.Portal
         }
 
         [Fact]
+        public void HandSplitRefusesAQuantityThatIsNotANumber()
+        {
+            using (var s = new LocalServer())
+            {
+                FrmMain frm = List(s, new[] { "selcol*", "autoid", "citemcode", "iorinum", "isplitnum*", "iresnum", "csplitkey*" }, "101,ts101,1,unapprove,0,0,0,1001,C1,T1");
+                s.Replies["/uiBind/tradeSplitByHand"] = Rows(new { selcol = "False", autoid = "5001", citemcode = "BD-001", iorinum = "2", isplitnum = "0", iresnum = "2", csplitkey = "1" });
+                object kept = null;
+                List<string> seen = Run<FrmSimpleList>(frm, "tradeHandSplit", f =>
+                {
+                    DataGridView g = Grid(f);
+                    Put(g, 0, "isplitnum", "一");
+                    kept = g.Rows[0].Cells.Cast<DataGridViewCell>().Single(c => c.OwningColumn.DataPropertyName == "isplitnum").Value;
+                });
+                Assert.Equal(new[] { "拆分数量要大于零而且小于等于原单数量。" }, seen);
+                Assert.Equal("0", kept);
+            }
+        }
+
+        [Fact]
         public void BatchSplitByGoodsSendsTheItemCodeTypedInANewLine()
         {
             using (var s = new LocalServer())

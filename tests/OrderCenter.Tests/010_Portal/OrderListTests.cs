@@ -107,6 +107,53 @@ namespace OrderCenter.Tests.Portal
             }
         }
 
+        [Fact]
+        public void AutoBatchSendsTheTickedLinesWithTheirTimestamps()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = BodyView;
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{}}";
+                s.Replies["/trade/AutoMakeBatch4Trade"] = "\"" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("{\"code\":-1,\"msg\":\"批号不足\"}")) + "\"";
+                var seen = new List<string>();
+                using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                {
+                    var frm = new FrmMain(enumCardType.tradelist) { helper = new SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper() };
+                    typeof(FrmMain).GetProperty("oriUrl").SetValue(frm, s.Url);
+                    var table = new DataTable();
+                    foreach (string c in new[] { "id", "selcol", "autoID", "utfs" }) table.Columns.Add(c);
+                    table.Rows.Add("101", "1", "5001", "u5001");
+                    table.Rows.Add("102", "0", "5002", "u5002");
+                    table.Rows.Add("103", "1", "5003", "u5003");
+                    typeof(FrmMain).GetField("listTable", Any).SetValue(frm, table);
+                    ((DevExpress.XtraGrid.GridControl)typeof(FrmMain).GetField("gridControl1", Any).GetValue(frm)).DataSource = table;
+                    typeof(FrmMain).GetMethod("tradeAutoPiHao", Any).Invoke(frm, null);
+                    Application.DoEvents();
+                }
+                Assert.Equal(new[] { "指定批号失败:批号不足" }, seen);
+                JObject b = JObject.Parse(AESHelper.AESDecrypt((string)JObject.Parse(s.Requests["/trade/AutoMakeBatch4Trade"])["body"]));
+                Assert.Equal(new[] { "5001", "5003" }, ((JObject)b["AutoidUtfsDic"]).Properties().Select(p => p.Name));
+                Assert.Equal("u5003", (string)b["AutoidUtfsDic"]["5003"]);
+            }
+        }
+
+        [Fact]
+        public void WaitDialogEndsWhenTheWorkFinishedBeforeItShowed()
+        {
+            var frm = new FrmMain(enumCardType.tradelist);
+            IntPtr handle = frm.Handle;
+            // 请求在等待框弹出前就已答复：工作线程先关等待框
+            var work = new System.Threading.Thread(() => typeof(FrmMain).GetMethod("CloseWaitDailog", Any).Invoke(frm, new object[] { true }));
+            work.Start();
+            System.Threading.Thread.Sleep(300);
+            var stuck = new List<string>();
+            DateTime start = DateTime.Now;
+            using (ModalForms.Close(stuck, f => f.GetType().Name == "FrmWaitNew" && DateTime.Now - start > TimeSpan.FromSeconds(3), true))
+                typeof(FrmMain).GetMethod("ShowWaitDialog", Any, null, new[] { typeof(bool) }, null).Invoke(frm, new object[] { true });
+            Assert.Empty(stuck);
+        }
+
         internal const string BodyView = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[{\"cGroupCode\":\"ec_tradeorder_body_page_base_data\",\"controls\":[{\"cName\":\"product_code\",\"cItemName\":\"product_code\",\"cShowCaption\":\"商品编码\",\"iOrder\":\"1\",\"iColWidth\":\"80\",\"bShowIt\":\"true\",\"bEnum\":\"false\",\"cEnumString\":\"\"}]}]}}}}";
 
         /// <summary>An order list holding these ticked orders (id, pubts, selcol); message boxes and dialogs are closed and their texts or types kept in seen.</summary>

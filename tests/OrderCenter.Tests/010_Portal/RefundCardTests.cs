@@ -459,5 +459,46 @@ namespace OrderCenter.Tests.Portal
                 Assert.DoesNotContain(cols, c => (string)c["cFieldName"] == "reason" && (string)c["bShowIt"] != "1");
             }
         }
+
+        [Fact]
+        public void TemplateSetShowsOnlyTheShownColumnsWhenAsked()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/omsbillmeta/omsgroup"] = "{\"code\":200,\"message\":\"操作成功\",\"data\":[" +
+                    "{\"id\":\"ec_refundorder.g.reason\",\"cFieldName\":\"reason\",\"cShowCaption\":\"退款原因\",\"iOrder\":\"10\",\"bShowIt\":\"True\",\"bMustSelect\":\"false\"}," +
+                    "{\"id\":\"ec_refundorder.g.created\",\"cFieldName\":\"created\",\"cShowCaption\":\"申请时间\",\"iOrder\":\"20\",\"bShowIt\":\"False\",\"bMustSelect\":\"false\"}]}";
+                ConstClass.IsRefundCol = true;
+                using (var t = new FrmTemplateSet("ec_refundorder"))
+                {
+                    ((CheckBox)typeof(FrmTemplateSet).GetField("bOnlyShowIt", Any).GetValue(t)).Checked = true;
+                    DataTable head = (DataTable)typeof(FrmTemplateSet).GetField("dtHead", Any).GetValue(t);
+                    Assert.Equal(new[] { "reason" }, head.DefaultView.Cast<DataRowView>().Select(r => (string)r["cFieldName"]));
+                }
+            }
+        }
+
+        [Fact]
+        public void SplitInboundAddsALineOfTheActualQuantityTypedIn()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = "{\"code\":200,\"data\":{\"viewApplication\":{\"view\":{\"containers\":[{\"cGroupCode\":\"Table_1\",\"controls\":["
+                    + "{\"cName\":\"num\",\"cShowCaption\":\"num\",\"bShowIt\":\"true\",\"bCanModify\":\"true\",\"iFieldType\":\"1\",\"cControlType\":\"Input\"}]}]}}}}";
+                using (var dlg = new FrmSplitInbound(new RefundSplitLineModel { code = "BD-002", refundNum = "2", actualNum = "", refundFee = "118", refundEnableNum = "2", refundEnableFee = "118" }))
+                {
+                    dlg.Show();
+                    // 实收未填：填 1 后增行，新行取 1
+                    ((DevExpress.XtraLayout.LayoutControlItem)typeof(FrmSplitInbound).GetField("lycItemActualNum", Any).GetValue(dlg)).Control.Text = "1";
+                    using (ModalForms.Close(new List<string>(), ModalForms.IsMessageBox))
+                        Run(dlg, "btnAddLine_ItemClick", null, null);
+                    EBControl c = (EBControl)typeof(FrmSplitInbound).GetField("EBCtrl", Any).GetValue(dlg);
+                    Assert.Equal(1, c.GetRowsCount());
+                    Assert.Equal("1", c.GetBodyDataTableValue(0, "num"));
+                }
+            }
+        }
     }
 }

@@ -113,6 +113,26 @@ namespace OrderCenter.Tests.Portal
         }
 
         [Fact]
+        public void WaitDialogEndsWhenTheLoadFinishedBeforeItShowed()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                FrmRefundList frm = List(s, enumCardType.refundorder, "311");
+                IntPtr handle = frm.Handle;
+                // 列表数据在等待框弹出前就已取回：加载线程先关等待框
+                var load = new System.Threading.Thread(() => frm.CloseWaitDailog(true));
+                load.Start();
+                System.Threading.Thread.Sleep(300);
+                var stuck = new List<string>();
+                DateTime start = DateTime.Now;
+                using (ModalForms.Close(stuck, f => f.GetType().Name == "FrmWaitNew" && DateTime.Now - start > TimeSpan.FromSeconds(3), true))
+                    frm.ShowWaitDialog(true);
+                Assert.Empty(stuck);
+            }
+        }
+
+        [Fact]
         public void JdAndTmallSourceConversionsPostToTheirPlatformBills()
         {
             using (var s = new LocalServer())

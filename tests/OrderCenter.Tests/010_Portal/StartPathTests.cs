@@ -87,6 +87,35 @@ namespace OrderCenter.Tests.Portal
                 Assert.True(Field<Control>(f, "lbl_Login").Enabled);
             }
         }
+
+        [Fact]
+        public void WaitBoxClosesWhenTheLoginEndsBeforeItIsShown()
+        {
+            string config = Path.Combine(Application.StartupPath, "EBSpusConfig.xml");
+            string saved = File.ReadAllText(config);
+            object gate = typeof(FrmLoginNew).GetField("obj", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            using (var s = new LocalServer())
+            using (var f = new FrmLoginNew())
+            try
+            {
+                var doc = new XmlDocument();
+                doc.LoadXml(saved);
+                ((XmlElement)doc.SelectSingleNode("/configuration/EBServerCSC/loginsetting/clienturl")).SetAttribute("value", s.Url);
+                doc.Save(config);
+                s.Replies["/user/login"] = "{\"code\":999,\"message\":\"用户名或密码错误\"}";
+                Field<Control>(f, "txtUserId").Text = "u";
+                Field<Control>(f, "txtPassword").Text = "x";
+                // 等待框的线程在此等到登录已结束才弹出它
+                lock (gate)
+                    Call(typeof(FrmLoginNew), f, "btnLogin_Click", null, EventArgs.Empty);
+                Assert.Equal("用户名或密码错误", Field<Control>(f, "lbl_errmsg").Text);
+                // 等待框开着时它的线程占着锁
+                Thread.Sleep(1000);
+                Assert.True(Monitor.TryEnter(gate, 5000));
+                Monitor.Exit(gate);
+            }
+            finally { File.WriteAllText(config, saved); }
+        }
     }
 
     /// <summary>Program's argument and idle settings and the update check, with the settings beside the exe.</summary>
@@ -174,7 +203,7 @@ namespace OrderCenter.Tests.Portal
                 var log = new log4net.Appender.MemoryAppender();
                 log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(FrmLoginNew).Assembly), log);
                 object f = FormatterServices.GetUninitializedObject(typeof(FrmLoginNew));
-                foreach (string v in new[] { "2.5", "2.4" })
+                foreach (string v in new[] { "2.5", "2.4", "2.4.1" })
                 {
                     version.InnerText = v;
                     doc.Save(Path.Combine(served, "EBSpusConfig.xml"));

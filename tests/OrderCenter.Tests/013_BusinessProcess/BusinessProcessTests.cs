@@ -109,5 +109,16 @@ namespace OrderCenter.Tests.BusinessProcess
             doc.LoadXml("<refunds/>");
             Assert.Equal("no trades", PreprocessXml.PromotionToOrder(doc));
         }
+
+        [Fact]
+        public void GiftLineKeepsThePromotionItBelongsTo()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<trades><trade><tid>T1</tid><orders/><promotion_details><promotion_detail><promotion_id>P9</promotion_id>"
+                + "<gift_item_id>G5</gift_item_id><gift_item_num>1</gift_item_num></promotion_detail></promotion_details></trade></trades>");
+            List<Trade> trades = new List<Trade>();
+            Parser.TradeXmlToObject(PreprocessXml.PromotionToOrder(doc), "trades", "trade", trades);
+            Assert.Equal("P9", Assert.Single(trades[0].Orders).belongProductsPromoID);
+        }
     }
 }
