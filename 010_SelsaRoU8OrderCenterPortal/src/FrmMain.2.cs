@@ -836,7 +836,14 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 string idStr = string.Join(",", ids.ToArray());
                 Task.Run(() =>
                 {
-                    res = PubFuncYH.OmsHttpRequest(serviceId, idStr, partParam, null);
+                    try
+                    {
+                        res = PubFuncYH.OmsHttpRequest(serviceId, idStr, partParam, null);
+                    }
+                    catch (Exception er)
+                    {
+                        res = er.Message;
+                    }
                     CloseWaitDailog(true);
                 });
 

@@ -721,7 +721,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
         {
             try
             {
-                if (_mWaitDailog != null)
+                if (isDailog || _mWaitDailog != null)
                 {
                     RunMethod(() =>
                     {

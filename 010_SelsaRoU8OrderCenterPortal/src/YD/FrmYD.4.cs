@@ -148,7 +148,14 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
                 // is dismissed.
                 Task.Run(() =>
                 {
-                    result = PubFuncYH.OmsHttpRequest(serviceId, idsStr, partParam, null);
+                    try
+                    {
+                        result = PubFuncYH.OmsHttpRequest(serviceId, idsStr, partParam, null);
+                    }
+                    catch (Exception er)
+                    {
+                        result = er.Message;
+                    }
                     this.CloseWaitDailog(true);
                 });
                 this.ShowWaitDialog(true);
