@@ -976,6 +976,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 p.StartInfo.RedirectStandardError = true;
                 p.StartInfo.CreateNoWindow = true;
                 p.Start();
+                p.BeginErrorReadLine();
                 // Reading standard output to the end blocks until cmd closes it, so the call waits
                 // for the command to finish.
                 p.StandardOutput.ReadToEnd();
@@ -998,7 +999,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             // The "echo Y|" pipe answers the confirmation prompt cacls shows, so the command runs
             // without a person at the console. The caller quotes the path so folders with spaces
             // work.
-            string Command = " echo Y|cacls " + filename + " /G users:F administrator:F system:F";
+            string Command = " echo Y|cacls " + filename + " /E /G users:C administrator:F system:F";
             // Runs the command through RunCmd, so a failure to start cmd surfaces here as an
             // exception.
             RunCmd(Command);
