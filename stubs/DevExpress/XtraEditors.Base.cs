@@ -75,6 +75,15 @@ namespace DevExpress.XtraEditors
             hold.Done.Set();
             Monitor.Exit(builders);
         }
+
+        /// <summary>Called off the UI thread, posts the action to it and is true; on the UI thread it is false.</summary>
+        public static bool PostToUi(MethodInvoker action)
+        {
+            if (ui == null || !ui.InvokeRequired)
+                return false;
+            ui.BeginInvoke(action);
+            return true;
+        }
     }
 
     /// <summary>外观改动即套用到窗体（底色、前景色、字体）。</summary>
@@ -108,12 +117,16 @@ namespace DevExpress.XtraEditors
         }
 
         /// <summary>
-        /// A modal form disposed inside its own ShowDialog (the wait dialogs: DialogResult set, then Dispose) would
-        /// leave Mono's dialog loop waiting for a window that is gone: it is disposed once the loop has hidden it.
+        /// A modal form disposed inside its own ShowDialog (the wait dialogs: DialogResult set, then Dispose), also
+        /// while the dialog is still being shown, would leave Mono's dialog loop waiting for a window that is gone or
+        /// the thread's loop context on it: it is disposed once the loop has hidden it. A worker that disposes a form
+        /// (a screen without a window handle closes its wait dialog there) has it disposed on the UI thread.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (disposing && Modal && Visible)
+            if (disposing && FormBuildGate.PostToUi(Dispose))
+                return;
+            if (disposing && Modal)
             {
                 VisibleChanged += delegate { if (!Visible && !IsDisposed) BeginInvoke((MethodInvoker)Dispose); };
                 return;
