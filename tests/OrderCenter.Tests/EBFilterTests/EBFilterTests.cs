@@ -20,7 +20,7 @@ namespace OrderCenter.Tests.EBFilterTests
         {
             string dir = Path.Combine(Application.StartupPath, "ConfigFiles");
             Directory.CreateDirectory(dir);
-            foreach (string f in Directory.GetFiles(Path.Combine(Application.StartupPath, "../../../../010_SelsaRoU8OrderCenterPortal/ConfigFiles")))
+            foreach (string f in Directory.GetFiles(Path.Combine(Application.StartupPath, "../../../../SelsaRo.U8.OrderCenter.Portal/ConfigFiles")))
                 File.Copy(f, Path.Combine(dir, Path.GetFileName(f).Replace("_Bak", "")), true);
         }
 
