@@ -18,90 +18,89 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess{
         /// </summary>
         private string bInvNeedQMCheck(U8Login.clsLogin login, string cinvcode, string ccuscode)
         {
-            string text1 = "否";
-            bool flag1 = false;
+            string answer = "否";
+            bool needsCheck = false;
             if (EBPubClass.getSAAccInfomation("bFHQACheck") == true)
             {
-                Interop.UFArcCO.clsIsCheckClass checkClass1 = new Interop.UFArcCO.clsIsCheckClass();
+                Interop.UFArcCO.clsIsCheckClass checkClass = new Interop.UFArcCO.clsIsCheckClass();
                 // IsCheck takes every argument by ref, so the inputs are copied into locals and
                 // the caller's values are never touched.
-                Interop.UFArcCO.clsIsCheck check1 = checkClass1;
-                string text2 = cinvcode;
-                string text3 = ccuscode;
+                string invCode = cinvcode;
+                string cusCode = ccuscode;
                 // Passes the check type as its default value; the value the component writes back
                 // is not used.
-                Interop.UFArcCO.QMCheckType type1 = default(Interop.UFArcCO.QMCheckType);
-                U8Login.clsLogin login1 = login;
-                flag1 = check1.IsCheck(ref text2, ref text3, ref type1, ref login1);
+                Interop.UFArcCO.QMCheckType checkType = default(Interop.UFArcCO.QMCheckType);
+                U8Login.clsLogin loginRef = login;
+                needsCheck = checkClass.IsCheck(ref invCode, ref cusCode, ref checkType, ref loginRef);
             }
-            if (flag1)
+            if (needsCheck)
             {
                 return "是";
             }
-            return text1;
+            return answer;
         }
 
         private DataTable ConvertRecordsetToDataTable(Recordset recordSet)
         {
-            DataTable table1 = new DataTable();
+            DataTable table = new DataTable();
             // With no rows, the result is a table with no columns at all, not an empty table with
             // the recordset's schema.
             if ((!recordSet.BOF) && (!recordSet.EOF))
             {
-                string name1 = string.Empty;
-                Field field1;
-                Type type1 = null;
+                string fieldName = string.Empty;
+                Field field;
+                Type columnType = null;
                 // Columns are built from the field list before any rows are copied, so the row
                 // loop can assign each value by field name.
                 recordSet.MoveFirst();
-                object obj1;
-                for (int num1 = 0; num1 < recordSet.Fields.Count; num1++)
+                object value;
+                for (int i = 0; i < recordSet.Fields.Count; i++)
                 {
-                    field1 = recordSet.Fields[num1];
-                    name1 = field1.Name;
+                    field = recordSet.Fields[i];
+                    fieldName = field.Name;
                     // Types listed with a throw make the whole conversion fail. No row is returned
                     // for such a recordset.
-                    switch (field1.Type)
+                    switch (field.Type)
                     {
                         case DataTypeEnum.adArray:
                             throw new Exception("未知类型");
                         case DataTypeEnum.adBSTR:
-                            type1 = typeof(string);
+                            columnType = typeof(string);
                             break;
                         case DataTypeEnum.adBigInt:
-                            type1 = typeof(long);
+                            columnType = typeof(long);
                             break;
                         case DataTypeEnum.adBinary:
-                            type1 = typeof(byte[]);
+                            columnType = typeof(byte[]);
                             break;
                         case DataTypeEnum.adBoolean:
-                            type1 = typeof(int);
+                            columnType = typeof(int);
                             break;
                         case DataTypeEnum.adChapter:
                             throw new Exception("未知类型");
                         case DataTypeEnum.adChar:
-                            type1 = typeof(string);
+                            columnType = typeof(string);
                             break;
                         case DataTypeEnum.adCurrency:
-                            type1 = typeof(decimal);
+                            columnType = typeof(decimal);
                             break;
                         case DataTypeEnum.adDBDate:
-                            type1 = typeof(DateTime);
+                            columnType = typeof(DateTime);
                             break;
                         case DataTypeEnum.adDBTime:
-                            type1 = typeof(DateTime);
+                            columnType = typeof(DateTime);
                             break;
                         case DataTypeEnum.adDBTimeStamp:
-                            type1 = typeof(DateTime);
+                            columnType = typeof(DateTime);
                             break;
                         case DataTypeEnum.adDate:
-                            type1 = typeof(DateTime);
+                            columnType = typeof(DateTime);
                             break;
                         case DataTypeEnum.adDecimal:
-                            type1 = typeof(decimal);
+                            columnType = typeof(decimal);
                             break;
                         case DataTypeEnum.adDouble:
-                            type1 = typeof(double);
+                            columnType = typeof(double);
                             break;
                         case DataTypeEnum.adEmpty:
                             throw new Exception("未知类型");
@@ -110,94 +109,94 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess{
                         case DataTypeEnum.adFileTime:
                             throw new Exception("未知类型");
                         case DataTypeEnum.adGUID:
-                            type1 = typeof(Guid);
+                            columnType = typeof(Guid);
                             break;
                         case DataTypeEnum.adIDispatch:
                             throw new Exception("未知类型");
                         case DataTypeEnum.adIUnknown:
                             throw new Exception("未知类型");
                         case DataTypeEnum.adInteger:
-                            type1 = typeof(int);
+                            columnType = typeof(int);
                             break;
                         case DataTypeEnum.adLongVarBinary:
                             throw new Exception("未知类型");
                         case DataTypeEnum.adLongVarChar:
-                            type1 = typeof(string);
+                            columnType = typeof(string);
                             break;
                         case DataTypeEnum.adLongVarWChar:
-                            type1 = typeof(string);
+                            columnType = typeof(string);
                             break;
                         case DataTypeEnum.adNumeric:
-                            type1 = typeof(decimal);
+                            columnType = typeof(decimal);
                             break;
                         case DataTypeEnum.adPropVariant:
                             throw new Exception("未知类型");
                         case DataTypeEnum.adSingle:
-                            type1 = typeof(float);
+                            columnType = typeof(float);
                             break;
                         case DataTypeEnum.adSmallInt:
-                            type1 = typeof(short);
+                            columnType = typeof(short);
                             break;
                         case DataTypeEnum.adTinyInt:
-                            type1 = typeof(sbyte);
+                            columnType = typeof(sbyte);
                             break;
                         case DataTypeEnum.adUnsignedBigInt:
-                            type1 = typeof(ulong);
+                            columnType = typeof(ulong);
                             break;
                         case DataTypeEnum.adUnsignedInt:
-                            type1 = typeof(uint);
+                            columnType = typeof(uint);
                             break;
                         case DataTypeEnum.adUnsignedSmallInt:
-                            type1 = typeof(ushort);
+                            columnType = typeof(ushort);
                             break;
                         case DataTypeEnum.adUnsignedTinyInt:
-                            type1 = typeof(byte);
+                            columnType = typeof(byte);
                             break;
                         case DataTypeEnum.adUserDefined:
                             throw new Exception("未知类型");
                         case DataTypeEnum.adVarBinary:
-                            type1 = typeof(byte[]);
+                            columnType = typeof(byte[]);
                             break;
                         case DataTypeEnum.adVarChar:
-                            type1 = typeof(string);
+                            columnType = typeof(string);
                             break;
                         case DataTypeEnum.adVarNumeric:
-                            type1 = typeof(long);
+                            columnType = typeof(long);
                             break;
                         case DataTypeEnum.adVarWChar:
-                            type1 = typeof(string);
+                            columnType = typeof(string);
                             break;
                         case DataTypeEnum.adVariant:
                             throw new Exception("未知类型");
                         case DataTypeEnum.adWChar:
-                            type1 = typeof(string);
+                            columnType = typeof(string);
                             break;
                         default:
                             break;
                     }
-                    obj1 = field1.Value;
-                    DataColumn column1 = new DataColumn(name1, type1);
-                    table1.Columns.Add(column1);
+                    value = field.Value;
+                    DataColumn column = new DataColumn(fieldName, columnType);
+                    table.Columns.Add(column);
                 }
                 // Rewinds to the first record before copying rows, so every record from the start
                 // is copied.
                 recordSet.MoveFirst();
-                DataRow row1 = null;
+                DataRow row = null;
                 while (!recordSet.EOF)
                 {
-                    row1 = table1.NewRow();
-                    for (int num2 = 0; num2 < recordSet.Fields.Count; num2++)
+                    row = table.NewRow();
+                    for (int i = 0; i < recordSet.Fields.Count; i++)
                     {
-                        obj1 = recordSet.Fields[num2].Value;
+                        value = recordSet.Fields[i].Value;
                         // Values are assigned by field name into the column created above;
                         // database nulls arrive as DBNull and are stored as such.
-                        row1[recordSet.Fields[num2].Name] = obj1;
+                        row[recordSet.Fields[i].Name] = value;
                     }
-                    table1.Rows.Add(row1);
+                    table.Rows.Add(row);
                     recordSet.MoveNext();
                 }
             }
-            return table1;
+            return table;
         }
 
         /// <summary>
