@@ -493,9 +493,9 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             // The procedure fills this table with the trades it closed. The table
                             // is copied into a log table and dropped further down.
                             string ctrademaintable = EBPubClass.CreateRanTableName("TradeCloseByRefund", ObjParam.LoginInfo);
-                            string str2 = "exec EB_PROC_TradeCloseByRefund '" + ctrademaintable + "','" + id + "',N'" + ObjParam.LoginInfo.UserInfo.UserName.Replace("'", "''") + "'";
+                            string tradeCloseSql = "exec EB_PROC_TradeCloseByRefund '" + ctrademaintable + "','" + id + "',N'" + ObjParam.LoginInfo.UserInfo.UserName.Replace("'", "''") + "'";
 
-                            cn.Execute(str2, out oRet, -1);
+                            cn.Execute(tradeCloseSql, out oRet, -1);
 
                             object otemp;
 
@@ -539,8 +539,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                             // bOverStock switches on the saveafterok flag on the head, both before
                             // Save and again before verification and closing.
-                            bool bNatyalDate = EBPubClass.getSAAccInfomation("bOverStock");
-                            bool flag = false;
+                            bool bOverStock = EBPubClass.getSAAccInfomation("bOverStock");
+                            bool headTaxRateSet = false;
                             if (dtE.Rows.Count < 1 || dtEo.Rows.Count < 1)
                             {
                                 throw new Exception(cRefundCode + "对应销售订单不存在，或者已经被卸载。");
@@ -632,14 +632,14 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             HeadItem.setAttribute("bnottogoldtax", dre["bnottogoldtax"].ToString());
                             HeadItem.setAttribute("isale", "0");
 
-                            if (bNatyalDate)
+                            if (bOverStock)
                                 HeadItem.setAttribute("saveafterok", "1");
 
                             MSXML2.IXMLDOMNode aNode = rsHead.selectSingleNode("//rs:data");
                             aNode.appendChild(HeadItem);
                             bool isBody = false;
 
-                            decimal num1 = 0;
+                            decimal refundQty = 0;
                             decimal execnum = 0, execfee = 0, cEbbuyFee = 0, refund_fee = 0, refund_num = 0;
                             string sEbNo = "";
                             List<decimal> sebeforeexc = new List<decimal>();
@@ -678,11 +678,11 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 // k numbers the body rows. Child and exchange rows take the
                                 // following numbers.
                                 k += 1;
-                                if (flag == false)
+                                if (headTaxRateSet == false)
                                 {
                                     // The head takes its tax rate from the first body row only.
                                     HeadItem.setAttribute("itaxrate", drd["itaxrate"].ToString());
-                                    flag = true;
+                                    headTaxRateSet = true;
                                 }
 
                                 refund_fee = Convert.ToDecimal(drd["deltarefund_fee"].ToString());
@@ -1070,11 +1070,11 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                             if (dr["cunitid"].ToString() == dr["cebunitid"].ToString()) //使用退货单单位
                                             {
                                                 //取销售对应单位
-                                                num1 = Convert.ToDecimal(dr["refund_num"]);
+                                                refundQty = Convert.ToDecimal(dr["refund_num"]);
                                                 codeItems2.setAttribute("cunitid", dr["cSAComUnitCode"].ToString());
                                                 codeItems2.setAttribute("iinvexchrate", dr["isachangrate"].ToString());
                                                 codeItems2.setAttribute("iquantity", dr["refund_num"].ToString());
-                                                codeItems2.setAttribute("inum", (num1/ Convert.ToDecimal(dr["isachangrate"])).ToString()); 
+                                                codeItems2.setAttribute("inum", (refundQty/ Convert.ToDecimal(dr["isachangrate"])).ToString()); 
                                             }
                                             else
                                             {
@@ -1240,12 +1240,12 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             // Save returns an empty string on success. Any text it returns is an
                             // error message: the detail part after "，详细错误如下" is cut off, and any
                             // credit-limit entries are appended.
-                            string HeadID = (string)Interaction.CallByName(objVoucherCO, "Save", CallType.Method, SaveParams);
-                            if (HeadID != null && HeadID != "")
+                            string voucherMsg = (string)Interaction.CallByName(objVoucherCO, "Save", CallType.Method, SaveParams);
+                            if (voucherMsg != null && voucherMsg != "")
                             {
-                                if (HeadID.IndexOf("请选择批次") > 0)
-                                    HeadID = HeadID.Replace("退货单[]", "");
-                                string sumsghead = HeadID;
+                                if (voucherMsg.IndexOf("请选择批次") > 0)
+                                    voucherMsg = voucherMsg.Replace("退货单[]", "");
+                                string sumsghead = voucherMsg;
                                 string[] o = System.Text.RegularExpressions.Regex.Split(sumsghead, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                                 if (o.Length > 0)
                                 {
@@ -1269,7 +1269,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             }
                             bool Verify = true;
 
-                            if (bNatyalDate)
+                            if (bOverStock)
                             {
                                 // The head row is read again from rsHead after Save, and
                                 // saveafterok is set on it before verification.
@@ -1280,15 +1280,15 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             object[] VerifyParams = { rsHead, Verify };
                             // Verification uses the same conventions: an empty string means
                             // success, and any text is thrown as the error.
-                            HeadID = (string)Interaction.CallByName(objVoucherCO, "VerifyVouch", CallType.Method, VerifyParams);
-                            if (HeadID != null && HeadID != "")
+                            voucherMsg = (string)Interaction.CallByName(objVoucherCO, "VerifyVouch", CallType.Method, VerifyParams);
+                            if (voucherMsg != null && voucherMsg != "")
                             {
-                                string[] o = System.Text.RegularExpressions.Regex.Split(HeadID, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                                string[] o = System.Text.RegularExpressions.Regex.Split(voucherMsg, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                                 if (o.Length > 0)
                                 {
-                                    HeadID = o[0];
+                                    voucherMsg = o[0];
                                 }
-                                string sumsghead = HeadID;
+                                string sumsghead = voucherMsg;
                                 if (rsHead.selectNodes("//error/credit") != null && rsHead.selectNodes("//error/credit").length > 0)
                                 {
                                     for (int m = 0; m <= rsHead.selectNodes("//error/credit").length - 1; m++)
@@ -1341,22 +1341,22 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                     nowid = Convert.ToInt32(dr["dstid"]);
                                     object[] headeja = new object[] { rsHead, Vid };
                                     Interaction.CallByName(objVoucherCO, "GetVoucherDataHead", CallType.Method, headeja);
-                                    if (bNatyalDate)
+                                    if (bOverStock)
                                     {
                                         HeadItem = (MSXML2.IXMLDOMElement)rsHead.getElementsByTagName("z:row").get_item(0);
                                         HeadItem.setAttribute("saveafterok", "1");
                                     }
 
                                     object[] Params = new object[] { rsHead, isSucess, nowid };
-                                    HeadID = (string)Interaction.CallByName(objVoucherCO, "OrderClose", CallType.Method, Params);
-                                    if (HeadID != null && HeadID != "")
+                                    voucherMsg = (string)Interaction.CallByName(objVoucherCO, "OrderClose", CallType.Method, Params);
+                                    if (voucherMsg != null && voucherMsg != "")
                                     {
-                                        string[] o = System.Text.RegularExpressions.Regex.Split(HeadID, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                                        string[] o = System.Text.RegularExpressions.Regex.Split(voucherMsg, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                                         if (o.Length > 0)
                                         {
-                                            HeadID = o[0];
+                                            voucherMsg = o[0];
                                         }
-                                        string sumsghead = HeadID;
+                                        string sumsghead = voucherMsg;
                                         throw new Exception(sumsghead);
                                     }
                                     nowid = Convert.ToInt32(dr["dsfid"]);
@@ -1364,15 +1364,15 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                     object[] headeja1 = new object[] { odd, Vid };
                                     Interaction.CallByName(objVoucherCO, "GetVoucherDataHead", CallType.Method, headeja1);
                                     object[] Params1 = new object[] { odd, isSucess, nowid };
-                                    HeadID = (string)Interaction.CallByName(objVoucherCO, "OrderClose", CallType.Method, Params1);
-                                    if (HeadID != null && HeadID != "")
+                                    voucherMsg = (string)Interaction.CallByName(objVoucherCO, "OrderClose", CallType.Method, Params1);
+                                    if (voucherMsg != null && voucherMsg != "")
                                     {
-                                        string[] o = System.Text.RegularExpressions.Regex.Split(HeadID, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                                        string[] o = System.Text.RegularExpressions.Regex.Split(voucherMsg, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                                         if (o.Length > 0)
                                         {
-                                            HeadID = o[0];
+                                            voucherMsg = o[0];
                                         }
-                                        string sumsghead = HeadID;
+                                        string sumsghead = voucherMsg;
                                         throw new Exception(sumsghead);
                                     }
                                 }
@@ -1399,9 +1399,9 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             cn.Execute(sbSql.ToString(), out oRet, -1);
 
                             string ctrademaintable = EBPubClass.CreateRanTableName("TradeCloseByRefund", ObjParam.LoginInfo);
-                            string str2 = "exec EB_PROC_TradeCloseByRefund '" + ctrademaintable + "','" + id + "',N'" + ObjParam.LoginInfo.UserInfo.UserName.Replace("'", "''") + "'";
+                            string tradeCloseSql = "exec EB_PROC_TradeCloseByRefund '" + ctrademaintable + "','" + id + "',N'" + ObjParam.LoginInfo.UserInfo.UserName.Replace("'", "''") + "'";
 
-                            cn.Execute(str2, out oRet, -1);
+                            cn.Execute(tradeCloseSql, out oRet, -1);
 
                             object otemp;
 
