@@ -138,7 +138,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess {
                         conn.Execute("exec EB_StockForModify  ' " + autoid + " ',0,1,'" + idid + "'", out o);
 
                         Dictionary<string, string> dictErrorLog = new Dictionary<string, string>();
-                        bool b_1 = EBPubClass.CommitOutQuantity(false, this.ObjParam.User_Token, idid, ref errMsg, ref dictErrorLog, optsHoldStyle, conn, null, null, null);
+                        bool stockCommitted = EBPubClass.CommitOutQuantity(false, this.ObjParam.User_Token, idid, ref errMsg, ref dictErrorLog, optsHoldStyle, conn, null, null, null);
                         if (dictErrorLog.ContainsKey(autoid)) {
                             string sqlError = "insert into EB_ErrLog (tid, cErrLog, cAction, time) select tid,N'" + dictErrorLog[autoid].Replace("'", "''") + "',N'退款审核',getdate() from eb_trade where autoid=" + autoid;
                             sqlError += "update eb_trade set cApproveLog=N'" + dictErrorLog[autoid].Replace("'", "''") + "' where autoid=" + autoid + ";";
@@ -159,7 +159,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess {
                         // Returning here rolls back this refund and ends the whole batch. Later
                         // ids are not processed, and the messages gathered so far are not copied
                         // into ObjParam.errMsg.
-                        if (false == b_1 || result == false) {
+                        if (false == stockCommitted || result == false) {
                             conn.RollbackTrans();
                             return false;
                         }

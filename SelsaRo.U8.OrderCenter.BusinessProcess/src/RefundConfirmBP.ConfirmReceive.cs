@@ -1033,10 +1033,10 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                                 reader.Close();
                                                 string strdate = dtRow["created"].ToString() == "" ? "'9999-12-31'" : Convert.ToDateTime(dtRow["created"].ToString()).ToString(vt);
                                                 //需求追踪号归档
-                                                string str7 = CheckAddDemandArc(dtRow["tid"].ToString(), "电商订单交易编号", strdate, LoginClient);
-                                                if (!String.IsNullOrEmpty(str7))
+                                                string demandArcError = CheckAddDemandArc(dtRow["tid"].ToString(), "电商订单交易编号", strdate, LoginClient);
+                                                if (!String.IsNullOrEmpty(demandArcError))
                                                 {
-                                                    throw new Exception(str7);
+                                                    throw new Exception(demandArcError);
                                                 }
                                                 domrow1.setAttribute("idemandtype", "4");    //需求跟踪行类别,需求类别4：电商订单交易编号
                                                 domrow1.setAttribute("cdemandmemo", "电商订单交易编号");  //需求分类名称
@@ -1059,20 +1059,20 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             // cut at "，详细错误如下" and the customer name and unpaid amount from each
                             // credit and credit-date error in DOC are appended. Split always
                             // returns at least one element, so sArray[0] exists.
-                            string str11 = (string)Interaction.CallByName(VoucherCO_SA, "Save", CallType.Method, ParaArray);
-                            if (str11 != null && str11 != "")
+                            string voucherMsg = (string)Interaction.CallByName(VoucherCO_SA, "Save", CallType.Method, ParaArray);
+                            if (voucherMsg != null && voucherMsg != "")
                             {
                                 //整理错误信息
-                                string[] sArray = System.Text.RegularExpressions.Regex.Split(str11, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                                string[] sArray = System.Text.RegularExpressions.Regex.Split(voucherMsg, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                                 if (sArray.Length > 0)
                                 {
-                                    str11 = sArray[0];
+                                    voucherMsg = sArray[0];
                                 }
                                 if (DOC.selectNodes("//error/credit") != null && DOC.selectNodes("//error/credit").length > 0)
                                 {
                                     for (int i = 0; i < DOC.selectNodes("//error/credit").length; i++)
                                     {
-                                        str11 += DOC.selectNodes("//error/credit").get_item(i).attributes.getNamedItem("cname").nodeValue +
+                                        voucherMsg += DOC.selectNodes("//error/credit").get_item(i).attributes.getNamedItem("cname").nodeValue +
                                             DOC.selectNodes("//error/credit").get_item(i).attributes.getNamedItem("unpay").nodeValue.ToString();
                                     }
                                 }
@@ -1080,11 +1080,11 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 {
                                     for (int i = 0; i < DOC.selectNodes("//error/creditdate").length; i++)
                                     {
-                                        str11 += DOC.selectNodes("//error/creditdate").get_item(i).attributes.getNamedItem("cname").nodeValue +
+                                        voucherMsg += DOC.selectNodes("//error/creditdate").get_item(i).attributes.getNamedItem("cname").nodeValue +
                                             DOC.selectNodes("//error/creditdate").get_item(i).attributes.getNamedItem("unpay").nodeValue.ToString();
                                     }
                                 }
-                                throw new System.Exception(str11);
+                                throw new System.Exception(voucherMsg);
                             }
 
                             bool bFlag = true;
@@ -1099,17 +1099,17 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             object[] vbArray = new object[] { DOC, bFlag };
                             // VerifyVouch approves the saved voucher. Its error text is condensed
                             // in the same way as for Save.
-                            str11 = (string)Interaction.CallByName(VoucherCO_SA, "VerifyVouch", CallType.Method, vbArray);
+                            voucherMsg = (string)Interaction.CallByName(VoucherCO_SA, "VerifyVouch", CallType.Method, vbArray);
 
-                            if (str11 != null && str11 != "")
+                            if (voucherMsg != null && voucherMsg != "")
                             {
                                 //整理错误信息
-                                string[] sArray = System.Text.RegularExpressions.Regex.Split(str11, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                                string[] sArray = System.Text.RegularExpressions.Regex.Split(voucherMsg, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                                 if (sArray.Length > 0)
                                 {
-                                    str11 = sArray[0];
+                                    voucherMsg = sArray[0];
                                 }
-                                string strEx = str11;
+                                string strEx = voucherMsg;
                                 if (DOC.selectNodes("//error/credit") != null && DOC.selectNodes("//error/credit").length > 0)
                                 {
                                     for (int i = 0; i < DOC.selectNodes("//error/credit").length; i++)
@@ -1177,16 +1177,16 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                         dom.setAttribute("saveafterok", "1");
                                     }
                                     object[] vbrk = new object[] { DOC, _UnChk, lsid };
-                                    str11 = (string)Interaction.CallByName(VoucherCO_SA, "OrderClose", CallType.Method, vbrk);
-                                    if (str11 != null && str11 != "")
+                                    voucherMsg = (string)Interaction.CallByName(VoucherCO_SA, "OrderClose", CallType.Method, vbrk);
+                                    if (voucherMsg != null && voucherMsg != "")
                                     {
                                         //整理错误信息
-                                        string[] sArray = System.Text.RegularExpressions.Regex.Split(str11, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                                        string[] sArray = System.Text.RegularExpressions.Regex.Split(voucherMsg, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                                         if (sArray.Length > 0)
                                         {
-                                            str11 = sArray[0];
+                                            voucherMsg = sArray[0];
                                         }
-                                        string strEx = str11;
+                                        string strEx = voucherMsg;
                                         throw new System.Exception(strEx);
                                     }
                                     //来源单据行关闭
@@ -1199,16 +1199,16 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                     Interaction.CallByName(VoucherCO_SA, "GetVoucherDataHead", CallType.Method, ParaArray);
                                     //行关闭要求是根据发货单表体记录ID
                                     object[] vbrk2 = new object[] { doc_cls, _UnChk, lsid };
-                                    str11 = (string)Interaction.CallByName(VoucherCO_SA, "OrderClose", CallType.Method, vbrk2);
-                                    if (str11 != null && str11 != "")
+                                    voucherMsg = (string)Interaction.CallByName(VoucherCO_SA, "OrderClose", CallType.Method, vbrk2);
+                                    if (voucherMsg != null && voucherMsg != "")
                                     {
                                         //整理错误信息
-                                        string[] sArray = System.Text.RegularExpressions.Regex.Split(str11, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                                        string[] sArray = System.Text.RegularExpressions.Regex.Split(voucherMsg, "，详细错误如下", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                                         if (sArray.Length > 0)
                                         {
-                                            str11 = sArray[0];
+                                            voucherMsg = sArray[0];
                                         }
-                                        string strEx = str11;
+                                        string strEx = voucherMsg;
                                         throw new System.Exception(strEx);
                                     }
                                 }
