@@ -91,25 +91,25 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 string loginArg1 = null, loginArg2 = null, loginArg3 = null, loginArg4 = null, loginArg5 = null, loginArg6 = null, loginArg7 = null;
                 objLogin.Login(ref strModeCode, ref loginArg1, ref loginArg2, ref loginArg3, ref loginArg4, ref loginArg5, ref loginArg6, ref loginArg7);
                 string errMsg = string.Empty;
-                object obj1, obj2;
-                obj1 = Interaction.CreateObject("VoucherCO_SA.ClsVoucherCO_SA", "");
-                obj2 = Interaction.CreateObject("USSAServer.clsSystem", "");
-                object[] obj1ParamArray = new object[] { objLogin, errMsg };
+                object voucherCO, saSystem;
+                voucherCO = Interaction.CreateObject("VoucherCO_SA.ClsVoucherCO_SA", "");
+                saSystem = Interaction.CreateObject("USSAServer.clsSystem", "");
+                object[] systemInitArgs = new object[] { objLogin, errMsg };
                 // The clsSystem object is set up once with the login and with every bAuth_* check
                 // turned off. The same instance is then passed to each voucher Init call in the
                 // loop.
-                Interaction.CallByName(obj2, "Init", CallType.Method, obj1ParamArray);
-                Interaction.CallByName(obj2, "cModeCode", CallType.Let, "SA");
-                Interaction.CallByName(obj2, "sUseMode2", CallType.Let, "CS");
-                Interaction.CallByName(obj2, "bAuth_Cus", CallType.Let, false);
-                Interaction.CallByName(obj2, "bAuth_Inv", CallType.Let, false);
-                Interaction.CallByName(obj2, "bAuth_Dep", CallType.Let, false);
-                Interaction.CallByName(obj2, "bAuth_Per", CallType.Let, false);
-                Interaction.CallByName(obj2, "bMaker", CallType.Let, true);
-                Interaction.CallByName(obj2, "bAuth_ST", CallType.Let, false);
-                Interaction.CallByName(obj2, "bAuth_Wh", CallType.Let, false);
-                Interaction.CallByName(obj2, "bAuth_Order", CallType.Let, false);
-                Interaction.CallByName(obj2, "bManualTrans", CallType.Let, true);
+                Interaction.CallByName(saSystem, "Init", CallType.Method, systemInitArgs);
+                Interaction.CallByName(saSystem, "cModeCode", CallType.Let, "SA");
+                Interaction.CallByName(saSystem, "sUseMode2", CallType.Let, "CS");
+                Interaction.CallByName(saSystem, "bAuth_Cus", CallType.Let, false);
+                Interaction.CallByName(saSystem, "bAuth_Inv", CallType.Let, false);
+                Interaction.CallByName(saSystem, "bAuth_Dep", CallType.Let, false);
+                Interaction.CallByName(saSystem, "bAuth_Per", CallType.Let, false);
+                Interaction.CallByName(saSystem, "bMaker", CallType.Let, true);
+                Interaction.CallByName(saSystem, "bAuth_ST", CallType.Let, false);
+                Interaction.CallByName(saSystem, "bAuth_Wh", CallType.Let, false);
+                Interaction.CallByName(saSystem, "bAuth_Order", CallType.Let, false);
+                Interaction.CallByName(saSystem, "bManualTrans", CallType.Let, true);
                 // One ADODB connection is reused for every refund. It is opened and closed inside
                 // each iteration, so each refund gets its own transaction.
                 ADODB.Connection comCon = new ConnectionClass();
@@ -127,7 +127,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         comCon.BeginTrans();
 
                         string strClsCode = "CS";
-                        object obj = obj2;
+                        object obj = saSystem;
                         if (bMemberIntegral)
                         {
                             Interop.U8VMInterface.clsEBClass EBUnitOfSwitch = new Interop.U8VMInterface.clsEBClass();
@@ -160,22 +160,22 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         if (dr["cbustype"].ToString() == "普通销售" || dr["cbustype"].ToString() == "分期收款")
                         {
                             object[] param = new object[] { 10, objLogin, comCon, strClsCode, obj };
-                            Interaction.CallByName(obj1, "Init", CallType.Method, param);
+                            Interaction.CallByName(voucherCO, "Init", CallType.Method, param);
                         }
                         else
                         {
                             object[] param = new object[] { 16, objLogin, comCon, strClsCode, obj };
-                            Interaction.CallByName(obj1, "Init", CallType.Method, param);
+                            Interaction.CallByName(voucherCO, "Init", CallType.Method, param);
                         }
                         MSXML2.IXMLDOMDocument2 doc1 = new MSXML2.DOMDocumentClass();
                         MSXML2.IXMLDOMDocument2 doc2 = new MSXML2.DOMDocumentClass();
-                        object param1 = dr["DLID"];
+                        object dlid = dr["DLID"];
                         bool blnNew = false;
                         string strXml = string.Empty;
-                        object[] param10ParamArray = new object[] { doc1, doc2, param1, blnNew, strXml };//表头表体
+                        object[] voucherDataArgs = new object[] { doc1, doc2, dlid, blnNew, strXml };//表头表体
                         // The return document is loaded by DLID into doc1 (header) and doc2
                         // (body). If there is no header row, the document no longer exists.
-                        Interaction.CallByName(obj1, "GetVoucherData", CallType.Method, param10ParamArray);
+                        Interaction.CallByName(voucherCO, "GetVoucherData", CallType.Method, voucherDataArgs);
                         MSXML2.IXMLDOMElement dataNode1 = doc1.getElementsByTagName("z:row").get_item(0) as MSXML2.IXMLDOMElement;
                         if (dataNode1 == null)
                         {
@@ -188,18 +188,18 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         // of the document. The document must be unverified before it can be
                         // deleted.
                         object[] paramVerify = new object[] { (object)doc1, false };
-                        string errmsg = Interaction.CallByName(obj1, "VerifyVouch", CallType.Method, paramVerify) as string;
+                        string errmsg = Interaction.CallByName(voucherCO, "VerifyVouch", CallType.Method, paramVerify) as string;
                         if (string.IsNullOrEmpty(errmsg))
                         {
                             // The voucher is reloaded after VerifyVouch so that Delete sees the
                             // state after unverification. saveafterok has to be set again on the
                             // new header node.
-                            object[] param10ParamArray2 = new object[] { doc1, doc2, param1, blnNew, strXml };//表头表体
-                            Interaction.CallByName(obj1, "GetVoucherData", CallType.Method, param10ParamArray2);
+                            object[] reloadDataArgs = new object[] { doc1, doc2, dlid, blnNew, strXml };//表头表体
+                            Interaction.CallByName(voucherCO, "GetVoucherData", CallType.Method, reloadDataArgs);
                             dataNode1 = doc1.getElementsByTagName("z:row").get_item(0) as MSXML2.IXMLDOMElement;
                             if (bOverStock) dataNode1.setAttribute("saveafterok", "1");
                             object[] param2 = new object[] { doc1, doc2 };
-                            errmsg = Interaction.CallByName(obj1, "Delete", CallType.Method, param2) as string;
+                            errmsg = Interaction.CallByName(voucherCO, "Delete", CallType.Method, param2) as string;
                             if (!string.IsNullOrEmpty(errmsg))
                             {
                                 // Only the text before "，详细错误如下" is kept, so the log gets the
@@ -268,9 +268,9 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 dt = ds.Tables[1];
                 foreach (DataRow dr in dt.Rows)
                 {
-                    string strRefundTableName = string.Empty, strTableName = string.Empty, timeTable = string.Empty, strErrorr = string.Empty, iBizType = string.Empty, sysstatus = string.Empty;
+                    string refundID = string.Empty, strTableName = string.Empty, tradeID = string.Empty, strErrorr = string.Empty, iBizType = string.Empty, sysstatus = string.Empty;
                     string refundNum = dr["refund_num"].ToString();
-                    strRefundTableName = dr["AutoID"].ToString();
+                    refundID = dr["AutoID"].ToString();
 
                     comCon.Open(_objParam.LoginInfo.ConnectionStringForCom, "", "", -1);
                     comCon.CursorLocation = CursorLocationEnum.adUseClient;
@@ -282,7 +282,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         // This finds the trade that owns the refund, and only if one of its order
                         // lines matches a refund detail item. No row means the refund cannot be
                         // tied to an order.
-                        rsCheck.Open("select refundCode,t.autoid,ISNULL(t.cFinAuditer,'') as cFinAuditer,t.isClosed,t.cTradeCode,isnull(t.cShipCode,'') as cShipCode,t.cShopID,t.tid,t.iBizType,t.sysstatus,t.bTradePosted from EB_RefundOrder ro left outer join EB_Trade t on ro.cShopID = t.cShopID and ro.tid = t.tid where ro.AutoID = " + strRefundTableName + " and t.autoID in (select distinct o.parentID from EB_RefundOrder ro inner join EB_RefundDetails rd on ro.AutoID = rd.ParentID left outer join EB_Trade t on ro.cShopID = t.cShopID and ro.tid = t.tid inner join EB_Order o on t.autoID = o.parentID and rd.cItemOID = o.cItemID where ro.AutoID = " + strRefundTableName + ")", comCon, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, -1);
+                        rsCheck.Open("select refundCode,t.autoid,ISNULL(t.cFinAuditer,'') as cFinAuditer,t.isClosed,t.cTradeCode,isnull(t.cShipCode,'') as cShipCode,t.cShopID,t.tid,t.iBizType,t.sysstatus,t.bTradePosted from EB_RefundOrder ro left outer join EB_Trade t on ro.cShopID = t.cShopID and ro.tid = t.tid where ro.AutoID = " + refundID + " and t.autoID in (select distinct o.parentID from EB_RefundOrder ro inner join EB_RefundDetails rd on ro.AutoID = rd.ParentID left outer join EB_Trade t on ro.cShopID = t.cShopID and ro.tid = t.tid inner join EB_Order o on t.autoID = o.parentID and rd.cItemOID = o.cItemID where ro.AutoID = " + refundID + ")", comCon, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, -1);
 
                         if (rsCheck.RecordCount <= 0 || rsCheck.Fields["autoid"] == null || rsCheck.Fields["autoid"].Value == DBNull.Value)
                         {
@@ -290,7 +290,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         }
                         iBizType = rsCheck.Fields["iBizType"].Value.ToString();
                         sysstatus = rsCheck.Fields["sysstatus"].Value.ToString();
-                        timeTable = rsCheck.Fields["autoid"].Value.ToString();
+                        tradeID = rsCheck.Fields["autoid"].Value.ToString();
                         rsCheck.Close();
                         // Business type 1 needs stock handling. A shipped trade (ShipConfirm) must
                         // be un-approved first. Effective trades get stock re-reserved. Any other
@@ -313,7 +313,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                     // Every line of the trade goes into the temp table with the
                                     // refund's total refund_num as num.
                                     // EB_PROC_CheckStockQty_NewEB fills iCheck, and 0 means short.
-                                    string strSQLTemp = "select o.autoid,o.parentid,tid,cwhcode," + refundNum + " num, cast(null as int) as iCheck into " + IdList + " from EB_View_OrderList_neweb o where o.parentid=" + timeTable + ";";
+                                    string strSQLTemp = "select o.autoid,o.parentid,tid,cwhcode," + refundNum + " num, cast(null as int) as iCheck into " + IdList + " from EB_View_OrderList_neweb o where o.parentid=" + tradeID + ";";
                                     comCon.Execute(strSQLTemp, out obj, -1);
                                     strSQLTemp = "exec EB_PROC_CheckStockQty_NewEB '" + IdList + "'";
                                     comCon.Execute(strSQLTemp, out obj, -1);
@@ -380,9 +380,9 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 // and again with flag 0 after it. CommitOutQuantity then works on
                                 // the difference held in the spid table, so the order of these
                                 // three calls matters.
-                                comCon.Execute("exec EB_StockForModify  ' " + timeTable + " ',1,1,'" + strTableName + "'", out obj, -1);
-                                comCon.Execute("exec eb_proc_updateshipdetail '" + strRefundTableName + "',0 ", out obj, -1);
-                                comCon.Execute("exec EB_StockForModify  ' " + timeTable + " ',0,1,'" + strTableName + "'", out obj, -1);
+                                comCon.Execute("exec EB_StockForModify  ' " + tradeID + " ',1,1,'" + strTableName + "'", out obj, -1);
+                                comCon.Execute("exec eb_proc_updateshipdetail '" + refundID + "',0 ", out obj, -1);
+                                comCon.Execute("exec EB_StockForModify  ' " + tradeID + " ',0,1,'" + strTableName + "'", out obj, -1);
                                 Dictionary<string, string> htError = new Dictionary<string, string>();
                                 bool boolex = EBPubClass.CommitOutQuantity(true, this.ObjParam.User_Token, strTableName, ref strErrorr, ref htError, dicST, comCon, null, null, null);
                                 bool flag2 = true;
@@ -391,8 +391,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                     // Errors from CommitOutQuantity are written to EB_ErrLog and
                                     // to the trade's cApproveLog. These writes are rolled back if
                                     // boolex is false.
-                                    string ss = "insert into EB_ErrLog (tid, cErrLog, cAction, time) select tid,N'" + strErrorr.Replace("'", "''") + "',N'退款弃审'," + "getdate()" + " from eb_trade where autoid=" + timeTable;
-                                    ss += "update eb_trade set cApproveLog=N'" + strErrorr.Replace("'", "''") + "' where autoid=" + timeTable + ";";
+                                    string ss = "insert into EB_ErrLog (tid, cErrLog, cAction, time) select tid,N'" + strErrorr.Replace("'", "''") + "',N'退款弃审'," + "getdate()" + " from eb_trade where autoid=" + tradeID;
+                                    ss += "update eb_trade set cApproveLog=N'" + strErrorr.Replace("'", "''") + "' where autoid=" + tradeID + ";";
 
                                     comCon.Execute(ss, out obj, -1);//插入日志表
                                 }
@@ -420,7 +420,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             oCommand.CommandType = CommandTypeEnum.adCmdStoredProc;
                             oCommand.CommandText = "EB_PROC_ExecUnRefundNum";
                             ADODB.Parameter ReturnMsg = oCommand.CreateParameter("ReturnMsg", DataTypeEnum.adVarWChar, ParameterDirectionEnum.adParamOutput, 10, "");
-                            ADODB.Parameter param1 = oCommand.CreateParameter("id", DataTypeEnum.adVarWChar, ParameterDirectionEnum.adParamInput, 50, strRefundTableName);
+                            ADODB.Parameter param1 = oCommand.CreateParameter("id", DataTypeEnum.adVarWChar, ParameterDirectionEnum.adParamInput, 50, refundID);
                             oCommand.Parameters.Append(ReturnMsg);
                             oCommand.Parameters.Append(param1);
 
@@ -435,12 +435,12 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         oCommand.CommandType = CommandTypeEnum.adCmdText;
                         // The line state is set before the hold update, because that update
                         // filters on cRefundState = 1.
-                        oCommand.CommandText = "update EB_Order set cRefundState = 1 where autoID in (select distinct o.autoID from EB_RefundOrder ro inner join EB_RefundDetails rd on ro.AutoID = rd.ParentID inner join EB_Trade t on ro.cShopID = t.cShopID and ro.tid = t.tid inner join EB_Order o on t.autoID = o.parentID and rd.cItemOID = o.cItemID where ro.AutoID = " + strRefundTableName + " and ISNULL(rd.bExchangeFlag,0) = 0)";
+                        oCommand.CommandText = "update EB_Order set cRefundState = 1 where autoID in (select distinct o.autoID from EB_RefundOrder ro inner join EB_RefundDetails rd on ro.AutoID = rd.ParentID inner join EB_Trade t on ro.cShopID = t.cShopID and ro.tid = t.tid inner join EB_Order o on t.autoID = o.parentID and rd.cItemOID = o.cItemID where ro.AutoID = " + refundID + " and ISNULL(rd.bExchangeFlag,0) = 0)";
                         object pVarRecordsAffected2;
                         oCommand.Execute(out pVarRecordsAffected2, Type.Missing, -1);
 
-                        strSql.Append("update EB_Trade set isHold = 1,cHoldReason = '退货自动打开并挂起',isClosed = 0,cCloser = null,dCloseTime = null where autoID in (select distinct o.parentID from EB_RefundOrder ro inner join EB_RefundDetails rd on ro.AutoID = rd.ParentID inner join EB_Trade t on ro.cShopID = t.cShopID and ro.tid = t.tid inner join EB_Order o on t.autoID = o.parentID and rd.cItemOID = o.cItemID where ro.AutoID = " + strRefundTableName + " and o.cRefundState = 1 and ISNULL(rd.bExchangeFlag,0) = 0 ) and isnull(cFinAuditer,'')  <> '';");
-                        strSql.Append("update EB_RefundOrder set cAuditer = null,dAuditTime = null where autoid = '" + strRefundTableName + "';");
+                        strSql.Append("update EB_Trade set isHold = 1,cHoldReason = '退货自动打开并挂起',isClosed = 0,cCloser = null,dCloseTime = null where autoID in (select distinct o.parentID from EB_RefundOrder ro inner join EB_RefundDetails rd on ro.AutoID = rd.ParentID inner join EB_Trade t on ro.cShopID = t.cShopID and ro.tid = t.tid inner join EB_Order o on t.autoID = o.parentID and rd.cItemOID = o.cItemID where ro.AutoID = " + refundID + " and o.cRefundState = 1 and ISNULL(rd.bExchangeFlag,0) = 0 ) and isnull(cFinAuditer,'')  <> '';");
+                        strSql.Append("update EB_RefundOrder set cAuditer = null,dAuditTime = null where autoid = '" + refundID + "';");
 
                         oCommand.CommandType = CommandTypeEnum.adCmdText;
                         oCommand.CommandText = strSql.ToString();
@@ -450,7 +450,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         string wellTableName = EBPubClass.CreateWellTableName("logtable", this.ObjParam.LoginInfo);
                         // This uses the same selection as the hold update above, so the log names
                         // exactly the held trades.
-                        string strSql2 = "select autoid into  " + wellTableName + " from eb_trade where autoid in (select distinct o.parentID from EB_RefundOrder ro inner join EB_RefundDetails rd on ro.AutoID = rd.ParentID inner join EB_Trade t on ro.cShopID = t.cShopID and ro.tid = t.tid inner join EB_Order o on t.autoID = o.parentID and rd.cItemOID = o.cItemID where ro.AutoID = " + strRefundTableName + " and o.cRefundState = 1 and ISNULL(rd.bExchangeFlag,0) = 0 ) and isnull(cFinAuditer,'')  <> '';";
+                        string strSql2 = "select autoid into  " + wellTableName + " from eb_trade where autoid in (select distinct o.parentID from EB_RefundOrder ro inner join EB_RefundDetails rd on ro.AutoID = rd.ParentID inner join EB_Trade t on ro.cShopID = t.cShopID and ro.tid = t.tid inner join EB_Order o on t.autoID = o.parentID and rd.cItemOID = o.cItemID where ro.AutoID = " + refundID + " and o.cRefundState = 1 and ISNULL(rd.bExchangeFlag,0) = 0 ) and isnull(cFinAuditer,'')  <> '';";
                         comCon.Execute(strSql2, out obj, -1);
                         strSql2 = " exec EB_PROC_Operationlog  'null', 'null', N' select autoid  from  " + wellTableName + " ', '1', N'退款单弃审-退货自动打开并挂起', '" + (this.ObjParam.LoginInfo.UserInfo.UserName ?? string.Empty).Replace("'", "''") + "'; ";
                         comCon.Execute(strSql2, out obj, -1);
@@ -462,7 +462,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             string strServiceCode = "3";
                             string strMessage = "";
                             string strTempTableName = EBPubClass.CreateTempTableName(objLogin);
-                            comCon.Execute("select distinct o.refundCode as csourcecode into " + strTempTableName + " from eb_refundorder o inner join eb_trade t on o.tid = t.tid and o.cshopid = t.cshopid where isnull(t.imemberid,0) > 0 and o.autoID = " + strRefundTableName, out obj, -1);
+                            comCon.Execute("select distinct o.refundCode as csourcecode into " + strTempTableName + " from eb_refundorder o inner join eb_trade t on o.tid = t.tid and o.cshopid = t.cshopid where isnull(t.imemberid,0) > 0 and o.autoID = " + refundID, out obj, -1);
                             if (!EBUnitOfSwitch.DeleteFeeDetailForEB(ref comCon, ref strServiceCode, ref strTempTableName, ref strMessage))
                             {
                                 throw new Exception(strMessage);
