@@ -549,7 +549,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 // places. For example, fee 113 at rate 13 gives tax 113*13/113 =
                                 // 13.00 and net 100. With rate 0 the tax is 0 and the net equals
                                 // the fee.
-                                dTax = decimal.Round((decimal)(dFee * (dTaxRate / (100 + dTaxRate))), 2);
+                                dTax = decimal.Round(dFee * (dTaxRate / (100 + dTaxRate)), 2);
                                 dTotalTax = dFee - dTax;
 
                                 IXMLDOMElement domrow = DOC1.createElement("z:row");

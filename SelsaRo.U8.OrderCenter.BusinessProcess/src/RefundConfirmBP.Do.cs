@@ -1188,7 +1188,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                         codeItems2.setAttribute("bgift", "0");
                                         codeItems2.setAttribute("bqaneedcheck", bInvNeedQMCheck(objLogin, dr["cInvCode"].ToString(), dre["ccuscode"].ToString()));
                                         //判断一下订单是否带入需求跟踪号
-                                        if ((object)dr["bTrackSaleBill"].ToString() != null && Convert.ToBoolean(dr["bTrackSaleBill"]))
+                                        if (dr["bTrackSaleBill"].ToString() != null && Convert.ToBoolean(dr["bTrackSaleBill"]))
                                         {
                                             string demandCode = SelsaRo.U8.EB.BusinessDB.EBPubClass.GetAccInfoStr("cDemandCode", null, null);
                                             string s = "SELECT cRClassCode,cRClassName from AA_RequirementClass where cRClassCode=N'" + (demandCode == null ? null : demandCode.Replace("'", "''")) + "'";

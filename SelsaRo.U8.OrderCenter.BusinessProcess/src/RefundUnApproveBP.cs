@@ -187,7 +187,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         // The second argument false asks VerifyVouch to reverse the verification
                         // of the document. The document must be unverified before it can be
                         // deleted.
-                        object[] paramVerify = new object[] { (object)doc1, false };
+                        object[] paramVerify = new object[] { doc1, false };
                         string errmsg = Interaction.CallByName(voucherCO, "VerifyVouch", CallType.Method, paramVerify) as string;
                         if (string.IsNullOrEmpty(errmsg))
                         {
@@ -373,7 +373,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 // The session's @@spid names the scratch table, so parallel
                                 // sessions do not collide.
                                 rsCheck.Open("select @@spid sp_id", comCon, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, -1);
-                                object oo = comCon.Execute("select @@spid", out obj, -1);
+                                comCon.Execute("select @@spid", out obj, -1);
                                 strTableName = "spid_" + rsCheck.Fields["sp_id"].Value.ToString();
                                 rsCheck.Close();
                                 // Stock is snapshotted with flag 1 before eb_proc_updateshipdetail
@@ -385,7 +385,6 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 comCon.Execute("exec EB_StockForModify  ' " + tradeID + " ',0,1,'" + strTableName + "'", out obj, -1);
                                 Dictionary<string, string> htError = new Dictionary<string, string>();
                                 bool boolex = EBPubClass.CommitOutQuantity(true, this.ObjParam.User_Token, strTableName, ref strErrorr, ref htError, dicST, comCon, null, null, null);
-                                bool flag2 = true;
                                 if (!string.IsNullOrEmpty(strErrorr))
                                 {
                                     // Errors from CommitOutQuantity are written to EB_ErrLog and
@@ -396,7 +395,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                                     comCon.Execute(ss, out obj, -1);//插入日志表
                                 }
-                                if (!boolex || !flag2)
+                                if (!boolex)
                                 {
                                     comCon.RollbackTrans();
                                     // As at line 294, this return skips the remaining refunds and

@@ -213,12 +213,12 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         // in step with the cvouchtype attribute below.
                         if (drTrade["cbustype"].ToString() == "普通销售" || drTrade["cbustype"].ToString() == "分期收款")
                         {
-                            object[] clsSaleOutPars = new object[] { (object)9, login, conn, cAction, remoteCo };
+                            object[] clsSaleOutPars = new object[] { 9, login, conn, cAction, remoteCo };
                             Interaction.CallByName(remoteCOSaleOut, "Init", CallType.Method, clsSaleOutPars);
                         }
                         else
                         {
-                            object[] clsSaleOutPars = new object[] { (object)16, login, conn, cAction, remoteCo };
+                            object[] clsSaleOutPars = new object[] { 16, login, conn, cAction, remoteCo };
                             Interaction.CallByName(remoteCOSaleOut, "Init", CallType.Method, clsSaleOutPars);
                         }
                         DataRow drDetail = null;
@@ -226,7 +226,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         IXMLDOMDocument2 DomSaleOut_SubGift = new DOMDocumentClass();
                         IXMLDOMDocument2 DomPlatDis = new DOMDocumentClass();
                         IXMLDOMDocument2 DomPlatDis_SubGift = new DOMDocumentClass();
-                        object date = (object)0;
+                        object date = 0;
                         bool AutoAuditing = false;
                         string szMsg = string.Empty;
                         // bDomSet is set in this same call, so in the shown code the else branch
@@ -939,7 +939,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         }
 
                         object Ret = new Object();
-                        object[] remoteSavePars = new object[] { (object)DomSaleOut, (object)DomSaleOut_SubGift, (object)0, (object)Ret };
+                        object[] remoteSavePars = new object[] { DomSaleOut, DomSaleOut_SubGift, 0, Ret };
                         // Save returns an empty string on success; any other text is an error.
                         // Credit-limit and credit-term details found in the DOM's error nodes are
                         // added to the message before throwing, so the catch block rolls back the
@@ -967,7 +967,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         }
 
                         bool irecredit = true;
-                        object[] remoteVerifyPars = new object[] { (object)DomSaleOut, (object)irecredit };
+                        object[] remoteVerifyPars = new object[] { DomSaleOut, irecredit };
                         // Approval runs on the same connection and transaction right after saving,
                         // so a failed approval also undoes the save.
                         szMsg = (string)Interaction.CallByName(remoteCOSaleOut, "VerifyVouch", CallType.Method, remoteVerifyPars);
@@ -1004,7 +1004,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         //增加平台优惠销售出库单回写
                         if (DomPlatDis.getElementsByTagName("z:row") != null && DomPlatDis.getElementsByTagName("z:row").length > 0)
                         {
-                            object[] remoteSaveRedPars = new object[] { (object)DomPlatDis, (object)DomPlatDis_SubGift, (object)0, (object)Ret };
+                            object[] remoteSaveRedPars = new object[] { DomPlatDis, DomPlatDis_SubGift, 0, Ret };
                             szMsg = (string)Interaction.CallByName(remoteCOSaleOut, "Save", CallType.Method, remoteSaveRedPars);
 
 
@@ -1028,7 +1028,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 throw new Exception(err);
                             }
 
-                            object[] remoteVerifyRedPars = new object[] { (object)DomPlatDis, (object)irecredit };
+                            object[] remoteVerifyRedPars = new object[] { DomPlatDis, irecredit };
                             szMsg = (string)Interaction.CallByName(remoteCOSaleOut, "VerifyVouch", CallType.Method, remoteVerifyRedPars);
 
                             if (szMsg != null && szMsg != "")
