@@ -592,15 +592,14 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     string strCurAccSet = "CS";
 
 
-                    object o1 = Sys;
                     if ((tradeDs.Tables[0].Rows.Count > 0) && ((tradeDs.Tables[0].Rows[0]["cbustype"].ToString() == "普通销售") || (tradeDs.Tables[0].Rows[0]["cbustype"].ToString() == "分期收款")))
                     {
-                        object[] _parameters1 = { 9, loginInfo, cn, strCurAccSet, o1 };
+                        object[] _parameters1 = { 9, loginInfo, cn, strCurAccSet, Sys };
                         Interaction.CallByName(objVoucher, "Init", CallType.Method, _parameters1);
                     }
                     else
                     {
-                        object[] _parameters2 = { 15, loginInfo, cn, strCurAccSet, o1 };
+                        object[] _parameters2 = { 15, loginInfo, cn, strCurAccSet, Sys };
                         Interaction.CallByName(objVoucher, "Init", CallType.Method, _parameters2);
                     }
 
@@ -718,7 +717,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                         int irows1 = (int)SqlDB.ExecuteScalar("select max(irowno) from SO_SODetails so with(nolock) inner join eb_trade t with(nolock) on so.id = t.csoid where t.autoid = " + strSaveTradeID);
                                         //获取已存在的数量行号
 
-                                        object[] _parameters3 = { 12, loginInfo, cn, strCurAccSet, o1 };
+                                        object[] _parameters3 = { 12, loginInfo, cn, strCurAccSet, Sys };
                                         // Init with 12 switches the component to the sales order
                                         // voucher, so that Save below changes the sales order
                                         // rather than a dispatch note.
@@ -913,12 +912,12 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             // below also leaves it in a different mode.
                             if (dr["cbustype"].ToString() == "普通销售" || dr["cbustype"].ToString() == "分期收款")
                             {
-                                object[] _parameters1 = { 9, loginInfo, cn, strCurAccSet, o1 };
+                                object[] _parameters1 = { 9, loginInfo, cn, strCurAccSet, Sys };
                                 Interaction.CallByName(objVoucher, "Init", CallType.Method, _parameters1);
                             }
                             else
                             {
-                                object[] _parameters2 = { 15, loginInfo, cn, strCurAccSet, o1 };
+                                object[] _parameters2 = { 15, loginInfo, cn, strCurAccSet, Sys };
                                 Interaction.CallByName(objVoucher, "Init", CallType.Method, _parameters2);
                             }
                             #endregion
@@ -2089,11 +2088,10 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 string sTag = "";
                 string strout = "";
 
-                U8SrvTrans.IClsCommon cc = pComn;
                 object _login = login;
                 // The service must initialise with the login before Add. A failure returns a
                 // message instead of throwing.
-                if (!cc.InitNew(ref _login))
+                if (!pComn.InitNew(ref _login))
                 {
                     errors = "电商订单生效时初始化需求分类号保存失败！";
                     pComn = null;
@@ -2106,13 +2104,9 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                 // open-ended.
                 xmlData = "<aa_requirementclass><crclasscode>" + System.Security.SecurityElement.Escape(keyCode) + "</crclasscode><crclassname>" + System.Security.SecurityElement.Escape(keyName) + "</crclassname><dstopdate></dstopdate></aa_requirementclass>";
                 sTag = "aa_requirementclass";
-                U8SrvTrans.IClsCommon c = pComn;
-                string _xmlData = xmlData;
-                string _sTag = sTag;
-                string _strout = strout;
-                if (!c.Add(ref _xmlData, ref _sTag, ref _strout))
+                if (!pComn.Add(ref xmlData, ref sTag, ref strout))
                 {
-                    errors = "电商订单生效时需求分类号增加失败，错误原因:" + _strout;
+                    errors = "电商订单生效时需求分类号增加失败，错误原因:" + strout;
                     pComn = null;
                     return errors;
                 }
