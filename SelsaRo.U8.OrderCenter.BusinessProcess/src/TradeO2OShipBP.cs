@@ -96,15 +96,15 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             {
 
 	        //获取快递公司及快递号
-            XmlNode couponid = xmlDoc.SelectSingleNode("ufinterface/o2o_ship/header/cExpressCoID");
-            XmlNode couponcode = xmlDoc.SelectSingleNode("ufinterface/o2o_ship/header/cExpressCode");
+            XmlNode expressCoIDNode = xmlDoc.SelectSingleNode("ufinterface/o2o_ship/header/cExpressCoID");
+            XmlNode expressCodeNode = xmlDoc.SelectSingleNode("ufinterface/o2o_ship/header/cExpressCode");
 			
             var sExpressCoID = "";
             var sExpressCode = "";
-            if (couponid != null && couponid.InnerText != "")
-                sExpressCoID = long.Parse(couponid.InnerText).ToString();
-            if (couponcode != null && couponcode.InnerText != "")
-                sExpressCode = couponcode.InnerText;
+            if (expressCoIDNode != null && expressCoIDNode.InnerText != "")
+                sExpressCoID = long.Parse(expressCoIDNode.InnerText).ToString();
+            if (expressCodeNode != null && expressCodeNode.InnerText != "")
+                sExpressCode = expressCodeNode.InnerText;
 
             //获取autoid
             long lngID = long.Parse(xmlDoc.SelectSingleNode("ufinterface/o2o_ship/header/autoid").InnerText.ToString());
@@ -277,14 +277,14 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 	        var tid = "";
             var sSQL = "select tid  from eb_trade  with(nolock) where tid in (select tid from eb_Trade with(nolock)  where   autoID = "+autoID+")  and isupload =1 ";
             object obj1;
-            string vobj;
+            string logSql;
             DataSet ds = SqlDB.ExecuteDataSet(this.ObjParam.LoginInfo.ConnectionStringForNet, sSQL);            
             if (ds!=null && ds.Tables[0].Rows.Count>0)
             {              
                 builder.Append("update eb_trade set sysstatus=N'ShipConfirm',isupload = 1,dUploadTime = getdate(),status ='WAIT_BUYER_CONFIRM_GOODS' where autoid = " + autoID);
 		        conn.Execute(builder.ToString(), out obj, -1);
-		        vobj = "exec EB_PROC_Operationlog  N'" + autoID.ToString() + "', 'null', N'null', '0', N'O2O发货确认', '" + this.ObjParam.LoginInfo.UserInfo.UserName + "';";
-                conn.Execute(vobj, out obj1, -1);
+		        logSql = "exec EB_PROC_Operationlog  N'" + autoID.ToString() + "', 'null', N'null', '0', N'O2O发货确认', '" + this.ObjParam.LoginInfo.UserInfo.UserName + "';";
+                conn.Execute(logSql, out obj1, -1);
 
             }
             else
@@ -366,8 +366,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                         builder.Append("update eb_trade set sysstatus=N'ShipConfirm',isupload = 1,dUploadTime = getdate(),status ='WAIT_BUYER_CONFIRM_GOODS' where autoid = " + autoID);
                         conn.Execute(builder.ToString(), out obj, -1);
-                        vobj = "exec EB_PROC_Operationlog  N'" + autoID.ToString() + "', 'null', N'null', '0', N'O2O发货确认', '" + this.ObjParam.LoginInfo.UserInfo.UserName + "';";
-                        conn.Execute(vobj, out obj1, -1);
+                        logSql = "exec EB_PROC_Operationlog  N'" + autoID.ToString() + "', 'null', N'null', '0', N'O2O发货确认', '" + this.ObjParam.LoginInfo.UserInfo.UserName + "';";
+                        conn.Execute(logSql, out obj1, -1);
 
                         _docXml = null; 
                     }
@@ -404,8 +404,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                         builder.Append("update eb_trade set sysstatus=N'ShipConfirm',isupload = 1,dUploadTime = getdate(),status ='WAIT_BUYER_CONFIRM_GOODS' where autoid = " + autoID);
                         conn.Execute(builder.ToString(), out obj, -1);
-                        vobj = "exec EB_PROC_Operationlog  N'" + autoID.ToString() + "', 'null', N'null', '0', N'O2O发货确认', '" + this.ObjParam.LoginInfo.UserInfo.UserName + "';";
-                        conn.Execute(vobj, out obj1, -1);
+                        logSql = "exec EB_PROC_Operationlog  N'" + autoID.ToString() + "', 'null', N'null', '0', N'O2O发货确认', '" + this.ObjParam.LoginInfo.UserInfo.UserName + "';";
+                        conn.Execute(logSql, out obj1, -1);
 
                         _docXml = null; 
                     }
@@ -545,8 +545,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     if (checkSN != null)
                     {
                         bool logFlag = true;
-                        object ocree = login;
-                        checkSN.SaveSNForSaleEAI(ref ocree, ref CN, ref domSN, ref strVouchKey, ref logFlag);
+                        object loginObject = login;
+                        checkSN.SaveSNForSaleEAI(ref loginObject, ref CN, ref domSN, ref strVouchKey, ref logFlag);
                         if (strVouchKey != "")
                         {
                             ret = "序列号处理失败";

@@ -2078,8 +2078,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                 //检查存在判断
                 string sqlCheck = "SELECT cRClassCode from AA_RequirementClass where cRClassCode=N'" + (keyCode ?? "").Replace("'", "''") + "' and isnull(dstopdate,'9999-12-31') > '" + (sDate ?? "").Replace("'", "''") + "'";
-                object obj2 = SqlDB.ExecuteScalar(sqlCheck);
-                if (obj2 != null && obj2 != System.DBNull.Value)
+                object existingClass = SqlDB.ExecuteScalar(sqlCheck);
+                if (existingClass != null && existingClass != System.DBNull.Value)
                     return errors;
 
                 U8SrvTrans.IClsCommon pComn = new U8SrvTrans.IClsCommonClass();
