@@ -145,7 +145,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     for (int i = listAccountStatement.Count - 1; i >= 0; i--)
                     {
                         listAccountStatement[i].CShopID = ObjParam.ShopID;
-                        bool flag = false;
+                        bool missingField = false;
                         for (int j = 0; j < keys.Count; j++)
                         {
 
@@ -158,7 +158,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 // fields, not entries, so one entry with two blank fields adds 2.
                                 if (field.GetValue(listAccountStatement[i]).ToString().Equals(""))
                                 {
-                                    flag = true;
+                                    missingField = true;
                                     listCount[j]++;
                                     loseCount++;
                                 }
@@ -167,7 +167,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                         // Drops entries missing any required field and entries whose memo contains
                         // the loan-repayment text.
-                        if (flag || listAccountStatement[i].Memo.ToString().Contains("贷款还款"))
+                        if (missingField || listAccountStatement[i].Memo.ToString().Contains("贷款还款"))
                         {
                             listAccountStatement.Remove(listAccountStatement[i]);
                         }

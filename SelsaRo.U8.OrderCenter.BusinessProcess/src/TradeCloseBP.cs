@@ -53,7 +53,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
         public bool Do()
         {
             List<string> list = null;
-            bool flag = true;
+            bool stockCommitted = true;
             bool isBeginTransaction = false;
             string cUser = this.ObjParam.LoginInfo.UserInfo.UserName;
             // A non-empty temp table name selects the batch path; any other value falls through to
@@ -173,8 +173,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         Dictionary<string, string> dictstocklist = new Dictionary<string, string>();
                         // In the batch path a false result throws, so the catch below rolls back
                         // the whole batch.
-                        flag = EBPubClass.CommitOutQuantity(true, this.ObjParam.User_Token, spid.ToString(), ref lossEditRef, ref dictstocklist, dictionary, null, null, sqlTransaction, sqlConnection);
-                        if (!flag)
+                        stockCommitted = EBPubClass.CommitOutQuantity(true, this.ObjParam.User_Token, spid.ToString(), ref lossEditRef, ref dictstocklist, dictionary, null, null, sqlTransaction, sqlConnection);
+                        if (!stockCommitted)
                             throw new Exception(string.IsNullOrEmpty(lossEditRef) ? "CommitOutQuantity failed" : lossEditRef);
                         //2073900 
                         //更新委托代办报表
@@ -285,13 +285,13 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
 
                             SqlDB.ExecuteNonQuery(objSqlTransaction, sqlconn, sq);
                             Dictionary<string, string> dictstocklist = new Dictionary<string, string>();
-                            flag = EBPubClass.CommitOutQuantity(true, this.ObjParam.User_Token, spid.ToString(), ref lossEditRef, ref dictstocklist, dictionary, null, null, objSqlTransaction, sqlconn);
+                            stockCommitted = EBPubClass.CommitOutQuantity(true, this.ObjParam.User_Token, spid.ToString(), ref lossEditRef, ref dictstocklist, dictionary, null, null, objSqlTransaction, sqlconn);
                             //2073900 
                             //更新委托代办报表
                             SqlDB.ExecuteNonQuery(objSqlTransaction, sqlconn, "exec usp_ebsaveinposition '" + tempTableName + "', '0'");
                             // A false result rolls back the close as well as the stock release,
                             // and the temp table is not dropped.
-                            if (flag)
+                            if (stockCommitted)
                             {
                                 EBPubClass.DropTable(tempTableName, objSqlTransaction, sqlconn);
                                 objSqlTransaction.Commit();
