@@ -176,10 +176,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                         stockCommitted = EBPubClass.CommitOutQuantity(true, this.ObjParam.User_Token, spid.ToString(), ref lossEditRef, ref dictstocklist, dictionary, null, null, sqlTransaction, sqlConnection);
                         if (!stockCommitted)
                             throw new Exception(string.IsNullOrEmpty(lossEditRef) ? "CommitOutQuantity failed" : lossEditRef);
-                        //2073900 
                         //更新委托代办报表
                         SqlDB.ExecuteNonQuery(sqlTransaction, sqlConnection, "exec usp_ebsaveinposition '" + tempTable1 + "', '0'");
-                        //2073900 
                         sq = "";
                         EBPubClass.DropTable(tempTable1, sqlTransaction, sqlConnection);
                     }
@@ -286,7 +284,6 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                             SqlDB.ExecuteNonQuery(objSqlTransaction, sqlconn, sq);
                             Dictionary<string, string> dictstocklist = new Dictionary<string, string>();
                             stockCommitted = EBPubClass.CommitOutQuantity(true, this.ObjParam.User_Token, spid.ToString(), ref lossEditRef, ref dictstocklist, dictionary, null, null, objSqlTransaction, sqlconn);
-                            //2073900 
                             //更新委托代办报表
                             SqlDB.ExecuteNonQuery(objSqlTransaction, sqlconn, "exec usp_ebsaveinposition '" + tempTableName + "', '0'");
                             // A false result rolls back the close as well as the stock release,
@@ -305,7 +302,6 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 objSqlTransaction = null;
                                 
                             }                                                                                  
-                            //2073900 
                             sq = "";
                             // Written after the commit or rollback with a null transaction, so the
                             // error text is stored on the order even when its close was undone.
