@@ -407,14 +407,14 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                 sb.AppendLine("<filter filterid=\"" + FilterId + "\" solutionname=\"\" solutionid=\"\">");
 
                 sb.AppendLine("<items>");
-                CellInfo tmp;
+                CellInfo info;
                 foreach (HeadCell cell in headCells.Values)
                 {
-                    tmp = cell.cellInfo;
+                    info = cell.cellInfo;
                     sb.AppendLine("<item " +
-                            "name=\"" + tmp.EdtName + "\" caption=\"" +
-                            tmp.Caption + "\" position=\"\" rangeinput=\"" +
-                            tmp.RangeInput + "\" value1=\"\" value2=\"\" text1=\"\" text2=\"\" returnvalue1=\"\" returnvalue2=\"\">" +
+                            "name=\"" + info.EdtName + "\" caption=\"" +
+                            info.Caption + "\" position=\"\" rangeinput=\"" +
+                            info.RangeInput + "\" value1=\"\" value2=\"\" text1=\"\" text2=\"\" returnvalue1=\"\" returnvalue2=\"\">" +
                             "</item>");
                 }
 
@@ -591,11 +591,11 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                 // definition is then looked up by name in the separate item file.
                 XmlNodeList xmlCtrls = xmlDoc.DocumentElement.SelectNodes("/root/filter[@filterid=\"" + FilterId + "\"]/items/item");
                 XmlDocument xmlRef = new XmlDocument();
-                XmlReaderSettings settings2 = new XmlReaderSettings();
-                settings2.IgnoreComments = true;//忽略文档里面的注释
-                XmlReader reader1 = XmlReader.Create(PubFuncFlt.strFltItemPath, settings2);
-                xmlRef.Load(reader1);
-                reader1.Close();
+                XmlReaderSettings refSettings = new XmlReaderSettings();
+                refSettings.IgnoreComments = true;//忽略文档里面的注释
+                XmlReader refReader = XmlReader.Create(PubFuncFlt.strFltItemPath, refSettings);
+                xmlRef.Load(refReader);
+                refReader.Close();
 
 
                 foreach (XmlNode xmlCtrl in xmlCtrls)

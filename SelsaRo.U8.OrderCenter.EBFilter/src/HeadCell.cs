@@ -540,11 +540,11 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                 case "":
                     return null;
                 // Any other text is read as a day offset, so "-3" means three days ago. Text that
-                // is not a number leaves num at 0, which means now.
+                // is not a number leaves days at 0, which means now.
                 default:
-                    int num;
-                    int.TryParse(strVal, out num);
-                    return dtNow.AddDays(num);
+                    int days;
+                    int.TryParse(strVal, out days);
+                    return dtNow.AddDays(days);
             }
         }
         //获取默认值

@@ -426,17 +426,17 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                     }
                     else
                     {
-                        foreach (DevExpress.XtraEditors.Controls.CheckedListBoxItem item2 in cc.Properties.GetItems())
+                        foreach (DevExpress.XtraEditors.Controls.CheckedListBoxItem item in cc.Properties.GetItems())
                         {
                             // An item is checked when its value is one of the comma-separated
                             // values in strVal.
-                            if (Array.Exists(strVal.Split(','), v => v.Trim() == item2.Value.ToString()))
+                            if (Array.Exists(strVal.Split(','), v => v.Trim() == item.Value.ToString()))
                             {
-                                item2.CheckState = CheckState.Checked;
+                                item.CheckState = CheckState.Checked;
                             }
                             else
                             {
-                                item2.CheckState = CheckState.Unchecked;
+                                item.CheckState = CheckState.Unchecked;
                             }
                         }
                     }
