@@ -372,11 +372,9 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
         public string GetAdvCondition()
         {
             if (mCell == null) return "";
-            var cond = "";
             var cellWhere = new StringBuilder();
             PubFuncFlt.GetCellWhere(cellWhere, mCell, (CmpEnum)iComboBoxCompare.EditValue);
-            cond = cellWhere.ToString();
-            return cond;
+            return cellWhere.ToString();
         }
 
         /// <summary>

@@ -432,10 +432,9 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                 sb.AppendLine("</filter>");
                 sb.AppendLine("</root>");
 
-                string xmlstr = sb.ToString();
                 // This replaces the whole condition document, so any values that were loaded
                 // before are dropped.
-                mXmlCondition.LoadXml(xmlstr);
+                mXmlCondition.LoadXml(sb.ToString());
             }
         }
 
@@ -978,8 +977,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
 
         private void AddLabelSolutionCtrl(string name, string filepath)
         {
-            string strSolutionPath = filepath;
-            LblSolution ls = new LblSolution(name, FilterId, strSolutionPath);
+            LblSolution ls = new LblSolution(name, FilterId, filepath);
             ls.SolutionClick += new LinkLabelLinkClickedEventHandler(Ls_SolutionClick);
             ls.SolutionDelete += new LinkLabelLinkClickedEventHandler(Ls_SolutionDelete);
             // The label's Name is the solution name. DelSolution(string) finds the label by this
@@ -1247,12 +1245,11 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
 
         private void SetConditionFromFile(string filePath)
         {
-            string strFilePath = filePath;
             // A missing file is ignored silently, and the current input stays as it is.
-            if (!System.IO.File.Exists(strFilePath))
+            if (!System.IO.File.Exists(filePath))
                 return;
 
-            mXmlCondition.Load(strFilePath);
+            mXmlCondition.Load(filePath);
             SetConditionByXml(mXmlCondition);
         }
 
@@ -1377,7 +1374,6 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                     // Checkboxes reset to the state in their configured default: indeterminate for
                     // "Indeterminate", and unchecked for any other value. The other editors are
                     // cleared.
-                    string checkState = cell.cellInfo.DefaultValue;
                     CheckEdit chk = cell.Ctrl1 as CheckEdit;
                     if (cell.cellInfo.DefaultValue == "Indeterminate")
                     {

@@ -352,7 +352,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
             {
                 cbBox.Properties.AllowGrayed = false;  //不确定状态
                 cbBox.Properties.Caption = caption;
-                cbBox.Properties.CheckStyle = (DevExpress.XtraEditors.Controls.CheckStyles)CheckStyles.Standard;
+                cbBox.Properties.CheckStyle = CheckStyles.Standard;
                 if (cellInfo.DescValue == "uncheck")
                 {
                     cbBox.CheckState = CheckState.Unchecked;
@@ -368,7 +368,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                 // says "Indeterminate".
                 cbBox.Properties.AllowGrayed = true;  //不确定状态
                 cbBox.Properties.Caption = caption;
-                cbBox.Properties.CheckStyle = (DevExpress.XtraEditors.Controls.CheckStyles)CheckStyles.Standard;
+                cbBox.Properties.CheckStyle = CheckStyles.Standard;
                 if (cellInfo.DefaultValue == "Indeterminate")
                     cbBox.CheckState = CheckState.Indeterminate;  //待检查
             }
@@ -561,9 +561,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
                 if (string.IsNullOrEmpty(descVal) || descVal == "[####]")
                 {
                     DateTime dateVal;
-                    var flag = DateTime.TryParse(cellInfo.DefaultValue, out dateVal);
-
-                    if (flag)
+                    if (DateTime.TryParse(cellInfo.DefaultValue, out dateVal))
                     {
                         return dateVal;
                     }
@@ -632,7 +630,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
              {
                  // An item is checked when its value is one of the comma-separated values in
                  // DefaultValue, for example "2" in "1,2".
-                 if (!string.IsNullOrEmpty(cellInfo.DefaultValue) && cellInfo.DefaultValue.Split(',').Select(s => s.Trim()).Contains(((CheckedListBoxItem)item).Value.ToString()))
+                 if (!string.IsNullOrEmpty(cellInfo.DefaultValue) && cellInfo.DefaultValue.Split(',').Select(s => s.Trim()).Contains(item.Value.ToString()))
                  {
                      item.CheckState =  CheckState.Checked;
                  }

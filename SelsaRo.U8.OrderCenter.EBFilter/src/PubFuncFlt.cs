@@ -594,7 +594,7 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
 
             if (type == CellRefType.Text)
             {
-                retVal = ctrl is TextEdit ? ((TextEdit)(ctrl as TextEdit)).EditValue : null;
+                retVal = ctrl is TextEdit ? (ctrl as TextEdit).EditValue : null;
                 if (retVal != null)
                 {
                     string val = retVal.ToString();
