@@ -63,7 +63,6 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
             // This runs after GenerateCell, so it reads the new cell.
             if (mCell.cellInfo.FieldName != mCell.cellInfo.EdtName||mCell.cellInfo.IsCustomSql=="1")
             {
-                // 277102  高级条件的取值范围，操作符不应该是介于，而应该包含另外单据类型：参 相同操作符和几个操作符，默认值
                 this.iComboBoxCompare.Properties.Items.Clear();
                 if (mCell.cellInfo.Operator != "")
                 {
@@ -226,9 +225,6 @@ namespace SelsaRo.U8.OrderCenter.EBFilter
 
         public string FilterId{ get; set; }
 
-        /// <summary>
-        /// 需求 查询方案 – 高级条件中应可以录入方案名称（项目） 参24250
-        /// </summary>
         public string AdvName { get; set; }
 
         /// <summary>
