@@ -263,8 +263,7 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
         }
         private void View_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // 13 is the Enter key.
-            if (e.KeyChar == 13)
+            if (e.KeyChar == (char)Keys.Enter)
             {
                 // Enter does nothing until a data row has been focused.
                 if (mFocusedRowHandle < 0) return;
@@ -708,7 +707,7 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
         }
         private void txtText_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == 13)
+            if (e.KeyChar == (char)Keys.Enter)
             {
                 // The popup controls are wired before validating, because validation may open the
                 // list.

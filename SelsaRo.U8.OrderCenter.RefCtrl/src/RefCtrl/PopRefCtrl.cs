@@ -463,7 +463,7 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
         }
         private void buttonEdit1_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyValue == 13)
+            if (e.KeyValue == (int)Keys.Enter)
             {
                 DataValidating(true);
             }
