@@ -331,7 +331,6 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
 
             SetPropByXML();
 
-            String condition = "";
             string str = this.txtText.EditValue == null ? "" : this.txtText.EditValue.ToString();
             // An empty box raises ValueIsClear instead of querying. After Enter, the list is
             // opened so a value can be picked.
@@ -355,7 +354,6 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
             {
                 QueryPopUp(this, null);
             }
-            condition = str;
             DataTable dt = GetDataFromAPI(str);
             // No match restores the last accepted text, value and return value. A null result
             // means the call failed and stops here. An empty table continues into the branch below
@@ -519,7 +517,6 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
                 {
                     // A column is shown only if the configuration has an item for this reference
                     // id and this field name.
-                    string xPath = "//filter[@refid=\"" + RefId + "\"]/items/item[@fieldname=\"" + gridColumn.FieldName + "\"]";
                     xmlNodeA = mConfigXMLNode.SelectSingleNode("//filter[@refid=\"" + RefId + "\"]/items/item[@fieldname=\"" + gridColumn.FieldName + "\"]");
                     if (xmlNodeA == null)
                     {
@@ -583,8 +580,7 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
             {
                 Dictionary<string, Object> ResultDt = new Dictionary<string, object>();
                 ResultDt = RefData.GetSourceData(RefId);
-                DataTable dtCol = (DataTable)ResultDt["refColumnsTB"];
-                return dtCol;
+                return (DataTable)ResultDt["refColumnsTB"];
             }
             catch (Exception ex)
             {
@@ -609,8 +605,7 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
                 RefData.editFieldName = editFieldName;
                 RefData.bHeader = bHeader;
 
-                DataTable dt = RefData.GetData(parameters, 1000, 1);
-                return dt;
+                return RefData.GetData(parameters, 1000, 1);
             }
             catch (Exception ex)
             {

@@ -359,7 +359,6 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
         /// </summary>
         private void buttonEdit1_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e)
         {
-            string filterValue = (this.buttonEdit1.EditValue == null) ? "" : this.buttonEdit1.EditValue.ToString();
             Fieldvalue = mEditValue;
             Fieldvalue = "";
             FilterString = " 1 = 1 ";
