@@ -30,10 +30,10 @@ namespace SelsaRo.U8.OrderCenter
             {
                 this.PostResult = m_Helper.post(dataUrl, "", dic);
 
-                var dd = ParseTools.Parsemsg<DataTable>(this.PostResult);
-                if (dd.code == 1)
+                var result = ParseTools.Parsemsg<DataTable>(this.PostResult);
+                if (result.code == 1)
                 {
-                    return dd.data;
+                    return result.data;
                 }
                 else
                 {

@@ -482,7 +482,7 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
         private void SetScLookUpEditView()
         {
             this.searchLookUpEdit1View.IndicatorWidth = 10;
-            XmlNode xmlNodeA;
+            XmlNode itemNode;
             if (editFieldName != null && editFieldName.ToLower().Contains("customitem") && editFieldName.ToLower().Contains("define"))
             {
                 DataTable dtCol = this.getColRef();
@@ -517,23 +517,23 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
                 {
                     // A column is shown only if the configuration has an item for this reference
                     // id and this field name.
-                    xmlNodeA = mConfigXMLNode.SelectSingleNode("//filter[@refid=\"" + RefId + "\"]/items/item[@fieldname=\"" + gridColumn.FieldName + "\"]");
-                    if (xmlNodeA == null)
+                    itemNode = mConfigXMLNode.SelectSingleNode("//filter[@refid=\"" + RefId + "\"]/items/item[@fieldname=\"" + gridColumn.FieldName + "\"]");
+                    if (itemNode == null)
                     {
                         gridColumn.Visible = false;
                         gridColumn.VisibleIndex = -1;
                     }
                     else
                     {
-                        gridColumn.Caption = xmlNodeA.Attributes["caption"].Value;
+                        gridColumn.Caption = itemNode.Attributes["caption"].Value;
                         // A missing or empty width falls back to 200 pixels.
-                        gridColumn.Width = xmlNodeA.Attributes["width"] == null || xmlNodeA.Attributes["width"].Value == "" ? 200 : Convert.ToInt32(xmlNodeA.Attributes["width"].Value);
+                        gridColumn.Width = itemNode.Attributes["width"] == null || itemNode.Attributes["width"].Value == "" ? 200 : Convert.ToInt32(itemNode.Attributes["width"].Value);
                         // Only hidden="1" hides a column. Any other value, or no attribute, shows
                         // it.
-                        gridColumn.Visible = xmlNodeA.Attributes["hidden"] == null || (xmlNodeA.Attributes["hidden"].Value != "1") ? true : false;
+                        gridColumn.Visible = itemNode.Attributes["hidden"] == null || (itemNode.Attributes["hidden"].Value != "1") ? true : false;
                         // A hidden column keeps index -1. Without a hidden or iOrder attribute the
                         // column gets index 1. Otherwise its iOrder attribute sets the position.
-                        gridColumn.VisibleIndex = !gridColumn.Visible ? -1 : (xmlNodeA.Attributes["hidden"] == null || xmlNodeA.Attributes["iOrder"] == null ? 1 : Convert.ToInt32(xmlNodeA.Attributes["iOrder"].Value));
+                        gridColumn.VisibleIndex = !gridColumn.Visible ? -1 : (itemNode.Attributes["hidden"] == null || itemNode.Attributes["iOrder"] == null ? 1 : Convert.ToInt32(itemNode.Attributes["iOrder"].Value));
                     }
                 }
             }

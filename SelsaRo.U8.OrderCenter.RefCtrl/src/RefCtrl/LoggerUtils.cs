@@ -65,8 +65,8 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl{
                 Directory.CreateDirectory(path);
             }
             filegrant("\"" + path.Replace("\"", "") + "\"");
-            FileStream fs1 = File.Create(FullFile);
-            fs1.Close();
+            FileStream fs = File.Create(FullFile);
+            fs.Close();
         }
         /// <summary>记录日志</summary>
         /// <param name="message">要记录的信息</param>

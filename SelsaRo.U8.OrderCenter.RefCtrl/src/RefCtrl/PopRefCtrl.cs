@@ -286,8 +286,8 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
                 DataTable dt;
                 if (!isSingleSelect)
                 {
-                    String[] chars = mEditValue.Split(",".ToCharArray());
-                    if (chars.Length > 1)
+                    String[] values = mEditValue.Split(",".ToCharArray());
+                    if (values.Length > 1)
                     {
                         return;
                     }
@@ -322,11 +322,11 @@ namespace SelsaRo.U8.OrderCenter.RefCtrl
                     }
                     else
                     {
-                        DataTable dt1 = dt.Clone();
-                        if (dt1 != null && dt.Rows.Count > 0)
+                        DataTable dtFirst = dt.Clone();
+                        if (dtFirst != null && dt.Rows.Count > 0)
                         {
-                            dt1.ImportRow(dt.Rows[0]);
-                            GetResultData(this.ReturnField, ValueMember, DisplayMember, dt1);
+                            dtFirst.ImportRow(dt.Rows[0]);
+                            GetResultData(this.ReturnField, ValueMember, DisplayMember, dtFirst);
                         }
                     }
                 }
