@@ -275,8 +275,7 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
                     input.Add("password", password);
                     input.Add("loginTime", DateTime.Now.ToShortDateString());
                     input.Add("rememberUser", "true");
-                    var param2 = JsonConvert.SerializeObject(input);
-                    sReturnBody = PostHttp("", "/user/login", param2, "application/json");
+                    sReturnBody = PostHttp("", "/user/login", JsonConvert.SerializeObject(input), "application/json");
                     if (string.IsNullOrEmpty(useridNew) && sReturnBody.Contains("userList")
                 && sReturnBody.Contains("tenantName") && sReturnBody.Contains("userId"))
                     {
@@ -287,8 +286,7 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
                             HttpHelper.TOKEN = MultiUserInfos.data.token;
                             Dictionary<string, string> input2 = new Dictionary<string, string>();
                             input2.Add("userId", MultiUserInfos.data.userList[0].userId);
-                            var param3 = JsonConvert.SerializeObject(input2);
-                            sReturnBody = PostHttp(url, "/user/loginByUserId", param3, "application/json");
+                            sReturnBody = PostHttp(url, "/user/loginByUserId", JsonConvert.SerializeObject(input2), "application/json");
                         }
 
                         if (MultiUserInfos.data.userList.Count > 1) return false;
@@ -304,8 +302,7 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
                         input2.Add("userId", useridNew);
                     }
                     TOKEN = token;
-                    var param3 = JsonConvert.SerializeObject(input2);
-                    sReturnBody = PostHttp(url, "/user/loginByUserId", param3, "application/json");
+                    sReturnBody = PostHttp(url, "/user/loginByUserId", JsonConvert.SerializeObject(input2), "application/json");
                 }
                 if (!sReturnBody.Contains("token"))
                 {
@@ -392,7 +389,7 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
                 var endtime = DateTime.Now;
                 log.Info("请求结束时间：" + endtime.ToString());
 
-                var total_milliseconds = ((TimeSpan)(endtime - starttime));
+                var total_milliseconds = endtime - starttime;
 
                 log.Info(string.Format("请求总共花费{0}ms.\r\n ", total_milliseconds.TotalMilliseconds));
                 return true;
@@ -486,7 +483,7 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
                 var endtime = DateTime.Now;
                 log.Info("请求结束时间：" + endtime.ToString());
 
-                var total_milliseconds = ((TimeSpan)(endtime - starttime));
+                var total_milliseconds = endtime - starttime;
 
                 log.Info(string.Format("请求总共花费{0}ms.\r\n", total_milliseconds.TotalMilliseconds));
                 return sReturnBody;
@@ -859,8 +856,7 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
             {
                 HttpResponseMessage response = http.GetAsync(url).Result;
                 response.EnsureSuccessStatusCode();
-                string text = response.Content.ReadAsStringAsync().Result;
-                return text;
+                return response.Content.ReadAsStringAsync().Result;
             }
             catch (HttpRequestException hre)
             {
