@@ -210,36 +210,36 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
 
             String orgres = OMSGet(method.ToString(), null);
 
-            XmlDocument doc2 = new XmlDocument();
+            XmlDocument doc = new XmlDocument();
 
-            doc2 = JsonConvert.DeserializeXmlNode(orgres);
+            doc = JsonConvert.DeserializeXmlNode(orgres);
 
             string error = string.Empty;
 
-            if (!ParseXml(doc2.InnerXml, out error))
+            if (!ParseXml(doc.InnerXml, out error))
             {
                 m_userOrg = "";
             }
 
-            XmlNodeList userorgnodelist = doc2.SelectNodes("root/data/userOrgs");
+            XmlNodeList userorgnodelist = doc.SelectNodes("root/data/userOrgs");
             if (userorgnodelist != null && userorgnodelist.Count > 0)
             {
-                StringBuilder tmpsb2 = new StringBuilder();
-                tmpsb2.Append("[");
+                StringBuilder sbOrgs = new StringBuilder();
+                sbOrgs.Append("[");
                 foreach (XmlNode node in userorgnodelist)
                 {
-                    tmpsb2.Append("{");
+                    sbOrgs.Append("{");
                     String org = node.SelectSingleNode("org").InnerText;
                     String org_name = node.SelectSingleNode("org_name").InnerText;
                     String isdefault = node.SelectSingleNode("isdefault").InnerText;
                     String user = node.SelectSingleNode("user").InnerText;
-                    tmpsb2.Append("\"org\":" + org + ",");
-                    tmpsb2.Append("\"isdefault\":" + isdefault + ",");
-                    tmpsb2.Append("\"org_name\":\"" + org_name + "\",");
-                    tmpsb2.Append("\"user\":" + user);
-                    tmpsb2.Append("},");
+                    sbOrgs.Append("\"org\":" + org + ",");
+                    sbOrgs.Append("\"isdefault\":" + isdefault + ",");
+                    sbOrgs.Append("\"org_name\":\"" + org_name + "\",");
+                    sbOrgs.Append("\"user\":" + user);
+                    sbOrgs.Append("},");
                 }
-                m_userOrg = tmpsb2.ToString();
+                m_userOrg = sbOrgs.ToString();
                 m_userOrg = m_userOrg.Substring(0, m_userOrg.Length - 1);
                 m_userOrg += "]";
             }
@@ -284,9 +284,9 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
                         {
                             string APIURLLogin = url + "/user/loginByUserId?token=" + MultiUserInfos.data.token;
                             HttpHelper.TOKEN = MultiUserInfos.data.token;
-                            Dictionary<string, string> input2 = new Dictionary<string, string>();
-                            input2.Add("userId", MultiUserInfos.data.userList[0].userId);
-                            sReturnBody = PostHttp(url, "/user/loginByUserId", JsonConvert.SerializeObject(input2), "application/json");
+                            Dictionary<string, string> userInput = new Dictionary<string, string>();
+                            userInput.Add("userId", MultiUserInfos.data.userList[0].userId);
+                            sReturnBody = PostHttp(url, "/user/loginByUserId", JsonConvert.SerializeObject(userInput), "application/json");
                         }
 
                         if (MultiUserInfos.data.userList.Count > 1) return false;
@@ -296,13 +296,13 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
                 else
                 {
                     var APIURLLogin = url + "/user/loginByUserId?token=" + token;
-                    Dictionary<string, string> input2 = new Dictionary<string, string>();
+                    Dictionary<string, string> userInput = new Dictionary<string, string>();
                     if (!string.IsNullOrEmpty(useridNew))
                     {
-                        input2.Add("userId", useridNew);
+                        userInput.Add("userId", useridNew);
                     }
                     TOKEN = token;
-                    sReturnBody = PostHttp(url, "/user/loginByUserId", JsonConvert.SerializeObject(input2), "application/json");
+                    sReturnBody = PostHttp(url, "/user/loginByUserId", JsonConvert.SerializeObject(userInput), "application/json");
                 }
                 if (!sReturnBody.Contains("token"))
                 {
@@ -366,22 +366,22 @@ namespace SelsaRo.U8.OrderCenter.HttpHelper
                     nodelist = doc.SelectNodes("root/data/userOrgs");
                     if (nodelist != null && nodelist.Count > 0)
                     {
-                        StringBuilder tmpsb2 = new StringBuilder();
-                        tmpsb2.Append("[");
+                        StringBuilder sbOrgs = new StringBuilder();
+                        sbOrgs.Append("[");
                         for (int i = 0; i < nodelist.Count; i++)
                         {
-                            string flag = "false";
-                            if (i == 0) flag = "true";
+                            string isDefault = "false";
+                            if (i == 0) isDefault = "true";
                             XmlNode node = nodelist[i];
-                            tmpsb2.Append("{");
+                            sbOrgs.Append("{");
                             String org = node.SelectSingleNode("org").InnerText;
                             String org_name = node.SelectSingleNode("org_name") == null ? node.SelectSingleNode("org_code") != null ? node.SelectSingleNode("org_code").InnerText : org : node.SelectSingleNode("org_name").InnerText;
-                            tmpsb2.Append("\"org\":\"" + org + "\",");
-                            tmpsb2.Append("\"isdefault\":" + flag + ",");
-                            tmpsb2.Append("\"org_name\":\"" + org_name + "\"");
-                            tmpsb2.Append("},");
+                            sbOrgs.Append("\"org\":\"" + org + "\",");
+                            sbOrgs.Append("\"isdefault\":" + isDefault + ",");
+                            sbOrgs.Append("\"org_name\":\"" + org_name + "\"");
+                            sbOrgs.Append("},");
                         }
-                        m_userOrg = tmpsb2.ToString();
+                        m_userOrg = sbOrgs.ToString();
                         m_userOrg = m_userOrg.Substring(0, m_userOrg.Length - 1);
                         m_userOrg += "]";
                     }
