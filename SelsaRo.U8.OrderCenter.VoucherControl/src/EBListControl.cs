@@ -688,13 +688,12 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
                         }
                         else if (bIsenum)
                         {
-                            string enumtypestring2 = dr["enumtypestring"].ToString();
-                            if (!string.IsNullOrEmpty(enumtypestring2))
+                            if (!string.IsNullOrEmpty(enumtypestring))
                             {
                                 RepositoryItemImageComboBox combobox = new RepositoryItemImageComboBox();
                                 string[] _strVal = null;
                                 string[] _strText = null;
-                                PubFuncVoucher.SplitEnumTypeString(enumtypestring2, ref _strVal, ref _strText);
+                                PubFuncVoucher.SplitEnumTypeString(enumtypestring, ref _strVal, ref _strText);
                                 // Enum items are added only when the value and text lists have the
                                 // same length. Pairs where either part is empty are skipped.
                                 if (_strVal != null && _strText != null && _strVal.Length == _strText.Length)
@@ -1013,9 +1012,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
         /// <returns></returns>
         public DataView GetBodyView_Current()
         {
-            DataView view = new DataView(dtData, "", "", DataViewRowState.CurrentRows);
-
-            return view;
+            return new DataView(dtData, "", "", DataViewRowState.CurrentRows);
         }
 
         /// <summary>

@@ -441,8 +441,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
             try
             {
                 DateTime dt = Convert.ToDateTime(strDT);
-                string strDateTime = dt.ToString(GetFormatDataString("5", formatdata));
-                return strDateTime;
+                return dt.ToString(GetFormatDataString("5", formatdata));
             }
             catch (Exception e)
             {
@@ -457,8 +456,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
             try
             {
                 DateTime dt = Convert.ToDateTime(strDT);
-                string strDateTime = dt.ToString(GetFormatDataString("5", formatdata));
-                return strDateTime;
+                return dt.ToString(GetFormatDataString("5", formatdata));
             }
             catch (Exception e)
             {
