@@ -245,7 +245,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
             {
                 Logger.LogInfo("X=" + X + " Y=" + Y);
                 string FieldName = "";
-                string FieldName1 = "";
+                string HitFieldName = "";
                 int RowHandle = 0;
                 bool SearchXOverFlag = false;
                 bool SearchYOverFlag = false;
@@ -294,14 +294,14 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
                         SearchYOverFlag = true;
 
                     if (ginfo.Column != null)
-                        FieldName1 = ginfo.Column.FieldName;
+                        HitFieldName = ginfo.Column.FieldName;
                     else
-                        FieldName1 = "";
+                        HitFieldName = "";
 
                     // When the field changes, the walk has passed the edge of the cell by one
                     // pixel, so X is moved back by one.
                     if (!SearchXOverFlag)
-                        if (FieldName != FieldName1)
+                        if (FieldName != HitFieldName)
                         {
                             SearchXOverFlag = true;
                             X += 1;

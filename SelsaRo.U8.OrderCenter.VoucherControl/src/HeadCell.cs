@@ -729,17 +729,17 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
                 return;
             DevExpress.XtraEditors.ComboBoxEdit box = (DevExpress.XtraEditors.ComboBoxEdit)sender;
 
-            var value1 = string.Empty;
+            var areaCode = string.Empty;
             if (box.SelectedItem == null)
             {
-                value1 = "";
+                areaCode = "";
             }
             else
             {
                 if (box.SelectedItem != null && box.SelectedItem != "")
                 {
                     string value = (box.SelectedItem as ListItem).Value;
-                    value1 = JsonConvert.DeserializeObject<Dictionary<string, string>>(value)["code"];
+                    areaCode = JsonConvert.DeserializeObject<Dictionary<string, string>>(value)["code"];
                 }
             }
 
@@ -747,7 +747,7 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
 
             if (EventAreaDataHandle != null)
             {
-                EventAreaDataHandle("3", value1, "district");
+                EventAreaDataHandle("3", areaCode, "district");
             }
         }
 
@@ -763,22 +763,22 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
                 return;
             DevExpress.XtraEditors.ComboBoxEdit box = (DevExpress.XtraEditors.ComboBoxEdit)sender;
 
-            var value1 = string.Empty;
+            var areaCode = string.Empty;
             if (box.SelectedItem == null)
             {
-                value1 = "";
+                areaCode = "";
             }
             else
             {
                 string value = (box.SelectedItem as ListItem).Value;
-                value1 = JsonConvert.DeserializeObject<Dictionary<string, string>>(value)["code"];
+                areaCode = JsonConvert.DeserializeObject<Dictionary<string, string>>(value)["code"];
             }
 
 
 
             if (EventAreaDataHandle != null)
             {
-                EventAreaDataHandle("2", value1, "city");
+                EventAreaDataHandle("2", areaCode, "city");
             }
         }
 
@@ -863,17 +863,17 @@ namespace SelsaRo.U8.OrderCenter.VoucherControl
                         List<ListItem> listItem = new List<ListItem>();
                         AreaDataModel resultAreaModel = JsonConvert.DeserializeObject<AreaDataModel>(strResult);
 
-                        var parentCode1 = string.Empty;
+                        var parentCode = string.Empty;
                         foreach (DataItem dataItem in resultAreaModel.data)
                         {
                             if (dataItem.id == this.AreaId)
                             {
-                                parentCode1 = dataItem.parentCode;
+                                parentCode = dataItem.parentCode;
                             }
                         }
                         foreach (DataItem dataItem in resultAreaModel.data)
                         {
-                            if (dataItem.parentCode == parentCode1)
+                            if (dataItem.parentCode == parentCode)
                             {
                                 var dictionary = new Dictionary<string, string>();
 
