@@ -245,8 +245,7 @@ namespace SelsaRo.U8.OrderCenter.PopDevRefCtrl
         public DataTable ReGetResultData()
         {
             info.DevDT = null;
-            DataTable dt = info.DevDT;
-            return dt;
+            return info.DevDT;
         }
 
         public void RefreshDEV()
@@ -758,7 +757,7 @@ namespace SelsaRo.U8.OrderCenter.PopDevRefCtrl
             info.FilterString = "";
             if (info is MODEL.DEVInfo)
             {
-                ((MODEL.DEVInfo)info).SearchKey = SearchKey;
+                info.SearchKey = SearchKey;
                 ((MODEL.DEVInfo)info).GetDT();
             }
             RefreshDEV();
@@ -964,7 +963,7 @@ namespace SelsaRo.U8.OrderCenter.PopDevRefCtrl
             info.FilterString = "";
             if (info is MODEL.DEVInfo)
             {
-                ((MODEL.DEVInfo)info).PostDataValue.PostPageSize = pageSize.ToString();
+                info.PostDataValue.PostPageSize = pageSize.ToString();
                 ((MODEL.DEVInfo)info).GetDT();
             }
             RefreshDEV();
@@ -982,7 +981,7 @@ namespace SelsaRo.U8.OrderCenter.PopDevRefCtrl
                 info.FilterString = "";
                 if (info is MODEL.DEVInfo)
                 {
-                    ((MODEL.DEVInfo)info).SearchKey = SearchKey;
+                    info.SearchKey = SearchKey;
                     ((MODEL.DEVInfo)info).GetDT();
                 }
                 RefreshDEV();

@@ -219,8 +219,7 @@ namespace SelsaRo.U8.OrderCenter.PopDevRefCtrl.MODEL
                 // Column definitions for the lookup are read from the "refColumnsTB" entry of the
                 // source data for RefId.
                 refDic = RefData.GetSourceData(this.RefId);
-                System.Data.DataTable refTable = (System.Data.DataTable)refDic["refColumnsTB"];
-                return refTable;
+                return (System.Data.DataTable)refDic["refColumnsTB"];
             }
             catch (Exception ex)
             {
