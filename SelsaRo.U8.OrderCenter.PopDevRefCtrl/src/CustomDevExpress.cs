@@ -990,8 +990,8 @@ namespace SelsaRo.U8.OrderCenter.PopDevRefCtrl
 
         private void repositoryItemTextEdit1_EditValueChanged(object sender, EventArgs e)
         {
-            DevExpress.XtraEditors.TextEdit searchKey = sender as DevExpress.XtraEditors.TextEdit;
-            valueSearchTxt = searchKey.EditValue.ToString();
+            DevExpress.XtraEditors.TextEdit searchBox = sender as DevExpress.XtraEditors.TextEdit;
+            valueSearchTxt = searchBox.EditValue.ToString();
         }
     }
 }
