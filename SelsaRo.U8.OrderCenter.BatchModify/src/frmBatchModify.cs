@@ -838,8 +838,7 @@ namespace SelsaRo.U8.OrderCenter
                 }
             }
             string uri = "/billoperation/doaction";
-            string result = SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.OMSPostReturnJson("", uri, dic);
-            return result;
+            return SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.OMSPostReturnJson("", uri, dic);
         }
         #endregion
 
