@@ -128,10 +128,10 @@ namespace SelsaRo.U8.OrderCenter
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(PubFuncFlt.strBMConfigPath);
             DataTable dt = PubFuncFlt.ReadXml(PubFuncFlt.VoucherHeadTemplate + "_" + _biinum, PubFuncFlt.Path);
-            DataTable dt1 = PubFuncFlt.ReadXml(PubFuncFlt.VoucherBodyTemplate + "_" + _biinum, PubFuncFlt.Path);
+            DataTable dtBody = PubFuncFlt.ReadXml(PubFuncFlt.VoucherBodyTemplate + "_" + _biinum, PubFuncFlt.Path);
             // If either template is empty, nothing is written and the constructor throws. The user
             // must first set columns in the order-audit detail screen.
-            if (dt.Rows.Count == 0 || dt1.Rows.Count == 0)
+            if (dt.Rows.Count == 0 || dtBody.Rows.Count == 0)
             {
                 return false;
             }
@@ -156,7 +156,7 @@ namespace SelsaRo.U8.OrderCenter
             // body step throws, the head changes are already on disk.
             xmlDoc.Save(PubFuncFlt.strBMConfigPath);
 
-            DataRow[] drBody = dt1.Select("fieldname like 'tradeOrderDetailCustomItem%'");
+            DataRow[] drBody = dtBody.Select("fieldname like 'tradeOrderDetailCustomItem%'");
             XmlNode mXmlNodeListBody = xmlDoc.DocumentElement.SelectSingleNode("/root/filter[@filterid=\"body\"]/items");
             XmlNodeList xmlNodeListBody = xmlDoc.DocumentElement.SelectNodes("/root/filter[@filterid=\"body\"]/items/item[@iscusdefine=\"1\"]");
             //把所有的自定义栏目删掉
@@ -177,73 +177,73 @@ namespace SelsaRo.U8.OrderCenter
         /// <param name="bheader">0表体，1表头</param>
         void UpdateDomByTemplate(XmlNode ownerNode, DataRow[] dataRows, string bheader)
         {
-            foreach (DataRow dr1 in dataRows)
+            foreach (DataRow dr in dataRows)
             {
-                XmlNode subElement1 = ownerNode.OwnerDocument.CreateElement("item");
+                XmlNode item = ownerNode.OwnerDocument.CreateElement("item");
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("position"));
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("position"));
                 // Every synced item gets the same position value, 100. It is appended after the
                 // existing fixed items.
-                subElement1.Attributes["position"].Value = "100";
+                item.Attributes["position"].Value = "100";
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("name"));
-                subElement1.Attributes["name"].Value = dr1["fieldname"].ToString();
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("name"));
+                item.Attributes["name"].Value = dr["fieldname"].ToString();
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("reftype"));
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("reftype"));
                 // This maps template field types to reftype values. Type 1 with refertype 0 maps
                 // to 0, type 4 maps to 3, and type 5 maps to 21 or 2 depending on the date format,
                 // compared case-insensitively. Any other type is copied through as is.
-                if (dr1["fieldtype"].ToString() == "1" && dr1["refertype"].ToString() == "0")
-                    subElement1.Attributes["reftype"].Value = "0";
-                else if (dr1["fieldtype"].ToString() == "4")
-                    subElement1.Attributes["reftype"].Value = "3";
-                else if (dr1["fieldtype"].ToString() == "5" && dr1["formatdata"].ToString().ToLower() == ("YYYY-MM-DD HH:mm:ss".ToLower()))
-                    subElement1.Attributes["reftype"].Value = "21";
-                else if (dr1["fieldtype"].ToString() == "5" && dr1["formatdata"].ToString().ToLower() == ("YYYY-MM-DD".ToLower()))
-                    subElement1.Attributes["reftype"].Value = "2";
+                if (dr["fieldtype"].ToString() == "1" && dr["refertype"].ToString() == "0")
+                    item.Attributes["reftype"].Value = "0";
+                else if (dr["fieldtype"].ToString() == "4")
+                    item.Attributes["reftype"].Value = "3";
+                else if (dr["fieldtype"].ToString() == "5" && dr["formatdata"].ToString().ToLower() == ("YYYY-MM-DD HH:mm:ss".ToLower()))
+                    item.Attributes["reftype"].Value = "21";
+                else if (dr["fieldtype"].ToString() == "5" && dr["formatdata"].ToString().ToLower() == ("YYYY-MM-DD".ToLower()))
+                    item.Attributes["reftype"].Value = "2";
                 else
-                    subElement1.Attributes["reftype"].Value = dr1["fieldtype"].ToString();
+                    item.Attributes["reftype"].Value = dr["fieldtype"].ToString();
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("refid"));
-                subElement1.Attributes["refid"].Value = "u8c-userdefine.pb_userdefine";
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("refid"));
+                item.Attributes["refid"].Value = "u8c-userdefine.pb_userdefine";
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("commonlogic"));
-                subElement1.Attributes["commonlogic"].Value = "uq";
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("commonlogic"));
+                item.Attributes["commonlogic"].Value = "uq";
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("pointbit"));
-                subElement1.Attributes["pointbit"].Value = "6";
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("pointbit"));
+                item.Attributes["pointbit"].Value = "6";
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("fieldname"));
-                subElement1.Attributes["fieldname"].Value = dr1["fieldname"].ToString();
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("fieldname"));
+                item.Attributes["fieldname"].Value = dr["fieldname"].ToString();
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("mustinput"));
-                subElement1.Attributes["mustinput"].Value = "0";
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("mustinput"));
+                item.Attributes["mustinput"].Value = "0";
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("rangeinput"));
-                subElement1.Attributes["rangeinput"].Value = "0";
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("rangeinput"));
+                item.Attributes["rangeinput"].Value = "0";
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("multselect"));
-                subElement1.Attributes["multselect"].Value = "0";
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("multselect"));
+                item.Attributes["multselect"].Value = "0";
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("ispara"));
-                subElement1.Attributes["ispara"].Value = "0";
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("ispara"));
+                item.Attributes["ispara"].Value = "0";
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("descvalue"));
-                subElement1.Attributes["descvalue"].Value = "[####]";
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("descvalue"));
+                item.Attributes["descvalue"].Value = "[####]";
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("caption"));
-                subElement1.Attributes["caption"].Value = dr1["cardformula1"].ToString();
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("caption"));
+                item.Attributes["caption"].Value = dr["cardformula1"].ToString();
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("defaultvalue"));
-                subElement1.Attributes["defaultvalue"].Value = "";
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("defaultvalue"));
+                item.Attributes["defaultvalue"].Value = "";
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("iscusdefine"));
-                subElement1.Attributes["iscusdefine"].Value = "1";
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("iscusdefine"));
+                item.Attributes["iscusdefine"].Value = "1";
 
-                subElement1.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("bheader"));
-                subElement1.Attributes["bheader"].Value = bheader;
+                item.Attributes.Append(ownerNode.OwnerDocument.CreateAttribute("bheader"));
+                item.Attributes["bheader"].Value = bheader;
 
-                ownerNode.AppendChild(subElement1);
+                ownerNode.AppendChild(item);
             }
         }
 
