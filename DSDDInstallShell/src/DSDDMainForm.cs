@@ -659,7 +659,6 @@ namespace DSDDInstallShell
                         FiveForm = new FinishForm();
                         FiveForm.TopLevel = false;
                         panelMiddle.Controls.Add(FiveForm);
-                        var value = this.panelMiddle.Controls.Count;
                         FiveForm.Show();
                     }
                     catch(Exception)
