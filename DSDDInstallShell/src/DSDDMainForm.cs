@@ -257,7 +257,7 @@ namespace DSDDInstallShell
 
             //创建画笔
             Pen penTemp = new Pen(Color.FromArgb(204, 204, 204), 2);
-            Pen pen1Temp = new Pen(Color.FromArgb(204, 204, 204), 1);
+            Pen penLine = new Pen(Color.FromArgb(204, 204, 204), 1);
             SolidBrush txtBrushEnable = new SolidBrush(Color.Black);
             SolidBrush txtBrushDisable = new SolidBrush(Color.FromArgb(204, 204, 204));
 
@@ -325,7 +325,7 @@ namespace DSDDInstallShell
 
             // Separator line 50 pixels above the bottom edge, above the drawn button row, which
             // sits 35 pixels up.
-            gra.DrawLine(pen1Temp, 0, this.Height - 50, this.Width, this.Height - 50);
+            gra.DrawLine(penLine, 0, this.Height - 50, this.Width, this.Height - 50);
 
             //绘制按钮矩形
             if (isShowLeft)
@@ -820,12 +820,12 @@ namespace DSDDInstallShell
         private void pictureBoxClose_Click(object sender, EventArgs e)
         {
             // Shared by the close and minimize boxes, which are told apart by control name.
-            PictureBox temp = (PictureBox)sender;
-            switch (temp.Name.Trim().ToUpper())
+            PictureBox box = (PictureBox)sender;
+            switch (box.Name.Trim().ToUpper())
             {
                 case "PICTUREBOXCLOSE":
-                    DialogResult dialogResult1 = System.Windows.Forms.MessageBox.Show("是否要退出取消安装?", "电商订单中心", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                    if (DialogResult.Yes == dialogResult1)
+                    DialogResult dialogResult = System.Windows.Forms.MessageBox.Show("是否要退出取消安装?", "电商订单中心", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                    if (DialogResult.Yes == dialogResult)
                         Close();
                     break;
                 case "PICTUREBOXMIN":
@@ -837,9 +837,9 @@ namespace DSDDInstallShell
 
         private void pictureBoxClose_MouseLeave(object sender, EventArgs e)
         {
-            PictureBox temp = (PictureBox)sender;
+            PictureBox box = (PictureBox)sender;
             string strAppPath = Application.StartupPath;
-            switch (temp.Name.Trim().ToUpper())
+            switch (box.Name.Trim().ToUpper())
             {
                 case "PICTUREBOXCLOSE":
                     // Hover images are loaded from files beside the executable, not from
@@ -854,9 +854,9 @@ namespace DSDDInstallShell
 
         private void pictureBoxClose_MouseEnter(object sender, EventArgs e)
         {
-            PictureBox temp = (PictureBox)sender;
+            PictureBox box = (PictureBox)sender;
             string strAppPath = Application.StartupPath;
-            switch (temp.Name.Trim().ToUpper())
+            switch (box.Name.Trim().ToUpper())
             {
                 case "PICTUREBOXCLOSE":
                     pictureBoxClose.BackgroundImage = Image.FromFile(System.IO.Path.Combine(strAppPath, "close_red.png"));
