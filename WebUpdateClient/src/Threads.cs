@@ -57,15 +57,15 @@ namespace WebUpdateClient
                     outputDelegate("正在退出webupdateself.exe \r\n");
                 }
 
-                foreach (Process eachrun3 in ebsprunprocess)
+                foreach (Process process in ebsprunprocess)
                 {
-                    run3arrList.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location) + eachrun3.ProcessName + ".exe");
+                    run3arrList.Add(Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location) + process.ProcessName + ".exe");
                     break;
                 }
 
-                foreach (Process eachrun3 in ebsprunprocess)
+                foreach (Process process in ebsprunprocess)
                 {
-                    eachrun3.Kill();
+                    process.Kill();
                 }
                 //-----------------------------------------------------------------------
             }
@@ -352,21 +352,21 @@ namespace WebUpdateClient
         #endregion
         public string Detect3264()
         {
-            string n = null;
+            string arch = null;
             //windows操作系统文件夹  C:\WINDOWS\system32
-            string m = System.Environment.GetFolderPath(Environment.SpecialFolder.System);
+            string sys = System.Environment.GetFolderPath(Environment.SpecialFolder.System);
             //     C:\Windows
             //  SysWOW64 文件夹. 获取  C:\WINDOWS\SysWOW64;
-            string p = (m.Substring(0, m.LastIndexOf("\\") + 1)) + "SysWOW64";
-            if (System.IO.File.Exists(m + "\\cmd.exe") && System.IO.File.Exists(p + "\\cmd.exe") && System.IO.File.Exists(p + "\\msiexec.exe"))
+            string wow64 = (sys.Substring(0, sys.LastIndexOf("\\") + 1)) + "SysWOW64";
+            if (System.IO.File.Exists(sys + "\\cmd.exe") && System.IO.File.Exists(wow64 + "\\cmd.exe") && System.IO.File.Exists(wow64 + "\\msiexec.exe"))
             {
-                n = "64";  //64操作系统   
+                arch = "64";  //64操作系统   
             }
             else
             {
-                n = "32";  //32操作系统
+                arch = "32";  //32操作系统
             }
-            return n;
+            return arch;
         }
         #region 关闭运行的进程
         public void ShutdownRunProcess()
@@ -393,10 +393,10 @@ namespace WebUpdateClient
                             outputDelegate("正在退出" + fullpath + " \r\n");
                         }
 
-                        foreach (Process eachrun3 in ebsprunprocess)
+                        foreach (Process process in ebsprunprocess)
                         {
                             outputDelegate("正在关闭进程" + fullpath + " \r\n");
-                            eachrun3.Kill();
+                            process.Kill();
                         }
                     }
                 }
@@ -425,10 +425,10 @@ namespace WebUpdateClient
                             outputDelegate("正在退出" + fullpath + " \r\n");
                         }
 
-                        foreach (Process eachrun3 in ebsprunprocess)
+                        foreach (Process process in ebsprunprocess)
                         {
                             outputDelegate("正在关闭进程" + fullpath + " \r\n");
-                            eachrun3.Kill();
+                            process.Kill();
                         }
                     }
                 }

@@ -201,7 +201,7 @@ namespace WebUpdateClient
 
         public static string GetInstallpath(string type)
         {
-            string s = "";
+            string installPath = "";
             Microsoft.Win32.RegistryKey RK = null;
             if (type.ToUpper().Contains("EBServerCSS\\".ToUpper()))
             {
@@ -214,7 +214,7 @@ namespace WebUpdateClient
                         RK = RK.OpenSubKey(@"SOFTWARE\DSDDServer\CurrentInstPath", false);
                         if (RK != null)
                         {
-                            s = RK.GetValue("").ToString();
+                            installPath = RK.GetValue("").ToString();
                             RK.Close();
                         }
                     }
@@ -230,7 +230,7 @@ namespace WebUpdateClient
                         RK = RK.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDDServer\CurrentInstPath", false);
                         if (RK != null)
                         {
-                            s = RK.GetValue("").ToString();
+                            installPath = RK.GetValue("").ToString();
                             RK.Close();
                         }
                     }
@@ -249,7 +249,7 @@ namespace WebUpdateClient
                         RK = RK.OpenSubKey(@"SOFTWARE\DSDD\CurrentInstPath", false);
                         if (RK != null)
                         {
-                            s = RK.GetValue("").ToString();
+                            installPath = RK.GetValue("").ToString();
                             RK.Close();
                         }
                     }
@@ -265,22 +265,22 @@ namespace WebUpdateClient
                         RK = RK.OpenSubKey(@"SOFTWARE\Wow6432Node\DSDD\CurrentInstPath", false);
                         if (RK != null)
                         {
-                            s = RK.GetValue("").ToString();
+                            installPath = RK.GetValue("").ToString();
                             RK.Close();
                         }
                     }
                 }
                 catch { }
             }
-            return s;
+            return installPath;
         }
         public static string Detect3264()
         {
             string arch = null;
             string sys = System.Environment.GetFolderPath(System.Environment.SpecialFolder.System);
-            string temp = sys.Substring(0, sys.LastIndexOf(@"\") + 1) + @"SysWOW64";
+            string wow64 = sys.Substring(0, sys.LastIndexOf(@"\") + 1) + @"SysWOW64";
 
-            if (File.Exists(sys + @"\cmd.exe") && File.Exists(temp + @"\cmd.exe") && File.Exists(temp + @"\msiexec.exe"))
+            if (File.Exists(sys + @"\cmd.exe") && File.Exists(wow64 + @"\cmd.exe") && File.Exists(wow64 + @"\msiexec.exe"))
             {
                 arch = "64";
             }
