@@ -377,11 +377,10 @@ namespace WebUpdateClient
                 try
                 {
                     XmlDocument doc = new XmlDocument();
-                    XmlDocument doc1 = new XmlDocument();
-                    doc1.XmlResolver = null;
+                    doc.XmlResolver = null;
                     string configfile = Application.StartupPath + "\\" + "EBSpusConfig.xml";
-                    doc1.Load(configfile);
-                    XmlNodeList elemList = doc1.DocumentElement.SelectNodes("/configuration/EBServerCSC/runprocess/processname/exename");
+                    doc.Load(configfile);
+                    XmlNodeList elemList = doc.DocumentElement.SelectNodes("/configuration/EBServerCSC/runprocess/processname/exename");
                     foreach (XmlNode xn in elemList)
                     {
                         string fullpath = xn.InnerXml.ToString();
@@ -409,11 +408,10 @@ namespace WebUpdateClient
                 try
                 {
                     XmlDocument doc = new XmlDocument();
-                    XmlDocument doc1 = new XmlDocument();
-                    doc1.XmlResolver = null;
+                    doc.XmlResolver = null;
                     string configfile = Application.StartupPath + "\\" + "EBSpusConfig.xml";
-                    doc1.Load(configfile);
-                    XmlNodeList elemList = doc1.DocumentElement.SelectNodes("/configuration/EBServerCSS/runprocess/processname/exename");
+                    doc.Load(configfile);
+                    XmlNodeList elemList = doc.DocumentElement.SelectNodes("/configuration/EBServerCSS/runprocess/processname/exename");
                     foreach (XmlNode xn in elemList)
                     {
                         string fullpath = xn.InnerXml.ToString();
