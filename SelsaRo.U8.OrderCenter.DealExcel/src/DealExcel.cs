@@ -485,11 +485,11 @@ namespace SelsaRo.U8.OrderCenter
             // Columns are named A0, A1, ... until the headers are renamed.
             for (int i = rowBeginIndex; i <= rowEndIndex; i++)
             {
-                IRow rowss = sheet.GetRow(i);
-                if (rowss != null && columnCount < rowss.LastCellNum)
+                IRow row = sheet.GetRow(i);
+                if (row != null && columnCount < row.LastCellNum)
                 {
-                    columnCount = rowss.LastCellNum;
-                    columnRow = rowss;
+                    columnCount = row.LastCellNum;
+                    columnRow = row;
                 }
             }
 
