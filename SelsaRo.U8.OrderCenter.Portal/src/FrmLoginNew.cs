@@ -90,7 +90,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 				langid = "zh";
 			}
 			logger.Debug("langid=" + langid + " ...");
-			((Control)cbLanguage).Visible = (langid != "zh");
+			cbLanguage.Visible = (langid != "zh");
 			logger.Debug("Construct FrmLoginNew end ...");
 		}
 
@@ -105,7 +105,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
 		private void btnLogin_Click(object sender, EventArgs e)
 		{
-			((Control)lbl_Login).Enabled = false;
+			lbl_Login.Enabled = false;
 			_userid = string.Empty;
 			LoginSys();
 		}
@@ -156,25 +156,25 @@ namespace SelsaRo.U8.OrderCenter.Portal
 			text = ((xmlNode == null || xmlNode.Attributes.GetNamedItem("value") == null) ? "" : xmlNode.Attributes.GetNamedItem("value").Value);
 			log.Debug("clientLoginUrl=【" + text + "】");
 			GetGroupNum();
-			string text2 = ((Control)txtUserId).Text;
-			string text3 = ((Control)txtPassword).Text;
+			string text2 = txtUserId.Text;
+			string text3 = txtPassword.Text;
 			if (text == "")
 			{
-				((Control)lbl_errmsg).Text = "应用服务器URL不能空，请点击登录界面服务器设置配置服务器信息!";
-				((Control)lbl_Login).Enabled = true;
+				lbl_errmsg.Text = "应用服务器URL不能空，请点击登录界面服务器设置配置服务器信息!";
+				lbl_Login.Enabled = true;
 				return;
 			}
 			SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = text;
 			if (text2 == "")
 			{
-				((Control)lbl_errmsg).Text = "用户名不能空，请输入!";
-				((Control)lbl_Login).Enabled = true;
+				lbl_errmsg.Text = "用户名不能空，请输入!";
+				lbl_Login.Enabled = true;
 				return;
 			}
 			if (text3 == "")
 			{
-				((Control)lbl_errmsg).Text = "密码不能为空，请输入!";
-				((Control)lbl_Login).Enabled = true;
+				lbl_errmsg.Text = "密码不能为空，请输入!";
+				lbl_Login.Enabled = true;
 				return;
 			}
 			try
@@ -282,7 +282,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 								// message loop.
 								RunMethod(delegate
 								{
-									((Control)this).Hide();
+									Hide();
 									WaitBeforeLogin.DialogResult = DialogResult.OK;
 								}, this);
 							}
@@ -292,8 +292,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
 								RunMethod(delegate
 								{
 									WaitBeforeLogin.DialogResult = DialogResult.OK;
-									((Control)lbl_errmsg).Text = "该用户没有客户端菜单的权限，请检查!";
-									((Control)lbl_Login).Enabled = true;
+									lbl_errmsg.Text = "该用户没有客户端菜单的权限，请检查!";
+									lbl_Login.Enabled = true;
 								}, this);
 							}
 						}
@@ -313,8 +313,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
 								WaitBeforeLogin.DialogResult = DialogResult.OK;
 								if (pubFuncYH.errmessage != "")
 								{
-									((Control)lbl_errmsg).Text = pubFuncYH.errmessage;
-									((Control)lbl_Login).Enabled = true;
+									lbl_errmsg.Text = pubFuncYH.errmessage;
+									lbl_Login.Enabled = true;
 								}
 							}, this);
 						}
@@ -333,8 +333,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
 							{
 								message = ex.Message
 							});
-							((Control)lbl_errmsg).Text = resultMsg.message;
-							((Control)lbl_Login).Enabled = true;
+							lbl_errmsg.Text = resultMsg.message;
+							lbl_Login.Enabled = true;
 						}, this);
 					}
 				}
@@ -342,8 +342,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
 				{
 					log.Debug("LoginSys Login exception:" + ex2.Message + ";" + ex2.StackTrace + "...");
 					WaitBeforeLogin.DialogResult = DialogResult.OK;
-					((Control)lbl_errmsg).Text = ex2.Message;
-					((Control)lbl_Login).Enabled = true;
+					lbl_errmsg.Text = ex2.Message;
+					lbl_Login.Enabled = true;
 				}
 			}
 			finally
@@ -358,7 +358,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
 		private void Frmuser_activeLoginBtnHandleEvent(bool isActive)
 		{
-			((Control)lbl_Login).Enabled = isActive;
+			lbl_Login.Enabled = isActive;
 		}
 
 		private void Frmuser_loginInfoReturnHandleEvent(string userCode, string token)
@@ -428,7 +428,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 			XmlNode xmlNode = xmlDocument.DocumentElement.SelectSingleNode("//version");
 			if (xmlNode == null)
 			{
-				((Control)lbl_errmsg).Text = "获取客户端版本失败！";
+				lbl_errmsg.Text = "获取客户端版本失败！";
 			}
 			else
 			{
@@ -617,8 +617,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
 						if (row["id"].ToString() == "oms")
 						{
 							chkSaveLoginInfo.Checked = Convert.ToBoolean(row["status"]);
-							((Control)txtUserId).Text = row["username"].ToString();
-							((Control)txtPassword).Text = UnprotectPassword(row["password"].ToString());
+							txtUserId.Text = row["username"].ToString();
+							txtPassword.Text = UnprotectPassword(row["password"].ToString());
 						}
 					}
 				}
@@ -694,31 +694,31 @@ namespace SelsaRo.U8.OrderCenter.Portal
 			langid = value.ToLower();
 			if (langid == "en-us")
 			{
-				((Control)lbl_Login).Text = "Login";
-				((Control)chkSaveLoginInfo).Text = "Remember User Name";
-				((Control)labelControl2).Text = "Login User and Password";
-				((Control)lbl_srvSetting).Text = "Login Server Setting";
+				lbl_Login.Text = "Login";
+				chkSaveLoginInfo.Text = "Remember User Name";
+				labelControl2.Text = "Login User and Password";
+				lbl_srvSetting.Text = "Login Server Setting";
 			}
 			else if (langid == "zh")
 			{
-				((Control)lbl_Login).Text = "登录";
-				((Control)chkSaveLoginInfo).Text = "记住用户名";
-				((Control)labelControl2).Text = "电商通登录";
-				((Control)lbl_srvSetting).Text = "服务器设置";
+				lbl_Login.Text = "登录";
+				chkSaveLoginInfo.Text = "记住用户名";
+				labelControl2.Text = "电商通登录";
+				lbl_srvSetting.Text = "服务器设置";
 			}
 			else if (langid == "zh-tw")
 			{
-				((Control)lbl_Login).Text = "登錄";
-				((Control)chkSaveLoginInfo).Text = "記住用戶名";
-				((Control)labelControl2).Text = "電商通登錄";
-				((Control)lbl_srvSetting).Text = "服務器設置";
+				lbl_Login.Text = "登錄";
+				chkSaveLoginInfo.Text = "記住用戶名";
+				labelControl2.Text = "電商通登錄";
+				lbl_srvSetting.Text = "服務器設置";
 			}
 			else
 			{
-				((Control)lbl_Login).Text = "登录";
-				((Control)chkSaveLoginInfo).Text = "记住用户名";
-				((Control)labelControl2).Text = "电商通登录";
-				((Control)lbl_srvSetting).Text = "服务器设置";
+				lbl_Login.Text = "登录";
+				chkSaveLoginInfo.Text = "记住用户名";
+				labelControl2.Text = "电商通登录";
+				lbl_srvSetting.Text = "服务器设置";
 			}
 		}
 
@@ -733,22 +733,22 @@ namespace SelsaRo.U8.OrderCenter.Portal
 			{
 				delta = 2;
 			}
-			float width = ((Control)label).Width;
-			float height = ((Control)label).Height;
+			float width = label.Width;
+			float height = label.Height;
 			PointF[] points = new PointF[8]
 			{
-				new PointF((float)delta, 0f),
-				new PointF(width - (float)delta, 0f),
-				new PointF(width, (float)delta),
-				new PointF(width, height - (float)delta),
-				new PointF(width - (float)delta, height),
-				new PointF((float)delta, height),
-				new PointF(0f, height - (float)delta),
-				new PointF(0f, (float)delta)
+				new PointF(delta, 0f),
+				new PointF(width - delta, 0f),
+				new PointF(width, delta),
+				new PointF(width, height - delta),
+				new PointF(width - delta, height),
+				new PointF(delta, height),
+				new PointF(0f, height - delta),
+				new PointF(0f, delta)
 			};
 			System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
 			graphicsPath.AddLines(points);
-			((Control)label).Region = new Region(graphicsPath);
+			label.Region = new Region(graphicsPath);
 		}
 
 		/// <summary>
@@ -812,7 +812,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
 		private void btnSrvSetting_Click(object sender, EventArgs e)
 		{
-			((Control)lbl_Login).Enabled = true;
+			lbl_Login.Enabled = true;
 			new FrmServerSetting
 			{
 				strFilePath = System.Windows.Forms.Application.StartupPath + "\\EBSpusConfig.xml",
@@ -822,14 +822,14 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
 		private void FrmLoginNew_Activated(object sender, EventArgs e)
 		{
-			((Control)txtUserId).Focus();
+			txtUserId.Focus();
 		}
 
 		private void txtUserId_KeyDown(object sender, KeyEventArgs e)
 		{
 			if (e.KeyCode == Keys.Return)
 			{
-				((Control)txtPassword).Focus();
+				txtPassword.Focus();
 			}
 		}
 
