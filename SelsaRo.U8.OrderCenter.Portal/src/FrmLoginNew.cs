@@ -71,8 +71,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 		/// </summary>
 		public FrmLoginNew()
 		{
-			Type declaringType = System.Reflection.MethodBase.GetCurrentMethod().DeclaringType;
-			ILog logger = LogManager.GetLogger(declaringType);
+			ILog logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 			logger.Debug("Construct FrmLoginNew begin ...");
 			InitializeComponent();
 			Disposed += FrmLoginNew_Disposed;
@@ -116,8 +115,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 		/// </summary>
 		private void GetGroupNum()
 		{
-			Type declaringType = System.Reflection.MethodBase.GetCurrentMethod().DeclaringType;
-			ILog logger = LogManager.GetLogger(declaringType);
+			ILog logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 			try
 			{
 				Configuration configuration = ConfigurationManager.OpenExeConfiguration(System.Windows.Forms.Application.StartupPath + "\\SelsaRo.U8.OrderCenter.Portal.exe");
@@ -142,8 +140,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 		/// </summary>
 		private void LoginSys()
 		{
-			Type declaringType = System.Reflection.MethodBase.GetCurrentMethod().DeclaringType;
-			ILog log = LogManager.GetLogger(declaringType);
+			ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 			log.Debug("LoginSys begin ...");
 			FrmWait WaitBeforeLogin = null;
 			System.Threading.ManualResetEventSlim loginFinished = new System.Threading.ManualResetEventSlim(false);
@@ -151,27 +148,27 @@ namespace SelsaRo.U8.OrderCenter.Portal
 			string fileName = System.Windows.Forms.Application.StartupPath + "\\EBSpusConfig.xml";
 			log.Debug("get client Login URL from EBSpusConfig.xml path=【" + fileName + "】need NodeInfo【/configuration/EBServerCSC/loginsetting/clienturl】");
 			xmlDocument.Load(System.Windows.Forms.Application.StartupPath + "\\EBSpusConfig.xml");
-			string text = "";
+			string clientLoginUrl = "";
 			XmlNode xmlNode = xmlDocument.DocumentElement.SelectSingleNode("/configuration/EBServerCSC/loginsetting/clienturl");
-			text = ((xmlNode == null || xmlNode.Attributes.GetNamedItem("value") == null) ? "" : xmlNode.Attributes.GetNamedItem("value").Value);
-			log.Debug("clientLoginUrl=【" + text + "】");
+			clientLoginUrl = ((xmlNode == null || xmlNode.Attributes.GetNamedItem("value") == null) ? "" : xmlNode.Attributes.GetNamedItem("value").Value);
+			log.Debug("clientLoginUrl=【" + clientLoginUrl + "】");
 			GetGroupNum();
-			string text2 = txtUserId.Text;
-			string text3 = txtPassword.Text;
-			if (text == "")
+			string userName = txtUserId.Text;
+			string password = txtPassword.Text;
+			if (clientLoginUrl == "")
 			{
 				lbl_errmsg.Text = "应用服务器URL不能空，请点击登录界面服务器设置配置服务器信息!";
 				lbl_Login.Enabled = true;
 				return;
 			}
-			SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = text;
-			if (text2 == "")
+			SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = clientLoginUrl;
+			if (userName == "")
 			{
 				lbl_errmsg.Text = "用户名不能空，请输入!";
 				lbl_Login.Enabled = true;
 				return;
 			}
-			if (text3 == "")
+			if (password == "")
 			{
 				lbl_errmsg.Text = "密码不能为空，请输入!";
 				lbl_Login.Enabled = true;
@@ -208,14 +205,14 @@ namespace SelsaRo.U8.OrderCenter.Portal
 					}
 					PubFuncYH pubFuncYH = new PubFuncYH();
 					// The password is masked here because this string goes to the debug log.
-					string inputLoginInfo = "url=" + text + "; username=" + text2 + "; password=******; ";
+					string inputLoginInfo = "url=" + clientLoginUrl + "; username=" + userName + "; password=******; ";
 					try
 					{
 						log.Debug("LoginSys call Login ...\r\n inputLoginInfo=【" + inputLoginInfo + "】");
 						// _userid and _token are empty on a button click. They are filled only
 						// when the user picks an account in FrmMultiUser, which calls back into
 						// this method.
-						if (pubFuncYH.Login(text, text2, text3, _userid, _token))
+						if (pubFuncYH.Login(clientLoginUrl, userName, password, _userid, _token))
 						{
 							log.Debug("LoginSys Login sucess...");
 							// Only one saved entry exists, with id "oms", and FrmLoginNew_Load
@@ -231,12 +228,12 @@ namespace SelsaRo.U8.OrderCenter.Portal
 								dataTable.Columns.Add("status");
 								DataRow dataRow = dataTable.NewRow();
 								dataRow["id"] = "oms";
-								dataRow["url"] = text;
-								dataRow["username"] = text2;
+								dataRow["url"] = clientLoginUrl;
+								dataRow["username"] = userName;
 								// Stored encrypted with DPAPI for the current Windows user, so the
 								// file cannot be read back under another account or on another
 								// machine.
-								dataRow["password"] = ProtectPassword(text3);
+								dataRow["password"] = ProtectPassword(password);
 								dataRow["status"] = chkSaveLoginInfo.Checked;
 								dataTable.Rows.Add(dataRow);
 								CardFormFunc.WriteXml("loginInfo", "\\SelectFieldInfo\\", dataTable);
@@ -245,7 +242,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
 							{
 								CardFormFunc.DeleteCacheFile("loginInfo", "\\SelectFieldInfo\\");
 							}
-							SaveUserInfo(text, text2, "");
+							SaveUserInfo(clientLoginUrl, userName, "");
 							log.Debug("LoginSys call UpdateClient...");
 							// Runs before the menus are fetched. If the server version is newer,
 							// this starts the updater and exits the process, so the portal never
@@ -417,11 +414,10 @@ namespace SelsaRo.U8.OrderCenter.Portal
 		/// </summary>
 		private void UpdateClient()
 		{
-			Type declaringType = System.Reflection.MethodBase.GetCurrentMethod().DeclaringType;
-			ILog log = LogManager.GetLogger(declaringType);
+			ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 			XmlDocument xmlDocument = new XmlDocument();
-			string text = string.Empty;
-			string text2 = string.Empty;
+			string clientVersion = string.Empty;
+			string serverVersion = string.Empty;
 			string fileName = System.Windows.Forms.Application.StartupPath + "\\EBSpusConfig.xml";
 			log.Debug("client EBSpusConfig.xml path=【" + fileName + "】");
 			xmlDocument.Load(fileName);
@@ -432,46 +428,45 @@ namespace SelsaRo.U8.OrderCenter.Portal
 			}
 			else
 			{
-				text = xmlNode.InnerText;
-				log.Debug("clientVersion=【" + text + "】");
+				clientVersion = xmlNode.InnerText;
+				log.Debug("clientVersion=【" + clientVersion + "】");
 			}
 			try
 			{
 				xmlNode = xmlDocument.DocumentElement.SelectSingleNode("/configuration/EBServerCSC/othersetting/ussurl");
-				string text3 = xmlNode.Attributes.GetNamedItem("value").Value;
-				log.Debug("clientcofigUrl=【" + text3 + "】");
-				if (string.IsNullOrEmpty(text3))
+				string ussUrl = xmlNode.Attributes.GetNamedItem("value").Value;
+				log.Debug("clientcofigUrl=【" + ussUrl + "】");
+				if (string.IsNullOrEmpty(ussUrl))
 				{
 					log.Debug("url为空，退出更新");
 					return;
 				}
-				text3 += "/GetSeverVersion?type=CSC";
-				log.Debug("constructUrl=【" + text3 + "】");
-				Dictionary<string, string> dictionary = new Dictionary<string, string>();
+				ussUrl += "/GetSeverVersion?type=CSC";
+				log.Debug("constructUrl=【" + ussUrl + "】");
 				JsonResult<string> jsonResult = new JsonResult<string>();
-				string text4 = PubFuncYH.helper.get(text3);
-				log.Debug("call GetSeverVersion rtnMsg=【" + text4 + "】");
+				string response = PubFuncYH.helper.get(ussUrl);
+				log.Debug("call GetSeverVersion rtnMsg=【" + response + "】");
 				// The raw text is checked for a failure code before parsing, so an error reply is
 				// logged and not parsed.
-				if (text4.Contains("\"code\":-1"))
+				if (response.Contains("\"code\":-1"))
 				{
 					log.Debug("获取服务器版本失败，退出更新！");
 				}
 				else
 				{
-					if (text4 == "" || text4 == "error")
+					if (response == "" || response == "error")
 					{
 						return;
 					}
-					jsonResult = ParseTools.Parsemsg<string>(text4);
+					jsonResult = ParseTools.Parsemsg<string>(response);
 					if (jsonResult == null || jsonResult.code == -1)
 					{
 						log.Debug("获取服务器版本失败，退出更新！");
 					}
 					else
 					{
-						text2 = jsonResult.data;
-						log.Debug("serverVersion=【" + text2 + "】");
+						serverVersion = jsonResult.data;
+						log.Debug("serverVersion=【" + serverVersion + "】");
 					}
 				}
 			}
@@ -479,23 +474,23 @@ namespace SelsaRo.U8.OrderCenter.Portal
 			{
 				log.Info("更新出现异常：" + ex.Message);
 			}
-			if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(text2))
+			if (string.IsNullOrEmpty(clientVersion) || string.IsNullOrEmpty(serverVersion))
 			{
 				return;
 			}
 			// Both versions are parsed as numbers. For example, a local "2.3" and a server "2.4"
 			// start the updater, while equal or older versions return. Text that is not numeric
 			// skips the update.
-			double num;
-			double num2;
-			if (!double.TryParse(text, out num) || !double.TryParse(text2, out num2))
+			double clientVersionNumber;
+			double serverVersionNumber;
+			if (!double.TryParse(clientVersion, out clientVersionNumber) || !double.TryParse(serverVersion, out serverVersionNumber))
 			{
 				log.Info("版本号无法解析，退出更新");
 				return;
 			}
-			if (!(num < num2))
+			if (!(clientVersionNumber < serverVersionNumber))
 			{
-				if (num > num2)
+				if (clientVersionNumber > serverVersionNumber)
 				{
 					return;
 				}
@@ -538,14 +533,14 @@ namespace SelsaRo.U8.OrderCenter.Portal
 		{
 			try
 			{
-				string text = "";
+				string arguments = "";
 				foreach (string arg in args)
 				{
-					text = text + arg + " ";
+					arguments = arguments + arg + " ";
 				}
-				text = text.Trim();
+				arguments = arguments.Trim();
 				Process process = new Process();
-				ProcessStartInfo startInfo = new ProcessStartInfo(filename, text);
+				ProcessStartInfo startInfo = new ProcessStartInfo(filename, arguments);
 				process.StartInfo = startInfo;
 				process.StartInfo.UseShellExecute = false;
 				process.Start();
@@ -586,15 +581,15 @@ namespace SelsaRo.U8.OrderCenter.Portal
 			}
 			// Selects the "zh" entry, index 0, which also fires cbLanguage_SelectedIndexChanged
 			// and sets the Simplified Chinese captions.
-			string text = "zh";
-			ListItem listItem2 = null;
+			string defaultLangId = "zh";
+			ListItem selectedItem = null;
 			int selectedIndex = -1;
 			foreach (ListItem item in items)
 			{
 				selectedIndex++;
-				if (item.Value.ToLower() == text.ToLower())
+				if (item.Value.ToLower() == defaultLangId.ToLower())
 				{
-					listItem2 = item;
+					selectedItem = item;
 					break;
 				}
 			}
@@ -779,16 +774,15 @@ namespace SelsaRo.U8.OrderCenter.Portal
 		/// </summary>
 		private System.Drawing.Drawing2D.GraphicsPath GetRoundedRectPath(Rectangle rect, int radius)
 		{
-			int num = radius;
-			Rectangle rect2 = new Rectangle(rect.Location, new Size(num, num));
+			Rectangle arcRect = new Rectangle(rect.Location, new Size(radius, radius));
 			System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
-			graphicsPath.AddArc(rect2, 180f, 90f);
-			rect2.X = rect.Right - num;
-			graphicsPath.AddArc(rect2, 270f, 90f);
-			rect2.Y = rect.Bottom - num;
-			graphicsPath.AddArc(rect2, 0f, 90f);
-			rect2.X = rect.Left;
-			graphicsPath.AddArc(rect2, 90f, 90f);
+			graphicsPath.AddArc(arcRect, 180f, 90f);
+			arcRect.X = rect.Right - radius;
+			graphicsPath.AddArc(arcRect, 270f, 90f);
+			arcRect.Y = rect.Bottom - radius;
+			graphicsPath.AddArc(arcRect, 0f, 90f);
+			arcRect.X = rect.Left;
+			graphicsPath.AddArc(arcRect, 90f, 90f);
 			graphicsPath.CloseFigure();
 			return graphicsPath;
 		}
