@@ -160,10 +160,10 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
 
         private void InitializeComponent()
         {
-            ColumnDefinition item = new ColumnDefinition();
-            RowDefinition item2 = new RowDefinition();
-            RowDefinition row = new RowDefinition();
-            RowDefinition row3 = new RowDefinition();
+            ColumnDefinition columnDefinition1 = new ColumnDefinition();
+            RowDefinition rowDefinition1 = new RowDefinition();
+            RowDefinition rowDefinition2 = new RowDefinition();
+            RowDefinition rowDefinition3 = new RowDefinition();
             this.layoutControl1 = new LayoutControl();
             this.pageControl1 = new Portal.PageUc.PageControl();
             this.panelControl1 = new PanelControl();
@@ -242,16 +242,16 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
             this.layoutControlGroup1.Items.AddRange(new BaseLayoutItem[] { this.layoutControlItem2, this.layoutControlItem1, this.layoutControlItem3 });
             this.layoutControlGroup1.LayoutMode = LayoutMode.Table;
             this.layoutControlGroup1.Name = "layoutControlGroup1";
-            item.SizeType = SizeType.Percent;
-            item.Width = 100.0;
-            this.layoutControlGroup1.OptionsTableLayoutGroup.ColumnDefinitions.AddRange(new ColumnDefinition[] { item });
-            item2.Height = 70.0;
-            item2.SizeType = SizeType.Absolute;
-            row.Height = 100.0;
-            row.SizeType = SizeType.Percent;
-            row3.Height = 35.0;
-            row3.SizeType = SizeType.Absolute;
-            this.layoutControlGroup1.OptionsTableLayoutGroup.RowDefinitions.AddRange(new RowDefinition[] { item2, row, row3 });
+            columnDefinition1.SizeType = SizeType.Percent;
+            columnDefinition1.Width = 100.0;
+            this.layoutControlGroup1.OptionsTableLayoutGroup.ColumnDefinitions.AddRange(new ColumnDefinition[] { columnDefinition1 });
+            rowDefinition1.Height = 70.0;
+            rowDefinition1.SizeType = SizeType.Absolute;
+            rowDefinition2.Height = 100.0;
+            rowDefinition2.SizeType = SizeType.Percent;
+            rowDefinition3.Height = 35.0;
+            rowDefinition3.SizeType = SizeType.Absolute;
+            this.layoutControlGroup1.OptionsTableLayoutGroup.RowDefinitions.AddRange(new RowDefinition[] { rowDefinition1, rowDefinition2, rowDefinition3 });
             this.layoutControlGroup1.Size = new Size(0x3cf, 0x23d);
             this.layoutControlGroup1.TextVisible = false;
             this.layoutControlItem2.Control = this.gridControl1;
@@ -586,7 +586,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.ScrollUC
         {
             this.mHeight = this.panelControl1.Height;
             this.mWidth = this.panelControl1.Width;
-            this.mLabel.Font = new Font("宋体", (float) this._fontSize, FontStyle.Bold);
+            this.mLabel.Font = new Font("宋体", this._fontSize, FontStyle.Bold);
             // The label is placed at the bottom edge, so its top sits one font height above the
             // panel's bottom. For example, with a panel height of 46 and a font height of 21, Y =
             // 25.
