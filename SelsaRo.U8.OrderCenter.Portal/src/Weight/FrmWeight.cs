@@ -456,12 +456,12 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
         private bool checkDataRow(DataRow dr)
         {
 
-            string key2 = "ipackagecnt";
-            if (dtCurrent.Columns.Contains(key2) && dr[key2] != null)
+            string packageCountField = "ipackagecnt";
+            if (dtCurrent.Columns.Contains(packageCountField) && dr[packageCountField] != null)
             {
                 // A package count above 1 marks a multi-package order, which later turns off the
                 // tolerance check.
-                if (PubFuncVoucher.ConvertToInt16(dr[key2]) > 1)
+                if (PubFuncVoucher.ConvertToInt16(dr[packageCountField]) > 1)
                 {
                     bMoreIpackagecnt = true;
                 }
@@ -474,15 +474,15 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
             if (bLookGoodRe)
             { 
                     
-                string key3 = "cexpressListCode";
-                if (dtCurrent != null && dtCurrent.Rows.Count > 0 && dtCurrent.Columns.Contains(key3))
+                string expressListCodeField = "cexpressListCode";
+                if (dtCurrent != null && dtCurrent.Rows.Count > 0 && dtCurrent.Columns.Contains(expressListCodeField))
                 {
                     // On the first batch scan there is no saved copy yet, so this comparison is
                     // skipped.
-                    if (dtBak != null && dtBak.Rows.Count > 0 && dtBak.Columns.Contains(key3))
+                    if (dtBak != null && dtBak.Rows.Count > 0 && dtBak.Columns.Contains(expressListCodeField))
                     {
-                        String curListCode = dtCurrent.Rows[0][key3].ToString();
-                        String bakListCode = dtBak.Rows[0][key3].ToString();
+                        String curListCode = dtCurrent.Rows[0][expressListCodeField].ToString();
+                        String bakListCode = dtBak.Rows[0][expressListCodeField].ToString();
                         string result = string.Empty;
                         try
                         {
@@ -501,40 +501,40 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
                 }                
             }
 
-            string key = "isHold";
-            if (dtCurrent.Columns.Contains(key) && dr[key] != null)
+            string holdField = "isHold";
+            if (dtCurrent.Columns.Contains(holdField) && dr[holdField] != null)
             {
-                if (dr[key].ToString() == "1")
+                if (dr[holdField].ToString() == "1")
                 {
                     lblTips.Text = "已挂起的订单,无法称重！";
                     return false;
                 }
             }
 
-            string key1 = "isClosed";
-            if (dtCurrent.Columns.Contains(key1) && dr[key1] != null)
+            string closedField = "isClosed";
+            if (dtCurrent.Columns.Contains(closedField) && dr[closedField] != null)
             {
-                if (dr[key1].ToString() == "1")
+                if (dr[closedField].ToString() == "1")
                 {
                     lblTips.Text = "已关闭的订单,无法称重！";
                     return false;
                 }
             }
 
-            string key4 = "cShipMode";
-            if (dtCurrent.Columns.Contains(key4) && dr[key4] != null)
+            string shipModeField = "cShipMode";
+            if (dtCurrent.Columns.Contains(shipModeField) && dr[shipModeField] != null)
             {
-                if (dr[key4].ToString() != EnumShipMode.企业发货.ToString())
+                if (dr[shipModeField].ToString() != EnumShipMode.企业发货.ToString())
                 {
                     lblTips.Text = "非企业发货模式的订单,无法称重！";
                     return false;
                 }
             }
 
-            string key5 = "sys_Status";
-            if (dtCurrent.Columns.Contains(key5) && dr[key5] != null)
+            string sysStatusField = "sys_Status";
+            if (dtCurrent.Columns.Contains(sysStatusField) && dr[sysStatusField] != null)
             {
-                if (dr[key5].ToString() == EnumSysStatus.未审核.ToString() || dr[key5].ToString() == EnumSysStatus.发布中.ToString())
+                if (dr[sysStatusField].ToString() == EnumSysStatus.未审核.ToString() || dr[sysStatusField].ToString() == EnumSysStatus.发布中.ToString())
                 {
                     lblTips.Text = "未审核的订单,无法称重！";
                     return false;
@@ -545,10 +545,10 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
             // unless repeat weighing is ticked.
             if (!bReWeight)
             {
-                string key8 = "cweighter";
-                if (dtCurrent.Columns.Contains(key8) && dr[key8] != null)
+                string weighterField = "cweighter";
+                if (dtCurrent.Columns.Contains(weighterField) && dr[weighterField] != null)
                 {
-                    if (!string.IsNullOrEmpty(dr[key8].ToString()))
+                    if (!string.IsNullOrEmpty(dr[weighterField].ToString()))
                     {
                         lblTips.Text = "已称重的订单，未勾选重复称重！";
                         return false;
@@ -558,10 +558,10 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
 
             // A missing column gives a net weight of 0. With the tolerance on, that fails the next
             // check.
-            string key16 = "iweight";
-            if (dtCurrent.Columns.Contains(key16) && dr[key16] != null)
+            string weightField = "iweight";
+            if (dtCurrent.Columns.Contains(weightField) && dr[weightField] != null)
             {
-                iWeight = PubFuncVoucher.ConvertToDouble(dr[key16]);
+                iWeight = PubFuncVoucher.ConvertToDouble(dr[weightField]);
             }
             else
             {
@@ -714,10 +714,10 @@ namespace SelsaRo.U8.OrderCenter.Portal.Weight
             decimal minValue, maxValue;
             if (weightWCType == EnumWeightWCType.bfb.ToString())
             {
-                double length = 100;
+                double percentDivisor = 100;
                 // txtDW accepts digits only, so the percent is a whole number. An empty box should
                 // give a zero margin, which then accepts only the exact net weight.
-                double weightTest = this.iWeight * ConvertMethod.ConvertToDouble(this.txtDW.Text) / length;
+                double weightTest = this.iWeight * ConvertMethod.ConvertToDouble(this.txtDW.Text) / percentDivisor;
                 double start = this.iWeight - weightTest;
                 double end = this.iWeight + weightTest;
                 minValue = PubFuncVoucher.ConvertToDecimal(start);
