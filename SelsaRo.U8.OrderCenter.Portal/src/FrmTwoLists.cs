@@ -935,14 +935,14 @@ namespace SelsaRo.U8.OrderCenter.Portal
             ShipDetailRoot shipDetailRoot = new ShipDetailRoot();
             var d = new Dictionary<string, string>();
             string id = EBCtrlHead.GetBodyValue(HeaderCurRow, "id");
-            var x = PubFuncYH.PostRefundHandle(id, "refundQueryShipDeatilByBoydId", d);//根据行id查发货明细数据
+            var shipDetailJson = PubFuncYH.PostRefundHandle(id, "refundQueryShipDeatilByBoydId", d);//根据行id查发货明细数据
             ResultMsg resultMsg = new ResultMsg();
 
             // The response counts as successful when its text contains "200" anywhere; an empty
             // data payload shows the service message and returns an empty root.
-            if (x.Contains("200"))
+            if (shipDetailJson.Contains("200"))
             {
-                resultMsg = JsonConvert.DeserializeObject<ResultMsg>(x);
+                resultMsg = JsonConvert.DeserializeObject<ResultMsg>(shipDetailJson);
                 if (string.IsNullOrEmpty(resultMsg.data))
                 {
                     DevTips.ShowMsg(resultMsg.message, DevTips.MsgType.Warning);
@@ -953,9 +953,9 @@ namespace SelsaRo.U8.OrderCenter.Portal
             // The service returns the detail list as a bare JSON array, so it is wrapped in an
             // object with a "shipDetailRoot" property before it can be deserialized into
             // ShipDetailRoot.
-            x = "{\"shipDetailRoot\":" + resultMsg.data + "}";
+            shipDetailJson = "{\"shipDetailRoot\":" + resultMsg.data + "}";
 
-            shipDetailRoot = JsonConvert.DeserializeObject<ShipDetailRoot>(x);
+            shipDetailRoot = JsonConvert.DeserializeObject<ShipDetailRoot>(shipDetailJson);
 
             return shipDetailRoot;
         }
@@ -1854,27 +1854,24 @@ namespace SelsaRo.U8.OrderCenter.Portal
         /// <returns></returns>
         private bool savecheck()
         {
-            //订单行数量
-            int a = HeaderCurRow;
-
             //表头未发数量
-            double num2, iqty;
+            double unshippedQty, iqty;
 
             if (inspecFlag == "inspection")
             {
                 //效检界面父表数据
-                num2 = PubFuncVoucher.ConvertToDouble(dtHeadData.Rows[HeaderCurRow]["num"].ToString());
+                unshippedQty = PubFuncVoucher.ConvertToDouble(dtHeadData.Rows[HeaderCurRow]["num"].ToString());
                 iqty = PubFuncVoucher.ConvertToDouble(dtHeadData.Rows[HeaderCurRow]["onsale_num"].ToString());
             }
             else
             {
                 //非效检界面数量
-                num2 = PubFuncVoucher.ConvertToDouble(EBCtrlHead.GetBodyValue(a, "num"));
-                iqty = PubFuncVoucher.ConvertToDouble(EBCtrlHead.GetBodyValue(a, "onsale_num"));
+                unshippedQty = PubFuncVoucher.ConvertToDouble(EBCtrlHead.GetBodyValue(HeaderCurRow, "num"));
+                iqty = PubFuncVoucher.ConvertToDouble(EBCtrlHead.GetBodyValue(HeaderCurRow, "onsale_num"));
             }
 
             //未发数量
-            num2 = num2 - iqty;
+            unshippedQty = unshippedQty - iqty;
 
             //表体数量
             DataTable dtTemp = EBCtrl.GetBodyTable().Copy();
@@ -1884,7 +1881,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             dvTemp.RowFilter = "bodyid is not null";
             dtTemp = dvTemp.ToTable();
 
-            double num1 = 0;
+            double detailQty = 0;
             foreach (DataRow dr in dtTemp.Rows)
             {
                 //发货明细必须保证数量 大于0
@@ -1905,13 +1902,13 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     }
                 }
 
-                num1 = num1 + double.Parse(dr["iquantity"].ToString() == "" ? "0" : dr["iquantity"].ToString());
+                detailQty = detailQty + double.Parse(dr["iquantity"].ToString() == "" ? "0" : dr["iquantity"].ToString());
 
             }
             // The detail lines must add up exactly to the quantity still unshipped on the upper
             // line. For example, num 10 and onsale_num 4 leave 6, so detail lines of 2 and 4 pass,
             // while 2 and 3 are rejected.
-            if (num1 != num2)
+            if (detailQty != unshippedQty)
             {
                 MessageBox.Show("发货明细行汇总数量应与原订单表体行数量保持一致");
                 return false;
@@ -1963,11 +1960,9 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 EBCtrl.SetBodyValue_NoTrigger(rowBatchNo, "dProduceDate", "", ref errInfo);
                 EBCtrl.SetBodyValue_NoTrigger(rowBatchNo, "dInvalidDate", "", ref errInfo);
             }
-            //订单行数量
-            int a = HeaderCurRow;
 
             //表头订单数量
-            double num2 = PubFuncVoucher.ConvertToDouble(EBCtrlHead.GetBodyDataTableValue(a, "actualReturnQuantity"));
+            double returnQty = PubFuncVoucher.ConvertToDouble(EBCtrlHead.GetBodyDataTableValue(HeaderCurRow, "actualReturnQuantity"));
 
             //订单子表数据
             DataTable dtTemp = EBCtrl.GetBodyTable().Copy();
@@ -1977,7 +1972,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             dtTemp = dvTemp.ToTable();
 
             //子表数量
-            double num1 = 0;
+            double detailQty = 0;
             foreach (DataRow dr in dtTemp.Rows)
             {
                 //退货明细必须保证数量 大于0
@@ -1987,12 +1982,12 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     return false;
                 }
 
-                num1 = num1 + PubFuncVoucher.ConvertToDouble((dr["iquantity"].ToString() == "" ? "0" : dr["iquantity"].ToString()));
+                detailQty = detailQty + PubFuncVoucher.ConvertToDouble((dr["iquantity"].ToString() == "" ? "0" : dr["iquantity"].ToString()));
 
             }
             // For returns, the detail lines must add up to actualReturnQuantity on the upper line.
             // For example, 5 returned needs lines such as 3 and 2.
-            if (num1 != num2)
+            if (detailQty != returnQty)
             {
                 DevTips.ShowMsg("退货明细行汇总数量应与退货单表体行数量保持一致", DevTips.MsgType.Info);
                 return false;
