@@ -1469,10 +1469,10 @@ namespace SelsaRo.U8.OrderCenter.Portal
             // rows are 30.
             if (e.RowHandle < 0)
             {
-                e.RowHeight = 16;
+                e.RowHeight = ConstClass.RowHeightFilter;
             }
             else
-                e.RowHeight = 30;
+                e.RowHeight = ConstClass.RowHeight;
         }
 
         #endregion

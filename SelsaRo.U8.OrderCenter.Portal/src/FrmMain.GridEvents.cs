@@ -93,10 +93,10 @@ namespace SelsaRo.U8.OrderCenter.Portal {
             // Data rows, which have non-negative handles, are 30 pixels high. Group and other
             // special rows are 16.
             if (e.RowHandle >= 0) {
-                e.RowHeight = 30;
+                e.RowHeight = ConstClass.RowHeight;
             }
             else
-                e.RowHeight = 16;
+                e.RowHeight = ConstClass.RowHeightFilter;
         }
 
         /// <summary>

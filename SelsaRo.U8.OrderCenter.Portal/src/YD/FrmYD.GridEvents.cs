@@ -201,10 +201,10 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
             // 16.
             if (e.RowHandle >= 0)
             {
-                e.RowHeight = 30;
+                e.RowHeight = ConstClass.RowHeight;
             }
             else
-                e.RowHeight = 16;
+                e.RowHeight = ConstClass.RowHeightFilter;
         }
 
         //绘制行号
