@@ -24,7 +24,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             string allTotalNull = "";
             string allPostNull = "";
             string allDiscountNull = "";
-            string str22 = "";
+            string checkMsg = "";
             double TotalAmount = 0;
             double RowPostFee = 0;
             double HeadPostFee = 0;
@@ -68,9 +68,9 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 string.IsNullOrEmpty(EBCtrl.GetHeadValue("isInvoice").Trim()) ||
                 string.IsNullOrEmpty(EBCtrl.GetHeadValue("cShipMode").Trim()))
             {
-                str22 += "以下字段不能为空，请检查：";
-                str22 += "店铺、交易编号、发货模式、需要发票";
-                DevTips.ShowMsg(str22, DevTips.MsgType.AttentionMsg);
+                checkMsg += "以下字段不能为空，请检查：";
+                checkMsg += "店铺、交易编号、发货模式、需要发票";
+                DevTips.ShowMsg(checkMsg, DevTips.MsgType.AttentionMsg);
                 return false;
             }
             //检查表头自定义项非空，根据模板中的isnull值
@@ -177,15 +177,15 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
             // The messages below are collected so that one dialog lists every failing group at
             // once.
-            if (TotalAmount < 0) str22 += "实收金额总和不能小于0，请检查。";
-            if (allNumNull != "") str22 += "下列行的商品数量不可为空：第[" + allNumNull.Trim() + "]行。";//商品数量是否存在为空
-            if (allTotalNull != "") str22 += "下列行的商品金额不可为空：第[" + allTotalNull.Trim() + "]行。";//商品的总金额是否存在为空
-            if (allPostNull != "") str22 += "下列行的运费不可为空：第[" + allPostNull.Trim() + "]行。";//商品的运费金额是否存在为空
-            if (allDiscountNull != "") str22 += "下列行的系统优惠金额和手工调整金额至少有一个非空：第[" + allDiscountNull.Trim() + "]行。";
+            if (TotalAmount < 0) checkMsg += "实收金额总和不能小于0，请检查。";
+            if (allNumNull != "") checkMsg += "下列行的商品数量不可为空：第[" + allNumNull.Trim() + "]行。";//商品数量是否存在为空
+            if (allTotalNull != "") checkMsg += "下列行的商品金额不可为空：第[" + allTotalNull.Trim() + "]行。";//商品的总金额是否存在为空
+            if (allPostNull != "") checkMsg += "下列行的运费不可为空：第[" + allPostNull.Trim() + "]行。";//商品的运费金额是否存在为空
+            if (allDiscountNull != "") checkMsg += "下列行的系统优惠金额和手工调整金额至少有一个非空：第[" + allDiscountNull.Trim() + "]行。";
 
-            if (str22 != "")
+            if (checkMsg != "")
             {
-                DevTips.ShowMsg(str22, DevTips.MsgType.AttentionMsg);
+                DevTips.ShowMsg(checkMsg, DevTips.MsgType.AttentionMsg);
                 return false;
             }
 
