@@ -531,8 +531,8 @@ namespace SelsaRo.U8.OrderCenter.Portal {
 
             // The minimum panel is larger here than in the other constructor (0.45 instead of 0.35
             // of screen height), and the splitter has no extra 20-pixel offset.
-            splitContainerControl1.Panel1.MinSize = (int)Convert.ToInt16(Screen.PrimaryScreen.Bounds.Height * 0.45); //总屏高度的0.45;
-            splitContainerControl1.SplitterPosition = (int)Convert.ToInt16(Screen.PrimaryScreen.Bounds.Height * 0.65);
+            splitContainerControl1.Panel1.MinSize = Convert.ToInt16(Screen.PrimaryScreen.Bounds.Height * 0.45); //总屏高度的0.45;
+            splitContainerControl1.SplitterPosition = Convert.ToInt16(Screen.PrimaryScreen.Bounds.Height * 0.65);
             splitContainerControl1.Collapsed = false;
             this._enValue = TradeEnum.订单;
             this.enumCardType = cardType;

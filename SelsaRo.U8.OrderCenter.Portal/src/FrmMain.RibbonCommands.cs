@@ -679,8 +679,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                             actionname = item.actionName;
                             // Counts pass through a 16-bit conversion, so a single reported count
                             // above 32767 does not come through as its real value.
-                            countsucc = countsucc + (int)PubFuncVoucher.ConvertToInt16(item.successCount);
-                            countfail = countfail + (int)PubFuncVoucher.ConvertToInt16(item.failCount);
+                            countsucc = countsucc + PubFuncVoucher.ConvertToInt16(item.successCount);
+                            countfail = countfail + PubFuncVoucher.ConvertToInt16(item.failCount);
                         }
                         boxtemp.actionname = actionname;
                         boxtemp.firstkey = _firstkey;
