@@ -8,7 +8,7 @@ using Xunit;
 
 namespace OrderCenter.Tests.BusinessProcess
 {
-    /// <summary>Part 013 as the ERP host drives it, with no SQL Server on this machine.</summary>
+    /// <summary>The business processes as the ERP host drives them, with no SQL Server on this machine.</summary>
     public class BusinessProcessTests
     {
         static ObjParam NewParam(params string[] autoIds)

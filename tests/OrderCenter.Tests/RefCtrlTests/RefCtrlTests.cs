@@ -48,7 +48,7 @@ namespace OrderCenter.Tests.RefCtrlTests
                     s.Replies["/common/query"] = "\"" + Convert.ToBase64String(Encoding.UTF8.GetBytes(plain)) + "\"";
                     Helper.SessionKey = null;
                     var h = new Helper();
-                    h.SetHandlerProxy("0"); // the shared client is new again before and after this test's post (see 002's post)
+                    h.SetHandlerProxy("0"); // the shared client is new again before and after this test's post (see the HTTP helper's post)
                     var r = new EBRefCtrl { RefId = "ref_city", SourceFrom = DataSourceFrom.Sql, Condition = "cpcodeid='05'", OriUrl = s.Url, m_Helper = h };
                     form.Controls.Add(r);
                     form.Show();
