@@ -212,15 +212,16 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 where delta.irefundid =" + strtradeid + " and isnull(sd.AutoID,0) <> 0 ;";
 
                         // These are component lines of the same sales order, which are the EB10
-                        // lines with a child code. They are keyed by the EB_OrderSub parentid, so
-                        // they can be grouped under the order line they belong to.
+                        // lines with a child code, each joined to its own EB_OrderSub row through
+                        // icorrowno. They are keyed by the EB_OrderSub parentid, so they can be
+                        // grouped under the order line they belong to.
                         string sqldetailCpt = @"select o.cwhcode, delta.cwhcode as crewhcode,delta.cbatch, i.iGroupType,i.cGroupCode,s.parentid
                                     ,isnull(delta.deltanum,0) as deltarefund_num,sd.* from EB_Trade t 
                                     inner join EB_Order o on t.autoid = o.parentid 
                                     left outer join EB_OrderRefundDelta delta on delta.iorderid = o.autoID 
                                     left join eb_item ii with(nolock) on ii.oid = o.citemid 
                                     inner join EB_OrderSub s  on o.autoid = s.parentid 
-                                    inner join SO_SODetails sd on t.cSOID=sd.id and sd.ccorvouchtype = N'EB10' and isnull(sd.cchildcode,N'') <> N''  
+                                    inner join SO_SODetails sd on t.cSOID=sd.id and s.autoID = sd.icorrowno and sd.ccorvouchtype = N'EB10' and isnull(sd.cchildcode,N'') <> N''  
                                     left join inventory i on sd.cInvCode = i.cInvCode
                                     and isnull(sd.cfree1,'')=isnull(ii.cfree1,'')
 								    and isnull(sd.cfree2,'')=isnull(ii.cfree2,'')
