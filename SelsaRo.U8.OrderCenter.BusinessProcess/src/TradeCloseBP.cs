@@ -47,13 +47,15 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             }
         }
         /// <summary>
-        /// Returns false only when the id-list path has nothing to close; database errors are
-        /// rethrown with only the message, dropping the original stack trace.
+        /// Returns false when the id-list path has nothing to close, or when an order's stock
+        /// release failed there and its close was rolled back; database errors are rethrown with
+        /// only the message, dropping the original stack trace.
         /// </summary>
         public bool Do()
         {
             List<string> list = null;
             bool stockCommitted = true;
+            bool allClosed = true;
             bool isBeginTransaction = false;
             string cUser = this.ObjParam.LoginInfo.UserInfo.UserName;
             // A non-empty temp table name selects the batch path; any other value falls through to
@@ -300,7 +302,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 objSqlTransaction.Rollback();
                                 isBeginTransaction1 = false;
                                 objSqlTransaction = null;
-                                
+                                allClosed = false;
                             }                                                                                  
                             sq = "";
                             // Written after the commit or rollback with a null transaction, so the
@@ -341,7 +343,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                     }
                 }
             }
-            return true;
+            return allClosed;
         }
     }
 
