@@ -230,7 +230,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             var sSQL = "";
             var sSQL1 = "";
             var sSQL2 = "";
-            var DeliveryID = "";
+            // 无发货单：发货单号为空、发货单ID写null
+            var DeliveryID = "null";
             var DeliveryCode = "";
             var writeBackResult = "";                                 
                        

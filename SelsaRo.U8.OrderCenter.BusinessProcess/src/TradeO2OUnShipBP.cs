@@ -523,7 +523,8 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
             string sqlKitTradeOrder = "";
             int tradeOrderRow = 0;
             int kitTradeOrderRow = 0;
-            string strShipID = "";
+            // 无发货单：发货单号为空、发货单ID写null
+            string strShipID = "null";
             string strSubST = "";
             string logName = "";
 
