@@ -308,7 +308,7 @@ namespace SelsaRo.U8.OrderCenter.BusinessProcess
                                 decimal cQuantity = System.Convert.ToDecimal(rows["UseQty"].ToString());//子件使用数量
 
                                 //数量
-                                decimal inum = System.Convert.ToInt32(cQuantity * newXuHao);
+                                decimal inum = cQuantity * newXuHao;
                                 cfree1 = rows["free1"].ToString();
                                 cfree2 = rows["free2"].ToString();
                                 cfree3 = rows["free3"].ToString();
