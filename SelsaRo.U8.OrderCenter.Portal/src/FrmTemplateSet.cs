@@ -501,10 +501,10 @@ namespace SelsaRo.U8.OrderCenter.Portal
                         }
                         break;
                     case 2: DevTips.ShowMsg("保存出错！", DevTips.MsgType.mtHint);
-                        break;
+                        return;
                 }
-                // OK is returned for every outcome, including "no changes" and a failed save. Only
-                // an exception thrown here skips the close.
+                // OK is returned for "no changes" and a saved template. A refused save returns
+                // above and an exception skips the close, so the window stays open for another try.
                 this.DialogResult = DialogResult.OK;
                 this.Close();
               
@@ -572,8 +572,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
                 if (exceptionHead)
                 {
-                    // These throws are caught by the catch in this method, which turns them into
-                    // result 2.
+                    // These throws pass the catch in this method on to btnSave_Click, which
+                    // shows their message.
                     throw new Exception("请至少选择一条表头栏目");
                 }
                 if (exceptionBody)
@@ -590,16 +590,14 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
                 if (head.GetChanges() != null)
                 {
-                    // AcceptChanges must come after the GetChanges checks, because it clears the
-                    // change state they rely on. Whole tables are posted, not just the changed
-                    // rows, and an unchanged table is left out entirely.
-                    head.AcceptChanges();
+                    // AcceptChanges waits for the server's answer, because it clears the change
+                    // state these checks rely on, and a refused save is tried again. Whole tables
+                    // are posted, not just the changed rows, and an unchanged table is left out.
                     newColList.AddRange(ListMapTable.TableToList<Col>(head, true));
 
                 }
                 if (body.GetChanges() != null)
                 {
-                    body.AcceptChanges();
                     newColList.AddRange(ListMapTable.TableToList<Col>(body, true));
                 }
 
@@ -609,6 +607,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 // returns 2, and the local template files are not refreshed.
                 if (_s.Contains("200"))
                 {
+                    head.AcceptChanges();
+                    body.AcceptChanges();
                     DataTable _dv = new DataTable();
                     DataTable _dt = new DataTable();
                     // After a successful post, the full view definition is fetched again, so the
@@ -646,7 +646,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             }
             catch (Exception)
             {
-                return 2;
+                throw;
             }
 
 

@@ -461,6 +461,37 @@ namespace OrderCenter.Tests.Portal
         }
 
         [Fact]
+        public void TemplateSetSaysWhyASaveFailedAndStaysOpenForAnotherTry()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/omsbillmeta/omsgroup"] = "{\"code\":200,\"message\":\"操作成功\",\"data\":[" +
+                    "{\"id\":\"ec_refundorder.g.reason\",\"cFieldName\":\"reason\",\"cShowCaption\":\"退款原因\",\"iOrder\":\"10\",\"bShowIt\":\"true\"}]}";
+                s.Replies["/omsbillmeta/groupset"] = "{\"code\":500,\"message\":\"无权修改栏目\",\"data\":null}";
+                var seen = new List<string>();
+                ConstClass.IsRefundCol = true;
+                using (var t = new FrmTemplateSet("ec_refundorder"))
+                {
+                    Run(t, "SetDataSource");
+                    Run(t, "btnModify_Click", null, EventArgs.Empty);
+                    DataTable head = (DataTable)typeof(FrmTemplateSet).GetField("dtHead", Any).GetValue(t);
+                    head.Rows[0]["bShowIt"] = "false";
+                    using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                    {
+                        Run(t, "btnSave_Click", null, EventArgs.Empty);
+                        head.Rows[0]["bShowIt"] = "true";
+                        // 服务器拒绝两次：第二次照样送出
+                        Run(t, "btnSave_Click", null, EventArgs.Empty);
+                        Run(t, "btnSave_Click", null, EventArgs.Empty);
+                    }
+                    Assert.NotEqual(DialogResult.OK, t.DialogResult);
+                }
+                Assert.Equal(new[] { "请至少选择一条表头栏目", "保存出错！", "保存出错！" }, seen);
+            }
+        }
+
+        [Fact]
         public void TemplateSetShowsOnlyTheShownColumnsWhenAsked()
         {
             using (var s = new LocalServer())
