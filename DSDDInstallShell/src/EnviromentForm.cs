@@ -34,7 +34,7 @@ namespace DSDDInstallShell
 
             this.CheckEnv = new EnviromentCheck(); this.Install = new InstallForm(false);
             // The worker threads started by this form update labels, icons and the progress bar
-            // directly. That only works because cross-thread checking is turned off here.
+            // and show their message boxes through Invoke, so those calls run on the UI thread.
             Control.CheckForIllegalCrossThreadCalls = false;//取消对跨线程非法调用进行检查
 
             this.labelHideProgressBar.Visible = true; this.linkLabelInstallPath.Visible = false; this.linkLabelNetFrameWork.Visible = false;
@@ -283,17 +283,20 @@ namespace DSDDInstallShell
         }
         public void StartInstall452()
         {
-            this.labelHideProgressBar.Visible = false;
-            this.progressBarUninstall.Visible = true;
-            this.progressBarUninstall.Minimum = 0;
-            this.progressBarUninstall.Maximum = 900;
-            this.progressBarUninstall.Value = 0;
+            this.Invoke((MethodInvoker)delegate
+            {
+                this.labelHideProgressBar.Visible = false;
+                this.progressBarUninstall.Visible = true;
+                this.progressBarUninstall.Minimum = 0;
+                this.progressBarUninstall.Maximum = 900;
+                this.progressBarUninstall.Value = 0;
+            });
             // The lead-in runs 90 steps of 100 ms, which is about 9 s. It moves the bar to 90 of
             // 900, which is 10%.
             for (int i = 0; i < 90; i++)
             {
                 Thread.Sleep(100);
-                this.progressBarUninstall.Value = this.progressBarUninstall.Value + 1;
+                this.Invoke((MethodInvoker)delegate { this.progressBarUninstall.Value = this.progressBarUninstall.Value + 1; });
             }
             // When isRemove is false, the user is told the system is unsupported and may retry.
             // Retry re-enters this method and then runs the long progress animation.
@@ -318,34 +321,43 @@ namespace DSDDInstallShell
                 // failure the link stays visible so the user can try again.
                 if (this.Install.isSuccessInstalledNET452() == true)
                 {
-                    this.progressBarUninstall.Visible = true;
-                    setPictures(this.pictureBoxNetFrameWork, 1);
+                    this.Invoke((MethodInvoker)delegate
+                    {
+                        this.progressBarUninstall.Visible = true;
+                        setPictures(this.pictureBoxNetFrameWork, 1);
+                        this.linkLabelNetFrameWork.Visible = false;
+                    });
                     picNetType = 1;
-                    this.linkLabelNetFrameWork.Visible = false;
                     EnviromentForm.isEnvChekced = picInstallType == 1;
                     this.isRemove = false;
                 }
                 else
                 {
-                    this.progressBarUninstall.Visible = false;
-                    setPictures(this.pictureBoxNetFrameWork, 0);
+                    this.Invoke((MethodInvoker)delegate
+                    {
+                        this.progressBarUninstall.Visible = false;
+                        setPictures(this.pictureBoxNetFrameWork, 0);
+                        this.linkLabelNetFrameWork.Visible = true;
+                    });
                     picNetType = 0;
-                    this.linkLabelNetFrameWork.Visible = true;
                     EnviromentForm.isEnvChekced = false;
                     this.isRemove = true;
                 }
             }
             else
             {
-                if (MessageBox.Show("安装失败,此操作系统不支持 .NET Framework 4.5.2", "电商订单中心", MessageBoxButtons.RetryCancel, MessageBoxIcon.Hand) == DialogResult.Retry)
+                if ((DialogResult)this.Invoke(new Func<DialogResult>(() => MessageBox.Show("安装失败,此操作系统不支持 .NET Framework 4.5.2", "电商订单中心", MessageBoxButtons.RetryCancel, MessageBoxIcon.Hand))) == DialogResult.Retry)
                 {
                     this.StartInstall452();
                     this.RunProgressBar();//启动进度条动作
                 }
-                this.progressBarUninstall.Visible = true;
-                setPictures(this.pictureBoxNetFrameWork, 0);
+                this.Invoke((MethodInvoker)delegate
+                {
+                    this.progressBarUninstall.Visible = true;
+                    setPictures(this.pictureBoxNetFrameWork, 0);
+                    this.linkLabelNetFrameWork.Visible = true;
+                });
                 picNetType = 0;
-                this.linkLabelNetFrameWork.Visible = true;
                 EnviromentForm.isEnvChekced = false;
             }
             this.thread.Abort();
@@ -385,7 +397,7 @@ namespace DSDDInstallShell
             else
             {
                 System.Threading.Thread.Sleep(18);
-                this.linkLabelInstallPath.Enabled = true;
+                this.Invoke((MethodInvoker)delegate { this.linkLabelInstallPath.Enabled = true; });
             }
         }
         /// <summary>
@@ -393,12 +405,15 @@ namespace DSDDInstallShell
         /// </summary>
         public void RunProgressBar()
         {
-            this.labelHideProgressBar.Visible = false;
-            this.progressBarUninstall.Visible = true;
-            this.progressBarUninstall.Minimum = 0;
-            this.progressBarUninstall.Maximum = 1000;
+            this.Invoke((MethodInvoker)delegate
+            {
+                this.labelHideProgressBar.Visible = false;
+                this.progressBarUninstall.Visible = true;
+                this.progressBarUninstall.Minimum = 0;
+                this.progressBarUninstall.Maximum = 1000;
 
-            this.progressBarUninstall.Value = 0;
+                this.progressBarUninstall.Value = 0;
+            });
             // This animation is purely timed and does not track real work. Step 0 has no wait,
             // steps 101–200 wait 1 s each, and all others wait 0.5 s. That gives 100×0.5 + 100×1 +
             // 799×0.5 = 549.5 s, or about 9 minutes, to fill 1000.
@@ -409,22 +424,25 @@ namespace DSDDInstallShell
                 else if (i > 200 && i <= 300) System.Threading.Thread.Sleep(500);
                 else if (i > 300 && i < 400) System.Threading.Thread.Sleep(500);
                 else System.Threading.Thread.Sleep(500);
-                this.progressBarUninstall.Value = this.progressBarUninstall.Value + 1;
+                this.Invoke((MethodInvoker)delegate { this.progressBarUninstall.Value = this.progressBarUninstall.Value + 1; });
             }
 
-            this.labelHideProgressBar.Visible = true;
+            this.Invoke((MethodInvoker)delegate { this.labelHideProgressBar.Visible = true; });
         }
         public void StartUnInstall()
         {
-            this.labelHideProgressBar.Visible = false;
-            this.progressBarUninstall.Visible = true;
-            this.progressBarUninstall.Minimum = 0;
-            this.progressBarUninstall.Maximum = 900;
-            this.progressBarUninstall.Value = 0;
+            this.Invoke((MethodInvoker)delegate
+            {
+                this.labelHideProgressBar.Visible = false;
+                this.progressBarUninstall.Visible = true;
+                this.progressBarUninstall.Minimum = 0;
+                this.progressBarUninstall.Maximum = 900;
+                this.progressBarUninstall.Value = 0;
+            });
             for (int i = 0; i < 90; i++)
             {
                 Thread.Sleep(100);
-                this.progressBarUninstall.Value = this.progressBarUninstall.Value + 1;
+                this.Invoke((MethodInvoker)delegate { this.progressBarUninstall.Value = this.progressBarUninstall.Value + 1; });
             }
 
             EnviromentCheck cm = new EnviromentCheck();
@@ -440,27 +458,33 @@ namespace DSDDInstallShell
                 cm.DeleteShortCutDSDD();
                 // Choosing OK calls ShutdownMachine. Cancel keeps the program running, and the
                 // module is then shown as removed after a 5 s pause.
-                if (MessageBox.Show("卸载完成，务必重启后再安装！", "电商订单中心", MessageBoxButtons.OKCancel, MessageBoxIcon.Hand) == DialogResult.OK)
+                if ((DialogResult)this.Invoke(new Func<DialogResult>(() => MessageBox.Show("卸载完成，务必重启后再安装！", "电商订单中心", MessageBoxButtons.OKCancel, MessageBoxIcon.Hand))) == DialogResult.OK)
                 {
                     this.CheckEnv.ShutdownMachine();
                 }
                 Thread.Sleep(5000);
-                this.progressBarUninstall.Visible = false;
-                setPictures(this.pictureBoxInstallDSDD, 1);
+                this.Invoke((MethodInvoker)delegate
+                {
+                    this.progressBarUninstall.Visible = false;
+                    setPictures(this.pictureBoxInstallDSDD, 1);
+                    this.linkLabelInstallPath.Visible = false;
+                });
                 picInstallType = 1;
-                this.linkLabelInstallPath.Visible = false;
                 EnviromentForm.isEnvChekced = picNetType == 1;
             }
             else
             {
                 // On failure the uninstall link stays visible and the overall result is false.
                 // Retry runs the whole removal path again.
-                this.progressBarUninstall.Visible = true;
-                setPictures(this.pictureBoxInstallDSDD, 0);
+                this.Invoke((MethodInvoker)delegate
+                {
+                    this.progressBarUninstall.Visible = true;
+                    setPictures(this.pictureBoxInstallDSDD, 0);
+                    this.linkLabelInstallPath.Visible = true;
+                });
                 picInstallType = 0;
-                this.linkLabelInstallPath.Visible = true;
                 EnviromentForm.isEnvChekced = false;
-                if (MessageBox.Show("卸载失败", "电商订单中心", MessageBoxButtons.RetryCancel, MessageBoxIcon.Hand) == DialogResult.Retry)
+                if ((DialogResult)this.Invoke(new Func<DialogResult>(() => MessageBox.Show("卸载失败", "电商订单中心", MessageBoxButtons.RetryCancel, MessageBoxIcon.Hand))) == DialogResult.Retry)
                 {
                     Thread previous = this.thread;
                     this.UnInstallMsi();

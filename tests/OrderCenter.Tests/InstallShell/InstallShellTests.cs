@@ -46,6 +46,27 @@ namespace OrderCenter.Tests.InstallShell
         }
 
         [Fact]
+        public void RuntimeInstallWorkerChangesThePageOnTheUiThread()
+        {
+            RegistryKey ndp = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full", true);
+            ndp.DeleteValue("Release");
+            try
+            {
+                using (var page = new EnviromentForm())
+                {
+                    page.Show();
+                    int ui = Thread.CurrentThread.ManagedThreadId, elsewhere = 0;
+                    ((Control)Field(page, "labelHideProgressBar")).VisibleChanged += (s, e) => { if (Thread.CurrentThread.ManagedThreadId != ui) elsewhere++; };
+                    Call(page, "StartInstallNet452");
+                    for (var worker = (Thread)Field(page, "thread"); worker.IsAlive; Thread.Sleep(10)) Application.DoEvents();
+                    Assert.Equal(0, elsewhere);
+                    Assert.False(EnviromentForm.EnvChecked());
+                }
+            }
+            finally { ndp.SetValue("Release", 528040); ndp.Close(); }
+        }
+
+        [Fact]
         public void PathPageIsTheLockedU8FolderAndNeedsFreeSpaceOnItsDrive()
         {
             using (var page = new PathBrowser(true))
