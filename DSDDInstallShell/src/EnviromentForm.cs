@@ -123,13 +123,14 @@ namespace DSDDInstallShell
         private void EnviromentForm_MouseClick(object sender, MouseEventArgs e)
         {
             Point point = new Point(e.X, e.Y);
-            Boolean isNet452ok = false;
+            Boolean isNet452ok = picNetType == 1;
             Boolean isPathok = false;
             //检查环境 .net 4.5.2
             if (this.CheckEnvButtonRect.Contains(point))
             {
                 // The runtime is checked only when the click lands inside the painted button. A
-                // click anywhere else on the form still refreshes the old-module check below.
+                // click anywhere else on the form keeps the last runtime result and still
+                // refreshes the old-module check below.
                 if (this.CheckEnv.CheckNetFramework35())
                 {
                     setPictures(this.pictureBoxNetFrameWork, 1);
@@ -160,8 +161,8 @@ namespace DSDDInstallShell
                 this.linkLabelInstallPath.Visible = false;
                 isPathok = true;
             }
-            // The overall result is true only if both checks passed in this click. A click outside
-            // the button leaves isNet452ok false, so the result is false.
+            // The overall result is true only if both checks passed. A click outside the button
+            // takes the runtime result from the last check.
             isEnvChekced = isNet452ok ? isPathok : false;
 
         }

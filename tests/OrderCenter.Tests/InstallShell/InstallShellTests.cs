@@ -28,6 +28,7 @@ namespace OrderCenter.Tests.InstallShell
         public void EnvironmentCheckPassesOnlyWithTheFrameworkAndNoOldInstall()
         {
             Assert.True(ClickEnvironmentCheck());
+            Assert.True(ClickEnvironmentCheck(thenBeside: true));
 
             RegistryKey ndp = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full", true);
             ndp.DeleteValue("Release");
@@ -97,14 +98,15 @@ namespace OrderCenter.Tests.InstallShell
             finally { File.Move(msi + ".off", msi); }
         }
 
-        // page 2: its painted "环境检测" button, clicked
-        static bool ClickEnvironmentCheck()
+        // page 2: its painted "环境检测" button, clicked (then the page beside it)
+        static bool ClickEnvironmentCheck(bool thenBeside = false)
         {
             using (var page = new EnviromentForm())
             using (var g = page.CreateGraphics())
             {
                 Call(page, "EnviromentForm_Paint", null, new PaintEventArgs(g, page.ClientRectangle));
                 Call(page, "EnviromentForm_MouseClick", null, new MouseEventArgs(MouseButtons.Left, 1, page.Width - 80, page.Height - 25, 0));
+                if (thenBeside) Call(page, "EnviromentForm_MouseClick", null, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                 return EnviromentForm.EnvChecked();
             }
         }
