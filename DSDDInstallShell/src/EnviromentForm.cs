@@ -361,7 +361,7 @@ namespace DSDDInstallShell
                 picNetType = 0;
                 EnviromentForm.isEnvChekced = false;
             }
-            this.thread.Abort();
+            Thread.CurrentThread.Abort();
         }
 
         private void linkLabelInstallPath_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

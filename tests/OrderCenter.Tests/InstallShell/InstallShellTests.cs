@@ -59,8 +59,14 @@ namespace OrderCenter.Tests.InstallShell
                     int ui = Thread.CurrentThread.ManagedThreadId, elsewhere = 0;
                     ((Control)Field(page, "labelHideProgressBar")).VisibleChanged += (s, e) => { if (Thread.CurrentThread.ManagedThreadId != ui) elsewhere++; };
                     Call(page, "StartInstallNet452");
-                    for (var worker = (Thread)Field(page, "thread"); worker.IsAlive; Thread.Sleep(10)) Application.DoEvents();
+                    var worker = (Thread)Field(page, "thread");
+                    // meanwhile "卸载" starts the uninstall worker, which the page then holds
+                    var uninstall = new Thread(() => Thread.Sleep(30000)) { IsBackground = true };
+                    uninstall.Start();
+                    page.GetType().GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, uninstall);
+                    for (; worker.IsAlive; Thread.Sleep(10)) Application.DoEvents();
                     Assert.Equal(0, elsewhere);
+                    Assert.False(uninstall.Join(500));
                     Assert.False(EnviromentForm.EnvChecked());
                 }
             }
