@@ -667,6 +667,11 @@ namespace SelsaRo.U8.OrderCenter.Portal
             //退货行id
             string tradeLineId = Voucher.GetBodyDataTableValue(rowLine, "cTradeLineId");
             string iWarehouseIdDefault = Voucher.GetBodyDataTableValue(rowLine, "iWarehouseIdDefault");
+            // The split set the warehouse code and name with the id. Those of the default
+            // warehouse come from the warehouse reference, as for a code typed into the cell, and
+            // the row whose id is iWarehouseIdDefault is taken.
+            DataRow warehouseDefault = PubFuncList.GetPopDevRefNoInterfaceData("aa_warehouseref", false, rowLine, "Warehouse_code", iWarehouseIdDefault)
+                .AsEnumerable().FirstOrDefault(r => r["id"].ToString() == iWarehouseIdDefault);
             int rowsContainDelete = 0;
             // Sums quantities and amounts over all rows sharing cTradeLineId. For example, rows
             // with num 3 and 2 merge back to num 5, and payments of 30 and 20 merge to 50.
@@ -699,7 +704,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
             }
             RefreshRowNo();
             // Only the rows not marked deleted are scanned. The surviving row gets the summed
-            // values, isSplit is reset to "0", and its warehouse goes back to iWarehouseIdDefault.
+            // values, isSplit is reset to "0", and its warehouse goes back to iWarehouseIdDefault
+            // (with the code and name found above).
             int rowAfter = Voucher.dtBodyData.Rows.Count;
             DataView dvDel = Voucher.GetBodyView_Deleted();
             if (dvDel != null && dvDel.Count > 0)
@@ -719,6 +725,11 @@ namespace SelsaRo.U8.OrderCenter.Portal
                     Voucher.SetBodyValue_NoTrigger(i, "total_fee", feeLine, ref errInfo);
                     Voucher.SetBodyValue_NoTrigger(i, "isSplit", "0", ref errInfo);
                     Voucher.SetBodyValue_NoTrigger(i, "iWarehouseId", iWarehouseIdDefault, ref errInfo);
+                    if (warehouseDefault != null)
+                    {
+                        Voucher.SetBodyValue_NoTrigger(i, "Warehouse_code", warehouseDefault["code"], ref errInfo);
+                        Voucher.SetBodyValue_NoTrigger(i, "Warehouse_name", warehouseDefault["name"], ref errInfo);
+                    }
                     break;
                 }
             }

@@ -36,6 +36,12 @@ namespace OmsServer
             actionRoutes["refundShipDetail"] = r => Ok(Json(new JArray(S(r.Json["ids"]).Split(',').Select(FindBill).Where(b => b != null)
                 .SelectMany(b => (b["refundOrderDetail"] ?? new JArray()).Children<JObject>().Select(l => Row(l, F(b, "id")))))));
             actionRoutes["refundShipDetailDown"] = RefundShipLines;
+            //退换货明细行带行拆分标记（isSplit）与拆分前的仓库（iWarehouseIdDefault），行拆分、取消行拆分读写它们
+            foreach (JObject line in bills.Values.SelectMany(x => x).SelectMany(b => (b["refundOrderDetail"] ?? new JArray()).Children<JObject>()))
+            {
+                line["isSplit"] = line["isSplit"] ?? "0";
+                line["iWarehouseIdDefault"] = line["iWarehouseIdDefault"] ?? line["iWarehouseId"];
+            }
             //样例原单记下以它为来源（cSourceId）的退换货单的单号（单号已随样例日期平移）
             foreach (JObject order in bills.Values.SelectMany(x => x).Where(x => F(x, "cSourceId") != "" && F(x, "refundCode") != "" && FindBill(F(x, "cSourceId")) != null))
             {
@@ -184,7 +190,8 @@ namespace OmsServer
             row["actualReturnQuantity"] = row["isInbound"] = "0";
             row["exchange_lable"] = "";
             row["isGift"] = F(row, "goodtype") == "1" ? "true" : "false";
-            row["iWarehouseId"] = row["Warehouse_code"] = F(row, "cWhCode");
+            row["iWarehouseId"] = row["iWarehouseIdDefault"] = row["Warehouse_code"] = F(row, "cWhCode");
+            row["isSplit"] = "0";
             row["Warehouse_name"] = F(tables["WareHouse"].Children<JObject>().FirstOrDefault(w => F(w, "cwhcode") == F(row, "cWhCode")), "cwhname");
             row["provider"] = row["provider_Code"] = "";
             return row;

@@ -27,8 +27,8 @@ namespace OrderCenter.Tests.Portal
             foreach (string c in new[] { "id", "pubts", "tid", "shop_name", "department", "customer", "refund_type", "refund_phase", "plat", "srctype", "reason", "isAuditing", "inbound_status", "isClosed" }) head.Columns.Add(c);
             head.Rows.Add("312", "ts312", "2841726354019945", "优品家居天猫旗舰店", department, "天猫零售客户", "退货退款", "aftersale", "1", "1", "改了原因", "1", "0", "0");
             var body = new DataTable();
-            foreach (string c in new[] { "id", "citemID", "product_code", "product_name", "num", "enableNum", "actualReturnQuantity", "total_fee", "payment", "refund_phase", "goodtype", "isGift", "exchange_lable", "cTradeLineId", "iWarehouseId", "Warehouse_code", "Warehouse_name" }) body.Columns.Add(c);
-            body.Rows.Add("5030", "502", "BD-002", "纯棉枕套一对", "2", "2", "2", "118", "118", "aftersale", "0", "false", "", "5015", "09", "09", "退货仓");
+            foreach (string c in new[] { "id", "citemID", "product_code", "product_name", "num", "enableNum", "actualReturnQuantity", "total_fee", "payment", "refund_phase", "goodtype", "isGift", "exchange_lable", "cTradeLineId", "iWarehouseId", "Warehouse_code", "Warehouse_name", "iWarehouseIdDefault", "isSplit" }) body.Columns.Add(c);
+            body.Rows.Add("5030", "502", "BD-002", "纯棉枕套一对", "2", "2", "2", "118", "118", "aftersale", "0", "false", "", "5015", "09", "09", "退货仓", "", "0");
             var v = new FrmRefundVoucher("ec_refundorder") { m_autoid = "312" };
             // 模板：没有自定义项
             foreach (string t in new[] { "dtHeadTemplate", "dtBodyTemplate" })
@@ -396,6 +396,7 @@ namespace OrderCenter.Tests.Portal
                         Run(f, "btnOk_ItemClick", null, null);
                     }
                 };
+                JObject saved;
                 using (FrmRefundVoucher v = Card("电商部"))
                 {
                     // 退货行在表体里（焦点行）
@@ -410,9 +411,17 @@ namespace OrderCenter.Tests.Portal
                     Assert.Equal(2, Ctrl(v).GetRowsCount());
                     Assert.Equal(new[] { "09", "1", "01", "1" }, new[] { Ctrl(v).GetBodyDataTableValue(0, "Warehouse_code"), Ctrl(v).GetBodyDataTableValue(0, "num"),
                         Ctrl(v).GetBodyDataTableValue(1, "Warehouse_code"), Ctrl(v).GetBodyDataTableValue(1, "num") });
+                    saved = Action(s);
+                    // 取消拆分：留下的一行（拆到 01 的那行）回到原仓库 09，编码、名称随之
+                    s.Replies["/bill/ref/getRefData"] = "{\"code\":200,\"data\":{\"recordList\":[{\"id\":\"09\",\"code\":\"09\",\"name\":\"退货仓\"}],\"recordCount\":1}}";
+                    using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                        Run(v, "btnCancelSplit_ItemClick", null, null);
+                    Assert.Equal(1, Ctrl(v).GetRowsCount());
+                    Assert.Equal(new[] { "09", "09", "退货仓", "2" }, new[] { "iWarehouseId", "Warehouse_code", "Warehouse_name", "num" }.Select(f => Ctrl(v).GetBodyDataTableValue(0, f)));
+                    Assert.Equal("1", (string)Action(s)["cSelfDefineType"]);
                 }
                 Assert.Contains(seen, m => m.Contains("行拆分1张成功"));
-                JObject b = Action(s);
+                JObject b = saved;
                 Assert.Equal("refundSplitLineSave", (string)b["action"]);
                 Assert.Equal("0", (string)b["cSelfDefineType"]);
                 Assert.Equal("ts312", (string)b["partParam"]["312"]);
