@@ -740,11 +740,8 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
             List<Dictionary<string, object>> ebFilterConditions = ebFilterCtrl1.GetConditions();
             Dictionary<string, object> ebBatchConditions = ebFilterCtrl1.GetBatchConditions();
             Dictionary<string, object> filterDic = new Dictionary<string, object>();
-            filterDic.Add("systemConditions", systemConditions);
-            filterDic.Add("ebFilterConditions", ebFilterConditions);
-            // In jump mode the search is meant to be only the passed order ids. filterDic already
-            // holds the lists added above, so these new lists change only the local variables.
-            // Only ebBatchConditions, added after this block, carries the ids.
+            // In jump mode the search is only the passed order ids: the user's filters are
+            // replaced by empty lists before they go into filterDic.
             if (CardName == ConstClass.INDEXTOCARDFlAG)
             {
                 systemConditions = new List<SystemCondition>();
@@ -753,6 +750,8 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
                 ebBatchConditions.Add("id", CardIds);
             }
             
+            filterDic.Add("systemConditions", systemConditions);
+            filterDic.Add("ebFilterConditions", ebFilterConditions);
             filterDic.Add("ebBatchConditions", ebBatchConditions);
             // The count restarts at zero for each load and is rebuilt below from the ticks that
             // are kept.

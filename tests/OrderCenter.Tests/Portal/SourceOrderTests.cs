@@ -63,6 +63,57 @@ namespace OrderCenter.Tests.Portal
             }
         }
 
+        /// <summary>Opens the source-order window (with jump: jumped to with order 12 while the filter's tid holds T1) and loads one page, orders 11 and 12, over a previous list of these rows (id, ticked); returns the shown list's ticks.</summary>
+        static string[] Load(LocalServer s, bool jump, params string[][] rows)
+        {
+            string flag = ConstClass.INDEXTOCARDFlAG;
+            s.Replies["/billoperation/doaction"] = "{\"code\":200,\"message\":\"\",\"data\":\"0\"}";
+            s.Replies["/bill/list"] = "{\"code\":200,\"data\":{\"recordCount\":2,\"recordList\":[{\"id\":\"11\"},{\"id\":\"12\"}]}}";
+            try
+            {
+                using (var frm = new FrmYD(TradeEnum.原单))
+                {
+                    Assert.NotEqual(System.IntPtr.Zero, frm.Handle);
+                    typeof(FrmYD).GetField("falg", Any).SetValue(frm, false);
+                    var table = new DataTable();
+                    foreach (string c in new[] { "id", "selcol" }) table.Columns.Add(c);
+                    foreach (string[] r in rows) table.Rows.Add(r[0], r[1]);
+                    frm.listTable = table;
+                    if (jump)
+                    {
+                        EBFilterTests.EBFilterTests.PortalConfigFiles();
+                        var filter = (SelsaRo.U8.OrderCenter.EBFilter.EBFilterCtrl)typeof(FrmYD).GetField("ebFilterCtrl1", Any).GetValue(frm);
+                        filter.FilterId = "SourceTrade";
+                        filter.Init();
+                        ((DevExpress.XtraEditors.TextEdit)filter.DicCells["tid"].Ctrl1).EditValue = "T1";
+                        frm.CardName = ConstClass.INDEXTOCARDFlAG = "toYD";
+                        frm.CardIds = new List<string> { "12" };
+                    }
+                    typeof(FrmYD).GetMethod("LoadData", Any).Invoke(frm, new object[] { SelsaRo.U8.OrderCenter.CommonCls.Enum.enumCardType.on, 20, 1, false, true });
+                    var shown = (DataTable)((DevExpress.XtraGrid.GridControl)typeof(FrmYD).GetField("gridControl1", Any).GetValue(frm)).DataSource;
+                    return shown.Rows.Cast<DataRow>().Select(r => (string)r["selcol"]).ToArray();
+                }
+            }
+            finally
+            {
+                ConstClass.INDEXTOCARDFlAG = flag;
+            }
+        }
+
+        [Fact]
+        public void AJumpWithOrderIdsAsksOnlyForThoseOrders()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                Load(s, true);
+                // 条件栏里填了的条件不随跳来的单据id送出
+                JObject b = OrderListTests.Body(s, "/bill/list");
+                Assert.Empty(b["externalData"]["ebFilterConditions"]);
+                Assert.Equal("12", (string)b["externalData"]["ebBatchConditions"]["id"][0]);
+            }
+        }
+
         [Fact]
         public void MatchWithNothingTickedAsksForATickAndPostsNothing()
         {
