@@ -246,11 +246,10 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
 
                     if (hi.InRow)
                     {
-                        // selcol is stored as a string, so the tick is compared as text. Only
-                        // "true" counts as ticked here, while "1" is read as unticked and becomes
-                        // ticked.
+                        // selcol is stored as a string, so the tick is compared as text. "true"
+                        // and "1" (a tick kept by a refresh) count as ticked.
                         object o = gridVch_list.GetRowCellValue(hi.RowHandle, "selcol");
-                        if (o.ToString().ToLower() == "true")
+                        if (o.ToString().ToLower() == "true" || o.ToString() == "1")
                         {
                             gridVch_list.SetRowCellValue(hi.RowHandle, "selcol", false);
                             iSelectedRowCount--;
@@ -811,7 +810,7 @@ namespace SelsaRo.U8.OrderCenter.Portal.YD
                         if (checkIds.Count > 0 && isHandSearch == false)
                         {
                             int checkedCount = 0;
-                            foreach (DataRow row in totalList.AsEnumerable())
+                            foreach (DataRow row in listTable.AsEnumerable())
                             {
                                 if (checkIds.Contains(row.Field<string>("id")))
                                 {

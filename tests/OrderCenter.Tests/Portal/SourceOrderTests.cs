@@ -101,6 +101,16 @@ namespace OrderCenter.Tests.Portal
         }
 
         [Fact]
+        public void RefreshKeepsTheTicksInTheShownList()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                Assert.Equal(new[] { "0", "1" }, Load(s, false, new[] { "11", "0" }, new[] { "12", "1" }));
+            }
+        }
+
+        [Fact]
         public void AJumpWithOrderIdsAsksOnlyForThoseOrders()
         {
             using (var s = new LocalServer())
