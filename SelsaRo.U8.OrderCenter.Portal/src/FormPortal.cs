@@ -571,11 +571,11 @@ namespace SelsaRo.U8.OrderCenter.Portal
             {
                 navBarTradeVouch.Visible = true;
                 isHaveOrderAuth = true;
-                // Each granted menu starts a worker that builds its form in advance. The Completed
-                // handler then stores the form in a cache, and the click handler reuses it from
-                // there.
+                // Each granted menu starts a worker that has its form built in advance on the UI
+                // thread, where the form is shown later. The Completed handler then stores the form
+                // in a cache, and the click handler reuses it from there.
                 BackgroundWorker tradeYDThread = new BackgroundWorker();
-                tradeYDThread.DoWork += TradeYDThread_DoWork;
+                tradeYDThread.DoWork += (s, e) => Invoke(new DoWorkEventHandler(TradeYDThread_DoWork), s, e);
                 tradeYDThread.RunWorkerCompleted += TradeYDThread_RunWorkerCompleted;
                 tradeYDThread.RunWorkerAsync();
             }
@@ -588,7 +588,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 navBarApprove.Visible = true;
                 isHaveOrderAuth = true;
                 BackgroundWorker unBizApprovedDocThread = new BackgroundWorker();
-                unBizApprovedDocThread.DoWork += UnBizApprovedDocThread_DoWork;
+                unBizApprovedDocThread.DoWork += (s, e) => Invoke(new DoWorkEventHandler(UnBizApprovedDocThread_DoWork), s, e);
                 unBizApprovedDocThread.RunWorkerCompleted += UnBizApprovedDocThread_RunWorkerCompleted;
                 unBizApprovedDocThread.RunWorkerAsync();
             }
@@ -602,7 +602,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 navBarApprove_fin.Visible = true;
                 isHaveOrderAuth = true;
                 BackgroundWorker unFinApprovedDocThread = new BackgroundWorker();
-                unFinApprovedDocThread.DoWork += UnFinApprovedDocThread_DoWork;
+                unFinApprovedDocThread.DoWork += (s, e) => Invoke(new DoWorkEventHandler(UnFinApprovedDocThread_DoWork), s, e);
                 unFinApprovedDocThread.RunWorkerCompleted += UnFinApprovedDocThread_RunWorkerCompleted;
                 unFinApprovedDocThread.RunWorkerAsync();
             }
@@ -616,7 +616,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 navBarPrint.Visible = true;
                 isHaveOrderAuth = true;
                 BackgroundWorker printDocThread = new BackgroundWorker();
-                printDocThread.DoWork += PrintDocThread_DoWork;
+                printDocThread.DoWork += (s, e) => Invoke(new DoWorkEventHandler(PrintDocThread_DoWork), s, e);
                 printDocThread.RunWorkerCompleted += PrintDocThread_RunWorkerCompleted;
                 printDocThread.RunWorkerAsync();
             }
@@ -630,13 +630,13 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 navBarShip.Visible = true;
                 isHaveOrderAuth = true;
                 BackgroundWorker unShippedDocThread = new BackgroundWorker();
-                unShippedDocThread.DoWork += UnShippedDocThread_DoWork;
+                unShippedDocThread.DoWork += (s, e) => Invoke(new DoWorkEventHandler(UnShippedDocThread_DoWork), s, e);
                 unShippedDocThread.RunWorkerCompleted += UnShippedDocThread_RunWorkerCompleted;
                 unShippedDocThread.RunWorkerAsync();
                 // Shipping preloads two forms, because UnShippedDoc shows the pending and shipped
                 // lists together in one tab.
                 BackgroundWorker ShippedDocThread = new BackgroundWorker();
-                ShippedDocThread.DoWork += ShippedDocThread_DoWork;
+                ShippedDocThread.DoWork += (s, e) => Invoke(new DoWorkEventHandler(ShippedDocThread_DoWork), s, e);
                 ShippedDocThread.RunWorkerCompleted += ShippedDocThread_RunWorkerCompleted;
                 ShippedDocThread.RunWorkerAsync();
             }
@@ -650,7 +650,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 navBarAll.Visible = true;
                 isHaveOrderAuth = true;
                 BackgroundWorker allDocThread = new BackgroundWorker();
-                allDocThread.DoWork += AllDocThread_DoWork;
+                allDocThread.DoWork += (s, e) => Invoke(new DoWorkEventHandler(AllDocThread_DoWork), s, e);
                 allDocThread.RunWorkerCompleted += AllDocThread_RunWorkerCompleted;
                 allDocThread.RunWorkerAsync();
             }
@@ -665,7 +665,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 navBarServicecustomerSearchTrade.Visible = true;
                 isHaveOrderAuth = true;
                 BackgroundWorker servicecustomerSearchThread = new BackgroundWorker();
-                servicecustomerSearchThread.DoWork += ServicecustomerSearchThread_DoWork;
+                servicecustomerSearchThread.DoWork += (s, e) => Invoke(new DoWorkEventHandler(ServicecustomerSearchThread_DoWork), s, e);
                 servicecustomerSearchThread.RunWorkerCompleted += ServicecustomerSearchThread_RunWorkerCompleted;
                 servicecustomerSearchThread.RunWorkerAsync();
             }
@@ -693,7 +693,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 navBarWeighing.Visible = true;
                 isHaveOrderAuth = true;
                 BackgroundWorker weightThread = new BackgroundWorker();
-                weightThread.DoWork += WeightThread_DoWork;
+                weightThread.DoWork += (s, e) => Invoke(new DoWorkEventHandler(WeightThread_DoWork), s, e);
                 weightThread.RunWorkerCompleted += WeightThread_RunWorkerCompleted;
                 weightThread.RunWorkerAsync();
             }
@@ -711,7 +711,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 NavRefundSource.Visible = true;
                 isHaveRefundAuth = true;
                 BackgroundWorker refundsourceThread = new BackgroundWorker();
-                refundsourceThread.DoWork += RefundsourceThread_DoWork;
+                refundsourceThread.DoWork += (s, e) => Invoke(new DoWorkEventHandler(RefundsourceThread_DoWork), s, e);
                 refundsourceThread.RunWorkerCompleted += RefundsourceThread_RunWorkerCompleted;
                 refundsourceThread.RunWorkerAsync();
             }
@@ -725,7 +725,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 navBarRefundList.Visible = true;
                 isHaveRefundAuth = true;
                 BackgroundWorker refundList = new BackgroundWorker();
-                refundList.DoWork += RefundList_DoWork;
+                refundList.DoWork += (s, e) => Invoke(new DoWorkEventHandler(RefundList_DoWork), s, e);
                 refundList.RunWorkerCompleted += RefundList_RunWorkerCompleted;
                 refundList.RunWorkerAsync();
             }
@@ -739,7 +739,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 navRefundSourceJD.Visible = true;
                 isHaveRefundAuth = true;
                 BackgroundWorker refundsourceJDThread = new BackgroundWorker();
-                refundsourceJDThread.DoWork += RefundSourceJDThread_DoWork;
+                refundsourceJDThread.DoWork += (s, e) => Invoke(new DoWorkEventHandler(RefundSourceJDThread_DoWork), s, e);
                 refundsourceJDThread.RunWorkerCompleted += RefundSourceJDThread_RunWorkerCompleted;
                 refundsourceJDThread.RunWorkerAsync();
             }
@@ -753,7 +753,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 navRefundOrderJD.Visible = true;
                 isHaveRefundAuth = true;
                 BackgroundWorker refundOrderJD = new BackgroundWorker();
-                refundOrderJD.DoWork += RefundOrderJD_DoWork;
+                refundOrderJD.DoWork += (s, e) => Invoke(new DoWorkEventHandler(RefundOrderJD_DoWork), s, e);
                 refundOrderJD.RunWorkerCompleted += RefundOrderJD_RunWorkerCompleted;
                 refundOrderJD.RunWorkerAsync();
             }
@@ -766,7 +766,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 navBarTMExchange.Visible = true;
                 isHaveRefundAuth = true;
                 BackgroundWorker TMExchangeThread = new BackgroundWorker();
-                TMExchangeThread.DoWork += TMExchangeThread_DoWork;
+                TMExchangeThread.DoWork += (s, e) => Invoke(new DoWorkEventHandler(TMExchangeThread_DoWork), s, e);
                 TMExchangeThread.RunWorkerCompleted += TMExchangeThread_RunWorkerCompleted;
                 TMExchangeThread.RunWorkerAsync();
             }
@@ -808,8 +808,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
         {
             if (!refundCardFrm.ContainsKey(enumCardType.refundorderTMExchange.ToString()))
             {
-                // ConstClass.EnumCardType is one global. Several DoWork handlers can run at once
-                // and write it, so the value after preloading depends on which worker wrote last.
+                // ConstClass.EnumCardType is one global. Several DoWork handlers write it one after
+                // another, so the value after preloading depends on which handler ran last.
                 ConstClass.EnumCardType = enumCardType.TMexchange;
                 FrmRefundList frmCard = new FrmRefundList(enumCardType.TMexchange);
                 frmCard.InitForm(enumCardType.TMexchange, "EB30", "EB_RefundList_NewEB_TM", "eb_view_refunddetails");
