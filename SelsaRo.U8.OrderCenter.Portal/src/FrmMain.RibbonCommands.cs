@@ -85,8 +85,15 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 dic.Add("SessionKey", PubFuncYH.SessionId);
                 string postJson = JsonConvert.SerializeObject(dic);
                 PostData(postJson, convertType.toBoolean);
-                MessageBox.Show("自动指定批号货位完成!");
-                RefreshData();
+                if (_postResult != null && (bool)_postResult)
+                {
+                    MessageBox.Show("自动指定批号货位完成!");
+                    RefreshData();
+                }
+                else
+                {
+                    MessageBox.Show("自动指定批号货位失败:" + _postErr);
+                }
             }
             else
             {

@@ -115,23 +115,28 @@ namespace OrderCenter.Tests.Portal
                 SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
                 s.Replies["/bill/getview"] = BodyView;
                 s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{}}";
-                s.Replies["/trade/AutoMakeBatch4Trade"] = "\"" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("{\"code\":-1,\"msg\":\"批号不足\"}")) + "\"";
+                Func<string, string> refused = msg => "\"" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("{\"code\":-1,\"msg\":\"" + msg + "\"}")) + "\"";
+                s.Replies["/trade/AutoMakeBatch4Trade"] = refused("批号不足");
+                s.Replies["/trade/AutoMakePositionAndBatchByBP"] = refused("货位不足");
                 var seen = new List<string>();
-                using (ModalForms.Close(seen, ModalForms.IsMessageBox))
+                using (ModalForms.Close(seen, f => f.Modal))
                 {
                     var frm = new FrmMain(enumCardType.tradelist) { helper = new SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper() };
                     typeof(FrmMain).GetProperty("oriUrl").SetValue(frm, s.Url);
                     var table = new DataTable();
-                    foreach (string c in new[] { "id", "selcol", "autoID", "utfs" }) table.Columns.Add(c);
-                    table.Rows.Add("101", "1", "5001", "u5001");
-                    table.Rows.Add("102", "0", "5002", "u5002");
-                    table.Rows.Add("103", "1", "5003", "u5003");
+                    foreach (string c in new[] { "id", "selcol", "autoID", "utfs", "cBizAuditer" }) table.Columns.Add(c);
+                    table.Rows.Add("101", "1", "5001", "u5001", "张三");
+                    table.Rows.Add("102", "0", "5002", "u5002", "张三");
+                    table.Rows.Add("103", "1", "5003", "u5003", "张三");
                     typeof(FrmMain).GetField("listTable", Any).SetValue(frm, table);
                     ((DevExpress.XtraGrid.GridControl)typeof(FrmMain).GetField("gridControl1", Any).GetValue(frm)).DataSource = table;
                     typeof(FrmMain).GetMethod("tradeAutoPiHao", Any).Invoke(frm, null);
                     Application.DoEvents();
+                    // 自动指定批号货位被服务端拒绝：提示失败
+                    typeof(FrmMain).GetMethod("MenuAutoPosition_Click", Any).Invoke(frm, new object[] { null, EventArgs.Empty });
+                    Application.DoEvents();
                 }
-                Assert.Equal(new[] { "指定批号失败:批号不足" }, seen);
+                Assert.Equal(new[] { "指定批号失败:批号不足", "自动指定批号货位失败:货位不足" }, seen);
                 JObject b = JObject.Parse(AESHelper.AESDecrypt((string)JObject.Parse(s.Requests["/trade/AutoMakeBatch4Trade"])["body"]));
                 Assert.Equal(new[] { "5001", "5003" }, ((JObject)b["AutoidUtfsDic"]).Properties().Select(p => p.Name));
                 Assert.Equal("u5003", (string)b["AutoidUtfsDic"]["5003"]);
