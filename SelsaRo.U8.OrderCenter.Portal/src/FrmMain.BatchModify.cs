@@ -417,6 +417,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
 
                     postUrl = oriUrl + "/trade/BatchModOrder";
                     Dictionary<string, object> datas = new Dictionary<string, object>();
+                    datas.Add("AutoidUtfsDic", dicIds);
+                    datas.Add("SessionKey", PubFuncYH.SessionId);
                     datas.Add("UpdateStr", sqlStr);
                     string strPostData = JsonConvert.SerializeObject(datas);
                     PostData(strPostData, convertType.toString);

@@ -285,8 +285,8 @@ namespace OrderCenter.Tests.Portal
                 Assert.Equal("109", (string)Body(s, "/uiBind/trackQuery")["ids"]);
             }
         }
-        /// <summary>Runs the list's batch modify over two ticked orders; fill sets the dialog up before its 确定 is pressed.</summary>
-        static List<string> BatchModify(Action<frmBatchModify> fill)
+        /// <summary>Runs the list's batch modify (head, or body with tradeBatModBody) over two ticked orders; fill sets the dialog up before its 确定 is pressed.</summary>
+        static List<string> BatchModify(Action<frmBatchModify> fill, string method = "tradeBatModHead")
         {
             EBFilterTests.EBFilterTests.PortalConfigFiles();
             foreach (var name in new[] { "voucherHeadTemplate_ec_tradeorder_audit", "voucherBodyTemplate_ec_tradeorder_audit" })
@@ -311,16 +311,17 @@ namespace OrderCenter.Tests.Portal
             using (dialog)
             using (ModalForms.Close(seen, f => ModalForms.IsMessageBox(f) || (f.GetType().Name == "FrmWaitNew" && (seen.Count > 0 || DateTime.Now - start > TimeSpan.FromSeconds(5)))))
             {
-                var frm = new FrmMain(enumCardType.tradeaudit) { Name = "UnApprovedDoc" };
+                var frm = new FrmMain(enumCardType.tradeaudit) { Name = "UnApprovedDoc", helper = new SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper() };
+                typeof(FrmMain).GetProperty("oriUrl").SetValue(frm, SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL);
                 var table = new DataTable();
-                foreach (string c in new[] { "id", "pubts", "selcol", "isbizaudited", "cShopID" }) table.Columns.Add(c);
-                table.Rows.Add("101", "ts101", "1", "0", "1001");
-                table.Rows.Add("102", "ts102", "1", "0", "1002");
-                table.Rows.Add("103", "ts103", "0", "0", "1001");
+                foreach (string c in new[] { "id", "pubts", "selcol", "isbizaudited", "cShopID", "autoID", "utfs", "cBizAuditer" }) table.Columns.Add(c);
+                table.Rows.Add("101", "ts101", "1", "0", "1001", "5001", "u5001", "");
+                table.Rows.Add("102", "ts102", "1", "0", "1002", "5002", "u5002", "");
+                table.Rows.Add("103", "ts103", "0", "0", "1001", "5003", "u5003", "");
                 typeof(FrmMain).GetField("listTable", Any).SetValue(frm, table);
                 ((DevExpress.XtraGrid.GridControl)typeof(FrmMain).GetField("gridControl1", Any).GetValue(frm)).DataSource = table;
                 dialog.Start();
-                typeof(FrmMain).GetMethod("tradeBatModHead", Any).Invoke(frm, null);
+                typeof(FrmMain).GetMethod(method, Any).Invoke(frm, null);
                 Application.DoEvents();
             }
             return seen;
@@ -340,13 +341,14 @@ namespace OrderCenter.Tests.Portal
                 Assert.Contains("未做任何更改！", BatchModify(f => { }));
                 Assert.False(s.Requests.ContainsKey("/billoperation/doaction"));
 
-                List<string> seen = BatchModify(f =>
+                Func<string, string, Action<frmBatchModify>> set = (name, field) => f =>
                 {
-                    var cell = (BatchModifyCell)typeof(frmBatchModify).GetField("batchModifyCell4", Any).GetValue(f);
+                    var cell = (BatchModifyCell)typeof(frmBatchModify).GetField(name, Any).GetValue(f);
                     var cmb = cell.Controls.OfType<DevExpress.XtraEditors.ImageComboBoxEdit>().Single();
-                    cmb.SelectedIndex = cmb.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().ToList().FindIndex(i => (string)i.Value == "remark");
+                    cmb.SelectedIndex = cmb.Properties.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().ToList().FindIndex(i => (string)i.Value == field);
                     ((DevExpress.XtraEditors.BaseEdit)cell.mCell.Ctrl1).EditValue = "R1";
-                });
+                };
+                List<string> seen = BatchModify(set("batchModifyCell4", "remark"));
                 Assert.Contains(seen, m => m.Contains("批量修改2张成功"));
                 JObject b = Body(s, "/billoperation/doaction");
                 Assert.Equal("tradebatchmodify", (string)b["action"]);
@@ -355,6 +357,13 @@ namespace OrderCenter.Tests.Portal
                 JObject ext = JObject.Parse((string)b["externalData"]);
                 Assert.Equal("R1", (string)ext["body"]["remark"]);
                 Assert.Empty((JObject)ext["head"]);
+
+                // 批改表体：勾选行的 autoID 随改动一起提交
+                s.Replies["/trade/BatchModOrder"] = "\"" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("{\"code\":1,\"msg\":\"\",\"data\":\"success\"}")) + "\"";
+                Assert.Contains("批改成功!", BatchModify(set("batchModifyCell1", "seller_memo"), "tradeBatModBody"));
+                b = JObject.Parse(AESHelper.AESDecrypt((string)JObject.Parse(s.Requests["/trade/BatchModOrder"])["body"]));
+                Assert.Equal(new[] { "5001", "5002" }, ((JObject)b["AutoidUtfsDic"]).Properties().Select(p => p.Name));
+                Assert.Equal("seller_memo = 'R1'", (string)b["UpdateStr"]);
             }
         }
 
