@@ -750,9 +750,9 @@ namespace SelsaRo.U8.OrderCenter.Portal {
             }
             if (lockidlist.Count > 0) {
                 string res = commonActionHttp.TmInvoice(string.Join(",", lockidlist.ToArray()), idpubts, null);
-                // Success is judged by whether the raw response contains "200". Only then is it
-                // parsed as ResultMsg and its data shown; otherwise the raw text is shown.
-                if (res.Contains("200")) {
+                // Success is judged by the ResultMsg code 200. Only then is its data shown;
+                // otherwise the raw text is shown.
+                if (res.Contains("200") && JsonConvert.DeserializeObject<ResultMsg>(res).code == "200") {
                     ResultMsg resultMsg = JsonConvert.DeserializeObject<ResultMsg>(res);
                     DevTips.ShowMsg(resultMsg.data, DevTips.MsgType.Info);
                     RefreshData();

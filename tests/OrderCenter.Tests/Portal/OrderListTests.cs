@@ -285,6 +285,31 @@ namespace OrderCenter.Tests.Portal
                 Assert.Equal("109", (string)Body(s, "/uiBind/trackQuery")["ids"]);
             }
         }
+        [Fact]
+        public void TmallInvoiceRefusalNamingAnOrderIsShownAsRefused()
+        {
+            using (var s = new LocalServer())
+            {
+                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
+                s.Replies["/bill/getview"] = BodyView;
+                s.Replies["/bill/vouchdetail"] = "{\"code\":200,\"data\":{}}";
+                // 拒绝的答复里的订单号含 200
+                string refused = "{\"code\":\"999\",\"message\":\"订单12003未开票，不能同步\",\"data\":null}";
+                s.Replies["/switch/updateTopInvoiceInfo"] = refused;
+                var seen = new List<string>();
+                Timer t;
+                FrmMain frm = List(seen, out t, "12003");
+                using (t)
+                {
+                    ((DataTable)typeof(FrmMain).GetField("listTable", Any).GetValue(frm)).Columns.Add("sys_Status");
+                    typeof(FrmMain).GetMethod("tmInvoice_Click", Any).Invoke(frm, new object[] { null, EventArgs.Empty });
+                    Application.DoEvents();
+                }
+                Assert.Equal(new[] { refused }, seen);
+                Assert.Equal("12003", (string)Body(s, "/switch/updateTopInvoiceInfo")["ids"]);
+            }
+        }
+
         /// <summary>Runs the list's batch modify (head, or body with tradeBatModBody) over two ticked orders; fill sets the dialog up before its 确定 is pressed.</summary>
         static List<string> BatchModify(Action<frmBatchModify> fill, string method = "tradeBatModHead")
         {
