@@ -803,8 +803,8 @@ namespace SelsaRo.U8.OrderCenter.Portal
             datas.Add("SessionKey", SelsaRo.U8.OrderCenter.Portal.PubFuncYH.SessionId);
             string _post = JsonConvert.SerializeObject(datas);
             PostData(_post, convertType.toBoolean);
-            // A direct cast is used, so a null result or a non-bool result throws here.
-            bool bSucc = (bool)_postResult;
+            // A refused or failed call leaves _postResult null, which counts as not done.
+            bool bSucc = _postResult != null && (bool)_postResult;
             if (!bSucc)
             {
                 MessageBox.Show("指定批号失败: " + _postErr);

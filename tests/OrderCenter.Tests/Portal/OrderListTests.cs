@@ -135,8 +135,14 @@ namespace OrderCenter.Tests.Portal
                     // 自动指定批号货位被服务端拒绝：提示失败
                     typeof(FrmMain).GetMethod("MenuAutoPosition_Click", Any).Invoke(frm, new object[] { null, EventArgs.Empty });
                     Application.DoEvents();
+                    // 发货明细里给一行指定批号被拒绝：提示失败，明细不重载
+                    s.Replies["/trade/AutoMakePosition4Line"] = refused("批号不足");
+                    object[] a = { 5001L, null, true };
+                    typeof(FrmMain).GetMethod("Frm_eventSpecifyBatch", Any).Invoke(frm, a);
+                    Application.DoEvents();
+                    Assert.False((bool)a[2]);
                 }
-                Assert.Equal(new[] { "指定批号失败:批号不足", "自动指定批号货位失败:货位不足" }, seen);
+                Assert.Equal(new[] { "指定批号失败:批号不足", "自动指定批号货位失败:货位不足", "指定批号失败: 批号不足" }, seen);
                 JObject b = JObject.Parse(AESHelper.AESDecrypt((string)JObject.Parse(s.Requests["/trade/AutoMakeBatch4Trade"])["body"]));
                 Assert.Equal(new[] { "5001", "5003" }, ((JObject)b["AutoidUtfsDic"]).Properties().Select(p => p.Name));
                 Assert.Equal("u5003", (string)b["AutoidUtfsDic"]["5003"]);
