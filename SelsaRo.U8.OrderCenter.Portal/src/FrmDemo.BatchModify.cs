@@ -742,7 +742,7 @@ namespace SelsaRo.U8.OrderCenter.Portal
             dicPara.Add("SessionKey", PubFuncYH.SessionId);
             string sParam = JsonConvert.SerializeObject(dicPara);
             PostData(sParam, convertType.toBoolean);
-            bool bResult = (bool)_postResult;
+            bool bResult = _postResult != null && (bool)_postResult;
             if (!bResult)
             {
                 MessageBox.Show("指定批号失败: " + _postErr.ToString());

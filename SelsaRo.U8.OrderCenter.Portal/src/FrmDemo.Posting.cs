@@ -645,11 +645,16 @@ namespace SelsaRo.U8.OrderCenter.Portal
                 Dictionary<string, object> pdic = new Dictionary<string, object>();
                 AddSessionKey(selectedDic, pdic);
                 string jsonInfo = JsonConvert.SerializeObject(pdic);
-                // The reply is not checked. The completion message and refresh appear even when
-                // the call fails.
                 PostData(jsonInfo, convertType.toBoolean);
-                MessageBox.Show("自动指定批号货位完成!");
-                RefreshData();
+                if (_postResult != null && (bool)_postResult)
+                {
+                    MessageBox.Show("自动指定批号货位完成!");
+                    RefreshData();
+                }
+                else
+                {
+                    MessageBox.Show("自动指定批号货位失败:" + _postErr);
+                }
                 #endregion
             }
             else
