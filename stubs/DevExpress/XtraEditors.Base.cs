@@ -24,10 +24,9 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>
-    /// Mono's text measuring (libgdiplus over pango) is not safe on two threads at once. The code builds
-    /// forms on worker threads (the portal preloads its lists on BackgroundWorkers) while the UI thread
-    /// lays out and paints: a worker that builds a form waits for the other builders and holds the UI
-    /// thread at its message loop (once it gets there) until the method that built the form returns.
+    /// Mono's text measuring (libgdiplus over pango) is not safe on two threads at once. Where the code builds
+    /// a form on a worker thread while the UI thread lays out and paints, that worker waits for the other
+    /// builders and holds the UI thread at its message loop (once it gets there) until the method that built the form returns.
     /// </summary>
     static class FormBuildGate
     {
