@@ -457,46 +457,23 @@ namespace OrderCenter.Tests.Portal
                     Run(t, "SetDataSource");
                     Run(t, "btnModify_Click", null, EventArgs.Empty);
                     DataTable head = (DataTable)typeof(FrmTemplateSet).GetField("dtHead", Any).GetValue(t);
-                    head.Rows[1]["bShowIt"] = "false";
-                    using (ModalForms.Close(seen, ModalForms.IsMessageBox))
-                        Run(t, "btnSave_Click", null, EventArgs.Empty);
-                }
-                Assert.Contains("保存出错！", seen);
-                JArray cols = JArray.Parse(s.Requests["/omsbillmeta/groupset"].Substring(0, s.Requests["/omsbillmeta/groupset"].LastIndexOf("?token=")));
-                // 表头改了的一列不再显示，其余照旧（表体也整张送出）
-                Assert.Equal("0", (string)cols.First(c => (string)c["cFieldName"] == "created")["bShowIt"]);
-                Assert.DoesNotContain(cols, c => (string)c["cFieldName"] == "reason" && (string)c["bShowIt"] != "1");
-            }
-        }
-
-        [Fact]
-        public void TemplateSetSaysWhyASaveFailedAndStaysOpenForAnotherTry()
-        {
-            using (var s = new LocalServer())
-            {
-                SelsaRo.U8.OrderCenter.HttpHelper.HttpHelper.URL = s.Url;
-                s.Replies["/omsbillmeta/omsgroup"] = "{\"code\":200,\"message\":\"操作成功\",\"data\":[" +
-                    "{\"id\":\"ec_refundorder.g.reason\",\"cFieldName\":\"reason\",\"cShowCaption\":\"退款原因\",\"iOrder\":\"10\",\"bShowIt\":\"true\"}]}";
-                s.Replies["/omsbillmeta/groupset"] = "{\"code\":500,\"message\":\"无权修改栏目\",\"data\":null}";
-                var seen = new List<string>();
-                ConstClass.IsRefundCol = true;
-                using (var t = new FrmTemplateSet("ec_refundorder"))
-                {
-                    Run(t, "SetDataSource");
-                    Run(t, "btnModify_Click", null, EventArgs.Empty);
-                    DataTable head = (DataTable)typeof(FrmTemplateSet).GetField("dtHead", Any).GetValue(t);
-                    head.Rows[0]["bShowIt"] = "false";
+                    head.Rows[0]["bShowIt"] = head.Rows[1]["bShowIt"] = "false";
                     using (ModalForms.Close(seen, ModalForms.IsMessageBox))
                     {
+                        // 表头一列都不显示：说明原因；改好后服务器拒绝两次，第二次照样送出，窗口不关
                         Run(t, "btnSave_Click", null, EventArgs.Empty);
                         head.Rows[0]["bShowIt"] = "true";
-                        // 服务器拒绝两次：第二次照样送出
                         Run(t, "btnSave_Click", null, EventArgs.Empty);
                         Run(t, "btnSave_Click", null, EventArgs.Empty);
                     }
                     Assert.NotEqual(DialogResult.OK, t.DialogResult);
                 }
+                Assert.Contains("保存出错！", seen);
                 Assert.Equal(new[] { "请至少选择一条表头栏目", "保存出错！", "保存出错！" }, seen);
+                JArray cols = JArray.Parse(s.Requests["/omsbillmeta/groupset"].Substring(0, s.Requests["/omsbillmeta/groupset"].LastIndexOf("?token=")));
+                // 表头改了的一列不再显示，其余照旧（表体也整张送出）
+                Assert.Equal("0", (string)cols.First(c => (string)c["cFieldName"] == "created")["bShowIt"]);
+                Assert.DoesNotContain(cols, c => (string)c["cFieldName"] == "reason" && (string)c["bShowIt"] != "1");
             }
         }
 
